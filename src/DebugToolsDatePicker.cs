@@ -1,0 +1,45 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Lets testers change the game's notion of today; both actions reload the Menu scene so the new
+/// date takes effect.
+/// </summary>
+public class DebugToolsDatePicker : MonoBehaviour {
+
+    public DebugToolsNumberSelector day;
+    public DebugToolsNumberSelector month;
+    public DebugToolsNumberSelector year;
+
+	// Use this for initialization
+	void Start () {
+        DateTime date = GameManager.Instance.today.Date;
+        this.day.Value = date.Day;
+        this.month.Value = date.Month;
+        this.year.Value = date.Year;
+    }
+	
+	// Update is called once per frame
+	void Update () {
+	}
+
+    public void SetDate() {
+        // Throws if the chosen day does not exist in that month, for example 31 with month 2.
+        DateTime date = new DateTime(year.Value, month.Value, day.Value);
+
+        GameManager.Instance.today = date;
+        SceneManager.LoadScene("Menu");
+	}
+
+    public void ResetDate() {
+        GameManager.Instance.today = DateTime.Today;
+        day.Value = DateTime.Today.Day;
+        month.Value = DateTime.Today.Month;
+        year.Value = DateTime.Today.Year;
+
+        SceneManager.LoadScene("Menu");
+	}
+
+}

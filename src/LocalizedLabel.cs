@@ -1,0 +1,60 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Text label whose content comes from a localization key and follows language changes while
+/// enabled.
+/// </summary>
+public class LocalizedLabel : MonoBehaviour
+{
+    public string localizationKey;
+    private LocalizationManager _lman;
+    private string[] localizationReplaceStrings;
+    private Text _text;
+
+    private void Start()
+    {
+        _lman = SingletonBase<LocalizationManager>.Instance;
+        _text = GetComponent<Text>();
+        SetText();
+    }
+
+    private void OnEnable()
+    {
+        // Subscribed only while enabled, so disabled labels are updated when Start or SetKey next
+        // runs.
+        LocalizationManager.LanguageChanged += SetText;
+    }
+
+    private void OnDisable()
+    {
+        LocalizationManager.LanguageChanged -= SetText;
+    }
+
+    public void SetKey(string key)
+    {
+        localizationKey = key;
+        // Clears earlier arguments so a plain key is not formatted with stale values.
+        localizationReplaceStrings = null;
+        SetText();
+    }
+
+    public void SetKey(string key, string[] localizationReplaceStrings )
+    {
+        localizationKey = key;
+        this.localizationReplaceStrings = localizationReplaceStrings;
+        SetText();
+    }
+
+    private void SetText()
+    {
+        // SetKey calls made before Start are stored and applied once Start sets the manager.
+        if (_lman == null) return;
+        _text.font = _lman.GetCurrentFontFamily();
+        if (localizationReplaceStrings != null) {
+            _text.text = _lman.GetFormattedString(localizationKey, localizationReplaceStrings);
+        } else {
+            _text.text = _lman.GetString(localizationKey);
+        }
+    }
+}
