@@ -156,9 +156,9 @@ public class KrampusTurretBehaviour : MonoBehaviour
 
                 // The spawn values are written before NetworkServer.Spawn so that clients start
                 // the bullet from the same state.
-                bulletBehaviour.NetworkoriginalPosition = bullet.transform.position;
-                bulletBehaviour.NetworkoriginalRotation = bullet.transform.rotation.z;
-                bulletBehaviour.NetworkoriginalVelocity = velocity;
+                bulletBehaviour.originalPosition = bullet.transform.position;
+                bulletBehaviour.originalRotation = bullet.transform.rotation.z;
+                bulletBehaviour.originalVelocity = velocity;
 
                 ClientScene.RegisterPrefab(bullet, NetworkHash128.Parse("BlueBullet"));
                 NetworkServer.Spawn(bullet);

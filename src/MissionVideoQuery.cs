@@ -1,5 +1,4 @@
 using UnityEngine;
-using ExMethodsDefs;
 using Serializer;
 
 /// <summary>
@@ -52,7 +51,7 @@ public class MissionVideoQuery : MonoBehaviour {
 		float viralitySortRatio = .5f;
 		// Missions that Player2 wins by time get, half of the time, the three fastest completed
 		// runs with a game time above zero.
-		if (mission.roundSettingsOverride != null && mission.roundSettingsOverride.winByTime && mission.roundSettingsOverride.playerToWinByTime == RoundSettings.PlayerID.Player2
+		if (mission.roundSettingsOverride != null && mission.roundSettingsOverride.winByTime && mission.roundSettingsOverride.playerToWinByTime == 2
 			&& Random.Range (0f, 1f) < viralitySortRatio) {
 			request.sortElement = ReplayVideoRequest.SortElement.Custom;
 			request.customSortElement = "metadata.gameTime";

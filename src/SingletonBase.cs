@@ -18,7 +18,7 @@ public class SingletonBase<T> : MonoBehaviour where T : MonoBehaviour
 
     void Awake()
     {
-        if (instance == null)
+        if (instance == null || instance == this)
         {
             instance = this as T;
             DontDestroyOnLoad(gameObject);

@@ -1,0 +1,128 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Sits on the car root, tagged "Car"; the body, the helmet and the tyres are its direct children.
+/// </summary>
+public class CarBehavior : MonoBehaviour
+{
+    public string nameKey;
+    public string localizationKey;
+    public int size;
+    /// <summary>
+    /// The mass the car's joints scale their breaking thresholds by.
+    /// </summary>
+    public float totalMass;
+    /// <summary>
+    /// A boat-like car that survives upright in water.
+    /// </summary>
+    public bool isWaterVehicle;
+    public bool alive = true;
+
+    /// <summary>
+    /// 1 for the blue player, 2 for the red one.
+    /// </summary>
+    [SerializeField]
+    private int _player;
+
+    private List<GameObject> _tyresOnGround = new List<GameObject>();
+    private List<GameObject> _tyresInWater = new List<GameObject>();
+    private bool _bodyInWater;
+
+    public bool AIControlled { get; set; }
+
+    /// <summary>
+    /// The drive input of this frame; its sign is opposite to the wheels' spin.
+    /// </summary>
+    public float Input { get; set; }
+
+    public Rigidbody2D Body { get; private set; }
+
+    public Rigidbody2D Helmet { get; private set; }
+
+    public double GroundAirRatio
+    {
+        get
+        {
+            throw new System.NotImplementedException("Classic match");
+        }
+    }
+
+    private void Awake()
+    {
+        BodyBehaviour body = GetComponentInChildren<BodyBehaviour>();
+        if (body != null)
+        {
+            Body = body.GetComponent<Rigidbody2D>();
+        }
+
+        HelmetBehavior helmet = GetComponentInChildren<HelmetBehavior>();
+        if (helmet != null)
+        {
+            Helmet = helmet.GetComponent<Rigidbody2D>();
+        }
+    }
+
+    public int GetPlayer()
+    {
+        return _player;
+    }
+
+    public bool IsOnGround()
+    {
+        return _tyresOnGround.Count > 0;
+    }
+
+    public void TyreTouchedGround(GameObject myGameobject)
+    {
+        if (!_tyresOnGround.Contains(myGameobject))
+        {
+            _tyresOnGround.Add(myGameobject);
+        }
+    }
+
+    public void TyreLeftGround(GameObject myGameobject)
+    {
+        _tyresOnGround.Remove(myGameobject);
+    }
+
+    public void TyreEnteredWater(GameObject myGameobject)
+    {
+        if (!_tyresInWater.Contains(myGameobject))
+        {
+            _tyresInWater.Add(myGameobject);
+        }
+    }
+
+    public void TyreExitedWater(GameObject myGameobject)
+    {
+        _tyresInWater.Remove(myGameobject);
+    }
+
+    /// <summary>
+    /// Lets a wheel go: its joint no longer holds it and it stops counting as the car's. The wheel
+    /// stays parented under the car.
+    /// </summary>
+    public void RemoveTyre(TyreBehaviour tyreBehaviour)
+    {
+        GameObject tyre = tyreBehaviour.gameObject;
+        _tyresOnGround.Remove(tyre);
+        _tyresInWater.Remove(tyre);
+
+        if (tyreBehaviour.wheelJoint != null)
+        {
+            tyreBehaviour.wheelJoint.enabled = false;
+        }
+    }
+
+    // Sent by BodyBehaviour.
+    private void BodyEnteredWater()
+    {
+        _bodyInWater = true;
+    }
+
+    private void BodyExitedWater()
+    {
+        _bodyInWater = false;
+    }
+}

@@ -1,0 +1,10 @@
+public enum DebugToolsTabID
+{
+	CAR,
+	HELMET,
+	LEVEL,
+	MISSION,
+	MISSION_POOL,
+	DATE,
+	LANGUAGE
+}

@@ -1,0 +1,7 @@
+public enum GameStateEvent
+{
+    GameStarted,
+    RoundStarted,
+    RoundEnded,
+    GameEnded
+}

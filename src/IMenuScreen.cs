@@ -1,0 +1,4 @@
+public interface IMenuScreen {
+	void TransitionToNextScreen(Utils.Menus toMenu);
+	void TransitionToPreviousScreen();
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// A stadium's missions in order, loaded from Resources.
+/// </summary>
+public class MissionLayout : ScriptableObject
+{
+	public Serializer.MissionPoolType StadiumType;
+	public MissionTemplate[] Missions;
+}

@@ -1,0 +1,7 @@
+public enum MultiplayerErrors
+{
+    None,
+    OpponentLeft,
+    OpponentLeftMidGame,
+    NetworkProblem
+}

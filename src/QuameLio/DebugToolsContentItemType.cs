@@ -1,0 +1,8 @@
+namespace QuameLio {
+    public enum DebugToolsContentItemType {
+        CAR,
+        HELMET,
+        LEVEL,
+        MISSION
+    }
+}

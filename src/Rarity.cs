@@ -1,0 +1,7 @@
+public enum Rarity
+{
+    Common,
+    Rare,
+    Legendary,
+    Achievement
+}

@@ -1,0 +1,31 @@
+/// <summary>
+/// A search for replay videos of a mission.
+/// </summary>
+public class ReplayVideoRequest
+{
+    public enum SortElement
+    {
+        CreatedAt,
+        Views,
+        Likes,
+        Custom
+    }
+
+    public int missionId;
+    public int limit;
+    public SortElement sortElement;
+    /// <summary>
+    /// The metadata field to sort by when sortElement is Custom.
+    /// </summary>
+    public string customSortElement;
+    public bool sortAscending;
+    /// <summary>
+    /// Extra metadata conditions, as JSON members without the outer braces.
+    /// </summary>
+    public string filters;
+
+    public string QueryString()
+    {
+        throw new System.NotImplementedException("Rewarded videos and replays");
+    }
+}

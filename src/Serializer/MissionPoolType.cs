@@ -1,0 +1,6 @@
+namespace Serializer
+{
+    public enum MissionPoolType
+    {
+    }
+}

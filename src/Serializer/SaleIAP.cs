@@ -1,0 +1,9 @@
+using System;
+
+namespace Serializer
+{
+    [Serializable]
+    public class SaleIAP
+    {
+    }
+}

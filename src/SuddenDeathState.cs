@@ -1,0 +1,8 @@
+public enum SuddenDeathState
+{
+    Inactive,
+    Descending,
+    Stationary,
+    Ascending,
+    FastRetracting
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class ThemedImageEntry
+{
+	public Utils.LevelTheme theme;
+	public Sprite themedSprite;
+}

@@ -1,0 +1,9 @@
+namespace Utils
+{
+	public enum AdRewardType
+	{
+		Coins,
+		SkipMission,
+		UnlockDailyMission
+	}
+}

@@ -1,0 +1,9 @@
+namespace Utils
+{
+	public enum ItemType
+	{
+		Car,
+		Level,
+		Helmet
+	}
+}

@@ -1,0 +1,9 @@
+namespace Utils
+{
+	public enum Menus
+	{
+		CarSelection,
+		MissionMenu,
+		IAPShop
+	}
+}

@@ -1,0 +1,6 @@
+namespace Utils
+{
+	public enum MissionGeneratorTags
+	{
+	}
+}

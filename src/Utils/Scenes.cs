@@ -1,0 +1,8 @@
+namespace Utils
+{
+	public enum Scenes
+	{
+		Menu,
+		Main
+	}
+}

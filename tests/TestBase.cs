@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Gives each test its own data folder and a clean engine (objects, singletons, PlayerPrefs, time).
+public abstract class TestBase : IDisposable
+{
+	protected readonly string dataPath;
+
+	protected TestBase()
+	{
+		dataPath = Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dataPath);
+		Environment.SetEnvironmentVariable("PROGRAM_DATA", dataPath);
+		EngineHost.Reset();
+	}
+
+	public virtual void Dispose()
+	{
+		EngineHost.Reset();
+		try { Directory.Delete(dataPath, true); } catch (IOException) { }
+	}
+
+	// Ends the process's view of the game, as quitting does, so that the next boot reads the save.
+	protected static void Restart()
+	{
+		EngineHost.Reset();
+	}
+
+	// What the first scene holds: the game manager and the managers beside it.
+	protected static GameManager Boot()
+	{
+		var go = new GameObject("GameManager");
+		var gm = go.AddComponent<GameManager>();
+		new GameObject("AnalyticsController").AddComponent<AnalyticsController>();
+		var audio = new GameObject("AudioManager");
+		audio.SetActive(false);
+		audio.AddComponent<AudioSource>();
+		audio.AddComponent<AudioSource>();
+		var am = audio.AddComponent<AudioManager>();
+		am.menuMusicFile = "menu_music";
+		am.basicMusicFile = "game_music";
+		audio.SetActive(true);
+		EngineHost.Step();
+		return gm;
+	}
+}
