@@ -24,7 +24,7 @@ namespace Serializer
         /// </summary>
         public string FavoriteCar()
         {
-            throw new NotImplementedException("Player statistics");
+            throw new NotImplementedException("Content and achievements");
         }
 
         /// <summary>
@@ -32,7 +32,7 @@ namespace Serializer
         /// </summary>
         public string NemesisCar()
         {
-            throw new NotImplementedException("Player statistics");
+            throw new NotImplementedException("Content and achievements");
         }
     }
 }
