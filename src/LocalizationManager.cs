@@ -44,7 +44,7 @@ public class LocalizationManager : SingletonBase<LocalizationManager> {
 		_currentLanguage = language;
 		_strings = new Dictionary<string, string>();
 
-		// None has no table, so every key shows as itself.
+		// None has no table, so every key shows as missing.
 		TextAsset table = Resources.Load<TextAsset>("Localization/" + language);
 		if (table != null) {
 			foreach (string line in table.text.Split('\n')) {
@@ -71,14 +71,14 @@ public class LocalizationManager : SingletonBase<LocalizationManager> {
 	}
 
 	/// <summary>
-	/// A key without a translation is returned unchanged.
+	/// A key without a translation shows as the key in brackets, e.g. "[music]".
 	/// </summary>
 	public string GetString(string name) {
 		string value;
 		if (name != null && _strings.TryGetValue(name, out value)) {
 			return value;
 		}
-		return name;
+		return "[" + name + "]";
 	}
 
 	/// <summary>

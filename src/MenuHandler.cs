@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -5,35 +6,109 @@ using UnityEngine;
 /// </summary>
 public class MenuHandler : MonoBehaviour {
 
+	// The screen of each Utils.Menus value, in enum order.
+	public MenuScreenBase[] screens;
+	public MenuScreenBase firstScreen;
+	public GameObject coinCounter;
+
+	private MenuScreenBase _currentScreen;
+	private MenuScreenBase _leavingScreen;
+	private Stack<MenuScreenBase> _previousScreens = new Stack<MenuScreenBase>();
+	private bool _inTransition;
+
+	private List<Popup> _shownPopups = new List<Popup>();
+	private List<Popup> _queuedPopups = new List<Popup>();
+
+	void Start() {
+		ChangeScreen(firstScreen);
+	}
+
+	/// <summary>
+	/// Ignored while a screen is still animating in.
+	/// </summary>
 	public void TransitionToNextScreen(Utils.Menus toMenu) {
-		throw new System.NotImplementedException("Menus");
+		if (_inTransition) {
+			return;
+		}
+		_previousScreens.Push(_currentScreen);
+		ChangeScreen(screens[(int)toMenu]);
 	}
 
 	public void TransitionToPreviousScreen() {
-		throw new System.NotImplementedException("Menus");
+		if (_inTransition || _previousScreens.Count == 0) {
+			return;
+		}
+		ChangeScreen(_previousScreens.Pop());
 	}
 
+	private void ChangeScreen(MenuScreenBase screen) {
+		_inTransition = true;
+		_leavingScreen = _currentScreen;
+		_currentScreen = screen;
+		if (_leavingScreen != null) {
+			_leavingScreen.Hide();
+		}
+		_currentScreen.WillEnterMenu();
+		_currentScreen.Show();
+	}
+
+	/// <summary>
+	/// The current screen is in; popups that waited for it are shown.
+	/// </summary>
 	public void ToTransitionFinished() {
-		throw new System.NotImplementedException("Menus");
+		_inTransition = false;
+		ShowNextPopup();
 	}
 
 	public void FromTransitionFinished() {
-		throw new System.NotImplementedException("Menus");
+		if (_leavingScreen != null) {
+			_leavingScreen.DidExitMenu();
+			_leavingScreen = null;
+		}
 	}
 
+	/// <summary>
+	/// Each call gives a new popup of the type, so several can wait in the queue.
+	/// </summary>
 	public Popup GetPopup(Utils.Popups popupType) {
-		throw new System.NotImplementedException("Menus");
+		GameObject popupObj = Instantiate(Resources.Load<GameObject>("Popups/" + popupType), transform);
+		popupObj.SetActive(false);
+		return popupObj.GetComponent<Popup>();
 	}
 
-	public void ShowPopup(Popup popup, bool flag = false) {
-		throw new System.NotImplementedException("Menus");
+	/// <summary>
+	/// One popup is shown at a time and the rest wait in order; showImmediately puts the popup
+	/// over the one shown.
+	/// </summary>
+	public void ShowPopup(Popup popup, bool showImmediately = false) {
+		if (showImmediately || (_shownPopups.Count == 0 && !_inTransition)) {
+			_shownPopups.Add(popup);
+			popup.transform.SetAsLastSibling();
+			popup.gameObject.SetActive(true);
+		} else {
+			_queuedPopups.Add(popup);
+		}
 	}
 
 	public void PopupDismissed(Popup popup) {
-		throw new System.NotImplementedException("Menus");
+		bool wasShown = _shownPopups.Remove(popup);
+		_queuedPopups.Remove(popup);
+		popup.gameObject.SetActive(false);
+		Destroy(popup.gameObject);
+		if (wasShown) {
+			ShowNextPopup();
+		}
+	}
+
+	private void ShowNextPopup() {
+		if (_queuedPopups.Count > 0 && _shownPopups.Count == 0 && !_inTransition) {
+			Popup next = _queuedPopups[0];
+			_queuedPopups.RemoveAt(0);
+			ShowPopup(next);
+		}
 	}
 
 	public void ToggleCoinCounter(bool flag) {
-		throw new System.NotImplementedException("Menus");
+		coinCounter.SetActive(flag);
 	}
 }

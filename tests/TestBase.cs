@@ -36,6 +36,8 @@ public abstract class TestBase : IDisposable
 		var go = new GameObject("GameManager");
 		var gm = go.AddComponent<GameManager>();
 		new GameObject("AnalyticsController").AddComponent<AnalyticsController>();
+		new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
+		new GameObject("AssetManager").AddComponent<AssetManager>();
 		var audio = new GameObject("AudioManager");
 		audio.SetActive(false);
 		audio.AddComponent<AudioSource>();
