@@ -21,9 +21,9 @@ public class LocalizedLabel : MonoBehaviour
 
     private void OnEnable()
     {
-        // Subscribed only while enabled, so disabled labels are updated when Start or SetKey next
-        // runs.
+        // Subscribed only while enabled, so a label shown again is brought up to the language here.
         LocalizationManager.LanguageChanged += SetText;
+        SetText();
     }
 
     private void OnDisable()

@@ -251,4 +251,154 @@ public class MenuTests : TestBase
 		EngineHost.StepSeconds(1.6f);
 		Assert.Empty(ShownPopups());
 	}
+
+	static void SetField(object target, string name, object value)
+	{
+		target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+	}
+
+	SettingsMenu SettingsScreen()
+	{
+		MenuHandler handler = MenuScene();
+		SettingsMenu settings = Screen<SettingsMenu>("Settings");
+		settings.settingItemPrefab = Resources.Load<GameObject>("Menus/SettingItem");
+		settings.scrollViewContent = Child(settings, "Content").AddComponent<RectTransform>();
+		settings.versionText = Child(settings, "Version");
+		settings.versionText.AddComponent<Text>();
+		settings.versionText.SetActive(false);
+		settings.playfabIDText = Child(settings, "Id");
+		settings.playfabIDText.AddComponent<Text>();
+		settings.playfabIDText.SetActive(false);
+		SetField(settings, "_enabledUP", Resources.Load<Sprite>("toggle_on"));
+		SetField(settings, "_disabledUp", Resources.Load<Sprite>("toggle_off"));
+		Open(handler, settings);
+		return settings;
+	}
+
+	static string[] SettingsShown(SettingsMenu settings)
+	{
+		return settings.scrollViewContent.Cast<Transform>()
+			.Select(item => item.Find("Text").GetComponent<Text>().text + " " + item.Find("Button/Image").GetComponent<Image>().sprite.name).ToArray();
+	}
+
+	static void ClickSetting(SettingsMenu settings, int index)
+	{
+		settings.scrollViewContent.GetChild(index).Find("Button").GetComponent<Button>().onClick.Invoke();
+	}
+
+	static float MixerVolume(string name)
+	{
+		float value;
+		AudioManager.Instance.audioMixer.GetFloat(name, out value);
+		return value;
+	}
+
+	[Fact]
+	public void SettingsListAndToggles()
+	{
+		GameManager gm = Boot();
+		PlayerPrefs.SetInt("RandomObjectsEnabled", -1);
+		gm.PlayerData.playfabID = "P42";
+		SettingsMenu settings = SettingsScreen();
+
+		Assert.Equal(new[] { "Music toggle_on", "Sounds toggle_on", "Random objects toggle_off", "Replays toggle_on" }, SettingsShown(settings));
+
+		ClickSetting(settings, 0);
+		ClickSetting(settings, 1);
+		ClickSetting(settings, 2);
+		ClickSetting(settings, 3);
+		Assert.Equal(-1, PlayerPrefs.GetInt("MusicEnabled"));
+		Assert.Equal(-80f, MixerVolume("ambientVol"));
+		Assert.Equal(-80f, MixerVolume("fxVol"));
+		Assert.Equal(1, PlayerPrefs.GetInt("RandomObjectsEnabled"));
+		Assert.Equal(-1, PlayerPrefs.GetInt("EveryplayEnabled"));
+		Assert.False(gm.EveryplayManager.IsEnabled);
+		Assert.Equal(new[] { "Music toggle_off", "Sounds toggle_off", "Random objects toggle_on", "Replays toggle_off" }, SettingsShown(settings));
+		ClickSetting(settings, 0);
+		Assert.Equal(0f, MixerVolume("ambientVol"));
+
+		Assert.Equal("v.1.0.0", settings.versionText.GetComponent<Text>().text);
+		Assert.Equal("id: P42", settings.playfabIDText.GetComponent<Text>().text);
+		settings.OnClickInfoButton();
+		Assert.True(settings.versionText.activeSelf && settings.playfabIDText.activeSelf);
+		settings.OnClickInfoButton();
+		Assert.False(settings.versionText.activeSelf || settings.playfabIDText.activeSelf);
+	}
+
+	[Fact]
+	public void ReplaysNotSupportedShowsAPopup()
+	{
+		Boot();
+		Everyplay.SetReadyForRecording(false);
+		SettingsMenu settings = SettingsScreen();
+		Assert.Equal("Replays toggle_off", SettingsShown(settings)[3]);
+
+		ClickSetting(settings, 3);
+		Popup popup = Assert.Single(ShownPopups());
+		Assert.Equal("Sorry", popup.titleLabel.text);
+		Assert.Equal("Replays are not supported on this device.", popup.textLabel.text);
+		Assert.Equal(1, PlayerPrefs.GetInt("EveryplayEnabled"));
+		popup.button1Obj.GetComponent<Button>().onClick.Invoke();
+		Assert.Empty(ShownPopups());
+	}
+
+	[Fact]
+	public void MenuSliderSlidesWithASound()
+	{
+		Boot();
+		var go = new GameObject("Slider");
+		var slider = go.AddComponent<MenuSlider>();
+		AudioSource fx = AudioManager.Instance.fx;
+		fx.playedOneShots.Clear();
+
+		slider.Toggle();
+		slider.Toggle();
+
+		Assert.Equal(new[] { "Show", "Hide" }, go.GetComponent<Animator>().triggersSet);
+		Assert.Equal(new[] { "CogWheel", "CogWheel" }, fx.playedOneShots.Select(c => c.name));
+	}
+
+	SimplePopup SimplePopupShown()
+	{
+		var go = new GameObject("CrossPromo");
+		go.SetActive(false);
+		var popup = go.AddComponent<SimplePopup>();
+		popup.appearAnimation = AnimationCurve.Linear(0, 0, 1, 1);
+		popup.disappearAnimation = AnimationCurve.Linear(0, 1, 1, 0);
+		go.SetActive(true);
+		return popup;
+	}
+
+	[Fact]
+	public void SimplePopupScalesInAndCloses()
+	{
+		Boot();
+		SimplePopup popup = SimplePopupShown();
+		Assert.Equal(0f, popup.transform.localScale.x);
+		EngineHost.Step(18);
+		popup.ClosePopup();
+		Assert.InRange(popup.transform.localScale.x, 0.4f, 0.6f);
+		EngineHost.Step(18);
+		Assert.Equal(1f, popup.transform.localScale.x, 3);
+
+		popup.ClosePopup();
+		EngineHost.Step(19);
+		Assert.False(popup.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void SisterAppButtonRecordsTheClick()
+	{
+		GameManager gm = Boot();
+		gm.matchSettings.p2AIOn = true;
+		SimplePopup popup = SimplePopupShown();
+		EngineHost.Step(40);
+
+		popup.SportsCrossPromoSelected();
+		EngineHost.Step(19);
+
+		Assert.Contains("SportsSoccerPopupClick", gm.PlayerData.seenGuideItems);
+		Assert.EndsWith("c=kickoff_scr1P", Application.OpenedURLs.Single());
+		Assert.False(popup.gameObject.activeSelf);
+	}
 }
