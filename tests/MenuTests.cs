@@ -80,8 +80,6 @@ public class MenuTests : TestBase
 		return canvas.GetComponentsInChildren<Popup>().Where(p => p.gameObject.activeSelf).ToArray();
 	}
 
-	static string Label(Text text) { return text.text; }
-
 	[Fact]
 	public void MoveBetweenScreens()
 	{
@@ -197,6 +195,47 @@ public class MenuTests : TestBase
 		Assert.Equal(4, shown.Length);
 		Assert.Equal(new[] { "helmet999Blue", "prize_iap_3", "prize_iap_4" }, shown.Skip(1).Select(p => p.imageObj.GetComponent<Image>().sprite.name));
 		Assert.Equal(new Vector3(6, 6, 1), shown[1].imageObj.transform.localScale);
+	}
+
+	const string NeedsUnlocks = "Entering a menu needs GameManager.UnlockItems (the content job)";
+
+	[Fact(Skip = NeedsUnlocks)]
+	public void RateUsPopupShowsOnce()
+	{
+		GameManager gm = Boot();
+		gm.showRateUsPopup = true;
+		Open(MenuScene(), Screen<MenuScreenBase>("Main"));
+
+		Popup popup = Assert.Single(ShownPopups());
+		Assert.Equal("Do you like the game? Please rate it!", popup.textLabel.text);
+		Assert.Equal("Sure!", popup.text1Label.text);
+		Assert.Equal("No thanks", popup.text2Label.text);
+		popup.button1Obj.GetComponent<Button>().onClick.Invoke();
+		Assert.Contains("play.google.com", Application.OpenedURLs.Single());
+		Assert.Empty(ShownPopups());
+
+		canvas.SetActive(false);
+		Restart();
+		gm = Boot();
+		Assert.True(gm.PlayerData.rateUsPopupShown);
+		Open(MenuScene(), Screen<MenuScreenBase>("Main"));
+		Assert.Empty(ShownPopups());
+	}
+
+	[Fact(Skip = NeedsUnlocks)]
+	public void GiftPopupShowsTheCar()
+	{
+		GameManager gm = Boot();
+		int carId = gm.resourceManager.carContentArray[0].id;
+		CarBehavior car = gm.GetCar(carId);
+		gm.PlayerData.pendingAchievementPopups.Add(new GiftItem(Mission.RewardType.Car, carId, "your_gift", "wow"));
+		Open(MenuScene(), Screen<MenuScreenBase>("Main"));
+
+		Popup popup = Assert.Single(ShownPopups());
+		Assert.Equal("Your gift", popup.titleLabel.text);
+		Assert.Equal(LocalizationManager.Instance.GetString(car.localizationKey), popup.text1Label.text);
+		Assert.Equal(car.nameKey + "_blue_built", popup.imageObj.GetComponent<Image>().sprite.name);
+		Assert.Empty(gm.PlayerData.pendingAchievementPopups);
 	}
 
 	[Fact]
