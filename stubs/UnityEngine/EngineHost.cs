@@ -29,9 +29,15 @@ namespace UnityEngine
 
 		public static bool InFrame { get { return _inFrame; } }
 
-		// Clears every object, every static state of the stand-in and the clocks.
+		// Quits: destroys every object as the engine does on quit (OnDisable, OnDestroy), then clears
+		// every static state of the stand-in and the clocks.
 		public static void Reset()
 		{
+			foreach (GameObject go in RootObjects())
+			{
+				try { DestroyNow(go); }
+				catch (Exception e) { Debug.LogException(e); }
+			}
 			foreach (GameObject go in _objects.ToArray()) go._destroyed = true;
 			foreach (MonoBehaviour mb in _behaviours) mb._destroyed = true;
 			_objects.Clear();
