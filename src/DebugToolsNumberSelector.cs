@@ -83,8 +83,9 @@ public class DebugToolsNumberSelector : MonoBehaviour {
     void Awake () {
         // Swaps reversed bounds into a valid range before the first Value is applied. Example: min
         // 9, max 3 gives min 3, max 9.
-        minValue = Mathf.Min(minValue, maxValue);
+        int lowerBound = Mathf.Min(minValue, maxValue);
         maxValue = Mathf.Max(minValue, maxValue);
+        minValue = lowerBound;
         Value = initialValue;
     }
 

@@ -1,0 +1,198 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+public class WidgetTests : TestBase
+{
+	static T Child<T>(GameObject parent, string name) where T : Component
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent.transform);
+		return go.AddComponent<T>();
+	}
+
+	static DebugToolsTabButton TabButton(GameObject parent, DebugToolsTabID id)
+	{
+		var go = new GameObject(id + "Button");
+		go.SetActive(false);
+		go.transform.SetParent(parent.transform);
+		go.AddComponent<Image>();
+		go.AddComponent<Button>();
+		var b = go.AddComponent<DebugToolsTabButton>();
+		b.id = id;
+		go.SetActive(true);
+		return b;
+	}
+
+	[Fact]
+	public void DebugTabButtonsSwitchTheTabs()
+	{
+		var panel = new GameObject("DebugTools");
+		panel.SetActive(false);
+		var controller = panel.AddComponent<DebugToolsTabViewController>();
+		controller.defaultTab = DebugToolsTabID.HELMET;
+		panel.SetActive(true);
+		var cars = Child<DebugToolsTab>(panel, "Cars");
+		cars.tabID = DebugToolsTabID.CAR;
+		var helmets = Child<DebugToolsTab>(panel, "Helmets");
+		helmets.tabID = DebugToolsTabID.HELMET;
+		DebugToolsTabButton carButton = TabButton(panel, DebugToolsTabID.CAR);
+		DebugToolsTabButton helmetButton = TabButton(panel, DebugToolsTabID.HELMET);
+		EngineHost.Step();
+		Assert.False(cars.gameObject.activeSelf);
+		Assert.True(helmets.gameObject.activeSelf);
+		Assert.True(carButton.GetComponent<Image>().color.r < 1f);
+
+		carButton.GetComponent<Button>().onClick.Invoke();
+		Assert.True(cars.gameObject.activeSelf);
+		Assert.False(helmets.gameObject.activeSelf);
+		Assert.Equal(Color.white, carButton.GetComponent<Image>().color);
+		Assert.Equal(new Color(0.6f, 0.6f, 0.6f, 1f), helmetButton.GetComponent<Image>().color);
+	}
+
+	static DebugToolsNumberSelector Spinner(int min, int max, int initial)
+	{
+		var go = new GameObject("Spinner");
+		go.SetActive(false);
+		var s = go.AddComponent<DebugToolsNumberSelector>();
+		s.minValue = min;
+		s.maxValue = max;
+		s.initialValue = initial;
+		s.numberLabel = Child<Text>(go, "Number");
+		foreach (string name in new[] { "UpButton", "DownButton" }) Child<Button>(go, name);
+		go.SetActive(true);
+		return s;
+	}
+
+	[Fact]
+	public void NumberSpinnerStaysWithinItsBounds()
+	{
+		DebugToolsNumberSelector s = Spinner(0, 2, 1);
+		s.UpOnClick.AddListener(s.UpButtonPressed);
+		s.DownOnClick.AddListener(s.DownButtonPressed);
+		s.UpOnClick.Invoke();
+		s.UpOnClick.Invoke();
+		Assert.Equal(2, s.Value);
+		Assert.Equal("2", s.numberLabel.text);
+		for (int i = 0; i < 4; i++) s.DownOnClick.Invoke();
+		Assert.Equal(0, s.Value);
+
+		DebugToolsNumberSelector reversed = Spinner(9, 3, 12);
+		Assert.Equal(3, reversed.MinValue);
+		Assert.Equal(9, reversed.MaxValue);
+		Assert.Equal(9, reversed.Value);
+	}
+
+	[Fact]
+	public void TabControllerSwitchesTabsAndDimsTheOthers()
+	{
+		var root = new GameObject("Tabs");
+		root.SetActive(false);
+		root.AddComponent<TabController>().defaultTab = 2;
+		TabView shop = Child<TabView>(root, "ShopTabView");
+		TabView bag = Child<TabView>(root, "BagTabView");
+		var buttons = new TabSpriteButton[2];
+		int n = 0;
+		foreach (string name in new[] { "ShopTabButton", "BagTabButton" })
+		{
+			var go = new GameObject(name);
+			go.transform.SetParent(root.transform);
+			go.AddComponent<Image>();
+			go.AddComponent<Button>();
+			Child<Image>(go, "Icon");
+			var b = go.AddComponent<TabSpriteButton>();
+			b.activeSprite = new Sprite { name = "on" };
+			b.inactiveSprite = new Sprite { name = "off" };
+			buttons[n++] = b;
+		}
+		root.SetActive(true);
+		EngineHost.Step();
+		Assert.False(shop.gameObject.activeSelf);
+		Assert.True(bag.gameObject.activeSelf);
+		Assert.Equal("off", buttons[0].GetComponent<Image>().sprite.name);
+
+		buttons[0].GetComponent<Button>().onClick.Invoke();
+		Assert.True(shop.gameObject.activeSelf);
+		Assert.False(bag.gameObject.activeSelf);
+		Assert.Equal("on", buttons[0].GetComponent<Image>().sprite.name);
+		Assert.Equal(0.6f, buttons[1].transform.GetChild(0).GetComponent<Image>().color.r, 3);
+	}
+
+	[Fact]
+	public void RadioButtonsKeepOneChoice()
+	{
+		var root = new GameObject("Radio");
+		root.SetActive(false);
+		root.AddComponent<RadioButtonController>().defaultButton = 1;
+		var icons = new IconRadioButton[2];
+		for (int i = 0; i < 2; i++)
+		{
+			icons[i] = Child<IconRadioButton>(root, "Icon" + i);
+			icons[i].toggledIcon = new Sprite { name = "toggled" };
+			icons[i].untoggledIcon = new Sprite { name = "untoggled" };
+		}
+		var simple = Child<SimpleIconRadioButton>(root, "Simple");
+		root.SetActive(true);
+		EngineHost.Step();
+		Assert.Equal("toggled", icons[1].GetComponent<Image>().sprite.name);
+		Assert.Equal("untoggled", icons[0].GetComponent<Image>().sprite.name);
+		Assert.Equal(0.6f, simple.GetComponent<Image>().color.r, 3);
+
+		simple.GetComponent<Button>().onClick.Invoke();
+		Assert.True(simple.IsToggled);
+		Assert.False(icons[1].IsToggled);
+		Assert.Equal(Color.white, simple.GetComponent<Image>().color);
+		Assert.Equal("untoggled", icons[1].GetComponent<Image>().sprite.name);
+	}
+
+	[Fact]
+	public void MultiImageButtonSwapsItsImagesAndOnlineButtonMovesItsMask()
+	{
+		Boot();
+		var go = new GameObject("Online");
+		go.SetActive(false);
+		go.AddComponent<Image>();
+		var mask = Child<RectTransform>(go, "Mask");
+		mask.offsetMax = new Vector2(0f, 5f);
+		var button = go.AddComponent<OnlineButton>();
+		button.mask = mask;
+		button.highlightOffsetY = 20f;
+		Image extra = Child<Image>(go, "Extra");
+		var moved = Child<RectTransform>(go, "Label");
+		button.otherImagesToSwap = new[] { new MultiImageButton.SwappableImage { image = extra, normalSprite = new Sprite { name = "normal" }, pressedSprite = new Sprite { name = "pressed" } } };
+		button.objectsToOffset = new[] { new MultiImageButton.OffsettableObject { obj = moved.gameObject, normalPos = Vector2.zero, pressedPos = new Vector2(0f, -4f) } };
+		go.SetActive(true);
+		Assert.Equal("normal", extra.sprite.name);
+
+		button.OnPointerDown(new PointerEventData(null));
+		Assert.Equal("pressed", extra.sprite.name);
+		Assert.Equal(-4f, moved.anchoredPosition.y);
+		Assert.Equal(20f, mask.offsetMax.y);
+		Assert.Equal("ButtonDown", AudioManager.Instance.fx.playedOneShots.Last().name);
+
+		button.OnPointerUp(new PointerEventData(null));
+		Assert.Equal("normal", extra.sprite.name);
+		Assert.Equal(5f, mask.offsetMax.y);
+	}
+
+	[Fact]
+	public void ThemedImageShowsTheCurrentTheme()
+	{
+		Boot();
+		GameManager.Instance.currentGameTheme = Utils.LevelTheme.Winter;
+		var go = new GameObject("Themed");
+		go.SetActive(false);
+		go.AddComponent<Image>().sprite = new Sprite { name = "plain" };
+		var themed = go.AddComponent<ThemedImage>();
+		themed.entries = new[] {
+			new ThemedImageEntry { theme = Utils.LevelTheme.Dinosaurs, themedSprite = new Sprite { name = "dino" } },
+			new ThemedImageEntry { theme = Utils.LevelTheme.Winter, themedSprite = new Sprite { name = "snow" } } };
+		go.SetActive(true);
+		EngineHost.Step();
+		Assert.Equal("snow", go.GetComponent<Image>().sprite.name);
+		themed.ChangeImage(Utils.LevelTheme.Robots);
+		Assert.Equal("snow", go.GetComponent<Image>().sprite.name);
+	}
+}
