@@ -195,4 +195,36 @@ public class WidgetTests : TestBase
 		themed.ChangeImage(Utils.LevelTheme.Robots);
 		Assert.Equal("snow", go.GetComponent<Image>().sprite.name);
 	}
+
+	[Fact]
+	public void DatePickerSetsTheGameDateAndReloadsTheMenu()
+	{
+		GameManager gm = Boot();
+		gm.today = new System.DateTime(2017, 7, 25);
+		var go = new GameObject("DatePicker");
+		go.SetActive(false);
+		var picker = go.AddComponent<DebugToolsDatePicker>();
+		picker.day = Spinner(1, 31, 1);
+		picker.month = Spinner(1, 12, 1);
+		picker.year = Spinner(2015, 2030, 2015);
+		go.SetActive(true);
+		EngineHost.Step();
+		Assert.Equal(25, picker.day.Value);
+		Assert.Equal(7, picker.month.Value);
+
+		picker.day.Value = 3;
+		picker.month.Value = 12;
+		picker.SetDate();
+		Assert.Equal(new System.DateTime(2017, 12, 3), GameManager.Instance.today);
+		Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Assert.True(go == null);
+
+		var again = new GameObject("DatePicker").AddComponent<DebugToolsDatePicker>();
+		again.gameObject.SetActive(false);
+		again.day = Spinner(1, 31, 1);
+		again.month = Spinner(1, 12, 1);
+		again.year = Spinner(2015, 2030, 2015);
+		again.ResetDate();
+		Assert.Equal(System.DateTime.Today, GameManager.Instance.today);
+	}
 }
