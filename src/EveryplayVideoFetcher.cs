@@ -23,6 +23,7 @@ public class EveryplayVideoFetcher : MonoBehaviour
     string _videoUrl;
 
     public String testQuery;
+    public static String apiUrl = "https://api.everyplay.com";
 
     public delegate void LoadCompleteEvent(EveryplayVideoFetcher fetcher);
     public event LoadCompleteEvent LoadComplete;
@@ -41,13 +42,13 @@ public class EveryplayVideoFetcher : MonoBehaviour
     {
         // Everything after the fixed prefix is appended unescaped apart from the replacements in
         // VideoFetch.
-        this.query = "https://api.everyplay.com/search?type=video&game_id=EVERYPLAY_GAME_ID&"+query+ "&limit=" + limit + "&offset=" + offset + "&sort=" + sort;
+        this.query = apiUrl + "/search?type=video&game_id=EVERYPLAY_GAME_ID&"+query+ "&limit=" + limit + "&offset=" + offset + "&sort=" + sort;
         StartCoroutine(VideoFetch());
     }
 
     public void FetchVideoWithFullQuery(string query)
     {
-        this.query = "https://api.everyplay.com/search?type=video&game_id=EVERYPLAY_GAME_ID&" + query;
+        this.query = apiUrl + "/search?type=video&game_id=EVERYPLAY_GAME_ID&" + query;
         StartCoroutine(VideoFetch());
     }
 
@@ -148,7 +149,7 @@ public class EveryplayVideoFetcher : MonoBehaviour
 
             System.Random rng = new System.Random();
             // Picks a random item from the returned list.
-            node = item[rng.Next(0, item.Count - 1)];
+            node = item[rng.Next(0, item.Count)];
 
             thumbURL = node["preview_thumbnail"];
             videoId = node["id"];
@@ -171,7 +172,7 @@ public class EveryplayVideoFetcher : MonoBehaviour
 
             parseState = 1;
 
-            _videoUrl = "https://api.everyplay.com/videos/" + videoId;
+            _videoUrl = apiUrl + "/videos/" + videoId;
         }
     }
 
@@ -182,7 +183,7 @@ public class EveryplayVideoFetcher : MonoBehaviour
             return;
         }
 
-        String url = "https://api.everyplay.com/videos/" + videoId;
+        String url = apiUrl + "/videos/" + videoId;
         Everyplay.PlayVideoWithURL(url);
     }
 

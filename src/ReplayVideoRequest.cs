@@ -26,6 +26,30 @@ public class ReplayVideoRequest
 
     public string QueryString()
     {
-        throw new System.NotImplementedException("Rewarded videos and replays");
+        string filter = "{\"metadata.missionId\":\"" + missionId + "\"";
+        if (!string.IsNullOrEmpty(filters))
+        {
+            filter += "," + filters;
+        }
+        filter += "}";
+
+        string sort;
+        switch (sortElement)
+        {
+            case SortElement.Views:
+                sort = "views";
+                break;
+            case SortElement.Likes:
+                sort = "likes";
+                break;
+            case SortElement.Custom:
+                sort = customSortElement;
+                break;
+            default:
+                sort = "created_at";
+                break;
+        }
+
+        return "filter=" + filter + "&limit=" + limit + "&sort=" + sort + (sortAscending ? ":asc" : ":desc");
     }
 }

@@ -77,7 +77,7 @@ public class SuperSonicHelper : SingletonBase<SuperSonicHelper>
 				break;
 
 			case Utils.AdRewardType.SkipMission:
-				throw new NotImplementedException("Rewarded videos and replays");
+				throw new NotImplementedException("Missions");
 		}
 	}
 
