@@ -22,9 +22,6 @@ public class EveryplayApiServer : IDisposable
 	// "http://127.0.0.1:<port>", without a trailing slash.
 	public readonly string url;
 
-	// The search queries received, in order.
-	public readonly List<string> queries = new List<string>();
-
 	public EveryplayApiServer()
 	{
 		string dataPath = Path.Combine(AppContext.BaseDirectory, "EveryplayApi", "videos.json");
@@ -65,7 +62,6 @@ public class EveryplayApiServer : IDisposable
 		string path = context.Request.Url.AbsolutePath;
 		if (path == "/search")
 		{
-			lock (queries) queries.Add(context.Request.Url.Query);
 			JsonArray result = new JsonArray(Search(context.Request.QueryString).Select(Expand).ToArray());
 			Reply(context, 200, "application/json", Encoding.UTF8.GetBytes(result.ToJsonString()));
 			return;
