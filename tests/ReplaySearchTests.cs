@@ -56,8 +56,10 @@ public class ReplaySearchTests : TestBase
 		Boot();
 		var go = new GameObject("ReplayCard");
 		go.SetActive(false);
-		go.AddComponent<RawImage>();
-		go.AddComponent<Button>();
+		var thumbnail = new GameObject("Thumbnail");
+		thumbnail.transform.SetParent(go.transform);
+		thumbnail.AddComponent<RawImage>();
+		thumbnail.AddComponent<Button>();
 		var card = go.AddComponent<ReplayCard>();
 		card.movementEase = AnimationCurve.Linear(0f, 0f, 1f, 1f);
 		card.easeSpeed = 2f;
@@ -76,7 +78,7 @@ public class ReplaySearchTests : TestBase
 		// The daily mission's answer came too, but only mission 5's video is shown.
 		string videoId = fetchers[1].VideoId;
 		Assert.Contains(videoId, new[] { "101", "102", "103", "104" });
-		Assert.Equal(_server.url + "/thumbnails/" + videoId + ".png", go.GetComponent<RawImage>().texture.name);
+		Assert.Equal(_server.url + "/thumbnails/" + videoId + ".png", thumbnail.GetComponent<RawImage>().texture.name);
 		Assert.Equal(Vector3.one, go.transform.localScale);
 		Assert.Equal(new Vector3(100f, 0f, 0f), go.transform.localPosition);
 

@@ -53,7 +53,12 @@ public class EveryplayApiServer : IDisposable
 			catch (Exception) { return; }
 
 			try { Answer(context); }
-			catch (Exception e) { Reply(context, 500, "text/plain", Encoding.UTF8.GetBytes(e.Message)); }
+			catch (Exception e)
+			{
+				// A request the server could not read gets an error; one whose client has gone, none.
+				try { Reply(context, 500, "text/plain", Encoding.UTF8.GetBytes(e.Message)); }
+				catch (Exception) { }
+			}
 		}
 	}
 
