@@ -11,6 +11,7 @@ public static class Program
 		Console.WriteLine("Data folder: " + Application.persistentDataPath);
 		new GameObject("GameManager").AddComponent<GameManager>();
 		new GameObject("AnalyticsController").AddComponent<AnalyticsController>();
+		new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
 		var audio = new GameObject("AudioManager");
 		audio.SetActive(false);
 		audio.AddComponent<AudioSource>();
@@ -35,5 +36,39 @@ public static class Program
 		Console.WriteLine("Music playing: " + audioManager.ambient.isPlaying + " (" + audioManager.ambient.clip.name + ")");
 		gm.SaveGame();
 		Console.WriteLine("Save written to " + System.IO.Path.Combine(Application.persistentDataPath, "playerdata.dat"));
+
+		PlayClassicMatch(gm);
+	}
+
+	// The Game scene with a Classic match of the computer against the computer. The host creates
+	// the object carrying the game's loader, presses Submit to leave the tutorial and steps frames;
+	// the game does the rest.
+	static void PlayClassicMatch(GameManager gm)
+	{
+		Console.WriteLine();
+		gm.matchSettings = new MatchSettings { gameMode = Utils.GameMode.Classic, level = 1, p1Car = 1, p2Car = 2, p1Helmet = 1, p2Helmet = 2, p1AIOn = true, p2AIOn = true };
+		Console.WriteLine("Classic match: computer against computer, arena 1, car 1 (blue) against car 2 (red)");
+		bool ended = false;
+		BaseScene.GameStateChanged += e =>
+		{
+			Console.WriteLine(string.Format("{0,6:0.00} s  {1}", Time.time, e));
+			ended |= e == GameStateEvent.GameEnded;
+		};
+		BaseScene.PlayerScored += (player, score, won) =>
+			Console.WriteLine(string.Format("{0,6:0.00} s  {1}", Time.time, player == 0 ? "tie" : "player " + player + " scores: " + score + (won ? ", wins the match" : "")));
+		BaseScene.CarAdded += car => Console.WriteLine(string.Format("{0,6:0.00} s  car added: player {1}, {2}, at {3}", Time.time, car.GetPlayer(), car.nameKey, car.transform.position));
+
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Game");
+		new GameObject("Loader").AddComponent<Loader>();
+		EngineHost.Step();
+		Console.WriteLine("Tutorial showing: " + GameObject.Find("Tutorial").activeSelf);
+		Input.buttonsDown.Add("Submit");
+		EngineHost.Step();
+		Input.buttonsDown.Clear();
+
+		bool done = EngineHost.StepUntil(() => ended, 60 * 120);
+		ClassicModeUI classic = UnityEngine.Object.FindObjectOfType<ClassicModeUI>();
+		Console.WriteLine(done ? "Result: " + classic.winText.GetComponent<UnityEngine.UI.Text>().text : "No result within 120 s");
+		Console.WriteLine("Game-over menu showing: " + GameObject.Find("GameOverMenu").activeSelf);
 	}
 }

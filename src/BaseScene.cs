@@ -1,5 +1,9 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using Random = UnityEngine.Random;
 
 /// <summary>
 /// Runs a match: rounds, points and the match's end. It sits on the GameObject named
@@ -16,14 +20,26 @@ public class BaseScene : MonoBehaviour
     public static event Action<CarBehavior> CarAdded;
     public static event Action<CarBehavior> CarRemoved;
 
+    // The points to win when the round settings do not set them.
+    private const int DefaultMatchLength = 5;
+    private const float NextRoundDelay = 2f;
+
     /// <summary>
-    /// True from a round's end until the next round starts.
+    /// True from a round's end until the next round starts, and before the first one.
     /// </summary>
-    public bool roundOver;
+    public bool roundOver = true;
     /// <summary>
     /// The arena of the match.
     /// </summary>
     public Arena mapScript;
+
+    private Serializer.RoundSettings _roundSettings;
+    private CarBehavior[] _carPrefabs = new CarBehavior[2];
+    private int[] _helmetIds = new int[2];
+    private bool[] _aIControlled = new bool[2];
+    private List<CarBehavior> _cars = new List<CarBehavior>();
+    private int[] _scores = new int[3];
+    private List<int> _hitPlayers = new List<int>();
 
     public bool LevelMirrored { get; protected set; }
 
@@ -32,9 +48,99 @@ public class BaseScene : MonoBehaviour
     /// </summary>
     public int MatchLength { get; protected set; }
 
+    private void Awake()
+    {
+        GameManager gman = SingletonBase<GameManager>.Instance;
+        Serializer.Mission mission = gman.currentMission;
+        _roundSettings = (mission != null && mission.active && mission.roundSettingsOverride != null) ? mission.roundSettingsOverride : new Serializer.RoundSettings(gman.matchSettings.gameMode);
+        MatchLength = _roundSettings.scoreToEndGame > 0 ? _roundSettings.scoreToEndGame : DefaultMatchLength;
+        Physics2D.gravity = new Vector2(0f, _roundSettings.gravity);
+        LevelMirrored = gman.randomMirrorMatchesOn && Random.Range(0, 2) == 1;
+    }
+
+    /// <summary>
+    /// Sets the car, the helmet and the driver of player 1 or 2; each round spawns the car anew.
+    /// </summary>
+    public void AddPlayer(int player, CarBehavior carPrefab, int helmetId, bool aIControlled)
+    {
+        _carPrefabs[player - 1] = carPrefab;
+        _helmetIds[player - 1] = helmetId;
+        _aIControlled[player - 1] = aIControlled;
+    }
+
     public void StartGame()
     {
-        throw new NotImplementedException("Classic match");
+        StopAllCoroutines();
+        Unpause();
+        _scores = new int[3];
+        if (GameStateChanged != null)
+        {
+            GameStateChanged(GameStateEvent.GameStarted);
+        }
+        StartRound();
+    }
+
+    private void StartRound()
+    {
+        RemoveCars();
+        _hitPlayers.Clear();
+        SpawnCar(1);
+        SpawnCar(2);
+        roundOver = false;
+        if (GameStateChanged != null)
+        {
+            GameStateChanged(GameStateEvent.RoundStarted);
+        }
+    }
+
+    private void SpawnCar(int player)
+    {
+        Vector3 position = player == 1 ? mapScript.SpawnPositionP1 : mapScript.SpawnPositionP2;
+        CarBehavior car = Instantiate(_carPrefabs[player - 1], position, Quaternion.identity);
+        car.SetPlayer(player);
+        car.AIControlled = _aIControlled[player - 1];
+
+        // Player 2 faces player 1: its parts are mirrored.
+        if (player == 2)
+        {
+            foreach (Transform part in car.transform)
+            {
+                part.localPosition = new Vector3(-part.localPosition.x, part.localPosition.y, part.localPosition.z);
+                part.localScale = new Vector3(-part.localScale.x, part.localScale.y, part.localScale.z);
+            }
+        }
+
+        HelmetBehavior helmet = car.GetComponentInChildren<HelmetBehavior>();
+        helmet.helmetID = _helmetIds[player - 1];
+        helmet.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Helmets/helmet" + helmet.helmetID);
+
+        if (car.AIControlled)
+        {
+            car.SetController(new AIController(car.gameObject, _cars, mapScript.GetLevelType()));
+        }
+        else
+        {
+            car.SetController(new HumanController(player));
+        }
+
+        _cars.Add(car);
+        if (CarAdded != null)
+        {
+            CarAdded(car);
+        }
+    }
+
+    private void RemoveCars()
+    {
+        foreach (CarBehavior car in _cars)
+        {
+            if (CarRemoved != null)
+            {
+                CarRemoved(car);
+            }
+            Destroy(car.gameObject);
+        }
+        _cars.Clear();
     }
 
     public void Pause()
@@ -47,14 +153,21 @@ public class BaseScene : MonoBehaviour
         Time.timeScale = 1f;
     }
 
+    /// <summary>
+    /// Resets the match; nothing runs until StartGame.
+    /// </summary>
     public void Retry()
     {
-        throw new NotImplementedException("Classic match");
+        StopAllCoroutines();
+        RemoveCars();
+        roundOver = true;
     }
 
     public void Back()
     {
-        throw new NotImplementedException("Classic match");
+        Unpause();
+        SingletonBase<GameManager>.Instance.activeScene = Utils.Scenes.Menu;
+        SceneManager.LoadScene("Menu");
     }
 
     /// <summary>
@@ -62,7 +175,50 @@ public class BaseScene : MonoBehaviour
     /// </summary>
     public void HelmetHit(int player, bool aIControlled, GameObject helmet)
     {
-        throw new NotImplementedException("Classic match");
+        _hitPlayers.Add(player);
+        if (_hitPlayers.Count == 1)
+        {
+            StartCoroutine(EndRound());
+        }
+    }
+
+    private IEnumerator EndRound()
+    {
+        // Hits in the same frame as the first count in this round too, so two helmets hit at
+        // once make a tie.
+        yield return new WaitForEndOfFrame();
+        roundOver = true;
+
+        int player = 0;
+        int score = 0;
+        bool playerWon = false;
+        if (_hitPlayers.Count == 1)
+        {
+            player = _hitPlayers[0] == 1 ? 2 : 1;
+            score = ++_scores[player];
+            playerWon = score >= MatchLength;
+        }
+
+        if (PlayerScored != null)
+        {
+            PlayerScored(player, score, playerWon);
+        }
+        if (GameStateChanged != null)
+        {
+            GameStateChanged(GameStateEvent.RoundEnded);
+        }
+
+        if (playerWon)
+        {
+            if (GameStateChanged != null)
+            {
+                GameStateChanged(GameStateEvent.GameEnded);
+            }
+            yield break;
+        }
+
+        yield return new WaitForSeconds(NextRoundDelay);
+        StartRound();
     }
 
     public void PlayReplay()

@@ -24,7 +24,14 @@ public class CarBehavior : MonoBehaviour
     /// </summary>
     [SerializeField]
     private int _player;
+    /// <summary>
+    /// The wheels' spin, in degrees a second, at full drive.
+    /// </summary>
+    [SerializeField]
+    private float _wheelSpeed = 1500f;
 
+    private ICarController _controller;
+    private List<TyreBehaviour> _tyres = new List<TyreBehaviour>();
     private List<GameObject> _tyresOnGround = new List<GameObject>();
     private List<GameObject> _tyresInWater = new List<GameObject>();
     private bool _bodyInWater;
@@ -40,11 +47,18 @@ public class CarBehavior : MonoBehaviour
 
     public Rigidbody2D Helmet { get; private set; }
 
+    /// <summary>
+    /// The share of the car's wheels off the ground: 1 when airborne, or when no wheel is left.
+    /// </summary>
     public double GroundAirRatio
     {
         get
         {
-            throw new System.NotImplementedException("Classic match");
+            if (_tyres.Count == 0)
+            {
+                return 1.0d;
+            }
+            return 1.0d - (double)_tyresOnGround.Count / _tyres.Count;
         }
     }
 
@@ -61,6 +75,51 @@ public class CarBehavior : MonoBehaviour
         {
             Helmet = helmet.GetComponent<Rigidbody2D>();
         }
+
+        foreach (Transform child in transform)
+        {
+            TyreBehaviour tyre = child.GetComponent<TyreBehaviour>();
+            if (tyre != null)
+            {
+                _tyres.Add(tyre);
+            }
+        }
+    }
+
+    private void FixedUpdate()
+    {
+        if (_controller == null)
+        {
+            return;
+        }
+
+        float control = _controller.GetControl();
+        Input = -control;
+        foreach (TyreBehaviour tyre in _tyres)
+        {
+            tyre.SetVelocity(control * _wheelSpeed);
+        }
+    }
+
+    private void OnDestroy()
+    {
+        if (_controller != null)
+        {
+            _controller.Destroy();
+        }
+    }
+
+    public void SetPlayer(int player)
+    {
+        _player = player;
+    }
+
+    /// <summary>
+    /// The controller asked for the drive each fixed step; it is destroyed with the car.
+    /// </summary>
+    public void SetController(ICarController controller)
+    {
+        _controller = controller;
     }
 
     public int GetPlayer()
@@ -106,6 +165,7 @@ public class CarBehavior : MonoBehaviour
     public void RemoveTyre(TyreBehaviour tyreBehaviour)
     {
         GameObject tyre = tyreBehaviour.gameObject;
+        _tyres.Remove(tyreBehaviour);
         _tyresOnGround.Remove(tyre);
         _tyresInWater.Remove(tyre);
 

@@ -21,6 +21,10 @@ public class GameManager : SingletonBase<GameManager>
 
 	private const string SaveFileName = "playerdata.dat";
 	private static readonly string[] DefaultOnSettings = { "MusicEnabled", "SoundFXEnabled", "RandomObjectsEnabled", "EveryplayEnabled" };
+	// The slot machine items a new player owns from the start.
+	private static readonly int[] StarterCarIds = { 1, 2 };
+	private static readonly int[] StarterHelmetIds = { 1, 2 };
+	private static readonly int[] StarterLevelIds = { 1, 2 };
 
 	public PlayerDataObject PlayerData;
 	public MatchSettings matchSettings = new MatchSettings();
@@ -64,6 +68,9 @@ public class GameManager : SingletonBase<GameManager>
 			}
 		}
 		today = DateTime.Today;
+		starterCarCount = StarterCarIds.Length;
+		starterHelmetCount = StarterHelmetIds.Length;
+		starterLevelCount = StarterLevelIds.Length;
 		resourceManager = new ResourceManager();
 		stadiumManager = new StadiumManager();
 		IAPManager = new IAPManager();
@@ -100,6 +107,9 @@ public class GameManager : SingletonBase<GameManager>
 		data.saveVersion = CurrentBundleVersion.version;
 		data.currentHelmetP1 = 0;
 		data.currentHelmetP2 = 0;
+		data.openCarIds.UnionWith(StarterCarIds);
+		data.openHelmetIds.UnionWith(StarterHelmetIds);
+		data.openLevelIds.UnionWith(StarterLevelIds);
 		return data;
 	}
 
@@ -178,12 +188,12 @@ public class GameManager : SingletonBase<GameManager>
 
 	public CarBehavior GetCar(int id)
 	{
-		throw new NotImplementedException("Content and achievements");
+		return resourceManager.GetCar(id);
 	}
 
 	public Arena GetLevel(int levelId)
 	{
-		throw new NotImplementedException("Content and achievements");
+		return Resources.Load<GameObject>("Levels/level" + levelId).GetComponent<Arena>();
 	}
 
 	public void AddItemToPlayersCollection(ItemType itemType, int id)

@@ -1,7 +1,42 @@
-public static class Loader
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Builds the match of GameManager.matchSettings when the Game scene loads: the scene manager, the
+/// arena, the two cars with their helmets and drivers, and the in-game screens.
+/// </summary>
+public class Loader : MonoBehaviour
 {
     /// <summary>
     /// The name of the GameObject that holds the match's BaseScene.
     /// </summary>
     public const string SCENE_MANAGER_NAME = "SceneManager";
+
+    private void Awake()
+    {
+        GameManager gman = SingletonBase<GameManager>.Instance;
+        MatchSettings settings = gman.matchSettings;
+        Serializer.PlayerDataObject data = gman.PlayerData;
+
+        BaseScene scene = new GameObject(SCENE_MANAGER_NAME).AddComponent<BaseScene>();
+
+        // An id of 0 picks one of the player's open items at random.
+        int level = settings.level != 0 ? settings.level : RandomId(data.openLevelIds);
+        scene.mapScript = Instantiate(gman.GetLevel(level));
+
+        int p1Car = settings.p1Car != 0 ? settings.p1Car : RandomId(data.openCarIds);
+        int p1Helmet = settings.p1Helmet != 0 ? settings.p1Helmet : RandomId(data.openHelmetIds);
+        scene.AddPlayer(1, gman.GetCar(p1Car), p1Helmet, settings.p1AIOn);
+
+        int p2Car = settings.p2Car != 0 ? settings.p2Car : RandomId(data.openCarIds);
+        int p2Helmet = settings.p2Helmet != 0 ? settings.p2Helmet : RandomId(data.openHelmetIds);
+        scene.AddPlayer(2, gman.GetCar(p2Car), p2Helmet, settings.p2AIOn);
+
+        Instantiate(Resources.Load<GameObject>("UI/GameUI"));
+    }
+
+    private static int RandomId(ICollection<int> ids)
+    {
+        return new List<int>(ids)[Random.Range(0, ids.Count)];
+    }
 }

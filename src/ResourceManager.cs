@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,6 +14,51 @@ public class ResourceManager
     public ContentInfo[] helmetContentArray = new ContentInfo[0];
     public ContentInfo[] levelContentArray = new ContentInfo[0];
 
+    /// <summary>
+    /// Reads the content table, Resources/Content, one item a line.
+    /// </summary>
+    public ResourceManager()
+    {
+        List<StaticDataObjects.Helmet> helmets = new List<StaticDataObjects.Helmet>();
+        foreach (string line in Resources.Load<TextAsset>("Content").text.Split('\n'))
+        {
+            string[] fields = line.Trim().Split(' ');
+            if (fields.Length < 8 || fields[0].StartsWith("#"))
+            {
+                continue;
+            }
+
+            ContentInfo info = new ContentInfo();
+            info.itemType = (Utils.ItemType)Enum.Parse(typeof(Utils.ItemType), fields[0]);
+            info.id = int.Parse(fields[1]);
+            info.nameKey = fields[2];
+            info.localizationKey = fields[3];
+            info.rarity = (Rarity)Enum.Parse(typeof(Rarity), fields[4]);
+            info.theme = (Utils.LevelTheme)int.Parse(fields[5]);
+            info.unlockedBy = (Utils.UnlockedBy)Enum.Parse(typeof(Utils.UnlockedBy), fields[6]);
+            info.allowedInKothMode = bool.Parse(fields[7]);
+
+            switch (info.itemType)
+            {
+                case Utils.ItemType.Car:
+                    carContentInfo[info.id] = info;
+                    break;
+                case Utils.ItemType.Helmet:
+                    helmetContentInfo[info.id] = info;
+                    helmets.Add(new StaticDataObjects.Helmet { id = info.id, name = info.nameKey, unlockedBy = info.unlockedBy });
+                    break;
+                case Utils.ItemType.Level:
+                    levelContentInfo[info.id] = info;
+                    break;
+            }
+        }
+
+        carContentArray = new List<ContentInfo>(carContentInfo.Values).ToArray();
+        helmetContentArray = new List<ContentInfo>(helmetContentInfo.Values).ToArray();
+        levelContentArray = new List<ContentInfo>(levelContentInfo.Values).ToArray();
+        StaticDataObjects.Helmets = helmets;
+    }
+
     public int StadiumMissionCount
     {
         get
@@ -23,7 +69,7 @@ public class ResourceManager
 
     public CarBehavior GetCar(int id)
     {
-        throw new System.NotImplementedException("Content and achievements");
+        return Resources.Load<GameObject>("Cars/car" + id).GetComponent<CarBehavior>();
     }
 
     public Sprite GetCarThumb(int id)

@@ -141,7 +141,8 @@ namespace UnityEngine
 			foreach (var pair in all)
 			{
 				if (!pair.Key.activeInHierarchy) continue;
-				foreach (Component c in pair.Key._components.ToArray()) Wake(c);
+				// A component woken meanwhile (an Awake above activated its object) is not woken twice.
+				foreach (Component c in pair.Key._components.ToArray()) if (!c._awoken) Wake(c);
 			}
 		}
 

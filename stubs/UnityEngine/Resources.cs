@@ -11,7 +11,8 @@
 // Values: numbers, true/false, enum names, "x y" or "x y z" vectors, "r g b a" colours, text;
 // `@Path/To/Object` a GameObject of the prefab (path from the prefab's root, `@` alone is the
 // root) and `@Path:Type` one of its components; `res:Path` an asset loaded by Resources.Load;
-// `[a, b, c]` an array or list of such values. Lines starting with # are comments.
+// `[a, b, c]` an array or list of such values; for a UnityEvent (a button's onClick)
+// `@Path:Type Method`, a listener as the inspector stores it. Lines starting with # are comments.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -249,6 +250,13 @@ namespace UnityEngine
 				var list = (IList)Activator.CreateInstance(type);
 				foreach (object o in items) list.Add(o);
 				return list;
+			}
+			if (typeof(Events.UnityEventBase).IsAssignableFrom(type))
+			{
+				var ev = (Events.UnityEventBase)Activator.CreateInstance(type);
+				string[] call = value.Split(' ');
+				ev.AddPersistentListener((Object)Parse(typeof(Component), call[0], root), call[1]);
+				return ev;
 			}
 			if (value.StartsWith("@"))
 			{
