@@ -326,6 +326,7 @@ public class GameUI : MonoBehaviour
 			// Outside multiplayer, retry goes back to the tutorial screen, and
 			// OnTutorialButtonClick starts the game from there.
 			panelPauseMenu.SetActive(false);
+			_pauseMenuVisible = false;
 			_hudUiScript.HidePauseText();
 			tutorialView.SetActive(true);
 			GameManager.Instance.EveryplayManager.TutorialOn = true;

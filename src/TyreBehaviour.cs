@@ -129,9 +129,10 @@ public class TyreBehaviour : MonoBehaviour
                 // only 25% of such hits.
                 float impactForce = relveloMag2 * mass;
 
-                if (impactForce > 60000 * _carScript.totalMass && Random.Range(0f, 1f) < 0.25f)
+                TyreBehaviour hitTyre = collidingObject.GetComponent<TyreBehaviour>();
+                if (hitTyre != null && impactForce > 60000 * _carScript.totalMass && Random.Range(0f, 1f) < 0.25f)
                 {
-                    BreakJoint();
+                    hitTyre.BreakJoint();
                 }
             }
         } 
@@ -248,6 +249,6 @@ public class TyreBehaviour : MonoBehaviour
 
     private void ToggleCollisionDetectionMode()
     {
-        GetComponent<Rigidbody2D>().collisionDetectionMode = CollisionDetectionMode2D.Continuous;
+        GetComponent<Rigidbody2D>().collisionDetectionMode = CollisionDetectionMode2D.Discrete;
     }
 }
