@@ -54,6 +54,20 @@ public class ClassicMatchTests : TestBase
 		Input.keysDown.Clear();
 	}
 
+	[Fact]
+	public void NewPlayerOwnsTheStarterContent()
+	{
+		gm = Boot();
+		Assert.Equal(new[] { 1, 2 }, gm.PlayerData.openCarIds.OrderBy(i => i));
+		Assert.Equal(new[] { 1, 2 }, gm.PlayerData.openHelmetIds.OrderBy(i => i));
+		Assert.Equal(new[] { 1, 2 }, gm.PlayerData.openLevelIds.OrderBy(i => i));
+		Assert.Equal(2, gm.starterCarCount);
+		Assert.Equal(UnlockedBy.IAP, gm.resourceManager.helmetContentInfo[999].unlockedBy);
+		Assert.Contains(StaticDataObjects.Helmets, h => h.id == 965);
+		Assert.Equal("car_football_red", gm.GetCar(127).localizationKey);
+		Assert.Equal(88, gm.GetLevel(88).id);
+	}
+
 	[Theory]
 	[InlineData(true, "Panel1PControls")]
 	[InlineData(false, "Panel2PControls")]
