@@ -102,7 +102,7 @@ public class ClassicMatchTests : TestBase
 		Assert.True(EngineHost.StepUntil(() => events.Contains("RoundEnded"), 300));
 		Assert.Equal(new[] { "GameStarted", "RoundStarted", "scored 2 1 False", "RoundEnded" }, events);
 		Assert.True(scene.roundOver);
-		Assert.Equal("red_scores", Text("ClassicModeUI/ScoreText"));
+		Assert.Equal("Red scores!", Text("ClassicModeUI/ScoreText"));
 		Assert.True(UI("ClassicModeUI/P2Stars/Star5").activeSelf);
 		Assert.False(UI("ClassicModeUI/P2GrayStars/Star5").activeSelf);
 		Assert.False(UI("Panel1PControls").activeSelf);
@@ -116,11 +116,11 @@ public class ClassicMatchTests : TestBase
 		Assert.True(EngineHost.StepUntil(() => events.Contains("GameEnded"), 60 * 20));
 		Assert.Equal(new[] { "scored 2 5 True", "RoundEnded", "GameEnded" }, events.Skip(events.Count - 3));
 		Assert.True(UI("ClassicModeUI/WinText").activeSelf);
-		Assert.Equal("red_wins", Text("ClassicModeUI/WinText"));
+		Assert.Equal("Red wins!", Text("ClassicModeUI/WinText"));
 		Assert.True(UI("GameOverMenu").activeSelf);
 		EngineHost.StepSeconds(1f);
 		Assert.True(UI("Sliders/WatchAdBar").activeSelf);
-		Assert.Equal("earn_coins", Text("Sliders/WatchAdBar/Description"));
+		Assert.Equal("Earn coins", Text("Sliders/WatchAdBar/Description"));
 		Assert.True(UI("Sliders/WinPrizesBar").activeSelf);
 		EngineHost.StepSeconds(3f);
 		Assert.Equal("GameEnded", events.Last());
@@ -136,7 +136,7 @@ public class ClassicMatchTests : TestBase
 		Physics2D.ReportContact(Part(1, "Helmet"), Part(2, "Helmet"), Vector2.zero);
 		EngineHost.Step();
 		Assert.Equal("scored 0 0 False", events[2]);
-		Assert.Equal("tie", Text("ClassicModeUI/ScoreText"));
+		Assert.Equal("Tie!", Text("ClassicModeUI/ScoreText"));
 	}
 
 	[Fact]
@@ -390,10 +390,11 @@ public class ClassicMatchTests : TestBase
 		// A hard hit knocks the enemy's wheel off one time in four.
 		TyreBehaviour hit = Car(2).transform.Find("TyreBack").GetComponent<TyreBehaviour>();
 		hit.GetComponent<Rigidbody2D>().velocity = new Vector2(1000f, 0f);
+		int lost = gm.EveryplayManager.metadata.wheelsLost;
 		for (int i = 0; i < 60 && hit.tag != "DetachedPart"; i++)
 			Physics2D.ReportContact(loose.GetComponent<Collider2D>(), hit.GetComponent<Collider2D>(), Vector2.zero);
 		Assert.Equal("DetachedPart", hit.tag);
-		Assert.Equal(2, gm.EveryplayManager.metadata.wheelsLost);
+		Assert.Equal(lost + 1, gm.EveryplayManager.metadata.wheelsLost);
 	}
 
 	[Fact]
