@@ -13,8 +13,30 @@ public class AchievementManager
         WinItemsFromCasino
     }
 
+    /// <summary>
+    /// Progress is kept in the preferences, one key an achievement, e.g. "AchievementShareStats".
+    /// </summary>
     public void SetAchievementValue(AchievementType achievementType, int value)
     {
-        throw new System.NotImplementedException("Content and achievements");
+        UnityEngine.PlayerPrefs.SetInt("Achievement" + achievementType, value);
+    }
+
+    /// <summary>
+    /// A condition counts an achievement's progress or one of the player's statistics.
+    /// </summary>
+    public bool IsConditionMet(StaticDataObjects.AchievementCondition condition)
+    {
+        AchievementType achievementType;
+        float value;
+        if (System.Enum.TryParse(condition.counter, out achievementType))
+        {
+            value = UnityEngine.PlayerPrefs.GetInt("Achievement" + achievementType);
+        }
+        else
+        {
+            Serializer.Statistics statistics = SingletonBase<GameManager>.Instance.PlayerData.statistics;
+            value = System.Convert.ToSingle(typeof(Serializer.Statistics).GetProperty(condition.counter).GetValue(statistics, null));
+        }
+        return value >= condition.target;
     }
 }

@@ -198,42 +198,102 @@ public class GameManager : SingletonBase<GameManager>
 
 	public void AddItemToPlayersCollection(ItemType itemType, int id)
 	{
-		throw new NotImplementedException("Content and achievements");
+		AddItemToPlayersCollection(itemType, id, false, false);
 	}
 
+	/// <summary>
+	/// With showPopup, an item that an achievement unlocks is queued for its "you got" popup on the
+	/// next menu entered.
+	/// </summary>
 	public void AddItemToPlayersCollection(ItemType itemType, int id, bool save, bool showPopup)
 	{
-		throw new NotImplementedException("Content and achievements");
+		switch (itemType) {
+		case ItemType.Car:
+			PlayerData.openCarIds.Add(id);
+			break;
+		case ItemType.Helmet:
+			PlayerData.openHelmetIds.Add(id);
+			break;
+		case ItemType.Level:
+			PlayerData.openLevelIds.Add(id);
+			break;
+		}
+		if (showPopup && StaticDataObjects.GetAchievementConditionForItem(itemType, id) != null) {
+			PlayerData.pendingAchievementPopups.Add(new StaticDataObjects.AchievementItem { type = itemType, id = id });
+		}
+		if (save) {
+			SaveGame();
+		}
 	}
 
 	public List<int> GetUnlockedItems(ItemType itemType, UnlockedBy unlockedBy)
 	{
-		throw new NotImplementedException("Content and achievements");
+		List<int> items = new List<int>();
+		foreach (ContentInfo info in GetAllUnlockableItems(itemType, unlockedBy)) {
+			if (PlayerData.HasItem(itemType, info.id)) {
+				items.Add(info.id);
+			}
+		}
+		return items;
 	}
 
 	public HashSet<int> GetLockedItems(ItemType itemType, UnlockedBy unlockedBy)
 	{
-		throw new NotImplementedException("Content and achievements");
+		HashSet<int> items = new HashSet<int>();
+		foreach (ContentInfo info in GetAllUnlockableItems(itemType, unlockedBy)) {
+			if (!PlayerData.HasItem(itemType, info.id)) {
+				items.Add(info.id);
+			}
+		}
+		return items;
 	}
 
 	public List<ContentInfo> GetAllUnlockableItems(ItemType itemType, UnlockedBy unlockedBy)
 	{
-		throw new NotImplementedException("Content and achievements");
+		ContentInfo[] content = resourceManager.levelContentArray;
+		if (itemType == ItemType.Car) {
+			content = resourceManager.carContentArray;
+		} else if (itemType == ItemType.Helmet) {
+			content = resourceManager.helmetContentArray;
+		}
+		return new List<ContentInfo>(content).FindAll(info => info.unlockedBy == unlockedBy);
 	}
 
+	/// <summary>
+	/// Grants the items of this type whose achievement condition is met and not yet owned, and
+	/// returns their conditions; the caller saves.
+	/// </summary>
 	public List<StaticDataObjects.AchievementCondition> UnlockItems(ItemType itemType)
 	{
-		throw new NotImplementedException("Content and achievements");
+		List<StaticDataObjects.AchievementCondition> unlocked = new List<StaticDataObjects.AchievementCondition>();
+		foreach (StaticDataObjects.AchievementCondition condition in StaticDataObjects.AchievementConditions) {
+			if (condition.itemTypeToBeUnlocked == itemType && !PlayerData.HasItem(itemType, condition.itemToBeUnlockedID)
+				&& AchievementManager.IsConditionMet(condition)) {
+				AddItemToPlayersCollection(itemType, condition.itemToBeUnlockedID);
+				unlocked.Add(condition);
+			}
+		}
+		return unlocked;
 	}
 
+	/// <summary>
+	/// Owning the golden helmet (999) doubles coin rewards.
+	/// </summary>
 	public int GetRewardMultiplier()
 	{
-		throw new NotImplementedException("Content and achievements");
+		return PlayerData.openHelmetIds.Contains(999) ? 2 : 1;
 	}
 
+	/// <summary>
+	/// Runs the menu's coin counter up or down by amount, which is already in the balance; the
+	/// callers that pay a reward pass true, which lets the coins fly.
+	/// </summary>
 	public void PlayFlyingCoins(int amount, bool silent = false)
 	{
-		throw new NotImplementedException("Content and achievements");
+		CoinCounterAnimation counter = FindObjectOfType<CoinCounterAnimation>();
+		if (counter != null) {
+			counter.PlayCoins(amount, silent);
+		}
 	}
 
 	public void GiveRewards(Mission mission, bool flag)

@@ -72,24 +72,35 @@ public class ResourceManager
         return Resources.Load<GameObject>("Cars/car" + id).GetComponent<CarBehavior>();
     }
 
+    /// <summary>
+    /// Thumbs are the blue player's sprites: "buggy_blue_built", "helmet3Blue", "level2".
+    /// </summary>
     public Sprite GetCarThumb(int id)
     {
-        throw new System.NotImplementedException("Content and achievements");
+        return SingletonBase<AssetManager>.Instance.GetSprite(carContentInfo[id].nameKey + "_blue_built");
     }
 
     public Sprite GetHelmetThumb(int id)
     {
-        throw new System.NotImplementedException("Content and achievements");
+        return SingletonBase<AssetManager>.Instance.GetSprite("helmet" + id + "Blue");
     }
 
     public Sprite GetLevelThumb(int id)
     {
-        throw new System.NotImplementedException("Content and achievements");
+        return SingletonBase<AssetManager>.Instance.GetSprite("level" + id);
     }
 
     public Sprite GetItemThumb(Utils.ItemType itemType, int id)
     {
-        throw new System.NotImplementedException("Content and achievements");
+        switch (itemType)
+        {
+            case Utils.ItemType.Car:
+                return GetCarThumb(id);
+            case Utils.ItemType.Helmet:
+                return GetHelmetThumb(id);
+            default:
+                return GetLevelThumb(id);
+        }
     }
 
     public Serializer.Mission GetMission(int id)

@@ -29,22 +29,50 @@ public static class StaticDataObjects
     {
         public Utils.ItemType itemTypeToBeUnlocked;
         public int itemToBeUnlockedID;
+        /// <summary>
+        /// An AchievementManager.AchievementType or a counter of Serializer.Statistics, by name.
+        /// </summary>
+        public string counter;
+        public int target;
+        public string descriptionKey;
 
         public string GetLocalizedDescription()
         {
-            throw new NotImplementedException("Content and achievements");
+            return SingletonBase<LocalizationManager>.Instance.GetString(descriptionKey);
         }
     }
 
     public static List<Helmet> Helmets = new List<Helmet>();
 
+    /// <summary>
+    /// What unlocks each item of the content table that is unlocked by an achievement: its counter
+    /// reaching the target.
+    /// </summary>
+    public static List<AchievementCondition> AchievementConditions = new List<AchievementCondition>
+    {
+        new AchievementCondition { itemTypeToBeUnlocked = Utils.ItemType.Helmet, itemToBeUnlockedID = 4, counter = "Headshots", target = 10, descriptionKey = "achievement_headshots" },
+        new AchievementCondition { itemTypeToBeUnlocked = Utils.ItemType.Helmet, itemToBeUnlockedID = 5, counter = "ShareStats", target = 1, descriptionKey = "achievement_share_stats" }
+    };
+
+    /// <summary>
+    /// Null for an item that no achievement unlocks.
+    /// </summary>
     public static AchievementCondition GetAchievementConditionForItem(Utils.ItemType type, int id)
     {
-        throw new NotImplementedException("Content and achievements");
+        return AchievementConditions.Find(condition => condition.itemTypeToBeUnlocked == type && condition.itemToBeUnlockedID == id);
     }
 
     public static string GetLocalizationKeyForItem(Utils.ItemType type, int id)
     {
-        throw new NotImplementedException("Content and achievements");
+        ResourceManager resourceManager = SingletonBase<GameManager>.Instance.resourceManager;
+        switch (type)
+        {
+            case Utils.ItemType.Car:
+                return resourceManager.carContentInfo[id].localizationKey;
+            case Utils.ItemType.Helmet:
+                return resourceManager.helmetContentInfo[id].localizationKey;
+            default:
+                return resourceManager.levelContentInfo[id].localizationKey;
+        }
     }
 }

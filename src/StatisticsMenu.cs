@@ -129,6 +129,7 @@ public class StatisticsMenu : MenuScreenBase
 	
 	public void ShareButtonOnClick()
 	{
+		StartCoroutine(ScreenShotRoutine());
 	}
 
 	#endregion

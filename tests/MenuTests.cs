@@ -49,12 +49,10 @@ public class MenuTests : TestBase
 		InAnimationEnds(first);
 	}
 
-	// The in-animation's event, as the screen's clip raises it. Until unlocks are written
-	// (GameManager.UnlockItems, the content job), entering a menu stops after EnteredMenu.
+	// The in-animation's event, as the screen's clip raises it.
 	static void InAnimationEnds(MenuScreenBase screen)
 	{
-		try { screen.SendMessage("InTransitionFinished"); }
-		catch (NotImplementedException e) when (e.Message == "Content and achievements") { }
+		screen.SendMessage("InTransitionFinished");
 	}
 
 	static GameObject Child(Component parent, string name)
@@ -197,9 +195,7 @@ public class MenuTests : TestBase
 		Assert.Equal(new Vector3(6, 6, 1), shown[1].imageObj.transform.localScale);
 	}
 
-	const string NeedsUnlocks = "Entering a menu needs GameManager.UnlockItems (the content job)";
-
-	[Fact(Skip = NeedsUnlocks)]
+	[Fact]
 	public void RateUsPopupShowsOnce()
 	{
 		GameManager gm = Boot();
@@ -222,7 +218,7 @@ public class MenuTests : TestBase
 		Assert.Empty(ShownPopups());
 	}
 
-	[Fact(Skip = NeedsUnlocks)]
+	[Fact]
 	public void GiftPopupShowsTheCar()
 	{
 		GameManager gm = Boot();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Serializer
 {
@@ -18,13 +19,21 @@ namespace Serializer
         public int Headshots { get; set; }
         public int UnicornsKilled { get; set; }
         public float TotalPlayTimeHours { get; set; }
+        /// <summary>
+        /// Matches played with each car, by car id.
+        /// </summary>
+        public SerializableDictionary<int, int> CarsPlayed { get; set; } = new SerializableDictionary<int, int>();
+        /// <summary>
+        /// Matches lost to each opponent car, by car id.
+        /// </summary>
+        public SerializableDictionary<int, int> CarsLostTo { get; set; } = new SerializableDictionary<int, int>();
 
         /// <summary>
         /// Localization key of the car the player has played most.
         /// </summary>
         public string FavoriteCar()
         {
-            throw new NotImplementedException("Content and achievements");
+            return MostCountedCar(CarsPlayed);
         }
 
         /// <summary>
@@ -32,7 +41,25 @@ namespace Serializer
         /// </summary>
         public string NemesisCar()
         {
-            throw new NotImplementedException("Content and achievements");
+            return MostCountedCar(CarsLostTo);
+        }
+
+        /// <summary>
+        /// "none" while no car has been counted.
+        /// </summary>
+        private static string MostCountedCar(SerializableDictionary<int, int> counts)
+        {
+            int carId = 0;
+            int most = 0;
+            foreach (KeyValuePair<int, int> count in counts)
+            {
+                if (count.Value > most)
+                {
+                    carId = count.Key;
+                    most = count.Value;
+                }
+            }
+            return most == 0 ? "none" : StaticDataObjects.GetLocalizationKeyForItem(Utils.ItemType.Car, carId);
         }
     }
 }
