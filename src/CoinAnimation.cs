@@ -6,15 +6,24 @@ using UnityEngine;
 public class CoinAnimation : MonoBehaviour
 {
 	public float shakeAmount = 3f;
+	public float shakeDuration = 0.5f;
 
 	private bool _shaking;
+	private float _shakeTimeLeft;
 	private Vector3 _restPosition;
 
+	/// <summary>
+	/// Shakes for shakeDuration seconds.
+	/// </summary>
 	public void StartShaking()
 	{
 		SetShaking(true);
+		_shakeTimeLeft = shakeDuration;
 	}
 
+	/// <summary>
+	/// True shakes until SetShaking(false).
+	/// </summary>
 	public void SetShaking(bool flag)
 	{
 		if (flag && !_shaking)
@@ -26,13 +35,24 @@ public class CoinAnimation : MonoBehaviour
 			transform.localPosition = _restPosition;
 		}
 		_shaking = flag;
+		_shakeTimeLeft = 0f;
 	}
 
 	void Update()
 	{
-		if (_shaking)
+		if (!_shaking)
 		{
-			transform.localPosition = _restPosition + (Vector3)(Random.insideUnitCircle * shakeAmount);
+			return;
 		}
+		if (_shakeTimeLeft > 0f)
+		{
+			_shakeTimeLeft -= Time.deltaTime;
+			if (_shakeTimeLeft <= 0f)
+			{
+				SetShaking(false);
+				return;
+			}
+		}
+		transform.localPosition = _restPosition + (Vector3)(Random.insideUnitCircle * shakeAmount);
 	}
 }

@@ -408,7 +408,7 @@ public class StatisticsMenu : MenuScreenBase
 
 			Text[] rightTileTexts = rightTile.GetComponentsInChildren<Text>();
 			rightTileTexts[0].text = statiscticsValues[2 * i + 1].FieldValue;
-			rightTileTexts[1].text = LocalizationManager.Instance.GetString(statisticValues[2 * i + 1].FieldTitle);
+			rightTileTexts[1].text = statisticValues[2 * i + 1].FieldTitle;
 			tilePrefabReferences.Add(rightTile);
 
 			Debug.Log("right tile value: " + leftTiletexts[0].text);
