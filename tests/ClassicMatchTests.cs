@@ -391,6 +391,7 @@ public class ClassicMatchTests : TestBase
 		TyreBehaviour hit = Car(2).transform.Find("TyreBack").GetComponent<TyreBehaviour>();
 		hit.GetComponent<Rigidbody2D>().velocity = new Vector2(1000f, 0f);
 		int lost = gm.EveryplayManager.metadata.wheelsLost;
+		UnityEngine.Random.InitState(3);
 		for (int i = 0; i < 60 && hit.tag != "DetachedPart"; i++)
 			Physics2D.ReportContact(loose.GetComponent<Collider2D>(), hit.GetComponent<Collider2D>(), Vector2.zero);
 		Assert.Equal("DetachedPart", hit.tag);

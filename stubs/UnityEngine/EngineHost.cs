@@ -46,6 +46,7 @@ namespace UnityEngine
 			_endOfFrame = null;
 			_inFrame = false;
 			Time.ResetClocks();
+			Random.InitState(0);
 			Input.ResetState();
 			Physics2D.ResetState();
 			Resources.ResetCache();
