@@ -40,6 +40,7 @@ public class BaseScene : MonoBehaviour
     private List<CarBehavior> _cars = new List<CarBehavior>();
     private int[] _scores = new int[3];
     private List<int> _hitPlayers = new List<int>();
+    private float _roundStartTime;
 
     public bool LevelMirrored { get; protected set; }
 
@@ -56,6 +57,8 @@ public class BaseScene : MonoBehaviour
         MatchLength = _roundSettings.scoreToEndGame > 0 ? _roundSettings.scoreToEndGame : DefaultMatchLength;
         Physics2D.gravity = new Vector2(0f, _roundSettings.gravity);
         LevelMirrored = gman.randomMirrorMatchesOn && Random.Range(0, 2) == 1;
+        // The menus set demo mode on for their background match; a played match turns it off.
+        gman.matchSettings.demoMode = false;
     }
 
     /// <summary>
@@ -68,7 +71,7 @@ public class BaseScene : MonoBehaviour
         _aIControlled[player - 1] = aIControlled;
     }
 
-    public void StartGame()
+    public virtual void StartGame()
     {
         StopAllCoroutines();
         Unpause();
@@ -87,6 +90,7 @@ public class BaseScene : MonoBehaviour
         SpawnCar(1);
         SpawnCar(2);
         roundOver = false;
+        _roundStartTime = Time.time;
         if (GameStateChanged != null)
         {
             GameStateChanged(GameStateEvent.RoundStarted);
@@ -114,7 +118,11 @@ public class BaseScene : MonoBehaviour
         helmet.helmetID = _helmetIds[player - 1];
         helmet.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Helmets/helmet" + helmet.helmetID);
 
-        if (car.AIControlled)
+        if (car.AIControlled && this is FootballScene)
+        {
+            car.SetController(new AIFootballController(car.gameObject, _cars, mapScript.GetLevelType()));
+        }
+        else if (car.AIControlled)
         {
             car.SetController(new AIController(car.gameObject, _cars, mapScript.GetLevelType()));
         }
@@ -175,6 +183,13 @@ public class BaseScene : MonoBehaviour
     /// </summary>
     public void HelmetHit(int player, bool aIControlled, GameObject helmet)
     {
+        // In King of the Hill each opponent knocked out counts for player 1 and another one comes;
+        // only player 1's helmet ends the round.
+        if (player == 2 && SingletonBase<GameManager>.Instance.matchSettings.gameMode == Utils.GameMode.Koth)
+        {
+            StartCoroutine(NextOpponent(helmet.GetComponentInParent<CarBehavior>()));
+            return;
+        }
         _hitPlayers.Add(player);
         if (_hitPlayers.Count == 1)
         {
@@ -188,18 +203,21 @@ public class BaseScene : MonoBehaviour
         // once make a tie.
         yield return new WaitForEndOfFrame();
         roundOver = true;
+        GameManager gman = SingletonBase<GameManager>.Instance;
+        gman.secondsSurvided = (int)(Time.time - _roundStartTime);
+        bool koth = gman.matchSettings.gameMode == Utils.GameMode.Koth;
 
         int player = 0;
         int score = 0;
         bool playerWon = false;
-        if (_hitPlayers.Count == 1)
+        if (_hitPlayers.Count == 1 && !koth)
         {
             player = _hitPlayers[0] == 1 ? 2 : 1;
             score = ++_scores[player];
             playerWon = score >= MatchLength;
         }
 
-        if (PlayerScored != null)
+        if (PlayerScored != null && !koth)
         {
             PlayerScored(player, score, playerWon);
         }
@@ -208,7 +226,8 @@ public class BaseScene : MonoBehaviour
             GameStateChanged(GameStateEvent.RoundEnded);
         }
 
-        if (playerWon)
+        // A King of the Hill game is one round.
+        if (playerWon || koth)
         {
             if (GameStateChanged != null)
             {
@@ -219,6 +238,47 @@ public class BaseScene : MonoBehaviour
 
         yield return new WaitForSeconds(NextRoundDelay);
         StartRound();
+    }
+
+    private IEnumerator NextOpponent(CarBehavior opponent)
+    {
+        int score = ++_scores[1];
+        if (PlayerScored != null)
+        {
+            PlayerScored(1, score, false);
+        }
+        yield return new WaitForSeconds(NextRoundDelay);
+        if (roundOver)
+        {
+            yield break;
+        }
+        _cars.Remove(opponent);
+        if (CarRemoved != null)
+        {
+            CarRemoved(opponent);
+        }
+        Destroy(opponent.gameObject);
+        SpawnCar(2);
+    }
+
+    /// <summary>
+    /// Raises PlayerScored and, when the player won, ends the game; for scenes that count points
+    /// of their own.
+    /// </summary>
+    protected void EndPoint(int player, int score, bool playerWon)
+    {
+        if (PlayerScored != null)
+        {
+            PlayerScored(player, score, playerWon);
+        }
+        if (playerWon)
+        {
+            roundOver = true;
+            if (GameStateChanged != null)
+            {
+                GameStateChanged(GameStateEvent.GameEnded);
+            }
+        }
     }
 
     public void PlayReplay()

@@ -3,9 +3,24 @@
 /// </summary>
 public class FootballScene : BaseScene
 {
+    public override void StartGame()
+    {
+        GameManager gman = SingletonBase<GameManager>.Instance;
+        gman.footballScore1 = 0;
+        gman.footballScore2 = 0;
+        base.StartGame();
+        // The ball hidden by the last game's winning goal comes back.
+        FindObjectOfType<ScoreCounter>().RespawnBall();
+    }
+
+    /// <summary>
+    /// ScoreCounter has already counted the goal in GameManager's football scores.
+    /// </summary>
     public void GoalScored(int player)
     {
-        throw new System.NotImplementedException("King of the Hill and Football");
+        GameManager gman = SingletonBase<GameManager>.Instance;
+        int score = player == 1 ? gman.footballScore1 : gman.footballScore2;
+        EndPoint(player, score, score >= MatchLength);
     }
 
     /// <summary>

@@ -18,7 +18,8 @@ public class Loader : MonoBehaviour
         MatchSettings settings = gman.matchSettings;
         Serializer.PlayerDataObject data = gman.PlayerData;
 
-        BaseScene scene = new GameObject(SCENE_MANAGER_NAME).AddComponent<BaseScene>();
+        GameObject sceneObject = new GameObject(SCENE_MANAGER_NAME);
+        BaseScene scene = settings.gameMode == Utils.GameMode.Football ? sceneObject.AddComponent<FootballScene>() : sceneObject.AddComponent<BaseScene>();
 
         // An id of 0 picks one of the player's open items at random.
         int level = settings.level != 0 ? settings.level : RandomId(data.openLevelIds);
