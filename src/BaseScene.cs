@@ -265,7 +265,7 @@ public class BaseScene : MonoBehaviour
     /// Raises PlayerScored and, when the player won, ends the game; for scenes that count points
     /// of their own.
     /// </summary>
-    protected void EndPoint(int player, int score, bool playerWon)
+    protected void PointScored(int player, int score, bool playerWon)
     {
         if (PlayerScored != null)
         {

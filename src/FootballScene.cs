@@ -20,7 +20,7 @@ public class FootballScene : BaseScene
     {
         GameManager gman = SingletonBase<GameManager>.Instance;
         int score = player == 1 ? gman.footballScore1 : gman.footballScore2;
-        EndPoint(player, score, score >= MatchLength);
+        PointScored(player, score, score >= MatchLength);
     }
 
     /// <summary>

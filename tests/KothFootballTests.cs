@@ -253,6 +253,7 @@ public class KothFootballTests : TestBase
 		gm.currentMission = new Serializer.Mission();
 		var go = new GameObject("Mode");
 		go.SetActive(false);
+		go.transform.parent = new GameObject("Canvas").transform;
 		go.AddComponent<RectTransform>();
 		go.AddComponent<ModeSelectionMenu2P>();
 		go.AddComponent<ModeSelectionMenu>();
