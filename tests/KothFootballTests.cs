@@ -16,7 +16,11 @@ public class KothFootballTests : TestBase
 	GameUI ui;
 	readonly List<string> events = new List<string>();
 
-	public KothFootballTests()
+	public KothFootballTests() { DropHandlers(); }
+
+	// The reset drops objects without their OnDisable, so their handlers would stay on the game's
+	// static events.
+	static void DropHandlers()
 	{
 		foreach (Type type in new[] { typeof(BaseScene), typeof(InputManager) })
 			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
@@ -86,6 +90,7 @@ public class KothFootballTests : TestBase
 
 		// The best score is kept in the save and shown in the next game on that arena.
 		Restart();
+		DropHandlers();
 		gm = null;
 		LoadMatch(GameMode.Koth, 1);
 		Assert.Equal("2", Text("KothModeUI/HighScoreBase/HighScore"));
