@@ -164,9 +164,9 @@ namespace UnityEngine
 			var go = obj as GameObject;
 			if (go != null)
 			{
-				if (go.activeInHierarchy) ChangeActivity(go, () => go._destroyed = true);
+				if (go.activeInHierarchy) ChangeActivity(go, () => go._dying = true);
+				go._dying = true;
 				foreach (Transform child in go.transform._children.ToArray()) DestroyNow(child.gameObject);
-				go._destroyed = false;
 				foreach (Component c in go._components.ToArray()) DestroyComponent(c);
 				if (go.transform._parent != null) go.transform._parent._children.Remove(go.transform);
 				go._destroyed = true;

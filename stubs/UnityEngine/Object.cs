@@ -84,6 +84,7 @@ namespace UnityEngine
 		internal bool _activeSelf = true;
 		internal bool _dontDestroy;
 		internal bool _isAsset;
+		internal bool _dying;
 		Transform _transform;
 
 		public string tag = "Untagged";
@@ -122,7 +123,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (_destroyed || _isAsset || !_activeSelf) return false;
+				if (_destroyed || _dying || _isAsset || !_activeSelf) return false;
 				Transform p = _transform.parent;
 				return p == null || p.gameObject.activeInHierarchy;
 			}
