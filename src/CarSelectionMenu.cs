@@ -90,7 +90,7 @@ public class CarSelectionMenu : MenuScreenBase {
         // The mode is copied in on entry, so the arena view filters by it.
         gman.matchSettings.gameMode = gman.selectedGameMode;
 
-        if (gman.selectedGameMode == Utils.GameMode.Battle)
+        if (gman.selectedGameMode == Utils.GameMode.Classic)
         {
             scrollViewArenas.GetComponent<ArenaScrollView>().SetKothModeLevels(false);
         }
@@ -303,7 +303,7 @@ public class CarSelectionMenu : MenuScreenBase {
                             AnalyticsController.GameAnalyticsDesignEvent(new string[] { "Game", "Started", "1P KOTH",  "From menu"});
                             AnalyticsController.FlurryEvent("1P_KOTH_STARTED_P", new Dictionary<string, string> { { "p1Car", blueCar.ToString() }, { "level", lvl.ToString() }, { "from", "menu" } });
                         }
-                        else if (_gman.matchSettings.gameMode == Utils.GameMode.Battle)
+                        else if (_gman.matchSettings.gameMode == Utils.GameMode.Classic)
                         {
                             AnalyticsController.GameAnalyticsDesignEvent(new string[] { "Game", "Started", "1P Classic", "From menu" });
                             AnalyticsController.FlurryEvent("1P_MATCH_STARTED_P", new Dictionary<string, string> { { "p1Car", blueCar.ToString() }, { "level", lvl.ToString() }, { "from", "menu" } });

@@ -32,6 +32,7 @@ public class ModeSelectionMenu : MenuScreenBase
     public void OnClickClassic()
     {
         _gman.selectedGameMode = Utils.GameMode.Classic;
+        _gman.matchSettings.p2AIOn = true;
         TransitionToNextScreen(Utils.Menus.CarSelection);
     }
 
@@ -92,6 +93,7 @@ public class ModeSelectionMenu : MenuScreenBase
 
 	public void OnClickKingOfTheHill(){
 		_gman.selectedGameMode = Utils.GameMode.Koth;
+		_gman.matchSettings.p2AIOn = true;
 		TransitionToNextScreen(Utils.Menus.CarSelection);
 	}
 

@@ -64,6 +64,7 @@ public class ModeSelectionMenu2P : MenuScreenBase
         // an earlier football setup.
         _gman.matchSettings.p1Helmet = 0;
         _gman.matchSettings.p2Helmet = 0;
+        _gman.matchSettings.p2AIOn = false;
         TransitionToNextScreen(Utils.Menus.CarSelection);
 
         AnalyticsController.GameAnalyticsDesignEvent(new[] { "2P Mode", "Local" });

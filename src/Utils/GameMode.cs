@@ -7,7 +7,5 @@ namespace Utils
 		Football,
 		Multiplayer,
 		Deathmatch,
-		// The car selection screen names the classic match Battle.
-		Battle = Classic
 	}
 }
