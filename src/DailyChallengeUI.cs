@@ -19,6 +19,7 @@ public class DailyChallengeUI : MonoBehaviour
 	public GameObject prizeImage;
 	public GameObject extraPopup;
 	public float timeToShow = 2f;
+	private Coroutine _timeField;
 
 	void Awake()
 	{
@@ -79,9 +80,9 @@ public class DailyChallengeUI : MonoBehaviour
 			prizeImage.SetActive(false);
 			progressText.gameObject.SetActive(false);
 			SetTimerLabel();
-			// This loop never ends on its own; it stops only when the component is disabled or
-			// destroyed.
-			StartCoroutine(UpdateTimeField());
+			// One loop at a time; it ends once the next challenge has replaced the completed one.
+			if (_timeField != null) StopCoroutine(_timeField);
+			_timeField = StartCoroutine(UpdateTimeField());
 		} else {
 			challengeTitleText.SetKey("daily_challenge");
 			if (SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionReplaceStrings != null){
@@ -182,7 +183,8 @@ public class DailyChallengeUI : MonoBehaviour
 
 	IEnumerator UpdateTimeField()
 	{
-		while (true) {
+		GameManager gman = SingletonBase<GameManager>.Instance;
+		while (gman.CurrentDailyChallenge.status >= gman.CurrentDailyChallenge.requirement) {
 			SetTimerLabel();
 			yield return StartCoroutine( CoroutineUtils.WaitForUnscaledSeconds(1f) );
 		}

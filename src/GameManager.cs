@@ -25,6 +25,14 @@ public class GameManager : SingletonBase<GameManager>
 	private static readonly int[] StarterCarIds = { 1, 2 };
 	private static readonly int[] StarterHelmetIds = { 1, 2 };
 	private static readonly int[] StarterLevelIds = { 1, 2 };
+	// The daily challenges, given in this order; one that ran is not given again until all have.
+	private static readonly DailyChallenge[] DailyChallenges = {
+		new DailyChallenge { descriptionKey = "daily_challenge_drown_once", conditionType = Mission.EndConditionType.WaterKills, requirement = 1, rewards = new[] { new Mission.Reward(Mission.RewardType.Coins, 25) } },
+		new DailyChallenge { descriptionKey = "daily_challenge_drown_three", descriptionReplaceStrings = new[] { "three" }, conditionType = Mission.EndConditionType.WaterKills, requirement = 3, rewards = new[] { new Mission.Reward(Mission.RewardType.Coins, 50) } },
+		new DailyChallenge { descriptionKey = "daily_challenge_drown_five", descriptionReplaceStrings = new[] { "five" }, conditionType = Mission.EndConditionType.WaterKills, requirement = 5, rewards = new[] { new Mission.Reward(Mission.RewardType.Coins, 100) } }
+	};
+	// The cross-promotion campaigns that are on.
+	private static readonly string[] Campaigns = { "SportsSoccerPopup", "SportsEndscreen" };
 
 	public PlayerDataObject PlayerData;
 	public MatchSettings matchSettings = new MatchSettings();
@@ -76,6 +84,7 @@ public class GameManager : SingletonBase<GameManager>
 		IAPManager = new IAPManager();
 		AchievementManager = new AchievementManager();
 		LoadGame();
+		UpdateDailyChallenge(false);
 		EveryplayManager = new EveryplayManager();
 		EveryplayManager.Initialize();
 	}
@@ -268,11 +277,32 @@ public class GameManager : SingletonBase<GameManager>
 
 	public bool ShouldShowCampaign(string campaign)
 	{
-		throw new NotImplementedException("Daily challenges");
+		return Array.IndexOf(Campaigns, campaign) >= 0;
 	}
 
 	public void UpdateDailyChallenge(bool forceNew)
 	{
-		throw new NotImplementedException("Daily challenges");
+		DateTime now = GetServerOrDeviceTime();
+		DailyChallenge current = PlayerData.dailyChallenge;
+		if (!forceNew && current != null && now < current.deadline)
+			return;
+
+		List<string> previous = PlayerData.previousDailyChallenges;
+		DailyChallenge next = Array.Find(DailyChallenges, c => !previous.Contains(c.descriptionKey));
+		if (next == null) {
+			// All have run: the round starts again, with another than the one that just ended.
+			previous.Clear();
+			next = Array.Find(DailyChallenges, c => current == null || c.descriptionKey != current.descriptionKey);
+		}
+		previous.Add(next.descriptionKey);
+		PlayerData.dailyChallenge = new DailyChallenge {
+			descriptionKey = next.descriptionKey,
+			descriptionReplaceStrings = next.descriptionReplaceStrings,
+			conditionType = next.conditionType,
+			requirement = next.requirement,
+			rewards = next.rewards,
+			deadline = now.Date.AddDays(1)
+		};
+		SaveGame();
 	}
 }

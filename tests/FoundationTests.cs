@@ -55,7 +55,6 @@ public class FoundationTests : TestBase
 		PlayerDataObject data = gm.PlayerData;
 		Assert.Equal(12, data.coins);
 		Assert.True(data.HasItem(ItemType.Helmet, 3));
-		Assert.Null(data.dailyChallenge);
 		Assert.Equal(default(DateTime), data.nextMissionSkipTime);
 		Assert.NotNull(data.pendingAchievementPopups);
 		Assert.NotNull(data.previousDailyChallenges);

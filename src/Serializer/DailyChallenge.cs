@@ -7,6 +7,7 @@ namespace Serializer
     {
         public string descriptionKey;
         public string[] descriptionReplaceStrings;
+        public Mission.EndConditionType conditionType;
         public int status;
         public int requirement;
         public DateTime deadline;
@@ -24,7 +25,21 @@ namespace Serializer
 
         public void IncreaseConditionTypeBy(Mission.EndConditionType type, int amount)
         {
-            throw new NotImplementedException("Daily challenges");
+            // Counts only play of the challenge's kind, and only until it is completed, so the
+            // reward is queued once.
+            if (type != conditionType || status >= requirement)
+                return;
+
+            status += amount;
+            GameManager gman = GameManager.Instance;
+            if (status >= requirement)
+            {
+                gman.PlayerData.pendingAchievementPopups.Add(this);
+                DailyChallengeUI challengeUI = UnityEngine.Object.FindObjectOfType<DailyChallengeUI>();
+                if (challengeUI != null)
+                    challengeUI.ShowCompleted();
+            }
+            gman.SaveGame();
         }
     }
 }

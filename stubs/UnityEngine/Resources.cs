@@ -8,7 +8,8 @@
 //     tag <Tag> | layer <Name or number> | inactive | position x y z | rotation x y z | scale x y z
 //     component <Type>       a component of that object (a game type or an engine type)
 //       <field> <value>      a field or property of that component
-// Values: numbers, true/false, enum names, "x y" or "x y z" vectors, "r g b a" colours, text;
+// Values: numbers, true/false, enum names, "x y" or "x y z" vectors, "r g b a" colours, text,
+// a curve as "time value time value" from its first key to its last;
 // `@Path/To/Object` a GameObject of the prefab (path from the prefab's root, `@` alone is the
 // root) and `@Path:Type` one of its components; `res:Path` an asset loaded by Resources.Load;
 // `[a, b, c]` an array or list of such values; for a UnityEvent (a button's onClick)
@@ -282,6 +283,7 @@ namespace UnityEngine
 			if (type == typeof(Vector3)) return new Vector3(F(n[0]), F(n[1]), n.Length > 2 ? F(n[2]) : 0f);
 			if (type == typeof(Color)) return new Color(F(n[0]), F(n[1]), F(n[2]), n.Length > 3 ? F(n[3]) : 1f);
 			if (type == typeof(Quaternion)) return Quaternion.Euler(F(n[0]), F(n[1]), F(n[2]));
+			if (type == typeof(AnimationCurve)) return AnimationCurve.Linear(F(n[0]), F(n[1]), F(n[2]), F(n[3]));
 			if (type == typeof(LayerMask)) return (LayerMask)int.Parse(value);
 			return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 		}
