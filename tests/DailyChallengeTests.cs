@@ -167,7 +167,6 @@ public class DailyChallengeTests : TestBase
 		Assert.False(CrossPromo().activeSelf);
 	}
 
-	const string NeedsRewards = "Collecting needs GameManager.UnlockItems and GetRewardMultiplier (the content job)";
 
 	// A completed challenge waits in the queue until the player enters a menu.
 	Popup RewardPopup()
@@ -195,7 +194,7 @@ public class DailyChallengeTests : TestBase
 		return canvas.GetComponentsInChildren<Popup>().Single(p => p.gameObject.activeSelf);
 	}
 
-	[Fact(Skip = NeedsRewards)]
+	[Fact]
 	public void DoubledRewardPaysTheBaseNowAndTheRestForAVideo()
 	{
 		Supersonic.Agent.SetRewardedVideoAvailable(true);
@@ -210,7 +209,7 @@ public class DailyChallengeTests : TestBase
 		Assert.Equal(50, gm.PlayerData.coins);
 	}
 
-	[Fact(Skip = NeedsRewards)]
+	[Fact]
 	public void WithoutAVideoOnlyTheSimpleRewardIsOffered()
 	{
 		Popup popup = RewardPopup();
