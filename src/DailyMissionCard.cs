@@ -7,6 +7,6 @@ public class DailyMissionCard : MonoBehaviour
 {
 	public void OpenDailyMissionCard(Serializer.Mission mission)
 	{
-		throw new System.NotImplementedException("Daily challenges");
+		throw new System.NotImplementedException("Missions");
 	}
 }
