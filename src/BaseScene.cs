@@ -198,6 +198,7 @@ public class BaseScene : MonoBehaviour
             score = ++_scores[player];
             playerWon = score >= MatchLength;
         }
+        AdvanceMission(player, playerWon);
 
         if (PlayerScored != null)
         {
@@ -229,5 +230,35 @@ public class BaseScene : MonoBehaviour
     public void OnClickWinPrizesSlider()
     {
         throw new NotImplementedException("Shop and prize machine");
+    }
+
+    /// <summary>
+    /// Counts a round won or lost by player 1, and a game won or lost, towards the current
+    /// mission; a tie counts for nothing.
+    /// </summary>
+    private void AdvanceMission(int player, bool playerWon)
+    {
+        Serializer.Mission mission = SingletonBase<GameManager>.Instance.currentMission;
+        if (mission == null || !mission.active || player == 0)
+        {
+            return;
+        }
+        if (player == 1)
+        {
+            mission.IncreaseConditionTypeBy(Serializer.Mission.EndConditionType.WinRounds, 1);
+            mission.IncreaseConditionTypeBy(Serializer.Mission.EndConditionType.SmashHelmets, 1);
+            if (playerWon)
+            {
+                mission.IncreaseConditionTypeBy(Serializer.Mission.EndConditionType.WinGames, 1);
+            }
+        }
+        else
+        {
+            mission.IncreaseConditionTypeBy(Serializer.Mission.EndConditionType.LoseRounds, 1);
+            if (playerWon)
+            {
+                mission.IncreaseConditionTypeBy(Serializer.Mission.EndConditionType.LoseGames, 1);
+            }
+        }
     }
 }

@@ -5,8 +5,17 @@ using UnityEngine;
 /// </summary>
 public class DailyMissionCard : MonoBehaviour
 {
+	public MissionItem missionCard;
+
+	/// <summary>
+	/// Shows the day's mission on the card and makes it the current mission.
+	/// </summary>
 	public void OpenDailyMissionCard(Serializer.Mission mission)
 	{
-		throw new System.NotImplementedException("Daily challenges");
+		missionCard.mission = mission;
+		missionCard.locked = false;
+		missionCard.ResetCardInfo();
+		SingletonBase<GameManager>.Instance.currentMission = mission;
+		gameObject.SetActive(true);
 	}
 }

@@ -41,7 +41,7 @@ public class GameManager : SingletonBase<GameManager>
 	public Mission currentMission;
 	public DateTime today;
 	public int selectedDailyMission = -1;
-	public int hardcoreMissionIdAddition = 1000;
+	public int hardcoreMissionIdAddition = 10000;
 
 	public int starterCarCount;
 	public int starterHelmetCount;
@@ -76,6 +76,7 @@ public class GameManager : SingletonBase<GameManager>
 		IAPManager = new IAPManager();
 		AchievementManager = new AchievementManager();
 		LoadGame();
+		LoadMissionPools();
 		EveryplayManager = new EveryplayManager();
 		EveryplayManager.Initialize();
 	}
@@ -149,8 +150,23 @@ public class GameManager : SingletonBase<GameManager>
 		get { return PlayerData.dailyChallenge; }
 	}
 
+	/// <summary>
+	/// The pool of the current mission; without one, the first pool with a mission left to finish,
+	/// or the last pool once all are finished.
+	/// </summary>
 	public MissionPool CurrentMissionPool {
-		get { throw new NotImplementedException("Missions"); }
+		get {
+			MissionPool result = null;
+			foreach (MissionPool pool in PlayerData.missionPools) {
+				if (currentMission != null && currentMission.id < 20000 && currentMission.poolId == pool.id) {
+					return pool;
+				}
+				if (result == null || result.finishedMissionIds.Count >= result.missions.Count) {
+					result = pool;
+				}
+			}
+			return result;
+		}
 	}
 
 	public DateTime GetServerOrDeviceTime()
@@ -296,34 +312,94 @@ public class GameManager : SingletonBase<GameManager>
 		}
 	}
 
-	public void GiveRewards(Mission mission, bool flag)
+	public void GiveRewards(Mission mission, bool includeCoins)
 	{
-		throw new NotImplementedException("Missions");
+		GiveRewards(mission.rewards, includeCoins);
 	}
 
-	public void GiveRewards(Mission.Reward[] rewards, bool flag)
+	/// <summary>
+	/// Coins are paid times the reward multiplier only with includeCoins; a car, arena or helmet
+	/// is added to the collection and queued for its gift popup on the next menu entered.
+	/// </summary>
+	public void GiveRewards(Mission.Reward[] rewards, bool includeCoins)
 	{
-		throw new NotImplementedException("Missions");
+		foreach (Mission.Reward reward in rewards) {
+			switch (reward.type) {
+			case Mission.RewardType.Coins:
+				if (includeCoins) {
+					PlayerData.coins += reward.value * GetRewardMultiplier();
+				}
+				break;
+			case Mission.RewardType.Keys:
+				PlayerData.keys += reward.value;
+				break;
+			case Mission.RewardType.Car:
+			case Mission.RewardType.Level:
+			case Mission.RewardType.Helmet:
+				ItemType itemType = reward.type == Mission.RewardType.Car ? ItemType.Car : reward.type == Mission.RewardType.Level ? ItemType.Level : ItemType.Helmet;
+				AddItemToPlayersCollection(itemType, reward.value);
+				PlayerData.pendingAchievementPopups.Add(new GiftItem(reward.type, reward.value, "you_got", "mission_gift"));
+				break;
+			}
+		}
+		SaveGame();
 	}
 
+	/// <summary>
+	/// Records the finished mission (a daily one by its day) and unlocks the mission after it in
+	/// its pool; missionCompletedForFirstTime and the mission's firstCompletion tell whether it was
+	/// finished before.
+	/// </summary>
 	public void MissionCompleted(Mission mission)
 	{
-		throw new NotImplementedException("Missions");
+		if (mission.id >= 20000) {
+			missionCompletedForFirstTime = PlayerData.completedDailyMissions.Add(mission.dayOffset);
+		} else {
+			MissionPool pool = GetMissionPool(mission.poolId);
+			missionCompletedForFirstTime = pool.finishedMissionIds.Add(mission.id);
+			int index = pool.missions.FindIndex(m => m.id == mission.id || (m.hardcoreVersion != null && m.hardcoreVersion.id == mission.id));
+			if (mission.isHardcoreVersion) {
+				pool.hardcoreMissionsUnlocked = Math.Max(pool.hardcoreMissionsUnlocked, index + 2);
+			} else {
+				pool.missionsUnlocked = Math.Max(pool.missionsUnlocked, index + 2);
+			}
+			if (missionCompletedForFirstTime) {
+				pool.missionsCompleted++;
+			}
+		}
+		if (missionCompletedForFirstTime) {
+			PlayerData.missionsCompleted++;
+		}
+		mission.firstCompletion = missionCompletedForFirstTime;
+		SaveGame();
 	}
 
 	public bool IsDailyMissionCompleted(Mission mission)
 	{
-		throw new NotImplementedException("Missions");
+		return PlayerData.HasCompletedDailyMission(mission.dayOffset);
 	}
 
+	/// <summary>
+	/// The daily missions take turns, one a day; each day's mission is new on every call and has
+	/// its own id, 20100 plus the day's offset.
+	/// </summary>
 	public Mission GetDailyMission(DateTime date)
 	{
-		throw new NotImplementedException("Missions");
+		MissionTemplate[] templates = Resources.LoadAll<MissionTemplate>("MissionLayouts/DailyMissions");
+		int offset = MissionOffsetForDate(date);
+		Mission mission = MissionTemplateConverter.ConvertTemplateToMission(templates[offset % templates.Length]);
+		mission.id = 20100 + offset;
+		mission.dayOffset = offset;
+		mission.date = date.Date;
+		return mission;
 	}
 
+	/// <summary>
+	/// Days from the first day of daily missions, 1 January 2016, to the date.
+	/// </summary>
 	public int MissionOffsetForDate(DateTime date)
 	{
-		throw new NotImplementedException("Missions");
+		return (date.Date - new DateTime(2016, 1, 1)).Days;
 	}
 
 	public bool ShouldShowCampaign(string campaign)
@@ -334,5 +410,36 @@ public class GameManager : SingletonBase<GameManager>
 	public void UpdateDailyChallenge(bool forceNew)
 	{
 		throw new NotImplementedException("Daily challenges");
+	}
+
+	/// <summary>
+	/// Gives every stadium its pool of missions, in the order of the stadium types; a pool is
+	/// saved with the player's progress, its missions are built anew.
+	/// </summary>
+	private void LoadMissionPools()
+	{
+		stadiumManager.Initialize();
+		MissionPoolType[] types = (MissionPoolType[])stadiumManager.availableStadiums.Clone();
+		Array.Sort(types);
+		foreach (MissionPoolType type in types) {
+			MissionPool pool = GetMissionPool(type);
+			if (pool == null) {
+				pool = new MissionPool();
+				pool.id = type;
+				pool.finishedMissionIds = new SerializableSet<int>();
+				PlayerData.missionPools.Add(pool);
+			}
+			pool.missions = new List<Mission>(stadiumManager.GetStadiumMissions(type).Values);
+		}
+	}
+
+	private MissionPool GetMissionPool(MissionPoolType type)
+	{
+		foreach (MissionPool pool in PlayerData.missionPools) {
+			if (pool.id == type) {
+				return pool;
+			}
+		}
+		return null;
 	}
 }

@@ -17,12 +17,25 @@ public class Loader : MonoBehaviour
         GameManager gman = SingletonBase<GameManager>.Instance;
         MatchSettings settings = gman.matchSettings;
         Serializer.PlayerDataObject data = gman.PlayerData;
+        Serializer.Mission mission = gman.currentMission;
+        if (mission != null && mission.active)
+        {
+            // A mission draws the arena, cars and helmets from its own pools where it has them.
+            settings.level = FromPool(mission.levelPool, settings.level);
+            settings.p1Car = FromPool(mission.carPoolP1, settings.p1Car);
+            settings.p2Car = FromPool(mission.useAlternativeCarPool ? mission.alternativeCarPoolP2 : mission.carPoolP2, settings.p2Car);
+            settings.p1Helmet = FromPool(mission.helmetPoolP1, settings.p1Helmet);
+            settings.p2Helmet = FromPool(mission.helmetPoolP2, settings.p2Helmet);
+        }
 
         BaseScene scene = new GameObject(SCENE_MANAGER_NAME).AddComponent<BaseScene>();
 
         // An id of 0 picks one of the player's open items at random.
         int level = settings.level != 0 ? settings.level : RandomId(data.openLevelIds);
         scene.mapScript = Instantiate(gman.GetLevel(level));
+        // The mission's round settings may give the match another theme than its arena's.
+        Serializer.RoundSettings rounds = mission != null && mission.active ? mission.roundSettingsOverride : null;
+        gman.currentGameTheme = rounds != null && rounds.useCustomTheme ? rounds.levelTheme : gman.resourceManager.levelContentInfo[level].theme;
 
         int p1Car = settings.p1Car != 0 ? settings.p1Car : RandomId(data.openCarIds);
         int p1Helmet = settings.p1Helmet != 0 ? settings.p1Helmet : RandomId(data.openHelmetIds);
@@ -33,6 +46,11 @@ public class Loader : MonoBehaviour
         scene.AddPlayer(2, gman.GetCar(p2Car), p2Helmet, settings.p2AIOn);
 
         Instantiate(Resources.Load<GameObject>("UI/GameUI"));
+    }
+
+    private static int FromPool(System.Collections.ArrayList pool, int id)
+    {
+        return pool != null && pool.Count > 0 ? (int)pool[Random.Range(0, pool.Count)] : id;
     }
 
     private static int RandomId(ICollection<int> ids)

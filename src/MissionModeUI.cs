@@ -1,20 +1,47 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// Mission panel of the game screen: a popup with the current mission, shown while paused.
+/// Mission panel of the game screen: a popup with the current mission's name, goal and progress,
+/// shown before the match starts and while paused.
 /// </summary>
 public class MissionModeUI : MonoBehaviour
 {
 	public GameObject missionPopup;
+	public Text nameText;
+	public Text descriptionText;
+	public Text progressText;
+
+	private void Start()
+	{
+		ShowMissionPopUp(false);
+	}
 
 	public void ShowMissionPopup()
 	{
-		missionPopup.SetActive(true);
+		ShowMissionPopUp(true);
 	}
 
-	public void ShowMissionPopUp(bool flag)
+	/// <summary>
+	/// With showProgress, each win condition shows as done out of required, e.g. "1/3".
+	/// </summary>
+	public void ShowMissionPopUp(bool showProgress)
 	{
-		throw new System.NotImplementedException("Missions");
+		Serializer.Mission mission = SingletonBase<GameManager>.Instance.currentMission;
+		LocalizationManager lman = SingletonBase<LocalizationManager>.Instance;
+		nameText.text = lman.GetString(mission.missionName);
+		descriptionText.text = mission.missionDescriptionReplaceStrings != null ? lman.GetFormattedString(mission.missionDescription, mission.missionDescriptionReplaceStrings) : lman.GetString(mission.missionDescription);
+		string progress = string.Empty;
+		foreach (Serializer.Mission.EndCondition condition in mission.endConditions)
+		{
+			if (condition.victoryCondition)
+			{
+				progress += (progress.Length > 0 ? " " : string.Empty) + condition.amountComplete + "/" + condition.amountRequired;
+			}
+		}
+		progressText.text = progress;
+		progressText.gameObject.SetActive(showProgress);
+		missionPopup.SetActive(true);
 	}
 
 	public void HideMissionPopup()

@@ -59,11 +59,20 @@ public class ResourceManager
         StaticDataObjects.Helmets = helmets;
     }
 
+    /// <summary>
+    /// The missions of all stadiums, hardcore versions not counted.
+    /// </summary>
     public int StadiumMissionCount
     {
         get
         {
-            throw new System.NotImplementedException("Missions");
+            StadiumManager stadiums = SingletonBase<GameManager>.Instance.stadiumManager;
+            int count = 0;
+            foreach (Serializer.MissionPoolType type in stadiums.availableStadiums)
+            {
+                count += stadiums.GetStadiumMissions(type).Count;
+            }
+            return count;
         }
     }
 
@@ -103,8 +112,20 @@ public class ResourceManager
         }
     }
 
+    /// <summary>
+    /// A new copy of the stadium mission with that id, or null.
+    /// </summary>
     public Serializer.Mission GetMission(int id)
     {
-        throw new System.NotImplementedException("Missions");
+        StadiumManager stadiums = SingletonBase<GameManager>.Instance.stadiumManager;
+        foreach (Serializer.MissionPoolType type in stadiums.availableStadiums)
+        {
+            Serializer.Mission mission;
+            if (stadiums.GetStadiumMissions(type).TryGetValue(id, out mission))
+            {
+                return mission;
+            }
+        }
+        return null;
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -29,6 +31,9 @@ public abstract class RingViewBehavior : MonoBehaviour
     protected int _previousItem = -1;
 
     private int _currentItem;
+    private float _scrollPosition;
+    private bool _touching;
+    private Dictionary<int, GameObject> _shownItems = new Dictionary<int, GameObject>();
 
     public int CurrentItem
     {
@@ -39,6 +44,8 @@ public abstract class RingViewBehavior : MonoBehaviour
         set
         {
             _currentItem = value;
+            _scrollPosition = ItemPosition(value);
+            LayOutItems();
             if (_currentItem != _previousItem && listener != null)
             {
                 _previousItem = _currentItem;
@@ -47,14 +54,16 @@ public abstract class RingViewBehavior : MonoBehaviour
         }
     }
 
-    protected virtual void Start()
+    /// <summary>
+    /// The list, and with it the listener, exists before the ring is first enabled.
+    /// </summary>
+    protected virtual void Awake()
     {
         CreateList();
-        AfterStart();
     }
 
     /// <summary>
-    /// Runs at the end of Start, once the list exists.
+    /// Runs once the list exists, when the ring is shown.
     /// </summary>
     public virtual void AfterStart()
     {
@@ -74,16 +83,104 @@ public abstract class RingViewBehavior : MonoBehaviour
     /// </summary>
     public void GoToItem(int index, float duration)
     {
-        throw new System.NotImplementedException("Missions");
+        StopAllCoroutines();
+        StartCoroutine(Turn(index, duration, 0f));
     }
 
     public void GoToItemAfterTime(int index, float duration, float time)
     {
-        throw new System.NotImplementedException("Missions");
+        StopAllCoroutines();
+        StartCoroutine(Turn(index, duration, time));
     }
 
+    /// <summary>
+    /// Drops the touch that drags the ring, which then settles back on the current item.
+    /// </summary>
     public void CancelAllTouches()
     {
-        throw new System.NotImplementedException("Missions");
+        _touching = false;
+        _scrollPosition = ItemPosition(_currentItem);
+        LayOutItems();
+    }
+
+    /// <summary>
+    /// A touch that begins while touches are enabled drags the ring; when it ends, the item
+    /// nearest the middle becomes the current item.
+    /// </summary>
+    protected virtual void Update()
+    {
+        if (!touchEnabled || Input.touchCount == 0)
+        {
+            return;
+        }
+        Touch touch = Input.GetTouch(0);
+        if (touch.phase == TouchPhase.Began)
+        {
+            StopAllCoroutines();
+            _touching = true;
+        }
+        else if (_touching && touch.phase == TouchPhase.Moved)
+        {
+            _scrollPosition = Mathf.Clamp(_scrollPosition - touch.deltaPosition.x, _scrollMinPosition - _springLength, _scrollMaxPosition + _springLength);
+            LayOutItems();
+        }
+        else if (_touching && touch.phase == TouchPhase.Ended)
+        {
+            _touching = false;
+            CurrentItem = Mathf.Clamp(Mathf.RoundToInt((_scrollPosition - _scrollMinPosition) / _distanceBetweenItems), 0, itemCount - 1);
+        }
+        else if (touch.phase == TouchPhase.Canceled)
+        {
+            CancelAllTouches();
+        }
+    }
+
+    private IEnumerator Turn(int index, float duration, float time)
+    {
+        yield return new WaitForSeconds(time);
+        float from = _scrollPosition;
+        for (float t = 0f; t < duration; t += Time.deltaTime)
+        {
+            _scrollPosition = Mathf.Lerp(from, ItemPosition(index), t / duration);
+            LayOutItems();
+            yield return null;
+        }
+        CurrentItem = index;
+    }
+
+    private float ItemPosition(int index)
+    {
+        return _scrollMinPosition + index * _distanceBetweenItems;
+    }
+
+    /// <summary>
+    /// Places the items within sight of the middle under the ring, offset by their distance from
+    /// it; the others are hidden and reported.
+    /// </summary>
+    private void LayOutItems()
+    {
+        Dictionary<int, GameObject> shown = new Dictionary<int, GameObject>();
+        for (int i = 0; i < itemCount; i++)
+        {
+            float offset = ItemPosition(i) - _scrollPosition;
+            if (Mathf.Abs(offset) > _distanceItemVisible)
+            {
+                continue;
+            }
+            GameObject item = ObjectAtIndex(i, true);
+            item.transform.SetParent(transform, false);
+            item.transform.localPosition = new Vector3(offset, 0f, 0f);
+            item.SetActive(true);
+            shown[i] = item;
+        }
+        foreach (KeyValuePair<int, GameObject> entry in _shownItems)
+        {
+            if (!shown.ContainsKey(entry.Key) && entry.Value != null)
+            {
+                entry.Value.SetActive(false);
+                ObjectHidden(entry.Value);
+            }
+        }
+        _shownItems = shown;
     }
 }

@@ -77,7 +77,25 @@ public class SuperSonicHelper : SingletonBase<SuperSonicHelper>
 				break;
 
 			case Utils.AdRewardType.SkipMission:
-				throw new NotImplementedException("Missions");
+				// The next mission of the current one's track unlocks, and the next skip waits a day.
+				Serializer.MissionPool pool = gman.CurrentMissionPool;
+				if (gman.currentMission != null && gman.currentMission.isHardcoreVersion)
+				{
+					pool.hardcoreMissionsUnlocked++;
+				}
+				else
+				{
+					pool.missionsUnlocked++;
+				}
+				gman.PlayerData.nextMissionSkipTime = DateTime.Now.AddDays(1);
+				gman.SaveGame();
+				MissionRingView ring = FindObjectOfType<MissionRingView>();
+				if (ring != null)
+				{
+					ring.RefreshCards();
+					ring.MoveToLastOpenMission();
+				}
+				break;
 		}
 	}
 

@@ -19,7 +19,7 @@ public class FoundationTests : TestBase
 	{
 		GameManager gm = Boot();
 		Assert.True(File.Exists(SaveFile));
-		Assert.Empty(gm.PlayerData.missionPools);
+		Assert.NotNull(gm.PlayerData.missionPools);
 		gm.PlayerData.coins = 345;
 		gm.PlayerData.openCarIds.Add(7);
 		gm.SaveGame();

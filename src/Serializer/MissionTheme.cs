@@ -2,5 +2,7 @@ namespace Serializer
 {
     public enum MissionTheme
     {
+        Classic,
+        Dinosaur
     }
 }
