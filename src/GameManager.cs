@@ -158,7 +158,7 @@ public class GameManager : SingletonBase<GameManager>
 		get {
 			MissionPool result = null;
 			foreach (MissionPool pool in PlayerData.missionPools) {
-				if (currentMission != null && currentMission.id < 20000 && currentMission.poolId == pool.id) {
+				if (currentMission != null && pool.missions.Exists(m => m.id == currentMission.id || (m.hardcoreVersion != null && m.hardcoreVersion.id == currentMission.id))) {
 					return pool;
 				}
 				if (result == null || result.finishedMissionIds.Count >= result.missions.Count) {
