@@ -507,7 +507,7 @@ public class CasinoMenu : MenuScreenBase
                 Debug.Log("car added with id " + prizeId);
                 unlockedCarIds.Remove(prizeId);
                 unlockedCarIdsArray = HashSetToIntArray(unlockedCarIds);
-                GameManager.Instance.AchievementManager.SetAchievementValue(AchievementManager.AchievementType.WinCarsFromCasino, GameManager.Instance.GetUnlockedItems(Utils.ItemType.Car, Utils.UnlockedBy.SlotMachine).Count - 5);
+                GameManager.Instance.AchievementManager.SetAchievementValue(AchievementManager.AchievementType.WinCarsFromCasino, GameManager.Instance.GetUnlockedItems(Utils.ItemType.Car, Utils.UnlockedBy.SlotMachine).Count - _gman.starterCarCount);
                 break;
             case Prize.Helmet:
                 prizeId = unlockedHelmetIdsArray[Random.Range(0, unlockedHelmetIdsArray.Length)];
@@ -515,7 +515,7 @@ public class CasinoMenu : MenuScreenBase
                 Debug.Log("helmet added with id " + prizeId);
                 unlockedHelmetIds.Remove(prizeId);
                 unlockedHelmetIdsArray = HashSetToIntArray(unlockedHelmetIds);
-                GameManager.Instance.AchievementManager.SetAchievementValue(AchievementManager.AchievementType.WinHelmetsFromCasino, GameManager.Instance.GetUnlockedItems(Utils.ItemType.Helmet, Utils.UnlockedBy.SlotMachine).Count - 5);
+                GameManager.Instance.AchievementManager.SetAchievementValue(AchievementManager.AchievementType.WinHelmetsFromCasino, GameManager.Instance.GetUnlockedItems(Utils.ItemType.Helmet, Utils.UnlockedBy.SlotMachine).Count - _gman.starterHelmetCount);
                 break;
             case Prize.Level:
                 prizeId = unlockedLevelIdsArray[Random.Range(0, unlockedLevelIdsArray.Length)];
@@ -523,13 +523,13 @@ public class CasinoMenu : MenuScreenBase
                 Debug.Log("level added with id " + prizeId);
                 unlockedLevelIds.Remove(prizeId);
                 unlockedLevelIdsArray = HashSetToIntArray(unlockedLevelIds);
-                GameManager.Instance.AchievementManager.SetAchievementValue(AchievementManager.AchievementType.WinArenasFromCasino, GameManager.Instance.GetUnlockedItems(Utils.ItemType.Level, Utils.UnlockedBy.SlotMachine).Count - 5);
+                GameManager.Instance.AchievementManager.SetAchievementValue(AchievementManager.AchievementType.WinArenasFromCasino, GameManager.Instance.GetUnlockedItems(Utils.ItemType.Level, Utils.UnlockedBy.SlotMachine).Count - _gman.starterLevelCount);
                 break;
             default:
                 break;
         }
 
-        int items = (GameManager.Instance.GetUnlockedItems(Utils.ItemType.Level, Utils.UnlockedBy.SlotMachine).Count - 5) + (GameManager.Instance.GetUnlockedItems(Utils.ItemType.Helmet, Utils.UnlockedBy.SlotMachine).Count - 5) + (GameManager.Instance.GetUnlockedItems(Utils.ItemType.Car, Utils.UnlockedBy.SlotMachine).Count - 5);
+        int items = (GameManager.Instance.GetUnlockedItems(Utils.ItemType.Level, Utils.UnlockedBy.SlotMachine).Count - _gman.starterLevelCount) + (GameManager.Instance.GetUnlockedItems(Utils.ItemType.Helmet, Utils.UnlockedBy.SlotMachine).Count - _gman.starterHelmetCount) + (GameManager.Instance.GetUnlockedItems(Utils.ItemType.Car, Utils.UnlockedBy.SlotMachine).Count - _gman.starterCarCount);
         GameManager.Instance.AchievementManager.SetAchievementValue(AchievementManager.AchievementType.WinItemsFromCasino, items);
 
         List<SlotEntry> lockedContent = new List<SlotEntry>();

@@ -1,62 +1,58 @@
+using System;
+
 namespace SharedStructures
 {
     /// <summary>
-    /// The items sold in the shop.
+    /// The items sold in the shop: the coin packs, paid out in the coin currency, and the golden
+    /// helmet. An item's ItemId is its product id in the store.
     /// </summary>
     public static class DriveAheadStoreAssets
     {
-        public class StoreItem
+        // The holiday sale runs from this day of December to the end of the year and multiplies
+        // the coins of every pack.
+        private const int ChristmasSaleFirstDay = 20;
+        private const int ChristmasSaleCoinMultiplier = 2;
+
+        public static readonly VirtualCurrency COIN_CURRENCY = new VirtualCurrency("Coins", "The coins of the game", "currency_coins");
+
+        public static readonly VirtualCurrencyPack WARM_UP_PACK = new VirtualCurrencyPack("Warm Up Pack", "500 coins", "sku_warm_up_pack", 500, COIN_CURRENCY.ItemId);
+        public static readonly VirtualCurrencyPack JUMP_START_PACK = new VirtualCurrencyPack("Jump Start Pack", "1200 coins", "sku_jump_start_pack", 1200, COIN_CURRENCY.ItemId);
+        public static readonly VirtualCurrencyPack FLYING_START_PACK = new VirtualCurrencyPack("Flying Start Pack", "2500 coins", "sku_flying_start_pack", 2500, COIN_CURRENCY.ItemId);
+        public static readonly VirtualCurrencyPack SUPER_SPECIAL_PACK = new VirtualCurrencyPack("Super Special Pack", "6000 coins", "sku_super_special_pack", 6000, COIN_CURRENCY.ItemId);
+        public static readonly VirtualCurrencyPack NITROUS_PACK = new VirtualCurrencyPack("Nitrous Pack", "15000 coins", "sku_nitrous_pack", 15000, COIN_CURRENCY.ItemId);
+        public static readonly VirtualCurrencyPack TURBOCHARGER_PACK = new VirtualCurrencyPack("Turbocharger Pack", "40000 coins", "sku_turbocharger_pack", 40000, COIN_CURRENCY.ItemId);
+        public static readonly VirtualCurrencyPack SUPER_SPECIAL_SALE_PACK = new VirtualCurrencyPack("Super Special Sale Pack", "12000 coins", "sku_super_special_sale_pack", 12000, COIN_CURRENCY.ItemId);
+
+        public static readonly VirtualCurrencyPack[] CURRENCY_PACKS = { WARM_UP_PACK, JUMP_START_PACK, FLYING_START_PACK, SUPER_SPECIAL_PACK, NITROUS_PACK, TURBOCHARGER_PACK, SUPER_SPECIAL_SALE_PACK };
+
+        public static readonly VirtualGood GOLDEN_HELMET = new VirtualGood("Golden Helmet", "Doubles the coins of every reward", "sku_golden_helmet");
+
+        public static int GetDefaultCoinAmoutForPack(VirtualCurrencyPack pack)
         {
-            public string Name { get; private set; }
-            public string ItemId { get; private set; }
-
-            public StoreItem(string name, string itemId)
-            {
-                Name = name;
-                ItemId = itemId;
-            }
-        }
-
-        public class CoinPack : StoreItem
-        {
-            public int CurrencyAmount { get; private set; }
-
-            public CoinPack(string name, string itemId, int currencyAmount) : base(name, itemId)
-            {
-                CurrencyAmount = currencyAmount;
-            }
-        }
-
-        public static CoinPack WARM_UP_PACK { get { throw new System.NotImplementedException("Shop and prize machine"); } }
-        public static CoinPack JUMP_START_PACK { get { throw new System.NotImplementedException("Shop and prize machine"); } }
-        public static CoinPack FLYING_START_PACK { get { throw new System.NotImplementedException("Shop and prize machine"); } }
-        public static CoinPack SUPER_SPECIAL_PACK { get { throw new System.NotImplementedException("Shop and prize machine"); } }
-        public static CoinPack NITROUS_PACK { get { throw new System.NotImplementedException("Shop and prize machine"); } }
-        public static CoinPack TURBOCHARGER_PACK { get { throw new System.NotImplementedException("Shop and prize machine"); } }
-        public static CoinPack SUPER_SPECIAL_SALE_PACK { get { throw new System.NotImplementedException("Shop and prize machine"); } }
-        public static StoreItem GOLDEN_HELMET { get { throw new System.NotImplementedException("Shop and prize machine"); } }
-
-        public static int GetDefaultCoinAmoutForPack(CoinPack pack)
-        {
-            throw new System.NotImplementedException("Shop and prize machine");
+            return pack.CurrencyAmount;
         }
 
         /// <summary>
         /// The coins a pack gives now, sale included.
         /// </summary>
-        public static int GetCurrentCoinAmoutForPack(CoinPack pack)
+        public static int GetCurrentCoinAmoutForPack(VirtualCurrencyPack pack)
         {
-            throw new System.NotImplementedException("Shop and prize machine");
+            return IsChristmasHolidaySaleActive() ? pack.CurrencyAmount * ChristmasSaleCoinMultiplier : pack.CurrencyAmount;
         }
 
+        /// <summary>
+        /// The store's price of the item with its currency, or empty while the store has none.
+        /// </summary>
         public static string GetMarketPriceAndCurrencyForItem(string sku)
         {
-            throw new System.NotImplementedException("Shop and prize machine");
+            IAPManager.MarketItemInfo info = SingletonBase<GameManager>.Instance.IAPManager.GetMarketItemInfo(sku);
+            return info == null ? string.Empty : info.localizedPrice.ToString("0.00") + " " + info.currencyCode;
         }
 
         public static bool IsChristmasHolidaySaleActive()
         {
-            throw new System.NotImplementedException("Shop and prize machine");
+            DateTime today = SingletonBase<GameManager>.Instance.today;
+            return today.Month == 12 && today.Day >= ChristmasSaleFirstDay;
         }
     }
 }

@@ -4,6 +4,8 @@ namespace Utils
 	{
 		CarSelection,
 		MissionMenu,
-		IAPShop
+		IAPShop,
+		Casino,
+		PrizeMachine
 	}
 }

@@ -60,6 +60,7 @@ namespace UnityEngine
 			global::AppsFlyer.ResetState();
 			global::Everyplay.ResetState();
 			global::Supersonic.ResetState();
+			global::UnityEngine.Purchasing.UnityPurchasing.ResetState();
 			global::UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.ResetState();
 			ResetHooks?.Invoke();
 		}

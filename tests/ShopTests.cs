@@ -1,0 +1,216 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+public class ShopTests : TestBase
+{
+	GameObject canvas;
+	MenuHandler handler;
+
+	public override void Dispose()
+	{
+		if (canvas != null) canvas.SetActive(false);
+		base.Dispose();
+	}
+
+	// The "Menu" scene's canvas; screens go below it, inactive until the handler shows them.
+	GameManager Scene(int coins)
+	{
+		GameManager gm = Boot();
+		gm.PlayerData.coins = coins;
+		new GameObject("EventSystem").AddComponent<EventSystem>();
+		canvas = new GameObject("Canvas");
+		canvas.SetActive(false);
+		canvas.AddComponent<RectTransform>();
+		handler = canvas.AddComponent<MenuHandler>();
+		return gm;
+	}
+
+	T Screen<T>(string name) where T : MenuScreenBase
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		go.AddComponent<RectTransform>();
+		go.AddComponent<AudioSource>();
+		go.transform.SetParent(canvas.transform, false);
+		return go.AddComponent<T>();
+	}
+
+	// Starts the canvas on a main screen and goes on to the screen, with every screen at its menu's
+	// place.
+	void Open(MenuScreenBase screen, params MenuScreenBase[] others)
+	{
+		handler.firstScreen = Screen<MenuScreenBase>("Main");
+		handler.screens = new MenuScreenBase[5];
+		foreach (MenuScreenBase s in others.Append(screen))
+			handler.screens[(int)Enum.Parse(typeof(Utils.Menus), s.name)] = s;
+		canvas.SetActive(true);
+		EngineHost.Step();
+		handler.firstScreen.SendMessage("InTransitionFinished");
+		handler.TransitionToNextScreen((Utils.Menus)Enum.Parse(typeof(Utils.Menus), screen.name));
+		EngineHost.Step();
+		screen.SendMessage("InTransitionFinished");
+	}
+
+	// What the inspector would hold: each unset UI field gets an object of its own below the owner.
+	static T Wire<T>(T owner) where T : Component
+	{
+		foreach (FieldInfo f in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+		{
+			if (f.GetValue(owner) != null || !(f.FieldType == typeof(GameObject) || f.FieldType.IsSubclassOf(typeof(Component)))) continue;
+			GameObject go = Child(owner, f.Name);
+			go.AddComponent<RectTransform>();
+			f.SetValue(owner, f.FieldType == typeof(GameObject) ? go : (object)go.AddComponent(f.FieldType));
+		}
+		return owner;
+	}
+
+	static GameObject Child(Component parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+
+	Popup Shown()
+	{
+		return canvas.GetComponentsInChildren<Popup>().Single(p => p.gameObject.activeSelf);
+	}
+
+	static void Frames(float seconds)
+	{
+		for (int i = 0; i < seconds * 60; i++) EngineHost.Step();
+	}
+
+	CasinoMenu Casino()
+	{
+		CasinoMenu casino = Wire(Screen<CasinoMenu>("Casino"));
+		foreach (Animator slot in new[] { casino.slot1Anim, casino.slot2Anim, casino.slot3Anim })
+			for (int i = 0; i < 3; i++) Child(slot, "Image" + i).AddComponent<Image>();
+		return casino;
+	}
+
+	static string Reel(Animator slot)
+	{
+		return slot.transform.GetChild(0).GetComponent<Image>().sprite.name;
+	}
+
+	[Fact]
+	public void SlotMachine()
+	{
+		GameManager gm = Scene(1000);
+		CasinoMenu casino = Casino();
+		Open(casino);
+		Assert.Equal("100.0%", casino.chanceText.text);
+		Assert.Equal("0/1", casino.carsTotalText.text);
+
+		casino.OnStartButtonClick();
+		Assert.Equal(900, gm.PlayerData.coins);
+		casino.OnStartButtonClick();
+		Assert.Equal(900, gm.PlayerData.coins);
+		Assert.False(casino.backButton.interactable);
+		casino.TransitionToPreviousScreen();
+		Assert.DoesNotContain("Hide", casino.GetComponent<Animator>().triggersSet);
+		Frames(1);
+
+		Assert.True(casino.backButton.interactable);
+		ContentInfo won = gm.resourceManager.carContentArray.Concat(gm.resourceManager.levelContentArray).Concat(gm.resourceManager.helmetContentArray)
+			.Single(c => c.id == 3 && gm.PlayerData.HasItem(c.itemType, 3));
+		Assert.Equal(1, PlayerPrefs.GetInt("AchievementWinItemsFromCasino"));
+		Assert.Equal("You got", Shown().titleLabel.text);
+		string thumb = CasinoMenu.GetThumbSprite((CasinoMenu.Prize)won.itemType, 3).name;
+		Assert.Equal(new[] { thumb, thumb, thumb }, new[] { casino.slot1Anim, casino.slot2Anim, casino.slot3Anim }.Select(Reel));
+		Restart();
+		Assert.True(Boot().PlayerData.HasItem(won.itemType, 3));
+	}
+
+	[Fact]
+	public void BetStepsAndTheChanceFollowsTheLockedShare()
+	{
+		GameManager gm = Scene(1000);
+		gm.PlayerData.openCarIds.Add(3);
+		CasinoMenu casino = Casino();
+		Open(casino);
+		var chances = new[] { casino.chanceText.text }.ToList();
+		for (int i = 0; i < 5; i++)
+		{
+			casino.OnBetButtonClick();
+			chances.Add(casino.betText.text.Split('\n')[1] + ":" + casino.chanceText.text);
+		}
+		Assert.Equal(new[] { "44.4%", "200:54.4%", "300:66.7%", "400:81.6%", "500:87.4%", "100:44.4%" }, chances);
+
+		gm.PlayerData.openLevelIds.Add(3);
+		gm.PlayerData.openHelmetIds.Add(3);
+		casino.OnBetButtonClick();
+		Assert.Equal("0.0%", casino.chanceText.text);
+		casino.OnStartButtonClick();
+		Assert.StartsWith("ZeroWinChance", Shown().name);
+		Assert.Equal(1000, gm.PlayerData.coins);
+	}
+
+	[Fact]
+	public void TooFewCoinsForTheBetOffersTheShop()
+	{
+		GameManager gm = Scene(99);
+		CasinoMenu casino = Casino();
+		MenuScreenBase shop = Screen<MenuScreenBase>("IAPShop");
+		Open(casino, shop);
+
+		casino.OnStartButtonClick();
+		Popup popup = Shown();
+		Assert.StartsWith("NoCoins", popup.name);
+		Assert.Equal(99, gm.PlayerData.coins);
+		popup.button2Obj.GetComponent<Button>().onClick.Invoke();
+		Assert.True(shop.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ASpinPaysCashAFreeSpinOrNothing()
+	{
+		GameManager gm = Scene(100000);
+		gm.PlayerData.openCarIds.Add(3);
+		gm.PlayerData.openLevelIds.Add(3);
+		CasinoMenu casino = Casino();
+		Open(casino);
+		var seen = new System.Collections.Generic.HashSet<string>();
+		for (int i = 0; seen.Count < 3; i++)
+		{
+			Assert.True(i < 300);
+			int before = gm.PlayerData.coins;
+			int runs = casino.slot1Anim.triggersSet.Count;
+			casino.OnStartButtonClick();
+			Frames(0.9f);
+			Popup popup = canvas.GetComponentsInChildren<Popup>().SingleOrDefault(p => p.gameObject.activeSelf);
+			string prize = popup == null ? "nothing" : popup.textLabel.text;
+			string[] reels = new[] { casino.slot1Anim, casino.slot2Anim, casino.slot3Anim }.Select(Reel).ToArray();
+			if (prize == "nothing")
+			{
+				Assert.Equal(before - 100, gm.PlayerData.coins);
+				Assert.True(reels.Distinct().Count() > 1);
+			}
+			else if (prize == "Free spin")
+			{
+				Assert.Equal(new[] { "free_spin", "free_spin", "free_spin" }, reels);
+				Frames(1.6f);
+				Assert.Equal(runs + 2, casino.slot1Anim.triggersSet.Count);
+				Assert.True(gm.PlayerData.coins >= before - 100);
+			}
+			else if (prize.EndsWith(" Coins"))
+			{
+				int cash = int.Parse(prize.Split(' ')[0]);
+				Assert.Equal(new[] { "machine_chest", "machine_chest", "machine_chest" }, reels);
+				gm.LoadGame();
+				Assert.Equal(before - 100 + cash, gm.PlayerData.coins);
+			}
+			else continue;
+			seen.Add(prize.EndsWith(" Coins") ? "cash" : prize);
+			while (!casino.backButton.interactable) Frames(0.5f);
+			Frames(1.6f);
+			gm.PlayerData.openHelmetIds.Remove(3);
+		}
+	}
+}
