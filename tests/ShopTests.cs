@@ -14,6 +14,7 @@ public class ShopTests : TestBase
 	public override void Dispose()
 	{
 		if (canvas != null) canvas.SetActive(false);
+		Application.internetReachability = NetworkReachability.NotReachable;
 		base.Dispose();
 	}
 
@@ -52,6 +53,7 @@ public class ShopTests : TestBase
 		EngineHost.Step();
 		handler.firstScreen.SendMessage("InTransitionFinished");
 		handler.TransitionToNextScreen((Utils.Menus)Enum.Parse(typeof(Utils.Menus), screen.name));
+		handler.firstScreen.OutTransitionFinished();
 		EngineHost.Step();
 		screen.SendMessage("InTransitionFinished");
 	}
@@ -212,5 +214,145 @@ public class ShopTests : TestBase
 			Frames(1.6f);
 			gm.PlayerData.openHelmetIds.Remove(3);
 		}
+	}
+
+	static GameObject CardPrefab()
+	{
+		var go = new GameObject("IapCard");
+		go.AddComponent<RectTransform>().sizeDelta = new Vector2(200, 195);
+		Wire(go.AddComponent<IAPCard>()).button.gameObject.AddComponent<Image>();
+		return go;
+	}
+
+	IAPShopMenu Shop()
+	{
+		IAPShopMenu shop = Screen<IAPShopMenu>("IAPShop");
+		GameObject view = Child(shop, "ScrollView");
+		view.AddComponent<ScrollRect>();
+		GameObject content = Child(view.transform, "Content");
+		shop.scrollViewContent = content.AddComponent<RectTransform>();
+		content.AddComponent<HorizontalLayoutGroup>();
+		shop.IapCardPrefab = CardPrefab();
+		shop.IapCardPrefabChristmas = CardPrefab();
+		return shop;
+	}
+
+	static IAPCard[] Cards(IAPShopMenu shop)
+	{
+		return shop.scrollViewContent.GetComponentsInChildren<IAPCard>();
+	}
+
+	static void Click(IAPCard card)
+	{
+		Frames(1.1f);
+		card.button.onClick.Invoke();
+	}
+
+	[Fact]
+	public void CoinShop()
+	{
+		GameManager gm = Scene(0);
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Supersonic.Agent.SetRewardedVideoAvailable(true);
+		IAPShopMenu shop = Shop();
+		Open(shop);
+
+		IAPCard[] cards = Cards(shop);
+		Assert.Equal(new[] { "30", "100", "[helmet_golden]", "500", "1200", "2500", "6000", "15000", "40000" }, cards.Select(c => c.coinAmountText.text));
+		Assert.Equal("0.99 USD", cards[3].buttonText.text);
+		Assert.All(cards, c => Assert.True(c.button.interactable));
+
+		Click(cards[3]);
+		Assert.Equal(0, gm.PlayerData.coins);
+		UnityEngine.Purchasing.UnityPurchasing.MarkPaid("sku_warm_up_pack");
+		cards[3].button.onClick.Invoke();
+		Assert.Equal(0, gm.PlayerData.coins);
+		Click(cards[3]);
+		Assert.Equal(500, gm.PlayerData.coins);
+		Assert.Equal("Warm Up Pack", Shown().titleLabel.text);
+		gm.LoadGame();
+		Assert.Equal(500, gm.PlayerData.coins);
+
+		handler.TransitionToPreviousScreen();
+		shop.OutTransitionFinished();
+		EngineHost.Step();
+		Assert.Equal(0, shop.scrollViewContent.childCount);
+	}
+
+	[Fact]
+	public void TheGoldenHelmetIsOfferedUntilBought()
+	{
+		GameManager gm = Scene(0);
+		IAPShopMenu shop = Shop();
+		Open(shop);
+		Assert.False(Cards(shop)[0].button.interactable);
+
+		Click(Cards(shop)[2]);
+		Popup offer = Shown();
+		Assert.Equal("0.99 USD", offer.text1Label.text);
+		offer.button1Obj.GetComponent<Button>().onClick.Invoke();
+		Assert.DoesNotContain(999, gm.PlayerData.openHelmetIds);
+		UnityEngine.Purchasing.UnityPurchasing.MarkPaid("sku_golden_helmet");
+		offer.button1Obj.GetComponent<Button>().onClick.Invoke();
+		Assert.Contains(999, gm.PlayerData.openHelmetIds);
+		offer.button2Obj.GetComponent<Button>().onClick.Invoke();
+		Assert.Equal(8, Cards(shop).Length);
+
+		shop.gameObject.SetActive(false);
+		EngineHost.Step();
+		shop.gameObject.SetActive(true);
+		Assert.Equal("60", Cards(shop)[0].coinAmountText.text);
+		Assert.Equal(8, Cards(shop).Length);
+		Restart();
+		Assert.Contains(999, Boot().PlayerData.openHelmetIds);
+	}
+
+	[Fact]
+	public void TheFacebookLikePaysOnceAndTheAdCardAsksForAVideo()
+	{
+		GameManager gm = Scene(0);
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		var ads = new GameObject("Supersonic");
+		ads.tag = "Supersonic";
+		ads.AddComponent<SuperSonicHelper>();
+		IAPShopMenu shop = Shop();
+		Open(shop);
+		IAPCard[] cards = Cards(shop);
+
+		Click(cards[1]);
+		Click(cards[1]);
+		Assert.Equal(100, gm.PlayerData.coins);
+		Assert.True(gm.PlayerData.fbLikeRewardReclaimed);
+		Assert.False(cards[1].gameObject.activeSelf);
+		Assert.Equal(2, Application.OpenedURLs.Count);
+
+		Click(cards[0]);
+		Assert.Equal(100, gm.PlayerData.coins);
+		Supersonic.Agent.SetRewardedVideoAvailable(true);
+		Click(cards[0]);
+		Assert.Equal(130, gm.PlayerData.coins);
+
+		shop.gameObject.SetActive(false);
+		EngineHost.Step();
+		shop.gameObject.SetActive(true);
+		Assert.Equal(8, Cards(shop).Length);
+	}
+
+	[Fact]
+	public void TheHolidaySaleGivesMoreCoinsForEachPack()
+	{
+		GameManager gm = Scene(0);
+		gm.today = new DateTime(2026, 12, 24);
+		IAPShopMenu shop = Shop();
+		Open(shop);
+		IAPCard[] cards = Cards(shop);
+		Assert.Equal(new[] { "500", "1200", "2500", "6000", "15000", "40000" }, cards.Skip(3).Select(c => c.coinAmountText.text));
+		Assert.Equal(new[] { "1000", "2400", "5000", "12000", "30000", "80000" }, cards.Skip(3).Select(c => c.specialCoinAmountText.text));
+
+		UnityEngine.Purchasing.UnityPurchasing.MarkPaid("sku_nitrous_pack");
+		Click(cards[7]);
+		Assert.Equal(30000, gm.PlayerData.coins);
+		gm.today = new DateTime(2026, 12, 19);
+		Assert.False(SharedStructures.DriveAheadStoreAssets.IsChristmasHolidaySaleActive());
 	}
 }
