@@ -216,9 +216,17 @@ public class ShopTests : TestBase
 		}
 	}
 
+	// Prefabs wait below an inactive holder, so a clone's Awake is the first to run.
+	static GameObject Prefab(string name)
+	{
+		GameObject holder = GameObject.Find("Prefabs") ?? new GameObject("Prefabs");
+		holder.SetActive(false);
+		return Child(holder.transform, name);
+	}
+
 	static GameObject CardPrefab()
 	{
-		var go = new GameObject("IapCard");
+		var go = Prefab("IapCard");
 		go.AddComponent<RectTransform>().sizeDelta = new Vector2(200, 195);
 		Wire(go.AddComponent<IAPCard>()).button.gameObject.AddComponent<Image>();
 		return go;
@@ -354,5 +362,103 @@ public class ShopTests : TestBase
 		Assert.Equal(30000, gm.PlayerData.coins);
 		gm.today = new DateTime(2026, 12, 19);
 		Assert.False(SharedStructures.DriveAheadStoreAssets.IsChristmasHolidaySaleActive());
+	}
+
+	PrizeMachineMenu Machine()
+	{
+		var cam = new GameObject("PrizeMachineCamera");
+		cam.AddComponent<Camera>().enabled = false;
+		cam.AddComponent<CameraMover>().originalCameraHeight = 300;
+		PrizeMachineMenu machine = Screen<PrizeMachineMenu>("PrizeMachine");
+		machine.prizeMachinePrefab = Prefab("Machine");
+		Child(machine.prizeMachinePrefab.transform, "SpawnPoint");
+		machine.gift = Prefab("Gift");
+		machine.gift.AddComponent<Rigidbody2D>();
+		machine.prizeCow = Prefab("Cow");
+		Child(machine.prizeCow.transform, "Body").AddComponent<Rigidbody2D>();
+		machine.giftTransition = Prefab("GiftTransition");
+		machine.giftTransition.AddComponent<SpriteRenderer>();
+		var move = machine.giftTransition.AddComponent<giftMovementAnimation>();
+		move.movement = move.scaling = move.additionalXMovement = move.additionalYMovement = AnimationCurve.Linear(0, 0, 1, 1);
+		GameObject smoke = Prefab("Smoke");
+		smoke.AddComponent<ParticleSystem>();
+		foreach (FieldInfo f in typeof(giftMovementAnimation).GetFields().Where(f => f.FieldType == typeof(GameObject)))
+			f.SetValue(move, smoke);
+		return Wire(machine);
+	}
+
+	[Fact]
+	public void PrizeMachine()
+	{
+		GameManager gm = Scene(250);
+		PrizeMachineMenu machine = Machine();
+		Open(machine);
+		Assert.True(GameObject.Find("PrizeMachineCamera").GetComponent<Camera>().enabled);
+		int owned = gm.PlayerData.openCarIds.Count + gm.PlayerData.openLevelIds.Count + gm.PlayerData.openHelmetIds.Count;
+
+		machine.OnRollButtonOnClick();
+		machine.OnRollButtonOnClick();
+		Assert.Equal(150, gm.PlayerData.coins);
+		gm.LoadGame();
+		Assert.Equal(150, gm.PlayerData.coins);
+		bool duplicate = owned == gm.PlayerData.openCarIds.Count + gm.PlayerData.openLevelIds.Count + gm.PlayerData.openHelmetIds.Count;
+
+		Frames(5);
+		Assert.Empty(canvas.GetComponentsInChildren<Popup>());
+		Frames(3);
+		Popup popup = Shown();
+		Assert.StartsWith("you won ", popup.titleLabel.text);
+		Assert.Equal(duplicate, popup.textLabel.text.EndsWith(" (duplicate)"));
+		Frames(3);
+		Assert.Empty(canvas.GetComponentsInChildren<Popup>());
+		machine.OnRollButtonOnClick();
+		Assert.Equal(50, gm.PlayerData.coins);
+	}
+
+	[Fact]
+	public void ThePrizeMachineWithTooFewCoinsOffersTheShop()
+	{
+		GameManager gm = Scene(99);
+		PrizeMachineMenu machine = Machine();
+		MenuScreenBase shop = Screen<MenuScreenBase>("IAPShop");
+		Open(machine, shop);
+
+		machine.OnRollButtonOnClick();
+		Popup popup = Shown();
+		Assert.StartsWith("NoCoins", popup.name);
+		popup.Hide();
+		machine.OnRollButtonOnClick();
+		Assert.Equal(99, gm.PlayerData.coins);
+		Shown().button2Obj.GetComponent<Button>().onClick.Invoke();
+		Assert.True(shop.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void InventoryPage()
+	{
+		GameManager gm = Scene(0);
+		Open(Screen<MenuScreenBase>("IAPShop"));
+		new GameObject("PopupManager").AddComponent<PopupManager>();
+		var page = new GameObject("Page").AddComponent<InventoryPage>();
+		InventoryPageSlot[] slots = new InventoryPageSlot[3];
+		for (int i = 0; i < 3; i++)
+		{
+			slots[i] = Wire(Child(page, "Slot" + i).AddComponent<InventoryPageSlot>());
+			Child(slots[i].priceButton, "Text").AddComponent<Text>();
+		}
+		ContentInfo rareTank = gm.resourceManager.carContentInfo[3];
+		page.InitInventoryPage(new[] { gm.resourceManager.carContentInfo[1], rareTank }.ToList());
+
+		Assert.Equal("buggy_blue_built", slots[0].thumbImage.sprite.name);
+		Assert.False(slots[0].priceButton.gameObject.activeSelf);
+		Assert.False(slots[0].rarityFrame.gameObject.activeSelf);
+		Assert.True(slots[1].rarityFrame.gameObject.activeSelf);
+		Assert.False(slots[1].infoButton.gameObject.activeSelf);
+		Assert.Equal("9999", slots[1].priceButton.GetComponentInChildren<Text>().text);
+		Assert.Equal(0.4f, slots[1].thumbImage.color.r, 3);
+		Assert.False(slots[2].thumbImage.gameObject.activeSelf);
+
+		slots[1].priceButton.onClick.Invoke();
+		Assert.StartsWith("ContentItemInfo", Shown().name);
 	}
 }
