@@ -226,8 +226,12 @@ public class BaseScene : MonoBehaviour
         SingletonBase<GameManager>.Instance.EveryplayManager.PlayLastRecording();
     }
 
+    /// <summary>
+    /// Leaves the match for the menu, which opens on the prize machine.
+    /// </summary>
     public void OnClickWinPrizesSlider()
     {
-        throw new NotImplementedException("Shop and prize machine");
+        SingletonBase<GameManager>.Instance.menuToOpen = Utils.Menus.PrizeMachine;
+        Back();
     }
 }

@@ -57,6 +57,8 @@ public class GameManager : SingletonBase<GameManager>
 	public bool showRateUsPopup;
 	public bool randomMirrorMatchesOn;
 	public bool randomItemsDisabledInDebug;
+	// A screen that the menu opens over its first one when it starts, then forgets.
+	public Menus? menuToOpen;
 
 	protected override void OnAwake()
 	{

@@ -21,6 +21,12 @@ public class MenuHandler : MonoBehaviour {
 
 	void Start() {
 		ChangeScreen(firstScreen);
+		GameManager gman = GameManager.Instance;
+		if (gman.menuToOpen.HasValue) {
+			_previousScreens.Push(_currentScreen);
+			ChangeScreen(screens[(int)gman.menuToOpen.Value]);
+			gman.menuToOpen = null;
+		}
 	}
 
 	/// <summary>

@@ -19,10 +19,12 @@ public class ShopTests : TestBase
 	}
 
 	// The "Menu" scene's canvas; screens go below it, inactive until the handler shows them.
-	GameManager Scene(int coins)
+	GameManager Scene(int coins, Action inGame = null)
 	{
 		GameManager gm = Boot();
 		gm.PlayerData.coins = coins;
+		if (inGame != null) inGame();
+		EngineHost.Step();
 		new GameObject("EventSystem").AddComponent<EventSystem>();
 		canvas = new GameObject("Canvas");
 		canvas.SetActive(false);
@@ -460,5 +462,19 @@ public class ShopTests : TestBase
 
 		slots[1].priceButton.onClick.Invoke();
 		Assert.StartsWith("ContentItemInfo", Shown().name);
+	}
+
+	[Fact]
+	public void TheMatchEndsPrizesBarOpensThePrizeMachine()
+	{
+		GameManager gm = Scene(0, () => new GameObject("SceneManager").AddComponent<BaseScene>().OnClickWinPrizesSlider());
+		Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		PrizeMachineMenu machine = Machine();
+		handler.firstScreen = Screen<MenuScreenBase>("Main");
+		handler.screens = new MenuScreenBase[] { null, null, null, null, machine };
+		canvas.SetActive(true);
+		EngineHost.Step();
+		Assert.True(machine.gameObject.activeSelf);
+		Assert.Null(gm.menuToOpen);
 	}
 }
