@@ -227,4 +227,95 @@ public class WidgetTests : TestBase
 		again.ResetDate();
 		Assert.Equal(System.DateTime.Today, GameManager.Instance.today);
 	}
+
+	static DebugToolsBehaviour DebugPanel(out DebugToolsScrollView cars)
+	{
+		var panel = new GameObject("DebugTools");
+		var tools = panel.AddComponent<DebugToolsBehaviour>();
+		var list = new GameObject("Cars");
+		list.SetActive(false);
+		list.transform.SetParent(panel.transform);
+		list.AddComponent<RectTransform>();
+		cars = list.AddComponent<DebugToolsScrollView>();
+		cars.itemType = QuameLio.DebugToolsContentItemType.CAR;
+		cars.scrollItemPrefab = Resources.Load<GameObject>("DebugTools/ContentRow");
+		list.SetActive(true);
+		return tools;
+	}
+
+	static Button SelectButton(DebugToolsBehaviour tools, bool deselect)
+	{
+		var go = new GameObject(deselect ? "DeselectAll" : "SelectAll");
+		go.SetActive(false);
+		go.transform.SetParent(tools.transform);
+		var b = go.AddComponent<DebugToolsSelectContentButton>();
+		b.itemType = QuameLio.DebugToolsContentItemType.CAR;
+		if (deselect) typeof(DebugToolsSelectContentButton).GetField("_buttonAction", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+			.SetValue(b, System.Enum.ToObject(typeof(DebugToolsSelectContentButton).GetNestedType("ButtonAction", System.Reflection.BindingFlags.NonPublic), 1));
+		go.SetActive(true);
+		return go.GetComponent<Button>();
+	}
+
+	static GameObject Row(DebugToolsScrollView list, int id)
+	{
+		return list.GetComponentsInChildren<QuameLio.DebugToolsContentButton>().Select(b => b.gameObject).First(r => r.transform.Find("Id").GetComponent<Text>().text == id.ToString());
+	}
+
+	[Fact]
+	public void DebugContentRowsGrantAndRevokeItems()
+	{
+		GameManager gm = Boot();
+		DebugToolsScrollView cars;
+		DebugToolsBehaviour tools = DebugPanel(out cars);
+		Button selectAll = SelectButton(tools, false), deselectAll = SelectButton(tools, true);
+		var apply = new GameObject("Apply");
+		apply.transform.SetParent(tools.transform);
+		apply.AddComponent<DebugToolsApplyButton>();
+		EngineHost.Step();
+		Assert.Equal(gm.resourceManager.carContentArray.Length, cars.transform.childCount);
+		Assert.Equal("Tank", Row(cars, 3).transform.Find("Name").GetComponent<Text>().text);
+		Assert.Equal(0.4f, Row(cars, 3).GetComponent<Image>().color.a, 3);
+		Assert.Equal(1f, Row(cars, 1).GetComponent<Image>().color.a);
+
+		Row(cars, 3).GetComponent<Button>().onClick.Invoke();
+		Assert.Contains(3, gm.PlayerData.openCarIds);
+		Row(cars, 1).GetComponent<Button>().onClick.Invoke();
+		Assert.DoesNotContain(1, gm.PlayerData.openCarIds);
+
+		deselectAll.onClick.Invoke();
+		Assert.Empty(gm.PlayerData.openCarIds);
+		Assert.Equal(0.4f, Row(cars, 3).GetComponent<Image>().color.a, 3);
+		selectAll.onClick.Invoke();
+		Assert.Equal(gm.resourceManager.carContentArray.Select(c => c.id).OrderBy(i => i), gm.PlayerData.openCarIds.OrderBy(i => i));
+		Assert.Equal(1f, Row(cars, 1).GetComponent<Image>().color.a);
+
+		apply.GetComponent<Button>().onClick.Invoke();
+		EngineHost.Step();
+		Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Restart();
+		Assert.Contains(127, Boot().PlayerData.openCarIds);
+	}
+
+	[Fact]
+	public void DebugLanguageButtonsSwitchTheLanguage()
+	{
+		Boot();
+		DebugToolsScrollView cars;
+		DebugToolsBehaviour tools = DebugPanel(out cars);
+		var selector = new GameObject("Languages");
+		selector.SetActive(false);
+		selector.transform.SetParent(tools.transform);
+		selector.AddComponent<DebugToolsLanguageSelector>().buttonTemplate = Object.Instantiate(Resources.Load<GameObject>("DebugTools/LanguageButton"));
+		selector.SetActive(true);
+		EngineHost.Step(2);
+		Text[] labels = selector.GetComponentsInChildren<Text>();
+		Assert.Equal(System.Enum.GetNames(typeof(LocalizationManager.Languages)).Length, labels.Length);
+		Assert.Equal("None", labels.Last().text);
+		Assert.Contains("Simplified Chinese", labels.Select(l => l.text));
+
+		labels.First(l => l.text == "German").GetComponentInParent<Button>().onClick.Invoke();
+		EngineHost.Step();
+		Assert.Equal(LocalizationManager.Languages.German, LocalizationManager.Instance.GetCurrentLanguage());
+		Assert.Equal("Laster", Row(cars, 2).transform.Find("Name").GetComponent<Text>().text);
+	}
 }
