@@ -48,4 +48,16 @@ public class AnalyticsTests : TestBase
 
 		Assert.Empty(GameAnalytics.SentEvents);
 	}
+
+	[Fact]
+	public void ASharedVideoCountsTheAchievementAndSendsItsEvents()
+	{
+		Boot();
+		Everyplay.CompleteUpload(42);
+		Assert.Equal(1, PlayerPrefs.GetInt("AchievementShareClips"));
+		Assert.Equal("af_everyplay_video_shared", AppsFlyer.SentEvents.Single().eventName);
+		Assert.Equal("video_share", AppsFlyer.SentEvents[0].values["af_content_type"]);
+		Assert.Equal("Everyplay:Video upload:Completed", GameAnalytics.SentEvents.Single().eventId);
+		Assert.Equal("EVERYPLAY_VIDEO_SHARED", Flurry.SentEvents.Single().eventName);
+	}
 }

@@ -44,4 +44,21 @@ public class RewardedVideoTests : TestBase
 
 		Assert.Empty(gm.PlayerData.unlockedDailyMissions);
 	}
+
+	[Fact]
+	public void AWatchedCoinVideoPaysItsCoinsOnceTimesTheMultiplier()
+	{
+		GameManager gm = Boot();
+		var ads = new GameObject("Supersonic");
+		ads.tag = "Supersonic";
+		ads.AddComponent<SuperSonicHelper>();
+		gm.PlayerData.openHelmetIds.Add(999);
+		Supersonic.Agent.SetRewardedVideoAvailable(true);
+
+		SuperSonicHelper.Instance.ShowRewardedVideo(Utils.AdRewardType.Coins, "Endscreen", 30);
+		Supersonic.Agent.showRewardedVideo("Endscreen");
+		Assert.Equal(60, gm.PlayerData.coins);
+		Restart();
+		Assert.Equal(60, Boot().PlayerData.coins);
+	}
 }
