@@ -30,8 +30,9 @@ public class DebugToolsMissionPoolList : MonoBehaviour {
             // indexes the mission that was just completed. Example: going from 2 to 3 adds
             // missions[2] and sets unlocked to 4.
             item.UpOnClick.AddListener( delegate { curPool.missionsCompleted = item.Value; curPool.finishedMissionIds.Add(curPool.missions[item.Value - 1].id); curPool.missionsUnlocked = item.Value + 1; } );
-            // Uses Value - 1, so at Value 0 the index is -1 and the list access throws.
-            item.DownOnClick.AddListener( delegate { curPool.missionsCompleted = item.Value; curPool.finishedMissionIds.Remove(curPool.missions[item.Value - 1].id); curPool.missionsUnlocked = item.Value + 1; } );
+            // Runs after the selector's own Down handler has lowered Value, so Value indexes the
+            // mission that was just un-finished.
+            item.DownOnClick.AddListener( delegate { curPool.missionsCompleted = item.Value; curPool.finishedMissionIds.Remove(curPool.missions[item.Value].id); curPool.missionsUnlocked = item.Value + 1; } );
             item.CloseAllOnClick.AddListener( delegate { item.Value = 0; curPool.missionsCompleted = item.Value; curPool.finishedMissionIds.Clear(); curPool.missionsUnlocked = 1; } );
             // Marks every mission finished, skipping ids already in the list so none are added
             // twice.

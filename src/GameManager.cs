@@ -180,9 +180,10 @@ public class GameManager : SingletonBase<GameManager>
 		}
 	}
 
+	// The device's time of day on the game's date, which the debug tools' date picker can set.
 	public DateTime GetServerOrDeviceTime()
 	{
-		return DateTime.Now;
+		return today.Date + DateTime.Now.TimeOfDay;
 	}
 
 	public bool HasInternetConnection()

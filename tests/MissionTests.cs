@@ -451,24 +451,25 @@ public class MissionTests : TestBase
 	[Fact]
 	public void EventWeek()
 	{
-		Boot();
-		new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
-		var go = new GameObject("Map");
-		go.SetActive(false);
-		go.AddComponent<Image>();
-		var map = go.AddComponent<SummerAdventureMap>();
+		GameManager gm = Boot();
 		string[] names = { "classic", "dino", "alien", "halloween", "winter", "motordrome", "robot" };
-		foreach (string n in names)
-			typeof(SummerAdventureMap).GetField(n == "robot" ? "robotArenaMap" : n + "ArenaMap").SetValue(map, Resources.Load<Sprite>(n));
-		go.AddComponent<Text>();
-		go.AddComponent<SummerAdventureText>();
-		go.SetActive(true);
-		EngineHost.Step();
-
-		DateTime now = DateTime.Now;
-		int week = ISOWeek.GetWeekOfYear(now) - (now.DayOfWeek >= DayOfWeek.Monday && now.DayOfWeek <= DayOfWeek.Wednesday ? 1 : 0);
-		bool eventWeek = week >= 30 && week <= 35;
-		Assert.Equal(eventWeek ? names[week - 30] : "robot", go.GetComponent<Image>().sprite.name);
-		Assert.Equal(eventWeek ? "Week " + (week - 29) : "Summer adventure", go.GetComponent<Text>().text.Split(':')[0]);
+		foreach (var day in new[] { new DateTime(2017, 7, 27), new DateTime(2017, 8, 1), new DateTime(2017, 12, 14) })
+		{
+			gm.today = day;
+			var go = new GameObject("Map");
+			go.SetActive(false);
+			go.AddComponent<Image>();
+			var map = go.AddComponent<SummerAdventureMap>();
+			foreach (string n in names)
+				typeof(SummerAdventureMap).GetField(n == "robot" ? "robotArenaMap" : n + "ArenaMap").SetValue(map, Resources.Load<Sprite>(n));
+			go.AddComponent<Text>();
+			go.AddComponent<SummerAdventureText>();
+			go.SetActive(true);
+			EngineHost.Step();
+			// 27 July 2017 is in ISO week 30; a Monday to Wednesday still counts as the week before.
+			int week = day.Month == 12 ? 0 : 30;
+			Assert.Equal(week == 30 ? "classic" : "robot", go.GetComponent<Image>().sprite.name);
+			Assert.Equal(week == 30 ? "Week 1" : "Summer adventure", go.GetComponent<Text>().text.Split(':')[0]);
+		}
 	}
 }

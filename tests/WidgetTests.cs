@@ -318,4 +318,52 @@ public class WidgetTests : TestBase
 		Assert.Equal(LocalizationManager.Languages.German, LocalizationManager.Instance.GetCurrentLanguage());
 		Assert.Equal("Laster", Row(cars, 2).transform.Find("Name").GetComponent<Text>().text);
 	}
+
+	[Fact]
+	public void DebugMissionListsMarkMissionsAndPoolProgress()
+	{
+		GameManager gm = Boot();
+		DebugToolsScrollView cars;
+		DebugToolsBehaviour tools = DebugPanel(out cars);
+		var pool = (Serializer.MissionPool)gm.PlayerData.missionPools[0];
+		int first = pool.missions[0].id;
+		pool.finishedMissionIds.Add(first);
+		cars.itemType = QuameLio.DebugToolsContentItemType.MISSION;
+		var names = new GameObject("Names");
+		names.SetActive(false);
+		names.transform.SetParent(tools.transform);
+		names.AddComponent<DebugToolsMissionList>().missionNameLabel = Child<Text>(tools.gameObject, "NameTemplate");
+		var pools = new GameObject("Pools");
+		pools.SetActive(false);
+		pools.transform.SetParent(tools.transform);
+		pools.AddComponent<DebugToolsMissionPoolList>().template = Resources.Load<GameObject>("DebugTools/NumberSelector").GetComponent<DebugToolsNumberSelector>();
+		names.SetActive(true);
+		pools.SetActive(true);
+		EngineHost.Step();
+		Assert.Equal(gm.resourceManager.StadiumMissionCount, names.transform.childCount);
+		Assert.Equal(1f, Row(cars, first).GetComponent<Image>().color.a);
+		int second = pool.missions[1].id;
+		Row(cars, second).GetComponent<Button>().onClick.Invoke();
+		Assert.True(gm.PlayerData.HasCompletedMission(second));
+
+		DebugToolsNumberSelector progress = pools.GetComponentsInChildren<DebugToolsNumberSelector>()[0];
+		DebugToolsNumberSelector hardcore = pools.GetComponentsInChildren<DebugToolsNumberSelector>()[1];
+		pool.finishedMissionIds.Clear();
+		progress.UpOnClick.Invoke();
+		Assert.Equal(1, pool.missionsCompleted);
+		Assert.Equal(2, pool.missionsUnlocked);
+		Assert.Contains(first, pool.finishedMissionIds);
+		progress.DownOnClick.Invoke();
+		Assert.Empty(pool.finishedMissionIds);
+		Assert.Equal(1, pool.missionsUnlocked);
+		progress.OpenAllOnClick.Invoke();
+		Assert.Equal(pool.missions.Count, pool.finishedMissionIds.Count);
+		progress.CloseAllOnClick.Invoke();
+		Assert.Equal(0, progress.Value);
+		Assert.Empty(pool.finishedMissionIds);
+		hardcore.UpOnClick.Invoke();
+		Assert.Equal(2, pool.hardcoreMissionsUnlocked);
+		hardcore.CloseAllOnClick.Invoke();
+		Assert.Equal(1, pool.hardcoreMissionsUnlocked);
+	}
 }

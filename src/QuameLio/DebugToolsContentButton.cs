@@ -128,11 +128,12 @@ namespace QuameLio {
                 Debug.LogError("Error! Pool type couldn't be resolved! poold id: " + mission.poolId.ToString());
             }
 
-            // Setting false first makes Toggle call RemoveContentFromPlayer; a completed mission
-            // is then added back by the next line.
+            // Setting false first makes Toggle call RemoveContentFromPlayer, so the completion is
+            // read before; a completed mission is then added back by the next line.
+            bool completed = SingletonBase<GameManager>.Instance.PlayerData.HasCompletedMission(mission.id);
             IsToggled = false;
 
-            if(SingletonBase<GameManager>.Instance.PlayerData.HasCompletedMission(mission.id)) {
+            if(completed) {
                 IsToggled = true;
             }
 
