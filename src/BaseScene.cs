@@ -40,6 +40,7 @@ public class BaseScene : MonoBehaviour
     private List<CarBehavior> _cars = new List<CarBehavior>();
     private int[] _scores = new int[3];
     private List<int> _hitPlayers = new List<int>();
+    private float _suddenDeathTimer;
 
     public bool LevelMirrored { get; protected set; }
 
@@ -84,6 +85,12 @@ public class BaseScene : MonoBehaviour
     {
         RemoveCars();
         _hitPlayers.Clear();
+        // Retracting sudden deaths were sent back when the round ended; the others start over here.
+        if (!_roundSettings.suddenDeathRetracts)
+        {
+            mapScript.ResetSuddenDeath();
+        }
+        _suddenDeathTimer = SuddenDeathTime();
         SpawnCar(1);
         SpawnCar(2);
         roundOver = false;
@@ -96,6 +103,20 @@ public class BaseScene : MonoBehaviour
     private void SpawnCar(int player)
     {
         Vector3 position = player == 1 ? mapScript.SpawnPositionP1 : mapScript.SpawnPositionP2;
+        // A spawn point still taken by a sudden death gives way to the nearest free one.
+        List<Vector3> freePositions = mapScript.GetFreeSpawnPositions();
+        if (!freePositions.Contains(position) && freePositions.Count > 0)
+        {
+            Vector3 spawnPoint = position;
+            position = freePositions[0];
+            foreach (Vector3 free in freePositions)
+            {
+                if (Vector3.Distance(free, spawnPoint) < Vector3.Distance(position, spawnPoint))
+                {
+                    position = free;
+                }
+            }
+        }
         CarBehavior car = Instantiate(_carPrefabs[player - 1], position, Quaternion.identity);
         car.SetPlayer(player);
         car.AIControlled = _aIControlled[player - 1];
@@ -143,6 +164,40 @@ public class BaseScene : MonoBehaviour
         _cars.Clear();
     }
 
+    private float SuddenDeathTime()
+    {
+        return _roundSettings.overrideSuddenDeathTime ? _roundSettings.suddenDeathTime : mapScript.suddenDeathTime;
+    }
+
+    /// <summary>
+    /// Counts the round's sudden-death time down; the arena starts each sudden death when its time
+    /// has come. Where the round settings reset them, they go back after suddenDeathResetTime more
+    /// seconds and the count starts over.
+    /// </summary>
+    private void Update()
+    {
+        if (roundOver || !_roundSettings.suddenDeathEnabled)
+        {
+            return;
+        }
+
+        _suddenDeathTimer -= Time.deltaTime;
+        mapScript.TryActivateSuddenDeath(_suddenDeathTimer);
+
+        if (_roundSettings.suddenDeathResets && _suddenDeathTimer <= -_roundSettings.suddenDeathResetTime)
+        {
+            if (_roundSettings.suddenDeathRetracts)
+            {
+                mapScript.RetractSuddenDeath(_roundSettings.fastRetractEnabled);
+            }
+            else
+            {
+                mapScript.ResetSuddenDeath();
+            }
+            _suddenDeathTimer = SuddenDeathTime();
+        }
+    }
+
     public void Pause()
     {
         Time.timeScale = 0f;
@@ -188,6 +243,15 @@ public class BaseScene : MonoBehaviour
         // once make a tie.
         yield return new WaitForEndOfFrame();
         roundOver = true;
+
+        if (_roundSettings.suddenDeathRetracts)
+        {
+            mapScript.RetractSuddenDeath(_roundSettings.fastRetractEnabled);
+        }
+        else
+        {
+            mapScript.StopSuddenDeath();
+        }
 
         int player = 0;
         int score = 0;

@@ -75,15 +75,14 @@ public class SuddenDeathVolcano : MonoBehaviour, ISuddenDeath {
 			// Trimming only happens when the count is exactly 30; it relies on one rock being
 			// added per spawn so the count never skips past that value.
 			if(asteroids.Count == maxAsteroidsOnScreen) {
-				// RemoveAt(i) shifts the list while i grows, so this loop removes the entries at
-				// positions 0, 2, 4, 6 and 8 of the original list.
+				// The five oldest rocks are removed.
 				for(int i=0; i<5; ++i) {
 					if (NetworkServer.active) {
-						NetworkServer.Destroy(asteroids[i]);
+						NetworkServer.Destroy(asteroids[0]);
 					} else {
-						Destroy(asteroids[i]);
+						Destroy(asteroids[0]);
 					}
-					asteroids.RemoveAt(i);
+					asteroids.RemoveAt(0);
 				}
 			}
 		}

@@ -1,0 +1,239 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Utils;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class SuddenDeathTests : TestBase
+{
+	GameManager gm;
+	BaseScene scene;
+	readonly List<string> events = new List<string>();
+
+	public SuddenDeathTests()
+	{
+		foreach (FieldInfo f in typeof(BaseScene).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+			if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
+	}
+
+	// What the Game scene holds besides the loader: the main camera, its view 200 high.
+	static void MainCamera()
+	{
+		var cam = new GameObject("Main Camera");
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>().orthographicSize = 100f;
+	}
+
+	// A Classic match in level 1 with the arena's sudden deaths set as its inspector would; the
+	// cars hover at their spawn points.
+	Arena LoadMatch(params SuddenDeathType[] types)
+	{
+		gm = gm ?? Boot();
+		gm.matchSettings = new MatchSettings { gameMode = GameMode.Classic, level = 1, p1Car = 1, p2Car = 2, p1Helmet = 1, p2Helmet = 2, p2AIOn = true };
+		SceneManager.LoadScene("Game");
+		MainCamera();
+		new GameObject("Loader").AddComponent<Loader>();
+		scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BaseScene>();
+		Arena arena = scene.mapScript;
+		arena.suddenDeathTypes = types;
+		arena.suddenDeathTime = 1f;
+		arena.minWaterHeight = 300f;
+		arena.maxWaterHeight = 400f;
+		EngineHost.Step();
+		BaseScene.GameStateChanged += e => events.Add(e.ToString());
+		BaseScene.PlayerScored += (p, s, won) => events.Add("scored " + p + " " + s);
+		scene.StartGame();
+		Physics2D.gravity = Vector2.zero;
+		return arena;
+	}
+
+	static bool Playing(string clip)
+	{
+		return Object.FindObjectsOfType<AudioSource>().Any(s => s.isPlaying && s.clip != null && s.clip.name == clip);
+	}
+
+	static Transform Liquid(Arena arena) { return arena.transform.Find("Water(Clone)"); }
+
+	[Fact]
+	public void SuddenDeathInAMatch()
+	{
+		Arena arena = LoadMatch(SuddenDeathType.Water);
+		Transform water = Liquid(arena);
+		Assert.Equal(-100f, water.position.y, 1);
+		EngineHost.StepSeconds(0.9f);
+		Assert.Equal(0, gm.EveryplayManager.metadata.suddenDeathActivations);
+		EngineHost.StepSeconds(0.2f);
+		Assert.Equal(1, gm.EveryplayManager.metadata.suddenDeathActivations);
+		Assert.True(Playing("alarm3"));
+
+		// The water rises 7 a second toward its height and reaches the helmets 18 above the spawns.
+		Assert.True(EngineHost.StepUntil(() => scene.roundOver, 60 * 12));
+		Assert.InRange(water.position.y, -27f, -25f);
+		Assert.Equal(1, gm.PlayerData.statistics.KilledByWater);
+
+		// The round's end stops it there; the next round starts it over from the bottom.
+		EngineHost.StepSeconds(1f);
+		Assert.InRange(water.position.y, -27f, -25f);
+		EngineHost.StepSeconds(1.1f);
+		Assert.False(scene.roundOver);
+		Assert.Equal(-100f, water.position.y, 1);
+		EngineHost.StepSeconds(1.1f);
+		Assert.Equal(2, gm.EveryplayManager.metadata.suddenDeathActivations);
+	}
+
+	[Fact]
+	public void RetractingSuddenDeathAndCarsSpawnWhereItIsFree()
+	{
+		gm = Boot();
+		gm.currentMission = new Serializer.Mission { active = true, endConditions = new Serializer.Mission.EndCondition[0], roundSettingsOverride = new Serializer.RoundSettings { overrideSuddenDeathTime = true, suddenDeathTime = 0.5f, suddenDeathRetracts = true } };
+		Transform water = Liquid(LoadMatch(SuddenDeathType.Water));
+		EngineHost.StepSeconds(0.6f);
+		Assert.Equal(1, gm.EveryplayManager.metadata.suddenDeathActivations);
+		Assert.True(EngineHost.StepUntil(() => scene.roundOver, 60 * 12));
+		float top = water.position.y;
+		EngineHost.StepSeconds(1f);
+		Assert.Equal(top - 2f, water.position.y, 1);
+
+		// The water still covers the spawn points when the next round starts.
+		Assert.True(EngineHost.StepUntil(() => events.Count(e => e == "RoundStarted") == 2, 90));
+		Assert.All(Object.FindObjectsOfType<CarBehavior>(), c => Assert.Equal(new Vector3(0f, 60f, 0f), c.transform.position));
+	}
+
+	[Fact]
+	public void NoSuddenDeathWhereTheRoundSettingsTurnItOff()
+	{
+		gm = Boot();
+		gm.currentMission = new Serializer.Mission { active = true, endConditions = new Serializer.Mission.EndCondition[0], roundSettingsOverride = new Serializer.RoundSettings { suddenDeathEnabled = false } };
+		LoadMatch(SuddenDeathType.Water);
+		EngineHost.StepSeconds(2f);
+		Assert.Equal(0, gm.EveryplayManager.metadata.suddenDeathActivations);
+	}
+
+	// An arena outside a match; the camera's view reaches from -100 to 100.
+	Arena MakeArena(SuddenDeathType type, Action<Arena> setup = null)
+	{
+		gm = Boot();
+		MainCamera();
+		new GameObject(Loader.SCENE_MANAGER_NAME).AddComponent<BaseScene>();
+		Arena arena = Object.Instantiate(gm.GetLevel(1));
+		arena.suddenDeathTypes = new[] { type };
+		if (setup != null) setup(arena);
+		EngineHost.Step();
+		Assert.Equal(new[] { type }, arena.TryActivateSuddenDeath(0f));
+		return arena;
+	}
+
+	static Transform[] Drops(Arena arena)
+	{
+		return arena.transform.Cast<Transform>().Where(t => t.name.EndsWith("(Clone)")).ToArray();
+	}
+
+	[Theory]
+	[InlineData(SuddenDeathType.Asteroids, "Asteroid")]
+	[InlineData(SuddenDeathType.Tyres, "LooseTyre")]
+	[InlineData(SuddenDeathType.RandomItems, "")]
+	[InlineData(SuddenDeathType.Penguins, "Penguin")]
+	[InlineData(SuddenDeathType.Rockets, "RocketAsteroid")]
+	[InlineData(SuddenDeathType.Lanterns, "LanternAsteroid")]
+	[InlineData(SuddenDeathType.Cows, "CowAsteroid")]
+	[InlineData(SuddenDeathType.Football, "FootballAsteroid")]
+	[InlineData(SuddenDeathType.Mine, "Mine")]
+	public void ShowersFallFromAbove(SuddenDeathType type, string drop)
+	{
+		Arena arena = MakeArena(type);
+		EngineHost.StepSeconds(0.55f);
+		Transform fallen = Drops(arena).Single();
+		Assert.StartsWith(drop, fallen.name);
+		Assert.InRange(fallen.position.y, 150f, 200f);
+		Assert.True(fallen.GetComponentInChildren<Rigidbody2D>().velocity.y < 0f);
+		EngineHost.StepSeconds(0.5f);
+		Assert.Equal(2, Drops(arena).Length);
+
+		arena.StopSuddenDeath();
+		EngineHost.StepSeconds(1f);
+		Assert.Equal(2, Drops(arena).Length);
+		arena.ResetSuddenDeath();
+		EngineHost.Step();
+		Assert.Empty(Drops(arena));
+	}
+
+	[Fact]
+	public void VolcanoThrowsRocksAndDropsTheOldest()
+	{
+		Arena arena = MakeArena(SuddenDeathType.Volcano);
+		Assert.True(EngineHost.StepUntil(() => Drops(arena).Length == 1, 40));
+		Transform rock = Drops(arena)[0];
+		Assert.Equal(65f, rock.position.y, 0);
+		EngineHost.Step();
+		Assert.True(rock.GetComponent<Rigidbody2D>().velocity.y > 0f);
+
+		Assert.True(EngineHost.StepUntil(() => Drops(arena).Length == 5, 150));
+		Transform[] oldest = Drops(arena);
+		Assert.True(EngineHost.StepUntil(() => Drops(arena).Length == 29, 60 * 13));
+		EngineHost.StepSeconds(0.5f);
+		Assert.Equal(25, Drops(arena).Length);
+		Assert.Empty(Drops(arena).Intersect(oldest));
+	}
+
+	[Theory]
+	[InlineData(SuddenDeathWater.WaterType.Water, "Water(Clone)", 0f)]
+	[InlineData(SuddenDeathWater.WaterType.Acid, "Water(Clone)", 0f)]
+	[InlineData(SuddenDeathWater.WaterType.PumpkinJuice, "Water(Clone)", 0f)]
+	[InlineData(SuddenDeathWater.WaterType.Lava, "Lava(Clone)", 40f)]
+	[InlineData(SuddenDeathWater.WaterType.Oil, "Oil(Clone)", 40f)]
+	public void LiquidRisesToItsHeightAndRetracts(SuddenDeathWater.WaterType type, string name, float offset)
+	{
+		Arena arena = MakeArena(SuddenDeathType.Water, a => { a.suddenDeathWaterType = type; a.maxWaterHeight = 14f; });
+		Transform liquid = arena.transform.Find(name);
+		Assert.Equal(-400f + offset, liquid.position.y, 1);
+		EngineHost.StepSeconds(1f);
+		Assert.Equal(-400f + offset + 7f, liquid.position.y, 1);
+		EngineHost.StepSeconds(2f);
+		Assert.Equal(-400f + offset + 14f, liquid.position.y, 1);
+		arena.RetractSuddenDeath(true);
+		EngineHost.StepSeconds(0.2f);
+		Assert.Equal(-400f + offset + 9f, liquid.position.y, 1);
+	}
+
+	[Fact]
+	public void StaticWaterStaysWhereItIs()
+	{
+		Arena arena = MakeArena(SuddenDeathType.StaticWater);
+		EngineHost.StepSeconds(1f);
+		Assert.Equal(-400f, arena.transform.Find("Water(Clone)").position.y, 1);
+	}
+
+	[Fact]
+	public void SpikesComeDownFromTheCeilingAndGoBack()
+	{
+		Arena arena = MakeArena(SuddenDeathType.Spikes);
+		Transform spikes = arena.transform.Find("Spikes(Clone)");
+		Assert.True(spikes.gameObject.activeSelf);
+		Assert.Equal(150f, spikes.position.y, 1);
+		EngineHost.StepSeconds(1f);
+		Assert.Equal(140f, spikes.position.y, 1);
+		arena.RetractSuddenDeath(false);
+		EngineHost.StepSeconds(1f);
+		Assert.Equal(142f, spikes.position.y, 1);
+		arena.RetractSuddenDeath(true);
+		EngineHost.StepSeconds(1f);
+		Assert.False(spikes.gameObject.activeSelf);
+		Assert.Equal(150f, spikes.position.y, 1);
+	}
+
+	[Theory]
+	[InlineData(SuddenDeathType.Water, "Water(Clone)", 0f)]
+	[InlineData(SuddenDeathType.Spikes, "Spikes(Clone)", -60f)]
+	[InlineData(SuddenDeathType.Cows, null, 0f)]
+	public void FreeSpawnPositionsLeaveOutWhatAHazardTakes(SuddenDeathType type, string hazard, float y)
+	{
+		Arena arena = MakeArena(type);
+		if (hazard != null) arena.transform.Find(hazard).position = new Vector3(0f, y, 0f);
+		Vector3 above = new Vector3(0f, 60f, 0f);
+		Assert.Equal(hazard == null ? new[] { arena.SpawnPositionP1, arena.SpawnPositionP2, above } : new[] { above }, arena.GetFreeSpawnPositions());
+	}
+}
