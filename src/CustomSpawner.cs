@@ -141,8 +141,6 @@ public class CustomSpawner : MonoBehaviour
             spawnedItem = SwitchToBasicProp();
         }
 
-        SpawnObject(Resources.Load<GameObject>("Level Items/Cone"));
-
         switch (spawnedItem)
         {
             case SpawnableItems.Penguin:

@@ -1,0 +1,253 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Utils;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class LevelItemTests : TestBase
+{
+	GameManager gm;
+	Arena arena;
+
+	// An arena in its scene, before its level items start.
+	void MakeArena(LevelTheme theme = 0)
+	{
+		gm = Boot();
+		new GameObject(Loader.SCENE_MANAGER_NAME).AddComponent<BaseScene>();
+		arena = Object.Instantiate(gm.GetLevel(1));
+		arena.theme = theme;
+	}
+
+	// A spawner placed in the arena as the level would hold it.
+	T Spawner<T>(float x, Action<T> setup) where T : MonoBehaviour
+	{
+		var go = new GameObject("Spawner");
+		go.SetActive(false);
+		go.transform.parent = arena.transform;
+		go.transform.position = new Vector3(x, 0f, 0f);
+		setup(go.AddComponent<T>());
+		go.SetActive(true);
+		return go.GetComponent<T>();
+	}
+
+	static string[] Items(Component spawner)
+	{
+		return spawner.transform.Cast<Transform>().Select(t => t.name.Replace("(Clone)", "")).ToArray();
+	}
+
+	[Fact]
+	public void LevelItemsSpawnWhenRandomObjectsAreOn()
+	{
+		MakeArena();
+		var presets = Enumerable.Range(0, 40).Select(i => Spawner<ItemSpawner>(i * 20f, s => s.spawnerType = ItemSpawner.SpawnerType.Ramp)).ToArray();
+		CustomSpawner custom = Spawner<CustomSpawner>(-50f, s => s.items = new[] { new CustomSpawner.SpawnableInfo { type = CustomSpawner.SpawnableItems.Penguin, weight = 1f, angle = 30f } });
+		EngineHost.Step();
+
+		Assert.InRange(presets.Count(s => Items(s).Length == 1), 8, 32);
+		Assert.All(presets, s => Assert.Subset(new[] { "Mine", "Ramp" }.ToHashSet(), Items(s).ToHashSet()));
+		Assert.Contains(presets, s => Items(s).SequenceEqual(new[] { "Ramp" }));
+		Transform item = presets.First(s => Items(s).Length == 1).transform.GetChild(0);
+		Assert.Equal(item.parent.position, item.position);
+		Assert.Equal(new[] { "Penguin" }, Items(custom));
+		Assert.Equal(30f, custom.transform.GetChild(0).eulerAngles.z, 1);
+	}
+
+	[Theory]
+	[InlineData(-1, false)]
+	[InlineData(1, true)]
+	public void NoLevelItemsWhenRandomObjectsAreOff(int setting, bool debugOff)
+	{
+		MakeArena();
+		PlayerPrefs.SetInt("RandomObjectsEnabled", setting);
+		Debug.isDebugBuild = debugOff;
+		gm.randomItemsDisabledInDebug = true;
+		ItemSpawner preset = Spawner<ItemSpawner>(0f, s => { s.useCustomSpawnerType = true; s.items = new[] { new ItemSpawner.SpawnableInfo(ItemSpawner.SpawnableItems.Mine, 1f) }; });
+		CustomSpawner custom = Spawner<CustomSpawner>(50f, s => s.items = new[] { new CustomSpawner.SpawnableInfo { type = CustomSpawner.SpawnableItems.Mine } });
+		EngineHost.Step();
+		Assert.Empty(Items(preset));
+		Assert.Empty(Items(custom));
+	}
+
+	[Theory]
+	[InlineData(LevelTheme.Winter, "SnowBallBig", "SnowBallSmall")]
+	[InlineData(LevelTheme.Dinosaurs, "DinoBone", "DinoSkull")]
+	[InlineData(LevelTheme.Robots, "LooseTyreSmall", "LooseTyreBig", "SteelDrum", "Cone")]
+	[InlineData((LevelTheme)0, "LooseTyreSmall", "LooseTyreBig", "WoodenBoxLarge", "WoodenBoxSmall", "Cone")]
+	public void BasicPropsFollowTheArenaTheme(LevelTheme theme, params string[] props)
+	{
+		MakeArena(theme);
+		// Weights of zero pick evenly.
+		var spawners = Enumerable.Range(0, 60).Select(i => Spawner<ItemSpawner>(i * 20f, s => { s.useCustomSpawnerType = true; s.items = new[] { new ItemSpawner.SpawnableInfo(ItemSpawner.SpawnableItems.RandomBasicProp, 0f) }; })).ToArray();
+		EngineHost.Step();
+		Assert.Equal(props.OrderBy(p => p), spawners.SelectMany(Items).Distinct().OrderBy(p => p));
+	}
+
+	// A match whose cars hover at their spawn points.
+	BaseScene LoadMatch()
+	{
+		gm = Boot();
+		gm.matchSettings = new MatchSettings { gameMode = GameMode.Classic, level = 1, p1Car = 1, p2Car = 2, p1Helmet = 1, p2Helmet = 2, p2AIOn = true };
+		new GameObject("Loader").AddComponent<Loader>();
+		EngineHost.Step();
+		BaseScene scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BaseScene>();
+		scene.StartGame();
+		Physics2D.gravity = Vector2.zero;
+		EngineHost.Step();
+		return scene;
+	}
+
+	static CarBehavior Car(int player) { return Object.FindObjectsOfType<CarBehavior>().Single(c => c.GetPlayer() == player); }
+
+	// A mine in the arena, where the spawners put them.
+	static Mine PlaceMine(Vector3 position)
+	{
+		Mine mine = Object.Instantiate(Resources.Load<GameObject>("Level Items/Mine"), position, Quaternion.identity).GetComponent<Mine>();
+		mine.transform.parent = Object.FindObjectOfType<Arena>().transform;
+		mine.GetComponent<Rigidbody2D>().gravityScale = 0f;
+		return mine;
+	}
+
+	[Fact]
+	public void MineArmsBeepsAndExplodes()
+	{
+		BaseScene scene = LoadMatch();
+		Transform body = Car(2).transform.Find("Body");
+		Mine mine = PlaceMine(body.position + new Vector3(-30f, -10f, 0f));
+		EngineHost.Step();
+		Assert.False(mine.IsTriggered);
+
+		Physics2D.ReportContact(mine.GetComponent<Collider2D>(), body.GetComponent<Collider2D>(), Vector2.zero);
+		Assert.True(mine.blinkerObj.activeSelf);
+		EngineHost.StepSeconds(0.55f);
+		Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.clip.name == "mine_beep");
+
+		EngineHost.StepSeconds(1.5f);
+		Assert.True(mine == null);
+		Assert.NotNull(GameObject.Find("MineExplosion(Clone)"));
+		Assert.Equal(0, gm.EveryplayManager.metadata.minesExploded);
+		Assert.True(body.GetComponent<Rigidbody2D>().velocity.x > 0f);
+		Assert.True(body.GetComponent<Rigidbody2D>().velocity.y > 0f);
+		Assert.True(Car(1).transform.Find("Body").GetComponent<Rigidbody2D>().velocity.x < 0f);
+	}
+
+	[Fact]
+	public void MineKillsTheHelmetItTouchesAndCanKnockOffAWheel()
+	{
+		BaseScene scene = LoadMatch();
+		// Tyres next to a blast come off one time in ten.
+		Transform tyre = Car(1).transform.Find("TyreBack");
+		for (int i = 0; i < 100 && tyre.tag != "DetachedPart"; i++)
+		{
+			PlaceMine(tyre.position + new Vector3(0f, -10f, 0f)).Trigger();
+			EngineHost.StepSeconds(2.05f);
+		}
+		Assert.Equal("DetachedPart", tyre.tag);
+		Assert.False(scene.roundOver);
+
+		Mine mine = PlaceMine(new Vector3(100f, 0f, 0f));
+		Physics2D.ReportContact(Car(2).transform.Find("Helmet").GetComponent<Collider2D>(), mine.GetComponent<Collider2D>(), Vector2.zero);
+		EngineHost.Step();
+		Assert.True(scene.roundOver);
+	}
+
+	[Fact]
+	public void GroundDoesNotArmAMine()
+	{
+		LoadMatch();
+		Mine mine = PlaceMine(new Vector3(0f, -100f, 0f));
+		EngineHost.Step(3);
+		Assert.False(mine.IsTriggered);
+	}
+
+	// A turret part of a car, mirrored with the car's other parts for player 2.
+	static KrampusTurretBehaviour Turret(CarBehavior car, float angle = 0f)
+	{
+		float side = car.GetPlayer() == 1 ? 1f : -1f;
+		var go = new GameObject("Turret");
+		go.SetActive(false);
+		go.transform.parent = car.transform;
+		go.transform.localPosition = new Vector3(22f * side, 8f, 0f);
+		go.transform.localScale = new Vector3(side, 1f, 1f);
+		go.transform.eulerAngles = new Vector3(0f, 0f, angle);
+		go.AddComponent<Rigidbody2D>().gravityScale = 0f;
+		KrampusTurretBehaviour turret = go.AddComponent<KrampusTurretBehaviour>();
+		turret.blueBulletPrefab = Resources.Load<GameObject>("Car Prefab Parts/BlueBullet");
+		turret.blueBulletImpactSmokePrefab = Resources.Load<GameObject>("Car Prefab Parts/BlueBulletImpactSmoke");
+		turret.bulletVelocity = 200f;
+		turret.recoilForce = 1f;
+		go.SetActive(true);
+		return turret;
+	}
+
+	static BulletBehaviour[] Flying(KrampusTurretBehaviour turret) { return turret.GetComponentsInChildren<BulletBehaviour>(); }
+
+	[Fact]
+	public void TurretFiresAtTheOpponentAndItsBulletsHit()
+	{
+		BaseScene scene = LoadMatch();
+		KrampusTurretBehaviour turret = Turret(Car(2));
+		int shots = 0;
+		turret.OnTurretShoot += () => shots++;
+		Assert.True(EngineHost.StepUntil(() => shots == 1, 150));
+		BulletBehaviour bullet = Flying(turret).Single();
+		Assert.StartsWith("RedBullet", bullet.name);
+		Assert.Equal(Car(2), bullet.owner);
+		Assert.Equal(new Vector2(-200f, 0f), bullet.GetComponent<Rigidbody2D>().velocity);
+		Assert.True(turret.GetComponentInParent<Rigidbody2D>().velocity.x > 0f);
+
+		// It flies toward player 1 and pushes what it hits.
+		float x = bullet.transform.position.x;
+		EngineHost.Step(6);
+		Assert.Equal(x - 20f, bullet.transform.position.x, 0);
+		Rigidbody2D body = Car(1).transform.Find("Body").GetComponent<Rigidbody2D>();
+		Physics2D.ReportContact(bullet.GetComponent<Collider2D>(), body.GetComponent<Collider2D>(), Vector2.zero);
+		Assert.False(bullet.gameObject.activeSelf);
+		Assert.True(body.velocity.x < 0f);
+		Assert.Contains(Car(2).GetComponentsInChildren<ImpactSmokeBehaviour>(), s => s.name.StartsWith("RedBulletImpactSmoke"));
+
+		// A dead car's turret stops firing.
+		Car(2).alive = false;
+		EngineHost.StepSeconds(1.1f);
+		shots = 0;
+		EngineHost.StepSeconds(2f);
+		Assert.Equal(0, shots);
+	}
+
+	[Fact]
+	public void BulletExpiresAfterTenSecondsAndExplosiveOnesExplode()
+	{
+		LoadMatch();
+		KrampusTurretBehaviour turret = Turret(Car(1), 90f);
+		turret.timeBetweenShots = 100f;
+		Assert.True(EngineHost.StepUntil(() => Flying(turret).Length == 1, 150));
+		BulletBehaviour bullet = Flying(turret)[0];
+		EngineHost.StepSeconds(9.9f);
+		Assert.True(bullet.gameObject.activeSelf);
+		EngineHost.StepSeconds(0.2f);
+		Assert.False(bullet.gameObject.activeSelf);
+
+		bullet.gameObject.SetActive(true);
+		bullet.explosive = true;
+		bullet.explosionForce = 5000f;
+		bullet.explosionRadius = 100f;
+		bullet.explosionPrefab = Resources.Load<GameObject>("Level Items/MineExplosion");
+		bullet.transform.position = Car(2).transform.Find("Body").position + new Vector3(-20f, 0f, 0f);
+		Physics2D.ReportContact(bullet.GetComponent<Collider2D>(), Car(2).transform.Find("Body").GetComponent<Collider2D>(), Vector2.zero);
+		Assert.NotNull(GameObject.Find("MineExplosion(Clone)"));
+		Assert.True(Car(2).transform.Find("Helmet").GetComponent<Rigidbody2D>().velocity.y > 0f);
+	}
+
+	[Fact]
+	public void HeadshotByPlayer1Counts()
+	{
+		BaseScene scene = LoadMatch();
+		KrampusTurretBehaviour turret = Turret(Car(1));
+		Assert.True(EngineHost.StepUntil(() => Flying(turret).Length == 1, 150));
+		Physics2D.ReportContact(Flying(turret)[0].GetComponent<Collider2D>(), Car(2).transform.Find("Helmet").GetComponent<Collider2D>(), Vector2.zero);
+		EngineHost.Step();
+		Assert.True(scene.roundOver);
+		Assert.Equal(1, gm.PlayerData.statistics.Headshots);
+	}
+}
