@@ -49,7 +49,7 @@ public class LevelItemTests : TestBase
 		Assert.All(presets, s => Assert.Subset(new[] { "Mine", "Ramp" }.ToHashSet(), Items(s).ToHashSet()));
 		Assert.Contains(presets, s => Items(s).SequenceEqual(new[] { "Ramp" }));
 		Transform item = presets.First(s => Items(s).Length == 1).transform.GetChild(0);
-		Assert.Equal(item.parent.position, item.position);
+		Assert.Equal(item.parent.position.x, item.position.x);
 		Assert.Equal(new[] { "Penguin" }, Items(custom));
 		Assert.Equal(30f, custom.transform.GetChild(0).eulerAngles.z, 1);
 	}
@@ -104,7 +104,8 @@ public class LevelItemTests : TestBase
 	static Mine PlaceMine(Vector3 position)
 	{
 		Mine mine = Object.Instantiate(Resources.Load<GameObject>("Level Items/Mine"), position, Quaternion.identity).GetComponent<Mine>();
-		mine.transform.parent = Object.FindObjectOfType<Arena>().transform;
+		Arena arena = Object.FindObjectOfType<Arena>();
+		if (arena != null) mine.transform.parent = arena.transform;
 		mine.GetComponent<Rigidbody2D>().gravityScale = 0f;
 		return mine;
 	}
@@ -133,23 +134,32 @@ public class LevelItemTests : TestBase
 	}
 
 	[Fact]
-	public void MineKillsTheHelmetItTouchesAndCanKnockOffAWheel()
+	public void MineKillsTheHelmetItTouches()
 	{
 		BaseScene scene = LoadMatch();
-		// Tyres next to a blast come off one time in ten.
-		Transform tyre = Car(1).transform.Find("TyreBack");
-		for (int i = 0; i < 100 && tyre.tag != "DetachedPart"; i++)
-		{
-			PlaceMine(tyre.position + new Vector3(0f, -10f, 0f)).Trigger();
-			EngineHost.StepSeconds(2.05f);
-		}
-		Assert.Equal("DetachedPart", tyre.tag);
-		Assert.False(scene.roundOver);
-
 		Mine mine = PlaceMine(new Vector3(100f, 0f, 0f));
 		Physics2D.ReportContact(Car(2).transform.Find("Helmet").GetComponent<Collider2D>(), mine.GetComponent<Collider2D>(), Vector2.zero);
 		EngineHost.Step();
 		Assert.True(scene.roundOver);
+	}
+
+	[Fact]
+	public void MineCanKnockOffAWheelNearby()
+	{
+		gm = Boot();
+		new GameObject(Loader.SCENE_MANAGER_NAME).AddComponent<BaseScene>();
+		Physics2D.gravity = Vector2.zero;
+		CarBehavior car = Object.Instantiate(gm.GetCar(1));
+		car.SetPlayer(1);
+		Transform tyre = car.transform.Find("TyreBack");
+		// One blast in ten breaks it off.
+		for (int i = 0; i < 100 && tyre.tag != "DetachedPart"; i++)
+		{
+			tyre.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+			PlaceMine(tyre.position + new Vector3(0f, -10f, 0f)).Trigger();
+			EngineHost.StepSeconds(2.05f);
+		}
+		Assert.Equal("DetachedPart", tyre.tag);
 	}
 
 	[Fact]

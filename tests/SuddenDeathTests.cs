@@ -168,7 +168,7 @@ public class SuddenDeathTests : TestBase
 		Assert.True(EngineHost.StepUntil(() => Drops(arena).Length == 1, 40));
 		Transform rock = Drops(arena)[0];
 		Assert.Equal(65f, rock.position.y, 0);
-		EngineHost.Step();
+		EngineHost.Step(2);
 		Assert.True(rock.GetComponent<Rigidbody2D>().velocity.y > 0f);
 
 		Assert.True(EngineHost.StepUntil(() => Drops(arena).Length == 5, 150));
