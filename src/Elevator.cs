@@ -46,9 +46,7 @@ public class Elevator : MonoBehaviour
 
     private void FixedUpdate()
     {
-        // This compares the squared speed with speed. For example, speed 10 keeps pushing only
-        // while the velocity is below about 3.16.
-        if(_rigidbody.velocity.sqrMagnitude < speed)
+        if(_rigidbody.velocity.sqrMagnitude < speed * speed)
         {
             _rigidbody.AddForce(forceDirection * ascensionForce);
         }

@@ -315,6 +315,12 @@ namespace UnityEngine
 			for (int i = 0; i < count; i++) list.Add(new Particle { position = transform.position, lifetime = startLifetime, startLifetime = startLifetime });
 			_particles = list.ToArray();
 		}
+		// Particles age with the frame and are gone when their lifetime runs out.
+		internal void Age(float dt)
+		{
+			for (int i = 0; i < _particles.Length; i++) _particles[i].lifetime -= dt;
+			_particles = Array.FindAll(_particles, p => p.lifetime > 0f);
+		}
 		public int GetParticles(Particle[] particles)
 		{
 			int n = Math.Min(particles.Length, _particles.Length);

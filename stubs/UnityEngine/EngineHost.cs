@@ -248,6 +248,7 @@ namespace UnityEngine
 					Time.EndFixedStep();
 				}
 				foreach (MonoBehaviour b in Live()) if (Runs(b) && b._started) Messages.Call(b, "Update");
+				foreach (ParticleSystem ps in Object.FindObjectsOfType<ParticleSystem>()) ps.Age(Time.deltaTime);
 				RunInvokes();
 				ResumeCoroutines(y => y == NextFrame || (y is WaitForSeconds) || (y is Coroutine));
 				foreach (MonoBehaviour b in Live()) if (Runs(b) && b._started) Messages.Call(b, "LateUpdate");
