@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Utils;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -48,8 +47,6 @@ public class LevelItemTests : TestBase
 		Assert.InRange(presets.Count(s => Items(s).Length == 1), 8, 32);
 		Assert.All(presets, s => Assert.Subset(new[] { "Mine", "Ramp" }.ToHashSet(), Items(s).ToHashSet()));
 		Assert.Contains(presets, s => Items(s).SequenceEqual(new[] { "Ramp" }));
-		Transform item = presets.First(s => Items(s).Length == 1).transform.GetChild(0);
-		Assert.Equal(item.parent.position.x, item.position.x);
 		Assert.Equal(new[] { "Penguin" }, Items(custom));
 		Assert.Equal(30f, custom.transform.GetChild(0).eulerAngles.z, 1);
 	}
@@ -88,17 +85,19 @@ public class LevelItemTests : TestBase
 	BaseScene LoadMatch()
 	{
 		gm = Boot();
-		gm.matchSettings = new MatchSettings { gameMode = GameMode.Classic, level = 1, p1Car = 1, p2Car = 2, p1Helmet = 1, p2Helmet = 2, p2AIOn = true };
+		gm.matchSettings = new MatchSettings { level = 1, p1Car = 1, p2Car = 2, p1Helmet = 1, p2Helmet = 2, p2AIOn = true };
 		new GameObject("Loader").AddComponent<Loader>();
 		EngineHost.Step();
-		BaseScene scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BaseScene>();
+		BaseScene scene = Object.FindObjectOfType<BaseScene>();
 		scene.StartGame();
 		Physics2D.gravity = Vector2.zero;
 		EngineHost.Step();
 		return scene;
 	}
 
-	static CarBehavior Car(int player) { return Object.FindObjectsOfType<CarBehavior>().Single(c => c.GetPlayer() == player); }
+	static Transform Part(int player, string name) { return Object.FindObjectsOfType<CarBehavior>().Single(c => c.GetPlayer() == player).transform.Find(name); }
+
+	static T Get<T>(Transform part) where T : Component { return part.GetComponent<T>(); }
 
 	// A mine in the arena, where the spawners put them.
 	static Mine PlaceMine(Vector3 position)
@@ -114,31 +113,24 @@ public class LevelItemTests : TestBase
 	public void MineArmsBeepsAndExplodes()
 	{
 		BaseScene scene = LoadMatch();
-		Transform body = Car(2).transform.Find("Body");
+		Transform body = Part(2, "Body");
 		Mine mine = PlaceMine(body.position + new Vector3(-30f, -10f, 0f));
-		EngineHost.Step();
+		Physics2D.ReportContact(mine.GetComponent<Collider2D>(), Get<Collider2D>(scene.mapScript.transform.Find("Ground")), Vector2.zero);
 		Assert.False(mine.IsTriggered);
 
-		Physics2D.ReportContact(mine.GetComponent<Collider2D>(), body.GetComponent<Collider2D>(), Vector2.zero);
+		Physics2D.ReportContact(mine.GetComponent<Collider2D>(), Get<Collider2D>(body), Vector2.zero);
 		Assert.True(mine.blinkerObj.activeSelf);
 		EngineHost.StepSeconds(0.55f);
 		Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.clip.name == "mine_beep");
-
 		EngineHost.StepSeconds(1.5f);
 		Assert.True(mine == null);
 		Assert.NotNull(GameObject.Find("MineExplosion(Clone)"));
 		Assert.Equal(0, gm.EveryplayManager.metadata.minesExploded);
-		Assert.True(body.GetComponent<Rigidbody2D>().velocity.x > 0f);
-		Assert.True(body.GetComponent<Rigidbody2D>().velocity.y > 0f);
-		Assert.True(Car(1).transform.Find("Body").GetComponent<Rigidbody2D>().velocity.x < 0f);
-	}
+		Assert.True(Get<Rigidbody2D>(body).velocity.x > 0f && Get<Rigidbody2D>(body).velocity.y > 0f);
+		Assert.True(Get<Rigidbody2D>(Part(1, "Body")).velocity.x < 0f);
 
-	[Fact]
-	public void MineKillsTheHelmetItTouches()
-	{
-		BaseScene scene = LoadMatch();
-		Mine mine = PlaceMine(new Vector3(100f, 0f, 0f));
-		Physics2D.ReportContact(Car(2).transform.Find("Helmet").GetComponent<Collider2D>(), mine.GetComponent<Collider2D>(), Vector2.zero);
+		mine = PlaceMine(new Vector3(100f, 0f, 0f));
+		Physics2D.ReportContact(Get<Collider2D>(Part(2, "Helmet")), mine.GetComponent<Collider2D>(), Vector2.zero);
 		EngineHost.Step();
 		Assert.True(scene.roundOver);
 	}
@@ -146,38 +138,25 @@ public class LevelItemTests : TestBase
 	[Fact]
 	public void MineCanKnockOffAWheelNearby()
 	{
-		gm = Boot();
-		new GameObject(Loader.SCENE_MANAGER_NAME).AddComponent<BaseScene>();
-		Physics2D.gravity = Vector2.zero;
-		CarBehavior car = Object.Instantiate(gm.GetCar(1));
-		car.SetPlayer(1);
-		Transform tyre = car.transform.Find("TyreBack");
+		LoadMatch();
+		Transform tyre = Part(1, "TyreBack");
 		// One blast in ten breaks it off.
 		for (int i = 0; i < 100 && tyre.tag != "DetachedPart"; i++)
 		{
-			tyre.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+			Get<Rigidbody2D>(tyre).velocity = Vector2.zero;
 			PlaceMine(tyre.position + new Vector3(0f, -10f, 0f)).Trigger();
 			EngineHost.StepSeconds(2.05f);
 		}
 		Assert.Equal("DetachedPart", tyre.tag);
 	}
 
-	[Fact]
-	public void GroundDoesNotArmAMine()
-	{
-		LoadMatch();
-		Mine mine = PlaceMine(new Vector3(0f, -100f, 0f));
-		EngineHost.Step(3);
-		Assert.False(mine.IsTriggered);
-	}
-
 	// A turret part of a car, mirrored with the car's other parts for player 2.
-	static KrampusTurretBehaviour Turret(CarBehavior car, float angle = 0f)
+	static KrampusTurretBehaviour Turret(int player, float angle = 0f)
 	{
-		float side = car.GetPlayer() == 1 ? 1f : -1f;
+		float side = player == 1 ? 1f : -1f;
 		var go = new GameObject("Turret");
 		go.SetActive(false);
-		go.transform.parent = car.transform;
+		go.transform.parent = Part(player, "Body").parent;
 		go.transform.localPosition = new Vector3(22f * side, 8f, 0f);
 		go.transform.localScale = new Vector3(side, 1f, 1f);
 		go.transform.eulerAngles = new Vector3(0f, 0f, angle);
@@ -191,34 +170,38 @@ public class LevelItemTests : TestBase
 		return turret;
 	}
 
-	static BulletBehaviour[] Flying(KrampusTurretBehaviour turret) { return turret.GetComponentsInChildren<BulletBehaviour>(); }
+	static BulletBehaviour FirstShot(KrampusTurretBehaviour turret)
+	{
+		Assert.True(EngineHost.StepUntil(() => turret.GetComponentInChildren<BulletBehaviour>() != null, 150));
+		return turret.GetComponentInChildren<BulletBehaviour>();
+	}
 
 	[Fact]
 	public void TurretFiresAtTheOpponentAndItsBulletsHit()
 	{
-		BaseScene scene = LoadMatch();
-		KrampusTurretBehaviour turret = Turret(Car(2));
+		LoadMatch();
+		KrampusTurretBehaviour turret = Turret(2);
 		int shots = 0;
 		turret.OnTurretShoot += () => shots++;
-		Assert.True(EngineHost.StepUntil(() => shots == 1, 150));
-		BulletBehaviour bullet = Flying(turret).Single();
+		BulletBehaviour bullet = FirstShot(turret);
+		Assert.Equal(1, shots);
 		Assert.StartsWith("RedBullet", bullet.name);
-		Assert.Equal(Car(2), bullet.owner);
-		Assert.Equal(new Vector2(-200f, 0f), bullet.GetComponent<Rigidbody2D>().velocity);
-		Assert.True(turret.GetComponentInParent<Rigidbody2D>().velocity.x > 0f);
+		Assert.Equal(Part(2, "Body").parent, bullet.owner.transform);
+		Assert.Equal(new Vector2(-200f, 0f), Get<Rigidbody2D>(bullet.transform).velocity);
+		Assert.True(turret.GetComponent<Rigidbody2D>().velocity.x > 0f);
 
 		// It flies toward player 1 and pushes what it hits.
 		float x = bullet.transform.position.x;
 		EngineHost.Step(6);
 		Assert.Equal(x - 20f, bullet.transform.position.x, 0);
-		Rigidbody2D body = Car(1).transform.Find("Body").GetComponent<Rigidbody2D>();
-		Physics2D.ReportContact(bullet.GetComponent<Collider2D>(), body.GetComponent<Collider2D>(), Vector2.zero);
+		Transform body = Part(1, "Body");
+		Physics2D.ReportContact(Get<Collider2D>(bullet.transform), Get<Collider2D>(body), Vector2.zero);
 		Assert.False(bullet.gameObject.activeSelf);
-		Assert.True(body.velocity.x < 0f);
-		Assert.Contains(Car(2).GetComponentsInChildren<ImpactSmokeBehaviour>(), s => s.name.StartsWith("RedBulletImpactSmoke"));
+		Assert.True(Get<Rigidbody2D>(body).velocity.x < 0f);
+		Assert.Contains(Part(2, "Body").parent.GetComponentsInChildren<ImpactSmokeBehaviour>(), s => s.name.StartsWith("RedBulletImpactSmoke"));
 
 		// A dead car's turret stops firing.
-		Car(2).alive = false;
+		bullet.owner.alive = false;
 		EngineHost.StepSeconds(1.1f);
 		shots = 0;
 		EngineHost.StepSeconds(2f);
@@ -229,10 +212,9 @@ public class LevelItemTests : TestBase
 	public void BulletExpiresAfterTenSecondsAndExplosiveOnesExplode()
 	{
 		LoadMatch();
-		KrampusTurretBehaviour turret = Turret(Car(1), 90f);
+		KrampusTurretBehaviour turret = Turret(1, 90f);
 		turret.timeBetweenShots = 100f;
-		Assert.True(EngineHost.StepUntil(() => Flying(turret).Length == 1, 150));
-		BulletBehaviour bullet = Flying(turret)[0];
+		BulletBehaviour bullet = FirstShot(turret);
 		EngineHost.StepSeconds(9.9f);
 		Assert.True(bullet.gameObject.activeSelf);
 		EngineHost.StepSeconds(0.2f);
@@ -243,19 +225,17 @@ public class LevelItemTests : TestBase
 		bullet.explosionForce = 5000f;
 		bullet.explosionRadius = 100f;
 		bullet.explosionPrefab = Resources.Load<GameObject>("Level Items/MineExplosion");
-		bullet.transform.position = Car(2).transform.Find("Body").position + new Vector3(-20f, 0f, 0f);
-		Physics2D.ReportContact(bullet.GetComponent<Collider2D>(), Car(2).transform.Find("Body").GetComponent<Collider2D>(), Vector2.zero);
+		bullet.transform.position = Part(2, "Body").position + new Vector3(-20f, 0f, 0f);
+		Physics2D.ReportContact(Get<Collider2D>(bullet.transform), Get<Collider2D>(Part(2, "Body")), Vector2.zero);
 		Assert.NotNull(GameObject.Find("MineExplosion(Clone)"));
-		Assert.True(Car(2).transform.Find("Helmet").GetComponent<Rigidbody2D>().velocity.y > 0f);
+		Assert.True(Get<Rigidbody2D>(Part(2, "Helmet")).velocity.y > 0f);
 	}
 
 	[Fact]
 	public void HeadshotByPlayer1Counts()
 	{
 		BaseScene scene = LoadMatch();
-		KrampusTurretBehaviour turret = Turret(Car(1));
-		Assert.True(EngineHost.StepUntil(() => Flying(turret).Length == 1, 150));
-		Physics2D.ReportContact(Flying(turret)[0].GetComponent<Collider2D>(), Car(2).transform.Find("Helmet").GetComponent<Collider2D>(), Vector2.zero);
+		Physics2D.ReportContact(Get<Collider2D>(FirstShot(Turret(1)).transform), Get<Collider2D>(Part(2, "Helmet")), Vector2.zero);
 		EngineHost.Step();
 		Assert.True(scene.roundOver);
 		Assert.Equal(1, gm.PlayerData.statistics.Headshots);

@@ -22,8 +22,7 @@ public class LevelPropTests : TestBase
 		GameManager gm = Boot();
 		new GameObject(Loader.SCENE_MANAGER_NAME).AddComponent<BaseScene>();
 		Physics2D.gravity = Vector2.zero;
-		Elevator elevator = null;
-		GameObject platform = Prop("Elevator", go => { go.AddComponent<Rigidbody2D>(); go.AddComponent<BoxCollider2D>(); elevator = go.AddComponent<Elevator>(); elevator.forceDirection = Vector2.up; elevator.limits = new Vector2(0f, 5f); elevator.ascensionForce = 100f; });
+		GameObject platform = Prop("Elevator", go => { go.AddComponent<Rigidbody2D>(); Elevator e = go.AddComponent<Elevator>(); e.forceDirection = Vector2.up; e.limits = new Vector2(0f, 5f); e.ascensionForce = 100f; });
 		GameObject wheel = Prop("Wheel", go => { go.AddComponent<RandomTorque>().forceRange = new Vector2(10f, 20f); });
 		GameObject post = Prop("Post", go => go.AddComponent<BoxCollider2D>());
 		GameObject gate = Prop("Gate", go => { go.AddComponent<BoxCollider2D>(); go.AddComponent<IgnoreCollisions>().ignoreCollisionObjects = new[] { post, null }; });

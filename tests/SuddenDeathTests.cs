@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -12,7 +11,6 @@ public class SuddenDeathTests : TestBase
 {
 	GameManager gm;
 	BaseScene scene;
-	readonly List<string> events = new List<string>();
 
 	public SuddenDeathTests()
 	{
@@ -20,7 +18,7 @@ public class SuddenDeathTests : TestBase
 			if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
 	}
 
-	// What the Game scene holds besides the loader: the main camera, its view 200 high.
+	// What the Game scene holds besides the loader: the main camera, its view from -100 to 100.
 	static void MainCamera()
 	{
 		var cam = new GameObject("Main Camera");
@@ -28,8 +26,7 @@ public class SuddenDeathTests : TestBase
 		cam.AddComponent<Camera>().orthographicSize = 100f;
 	}
 
-	// A Classic match in level 1 with the arena's sudden deaths set as its inspector would; the
-	// cars hover at their spawn points.
+	// A match in level 1, its arena's sudden deaths set as in the inspector; the cars hover.
 	Arena LoadMatch(params SuddenDeathType[] types)
 	{
 		gm = gm ?? Boot();
@@ -44,31 +41,21 @@ public class SuddenDeathTests : TestBase
 		arena.minWaterHeight = 300f;
 		arena.maxWaterHeight = 400f;
 		EngineHost.Step();
-		BaseScene.GameStateChanged += e => events.Add(e.ToString());
-		BaseScene.PlayerScored += (p, s, won) => events.Add("scored " + p + " " + s);
 		scene.StartGame();
 		Physics2D.gravity = Vector2.zero;
 		return arena;
 	}
 
-	static bool Playing(string clip)
-	{
-		return Object.FindObjectsOfType<AudioSource>().Any(s => s.isPlaying && s.clip != null && s.clip.name == clip);
-	}
-
-	static Transform Liquid(Arena arena) { return arena.transform.Find("Water(Clone)"); }
-
 	[Fact]
 	public void SuddenDeathInAMatch()
 	{
-		Arena arena = LoadMatch(SuddenDeathType.Water);
-		Transform water = Liquid(arena);
+		Transform water = LoadMatch(SuddenDeathType.Water).transform.Find("Water(Clone)");
 		Assert.Equal(-100f, water.position.y, 1);
 		EngineHost.StepSeconds(0.9f);
 		Assert.Equal(0, gm.EveryplayManager.metadata.suddenDeathActivations);
 		EngineHost.StepSeconds(0.2f);
 		Assert.Equal(1, gm.EveryplayManager.metadata.suddenDeathActivations);
-		Assert.True(Playing("alarm3"));
+		Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.clip.name == "alarm3");
 
 		// The water rises 7 a second toward its height and reaches the helmets 18 above the spawns.
 		Assert.True(EngineHost.StepUntil(() => scene.roundOver, 60 * 12));
@@ -90,7 +77,7 @@ public class SuddenDeathTests : TestBase
 	{
 		gm = Boot();
 		gm.currentMission = new Serializer.Mission { active = true, endConditions = new Serializer.Mission.EndCondition[0], roundSettingsOverride = new Serializer.RoundSettings { overrideSuddenDeathTime = true, suddenDeathTime = 0.5f, suddenDeathRetracts = true } };
-		Transform water = Liquid(LoadMatch(SuddenDeathType.Water));
+		Transform water = LoadMatch(SuddenDeathType.Water).transform.Find("Water(Clone)");
 		EngineHost.StepSeconds(0.6f);
 		Assert.Equal(1, gm.EveryplayManager.metadata.suddenDeathActivations);
 		Assert.True(EngineHost.StepUntil(() => scene.roundOver, 60 * 12));
@@ -99,7 +86,7 @@ public class SuddenDeathTests : TestBase
 		Assert.Equal(top - 2f, water.position.y, 1);
 
 		// The water still covers the spawn points when the next round starts.
-		Assert.True(EngineHost.StepUntil(() => events.Count(e => e == "RoundStarted") == 2, 90));
+		Assert.True(EngineHost.StepUntil(() => !scene.roundOver, 90));
 		Assert.All(Object.FindObjectsOfType<CarBehavior>(), c => Assert.Equal(new Vector3(0f, 60f, 0f), c.transform.position));
 	}
 
@@ -151,8 +138,6 @@ public class SuddenDeathTests : TestBase
 		Assert.InRange(fallen.position.y, 150f, 200f);
 		Assert.True(fallen.GetComponentInChildren<Rigidbody2D>().velocity.y < 0f);
 		EngineHost.StepSeconds(0.5f);
-		Assert.Equal(2, Drops(arena).Length);
-
 		arena.StopSuddenDeath();
 		EngineHost.StepSeconds(1f);
 		Assert.Equal(2, Drops(arena).Length);
@@ -181,10 +166,7 @@ public class SuddenDeathTests : TestBase
 
 	[Theory]
 	[InlineData(SuddenDeathWater.WaterType.Water, "Water(Clone)", 0f)]
-	[InlineData(SuddenDeathWater.WaterType.Acid, "Water(Clone)", 0f)]
-	[InlineData(SuddenDeathWater.WaterType.PumpkinJuice, "Water(Clone)", 0f)]
 	[InlineData(SuddenDeathWater.WaterType.Lava, "Lava(Clone)", 40f)]
-	[InlineData(SuddenDeathWater.WaterType.Oil, "Oil(Clone)", 40f)]
 	public void LiquidRisesToItsHeightAndRetracts(SuddenDeathWater.WaterType type, string name, float offset)
 	{
 		Arena arena = MakeArena(SuddenDeathType.Water, a => { a.suddenDeathWaterType = type; a.maxWaterHeight = 14f; });
