@@ -194,11 +194,12 @@ public class TyreBehaviour : MonoBehaviour
 
     public void BreakJoint()
     {
-        // Invisible wheels and Football mode never detach.
-        if (gameObject.CompareTag("InvisibleTyre") || GameManager.Instance.matchSettings.gameMode == Utils.GameMode.Football)
+        // Invisible wheels and Football mode never detach, and a wheel comes off only once.
+        if (_isDetached || gameObject.CompareTag("InvisibleTyre") || GameManager.Instance.matchSettings.gameMode == Utils.GameMode.Football)
         {
             return;
         }
+        _isDetached = true;
 
         _carScript.RemoveTyre(this);
         // The tag change sends later collisions through the detached branch, and the helmet treats
