@@ -72,11 +72,17 @@ public class SuddenDeathTests : TestBase
 		Assert.Equal(2, gm.EveryplayManager.metadata.suddenDeathActivations);
 	}
 
+	// A mission's round settings take the place of the mode's.
+	void Mission(Serializer.RoundSettings settings)
+	{
+		gm = Boot();
+		gm.currentMission = new Serializer.Mission { active = true, endConditions = new Serializer.Mission.EndCondition[0], roundSettingsOverride = settings };
+	}
+
 	[Fact]
 	public void RetractingSuddenDeathAndCarsSpawnWhereItIsFree()
 	{
-		gm = Boot();
-		gm.currentMission = new Serializer.Mission { active = true, endConditions = new Serializer.Mission.EndCondition[0], roundSettingsOverride = new Serializer.RoundSettings { overrideSuddenDeathTime = true, suddenDeathTime = 0.5f, suddenDeathRetracts = true } };
+		Mission(new Serializer.RoundSettings { overrideSuddenDeathTime = true, suddenDeathTime = 0.5f, suddenDeathRetracts = true });
 		Transform water = LoadMatch(SuddenDeathType.Water).transform.Find("Water(Clone)");
 		EngineHost.StepSeconds(0.6f);
 		Assert.Equal(1, gm.EveryplayManager.metadata.suddenDeathActivations);
@@ -93,11 +99,23 @@ public class SuddenDeathTests : TestBase
 	[Fact]
 	public void NoSuddenDeathWhereTheRoundSettingsTurnItOff()
 	{
-		gm = Boot();
-		gm.currentMission = new Serializer.Mission { active = true, endConditions = new Serializer.Mission.EndCondition[0], roundSettingsOverride = new Serializer.RoundSettings { suddenDeathEnabled = false } };
+		Mission(new Serializer.RoundSettings { suddenDeathEnabled = false });
 		LoadMatch(SuddenDeathType.Water);
 		EngineHost.StepSeconds(2f);
 		Assert.Equal(0, gm.EveryplayManager.metadata.suddenDeathActivations);
+	}
+
+	[Fact]
+	public void SuddenDeathComesBackWhereTheRoundSettingsResetIt()
+	{
+		Mission(new Serializer.RoundSettings { overrideSuddenDeathTime = true, suddenDeathTime = 0.5f, suddenDeathResets = true, suddenDeathResetTime = 1f });
+		Transform water = LoadMatch(SuddenDeathType.Water).transform.Find("Water(Clone)");
+		EngineHost.StepSeconds(1.45f);
+		Assert.Equal(-93.3f, water.position.y, 0);
+		EngineHost.StepSeconds(0.1f);
+		Assert.Equal(-100f, water.position.y, 0);
+		EngineHost.StepSeconds(0.5f);
+		Assert.Equal(2, gm.EveryplayManager.metadata.suddenDeathActivations);
 	}
 
 	// An arena outside a match; the camera's view reaches from -100 to 100.
