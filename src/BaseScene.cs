@@ -41,6 +41,7 @@ public class BaseScene : MonoBehaviour
     private int[] _scores = new int[3];
     private List<int> _hitPlayers = new List<int>();
     private float _roundStartTime;
+    private float _suddenDeathTimer;
 
     public bool LevelMirrored { get; protected set; }
 
@@ -87,6 +88,12 @@ public class BaseScene : MonoBehaviour
     {
         RemoveCars();
         _hitPlayers.Clear();
+        // Retracting sudden deaths were sent back when the round ended; the others start over here.
+        if (!_roundSettings.suddenDeathRetracts)
+        {
+            mapScript.ResetSuddenDeath();
+        }
+        _suddenDeathTimer = SuddenDeathTime();
         SpawnCar(1);
         SpawnCar(2);
         roundOver = false;
@@ -100,6 +107,20 @@ public class BaseScene : MonoBehaviour
     private void SpawnCar(int player)
     {
         Vector3 position = player == 1 ? mapScript.SpawnPositionP1 : mapScript.SpawnPositionP2;
+        // A spawn point still taken by a sudden death gives way to the nearest free one.
+        List<Vector3> freePositions = mapScript.GetFreeSpawnPositions();
+        if (!freePositions.Contains(position) && freePositions.Count > 0)
+        {
+            Vector3 spawnPoint = position;
+            position = freePositions[0];
+            foreach (Vector3 free in freePositions)
+            {
+                if (Vector3.Distance(free, spawnPoint) < Vector3.Distance(position, spawnPoint))
+                {
+                    position = free;
+                }
+            }
+        }
         CarBehavior car = Instantiate(_carPrefabs[player - 1], position, Quaternion.identity);
         car.SetPlayer(player);
         car.AIControlled = _aIControlled[player - 1];
@@ -149,6 +170,40 @@ public class BaseScene : MonoBehaviour
             Destroy(car.gameObject);
         }
         _cars.Clear();
+    }
+
+    private float SuddenDeathTime()
+    {
+        return _roundSettings.overrideSuddenDeathTime ? _roundSettings.suddenDeathTime : mapScript.suddenDeathTime;
+    }
+
+    /// <summary>
+    /// Counts the round's sudden-death time down; the arena starts each sudden death when its time
+    /// has come. Where the round settings reset them, they go back after suddenDeathResetTime more
+    /// seconds and the count starts over.
+    /// </summary>
+    private void Update()
+    {
+        if (roundOver || !_roundSettings.suddenDeathEnabled)
+        {
+            return;
+        }
+
+        _suddenDeathTimer -= Time.deltaTime;
+        mapScript.TryActivateSuddenDeath(_suddenDeathTimer);
+
+        if (_roundSettings.suddenDeathResets && _suddenDeathTimer <= -_roundSettings.suddenDeathResetTime)
+        {
+            if (_roundSettings.suddenDeathRetracts)
+            {
+                mapScript.RetractSuddenDeath(_roundSettings.fastRetractEnabled);
+            }
+            else
+            {
+                mapScript.ResetSuddenDeath();
+            }
+            _suddenDeathTimer = SuddenDeathTime();
+        }
     }
 
     public void Pause()
@@ -206,6 +261,15 @@ public class BaseScene : MonoBehaviour
         GameManager gman = SingletonBase<GameManager>.Instance;
         gman.secondsSurvided = (int)(Time.time - _roundStartTime);
         bool koth = gman.matchSettings.gameMode == Utils.GameMode.Koth;
+
+        if (_roundSettings.suddenDeathRetracts)
+        {
+            mapScript.RetractSuddenDeath(_roundSettings.fastRetractEnabled);
+        }
+        else
+        {
+            mapScript.StopSuddenDeath();
+        }
 
         int player = 0;
         int score = 0;
