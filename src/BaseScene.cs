@@ -81,6 +81,7 @@ public class BaseScene : MonoBehaviour
         {
             GameStateChanged(GameStateEvent.GameStarted);
         }
+        SingletonBase<GameManager>.Instance.EveryplayManager.StartRecording();
         StartRound();
     }
 
@@ -209,11 +210,13 @@ public class BaseScene : MonoBehaviour
     public void Pause()
     {
         Time.timeScale = 0f;
+        SingletonBase<GameManager>.Instance.EveryplayManager.PauseRecording(true);
     }
 
     public void Unpause()
     {
         Time.timeScale = 1f;
+        SingletonBase<GameManager>.Instance.EveryplayManager.PauseRecording(false);
     }
 
     /// <summary>
@@ -298,6 +301,7 @@ public class BaseScene : MonoBehaviour
             {
                 GameStateChanged(GameStateEvent.GameEnded);
             }
+            SingletonBase<GameManager>.Instance.EveryplayManager.StopRecording(NextRoundDelay);
             yield break;
         }
 
@@ -343,6 +347,7 @@ public class BaseScene : MonoBehaviour
             {
                 GameStateChanged(GameStateEvent.GameEnded);
             }
+            SingletonBase<GameManager>.Instance.EveryplayManager.StopRecording(NextRoundDelay);
         }
     }
 

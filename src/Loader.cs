@@ -46,6 +46,10 @@ public class Loader : MonoBehaviour
         int p2Helmet = settings.p2Helmet != 0 ? settings.p2Helmet : RandomId(data.openHelmetIds);
         scene.AddPlayer(2, gman.GetCar(p2Car), p2Helmet, settings.p2AIOn);
 
+        // The replay of this match carries its own cars and arena, not the last match's details.
+        gman.EveryplayManager.ResetMetaData();
+        gman.EveryplayManager.SetMetaData(p1Car, p2Car, level);
+
         Instantiate(Resources.Load<GameObject>("UI/GameUI"));
     }
 

@@ -1,4 +1,6 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class ReplayRecordingTests : TestBase
@@ -11,17 +13,6 @@ public class ReplayRecordingTests : TestBase
 		Assert.True(everyplay.IsEnabled);
 
 		everyplay.StartRecording();
-		Assert.True(Everyplay.IsRecording());
-		everyplay.PauseRecording(true);
-		Assert.True(Everyplay.IsPaused());
-		everyplay.PauseRecording(false);
-		Assert.False(Everyplay.IsPaused());
-
-		everyplay.StopRecording(2f);
-		EngineHost.StepSeconds(1f);
-		Assert.True(Everyplay.IsRecording());
-		EngineHost.StepSeconds(1.1f);
-		Assert.False(Everyplay.IsRecording());
 
 		everyplay.metadata.blueStars = 3;
 		everyplay.metadata.humanPlayers = 1;
@@ -82,5 +73,33 @@ public class ReplayRecordingTests : TestBase
 		Everyplay.SetReadyForRecording(true);
 		everyplay.StartRecording();
 		Assert.True(Everyplay.IsRecording());
+	}
+
+	[Fact]
+	public void AMatchIsRecordedFromItsStartToItsEnd()
+	{
+		GameManager gm = Boot();
+		gm.matchSettings = new MatchSettings { gameMode = Utils.GameMode.Classic, level = 1, p1Car = 1, p2Car = 2, p1Helmet = 1, p2Helmet = 2, p1AIOn = true, p2AIOn = true };
+		SceneManager.LoadScene("Game");
+		new GameObject("Loader").AddComponent<Loader>();
+		EngineHost.Step();
+		Assert.Equal("Buggy", Everyplay.Metadata["car"]);
+		Assert.Equal("Truck", Everyplay.Metadata["opponent"]);
+		Assert.False(Everyplay.IsRecording());
+
+		Object.FindObjectOfType<GameUI>().transform.Find("Tutorial/Play").GetComponent<Button>().onClick.Invoke();
+		Assert.True(Everyplay.IsRecording());
+		BaseScene scene = Object.FindObjectOfType<BaseScene>();
+		scene.Pause();
+		Assert.True(Everyplay.IsPaused());
+		scene.Unpause();
+		Assert.False(Everyplay.IsPaused());
+
+		bool ended = false;
+		BaseScene.GameStateChanged += e => ended |= e == GameStateEvent.GameEnded;
+		Assert.True(EngineHost.StepUntil(() => ended, 3600));
+		Assert.True(Everyplay.IsRecording());
+		EngineHost.StepSeconds(2.1f);
+		Assert.False(Everyplay.IsRecording());
 	}
 }
