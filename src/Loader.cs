@@ -19,7 +19,15 @@ public class Loader : MonoBehaviour
         Serializer.PlayerDataObject data = gman.PlayerData;
 
         GameObject sceneObject = new GameObject(SCENE_MANAGER_NAME);
-        BaseScene scene = settings.gameMode == Utils.GameMode.Football ? sceneObject.AddComponent<FootballScene>() : sceneObject.AddComponent<BaseScene>();
+        BaseScene scene;
+        if (settings.gameMode == Utils.GameMode.Multiplayer)
+        {
+            scene = gman.multiplayerSettings.multiplayerMode == GameManager.MultiplayerMode.Football ? sceneObject.AddComponent<MultiplayerFootballScene>() : (BaseScene)sceneObject.AddComponent<MultiplayerScene>();
+        }
+        else
+        {
+            scene = settings.gameMode == Utils.GameMode.Football ? sceneObject.AddComponent<FootballScene>() : sceneObject.AddComponent<BaseScene>();
+        }
 
         // An id of 0 picks one of the player's open items at random.
         int level = settings.level != 0 ? settings.level : RandomId(data.openLevelIds);

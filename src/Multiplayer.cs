@@ -1,5 +1,7 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
+using UnityStandardAssets.CrossPlatformInput;
 
 /// <summary>
 /// The networked player object of an online match, one for each connected player. It carries the
@@ -14,6 +16,54 @@ public class Multiplayer : NetworkBehaviour
 	public bool readyToPlay;
 
 	public bool readyForLevelItems;
+
+	void Awake()
+	{
+		// The player object lives from the search until the match is left.
+		DontDestroyOnLoad(gameObject);
+	}
+
+	void Start()
+	{
+		if (isLocalPlayer)
+		{
+			SingletonBase<GameManager>.Instance.multiplayerSettings.player = this;
+		}
+	}
+
+	/// <summary>
+	/// The local steering goes to the other side. The host drives player 1, a client player 2.
+	/// </summary>
+	void Update()
+	{
+		if (!isLocalPlayer)
+		{
+			return;
+		}
+		if (isServer)
+		{
+			input = CrossPlatformInputManager.GetAxis(GameUI.P1HorizontalVirtualAxisName);
+		}
+		else
+		{
+			CallCmdSetInput(CrossPlatformInputManager.GetAxis(GameUI.P2HorizontalVirtualAxisName));
+		}
+	}
+
+	[Command]
+	public void CallCmdSetInput(float value)
+	{
+		input = value;
+	}
+
+	/// <summary>
+	/// The player's side has its level loaded, so the server's level items reach it.
+	/// </summary>
+	[Command]
+	public void CallCmdSetReadyForLevelItems()
+	{
+		readyForLevelItems = true;
+	}
 
 	[ClientRpc]
 	public void CallRpcSetReadyToPlay(bool ready)
@@ -56,6 +106,51 @@ public class Multiplayer : NetworkBehaviour
 		{
 			mine.Trigger();
 		}
+	}
+
+	/// <summary>
+	/// The host decides the points; a client's scene takes each one as the host's scene did.
+	/// </summary>
+	[ClientRpc]
+	public void CallRpcPlayerScored(int player, int score)
+	{
+		if (isServer)
+		{
+			return;
+		}
+		MultiplayerScene scene = FindObjectOfType<MultiplayerScene>();
+		if (scene != null)
+		{
+			scene.HostScored(player);
+		}
+		else
+		{
+			FindObjectOfType<MultiplayerFootballScene>().HostScored(player, score);
+		}
+	}
+
+	/// <summary>
+	/// The car of the player on the other side steers from that player's networked input.
+	/// </summary>
+	public static void SteerRemoteCar(CarBehavior car)
+	{
+		int localPlayer = NetworkServer.active ? 1 : 2;
+		if (car.GetPlayer() == localPlayer)
+		{
+			return;
+		}
+		foreach (Multiplayer player in FindObjectsOfType<Multiplayer>())
+		{
+			if (!player.isLocalPlayer)
+			{
+				car.SetController(new MultiplayerController(player));
+			}
+		}
+	}
+
+	public static bool AllReadyToPlay()
+	{
+		return FindObjectsOfType<Multiplayer>().All(x => x.readyToPlay);
 	}
 
 	/// <summary>

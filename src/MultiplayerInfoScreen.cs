@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Screen that tells the player about an online match: waiting for the opponent, the opponent
@@ -6,18 +7,30 @@ using UnityEngine;
 /// </summary>
 public class MultiplayerInfoScreen : MonoBehaviour
 {
+	public Text infoText;
+
+	public void ShowSearchingScreen()
+	{
+		Show("searching_for_opponent");
+	}
+
 	public void ShowReadyToReplayScreen()
 	{
-		throw new System.NotImplementedException("Online matches");
+		Show("waiting_for_opponent");
 	}
 
 	public void ShowOpponentLeftScreen(bool midGame)
 	{
-		throw new System.NotImplementedException("Online matches");
+		Show(midGame ? "opponent_left_mid_game" : "opponent_left");
 	}
 
 	public void ShowDisconnectedScreen()
 	{
-		throw new System.NotImplementedException("Online matches");
+		Show("disconnected");
+	}
+
+	private void Show(string key)
+	{
+		infoText.text = SingletonBase<LocalizationManager>.Instance.GetString(key);
 	}
 }

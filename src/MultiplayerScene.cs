@@ -1,10 +1,67 @@
+using UnityEngine.Networking;
+
 /// <summary>
 /// An online classic match.
 /// </summary>
 public class MultiplayerScene : BaseScene
 {
+    private bool _started;
+
     /// <summary>
     /// While true, the next game waits until every player is ready.
     /// </summary>
     public bool WaitForPlayers { get; set; }
+
+    private void OnEnable()
+    {
+        PlayerScored += SendPoint;
+        CarAdded += Multiplayer.SteerRemoteCar;
+    }
+
+    private void OnDisable()
+    {
+        PlayerScored -= SendPoint;
+        CarAdded -= Multiplayer.SteerRemoteCar;
+    }
+
+    /// <summary>
+    /// There is no tutorial online: the first game starts once the screens are up, and the game
+    /// after a retry once every player is ready.
+    /// </summary>
+    private void Update()
+    {
+        if (!_started || (WaitForPlayers && Multiplayer.AllReadyToPlay()))
+        {
+            if (!_started)
+            {
+                SingletonBase<GameManager>.Instance.multiplayerSettings.player.CallCmdSetReadyForLevelItems();
+            }
+            _started = true;
+            WaitForPlayers = false;
+            StartGame();
+        }
+    }
+
+    private void SendPoint(int player, int score, bool playerWon)
+    {
+        if (NetworkServer.active)
+        {
+            SingletonBase<GameManager>.Instance.multiplayerSettings.player.CallRpcPlayerScored(player, score);
+        }
+    }
+
+    /// <summary>
+    /// The helmets that were hit on the host are hit here too: the loser's, or both for a tie.
+    /// </summary>
+    public void HostScored(int player)
+    {
+        if (player != 1)
+        {
+            HelmetHit(1, false, null);
+        }
+        if (player != 2)
+        {
+            HelmetHit(2, false, null);
+        }
+    }
 }

@@ -27,6 +27,7 @@ public class NetworkLagIndicator : MonoBehaviour {
     void OnEnable()
     {
         lagIndicatorImageObj.SetActive(false);
+        _showingLagIndicator = false;
         _spriteSwitchRoutine = StartCoroutine(SwitchSpriteEveryNFrames(40));
     }
 
