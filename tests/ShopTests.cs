@@ -268,7 +268,7 @@ public class ShopTests : TestBase
 		Open(shop);
 
 		IAPCard[] cards = Cards(shop);
-		Assert.Equal(new[] { "30", "100", "[helmet_golden]", "500", "1200", "2500", "6000", "15000", "40000" }, cards.Select(c => c.coinAmountText.text));
+		Assert.Equal(new[] { "30", "100", "Golden helmet", "500", "1200", "2500", "6000", "15000", "40000" }, cards.Select(c => c.coinAmountText.text));
 		Assert.Equal("0.99 USD", cards[3].buttonText.text);
 		Assert.All(cards, c => Assert.True(c.button.interactable));
 
