@@ -264,4 +264,27 @@ public class OnlineTests : TestBase
 		EngineHost.Step();
 		Assert.False(image.activeSelf);
 	}
+
+	[Fact]
+	public void LevelItemsAndMinesAreSharedWithTheOtherDevice()
+	{
+		Host();
+		EngineHost.Step();
+		// The other device's level is loaded too.
+		Remote.CallCmdSetReadyForLevelItems();
+		var spawnerObject = new GameObject("ItemSpawner");
+		spawnerObject.SetActive(false);
+		ItemSpawner spawner = spawnerObject.AddComponent<ItemSpawner>();
+		spawner.useCustomSpawnerType = true;
+		spawner.items = new[] { new ItemSpawner.SpawnableInfo(ItemSpawner.SpawnableItems.Mine, 1f) };
+		spawnerObject.SetActive(true);
+		Assert.True(EngineHost.StepUntil(() => Object.FindObjectOfType<Mine>() != null, 120));
+		Mine mine = Object.FindObjectOfType<Mine>();
+		NetworkIdentity identity = mine.GetComponent<NetworkIdentity>();
+		Assert.Same(mine.gameObject, ClientScene.FindLocalObject(identity.netId));
+		Assert.NotNull(mine.GetComponent<SyncTransform>());
+
+		Physics2D.ReportContact(mine.GetComponent<Collider2D>(), Car(2).transform.Find("Body").GetComponent<Collider2D>(), Vector2.zero);
+		Assert.True(mine.IsTriggered);
+	}
 }
