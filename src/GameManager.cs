@@ -143,12 +143,9 @@ public class GameManager : SingletonBase<GameManager>
 	public void SaveGame()
 	{
 		Directory.CreateDirectory(Application.persistentDataPath);
-		string temp = SavePath + ".tmp";
-		using (FileStream file = File.Create(temp)) {
+		using (FileStream file = File.Create(SavePath)) {
 			new BinaryFormatter().Serialize(file, PlayerData);
 		}
-		File.Copy(temp, SavePath, true);
-		File.Delete(temp);
 	}
 
 	public string CurrentBundleVersionWithoutBuildNumber()

@@ -75,6 +75,7 @@ public class ModeSelectionMenu : MenuScreenBase
 		_gman.matchSettings.p2Helmet = blueHelmetRand;
 		
 		_gman.matchSettings.gameMode = Utils.GameMode.Football;
+		_gman.matchSettings.p2AIOn = true;
 		
         AnalyticsController.GameAnalyticsDesignEvent(new[] { "Game", "Started", "Football" });
         AnalyticsController.FlurryEvent("1P_FOOTBALL_STARTED", new Dictionary<string, string> { { "from", "menu" } });

@@ -78,6 +78,7 @@ public class ModeSelectionMenu2P : MenuScreenBase
         // SetupFootballMode does not set matchSettings.gameMode, so local football sets it here.
         // Online football leaves it as it was.
         _gman.matchSettings.gameMode = Utils.GameMode.Football;
+        _gman.matchSettings.p2AIOn = false;
 
         AnalyticsController.GameAnalyticsDesignEvent(new[] { "Game", "Started", "Football 2P" });
         AnalyticsController.FlurryEvent("2P_FOOTBALL_STARTED", new Dictionary<string, string> { { "from", "menu" } });

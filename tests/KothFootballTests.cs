@@ -255,6 +255,7 @@ public class KothFootballTests : TestBase
 		gm = Boot();
 		gm.footballScore1 = 3;
 		gm.matchSettings.demoMode = true;
+		gm.matchSettings.p2AIOn = twoPlayers;
 		gm.currentMission = new Serializer.Mission();
 		var go = new GameObject("Mode");
 		go.SetActive(false);
@@ -278,6 +279,7 @@ public class KothFootballTests : TestBase
 		Assert.Contains(s.level, new[] { 86, 88 });
 		Assert.InRange(s.p1Helmet, 940, 965);
 		Assert.InRange(s.p2Helmet, 940, 965);
+		Assert.Equal(!twoPlayers, s.p2AIOn);
 
 		// The match that the Game scene builds counts goals: it is no demo.
 		Play();
