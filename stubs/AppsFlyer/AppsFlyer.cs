@@ -25,34 +25,9 @@ public static class AppsFlyer
 	private static string _validateInAppCallbackObject;
 	private static string _conversionDataCallbackObject;
 
-	public static string AppsFlyerKey
-	{
-		get { return _appsFlyerKey; }
-	}
-
-	public static string AppID
-	{
-		get { return _appID; }
-	}
-
-	public static bool IsDebug
-	{
-		get { return _isDebug; }
-	}
-
 	public static int AppLaunchCount
 	{
 		get { return _appLaunchCount; }
-	}
-
-	public static string ValidateInAppCallbackObject
-	{
-		get { return _validateInAppCallbackObject; }
-	}
-
-	public static string ConversionDataCallbackObject
-	{
-		get { return _conversionDataCallbackObject; }
 	}
 
 	public static void setAppsFlyerKey(string key)

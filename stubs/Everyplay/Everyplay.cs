@@ -24,35 +24,10 @@ public static class Everyplay
 	private static Dictionary<string, object> _metadata = new Dictionary<string, object>();
 	private static readonly List<string> _playedVideoURLs = new List<string>();
 
-	public static bool LowMemoryDevice
-	{
-		get { return _lowMemoryDevice; }
-	}
-
-	public static int TargetFPS
-	{
-		get { return _targetFPS; }
-	}
-
-	public static int MaxRecordingMinutesLength
-	{
-		get { return _maxRecordingMinutesLength; }
-	}
-
-	public static bool DisableSingleCoreDevices
-	{
-		get { return _disableSingleCoreDevices; }
-	}
-
 	// The metadata last set.
 	public static IReadOnlyDictionary<string, object> Metadata
 	{
 		get { return _metadata; }
-	}
-
-	public static bool HasRecording
-	{
-		get { return _hasRecording; }
 	}
 
 	public static int LastRecordingPlayCount
@@ -176,12 +151,6 @@ public static class Everyplay
 		_readyForRecording = ready;
 		if (ReadyForRecording != null)
 			ReadyForRecording(ready);
-	}
-
-	// Stand-in only.
-	public static void SetRecordingSupported(bool supported)
-	{
-		_recordingSupported = supported;
 	}
 
 	// Stand-in only.

@@ -38,16 +38,6 @@ namespace Analytics
 			get { return _sessionStarted; }
 		}
 
-		public string IOSApiKey
-		{
-			get { return _iOSApiKey; }
-		}
-
-		public string AndroidApiKey
-		{
-			get { return _androidApiKey; }
-		}
-
 		public void StartSession(string iOSApiKey, string androidApiKey)
 		{
 			_iOSApiKey = iOSApiKey;

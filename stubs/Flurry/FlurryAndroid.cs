@@ -5,11 +5,6 @@ namespace Analytics
 	{
 		private static bool _logEnabled = true;
 
-		public static bool LogEnabled
-		{
-			get { return _logEnabled; }
-		}
-
 		public static void SetLogEnabled(bool enabled)
 		{
 			_logEnabled = enabled;

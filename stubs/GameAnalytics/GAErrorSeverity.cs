@@ -4,10 +4,7 @@ namespace GameAnalyticsSDK
 	public enum GAErrorSeverity
 	{
 		Undefined,
-		Debug,
-		Info,
-		Warning,
-		Error,
-		Critical
+		Warning = 3,
+		Error
 	}
 }

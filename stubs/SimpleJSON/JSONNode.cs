@@ -106,34 +106,5 @@ namespace SimpleJSON
 		{
 			return node != null ? node.Value : null;
 		}
-
-		public static implicit operator double(JSONNode node)
-		{
-			double result;
-			if (node == null || node._value == null || !double.TryParse(node._value, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
-				return 0.0;
-			return result;
-		}
-
-		public static implicit operator float(JSONNode node)
-		{
-			return (float)(double)node;
-		}
-
-		public static implicit operator int(JSONNode node)
-		{
-			int result;
-			if (node != null && node._value != null && int.TryParse(node._value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result))
-				return result;
-			return (int)(double)node;
-		}
-
-		public static implicit operator bool(JSONNode node)
-		{
-			bool result;
-			if (node == null || node._value == null || !bool.TryParse(node._value, out result))
-				return false;
-			return result;
-		}
 	}
 }

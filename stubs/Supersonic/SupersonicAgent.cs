@@ -35,16 +35,6 @@ public class SupersonicAgent
 		SupersonicEvents.RaiseInterstitialLoadFailed(NoAdsToShowErrorCode, "No interstitial available");
 	}
 
-	public bool isInterstitialReady()
-	{
-		return false;
-	}
-
-	public bool isOfferwallAvailable()
-	{
-		return false;
-	}
-
 	public void showOfferwall()
 	{
 		UnityEngine.Debug.Log("Supersonic: no offerwall to show");
@@ -60,13 +50,5 @@ public class SupersonicAgent
 
 		_rewardedVideoAvailable = available;
 		SupersonicEvents.RaiseRewardedVideoAvailabilityChanged(available);
-	}
-
-	// Stand-in only: the reward that the rewarded callback names (the SDK reads it from the
-	// placement's settings on its server); none until set.
-	public void SetRewardedVideoReward(string rewardName, int rewardAmount)
-	{
-		_rewardName = rewardName;
-		_rewardAmount = rewardAmount;
 	}
 }

@@ -12,7 +12,6 @@ namespace UnityEngine.Events
 	public enum UnityEventCallState
 	{
 		Off = 0,
-		EditorAndRuntime = 1,
 		RuntimeOnly = 2
 	}
 
@@ -88,11 +87,6 @@ namespace UnityEngine.Events
 			Calls.Add(call);
 		}
 
-		protected void RemoveCall(Delegate call)
-		{
-			Calls.Remove(call);
-		}
-
 		protected void InvokeCalls(object[] args)
 		{
 			PersistentCall[] persistent = PersistentCalls.ToArray();
@@ -161,11 +155,6 @@ namespace UnityEngine.Events
 			AddCall(call);
 		}
 
-		public void RemoveListener(UnityAction call)
-		{
-			RemoveCall(call);
-		}
-
 		public void Invoke()
 		{
 			InvokeCalls(Array.Empty<object>());
@@ -180,16 +169,6 @@ namespace UnityEngine.Events
 	[Serializable]
 	public class UnityEvent<T0> : UnityEventBase
 	{
-		public void AddListener(UnityAction<T0> call)
-		{
-			AddCall(call);
-		}
-
-		public void RemoveListener(UnityAction<T0> call)
-		{
-			RemoveCall(call);
-		}
-
 		public void Invoke(T0 arg0)
 		{
 			InvokeCalls(new object[] { arg0 });

@@ -125,9 +125,7 @@ namespace UnityEngine.UI
 		public enum Transition
 		{
 			None,
-			ColorTint,
-			SpriteSwap,
-			Animation
+			ColorTint
 		}
 
 		protected enum SelectionState

@@ -10,7 +10,7 @@ namespace UnityEngine.Purchasing
 {
 	public enum ProductType { Consumable, NonConsumable }
 
-	public enum PurchaseProcessingResult { Complete, Pending }
+	public enum PurchaseProcessingResult { Complete }
 
 	public enum PurchaseFailureReason { PaymentDeclined, ProductUnavailable }
 
@@ -36,7 +36,6 @@ namespace UnityEngine.Purchasing
 		public ProductMetadata metadata;
 		public string receipt;
 		public string transactionID;
-		public bool hasReceipt { get { return receipt != null; } }
 	}
 
 	public class ProductCollection
