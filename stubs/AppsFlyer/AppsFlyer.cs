@@ -1,5 +1,5 @@
-// Stand-in for the AppsFlyer SDK: keeps its settings, the launches tracked and the events sent, in
-// order, and logs each; sends nothing, so no conversion data or purchase validation comes back.
+// Stand-in for the AppsFlyer SDK: keeps the launches tracked and the events sent, in order, and
+// logs each; sends nothing, so no conversion data or purchase validation comes back.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -18,12 +18,7 @@ public static class AppsFlyer
 
 	public static readonly List<SentEvent> SentEvents = new List<SentEvent>();
 
-	private static string _appsFlyerKey;
-	private static string _appID;
-	private static bool _isDebug;
 	private static int _appLaunchCount;
-	private static string _validateInAppCallbackObject;
-	private static string _conversionDataCallbackObject;
 
 	public static int AppLaunchCount
 	{
@@ -32,27 +27,22 @@ public static class AppsFlyer
 
 	public static void setAppsFlyerKey(string key)
 	{
-		_appsFlyerKey = key;
 	}
 
 	public static void setAppID(string appID)
 	{
-		_appID = appID;
 	}
 
 	public static void setIsDebug(bool isDebug)
 	{
-		_isDebug = isDebug;
 	}
 
 	public static void createValidateInAppListener(string callbackObject, string successMethod, string failureMethod)
 	{
-		_validateInAppCallbackObject = callbackObject;
 	}
 
 	public static void loadConversionData(string callbackObject, string successMethod, string failureMethod)
 	{
-		_conversionDataCallbackObject = callbackObject;
 	}
 
 	public static void trackAppLaunch()
@@ -72,15 +62,10 @@ public static class AppsFlyer
 		UnityEngine.Debug.Log("AppsFlyer: " + sentEvent);
 	}
 
-	// Stand-in only: forgets the settings, launches and events.
+	// Stand-in only: forgets the launches and events.
 	public static void ResetState()
 	{
 		SentEvents.Clear();
-		_appsFlyerKey = null;
-		_appID = null;
-		_isDebug = false;
 		_appLaunchCount = 0;
-		_validateInAppCallbackObject = null;
-		_conversionDataCallbackObject = null;
 	}
 }

@@ -11,12 +11,8 @@ public static class Everyplay
 	public static event Action<int> UploadDidComplete;
 
 	private static bool _readyForRecording = true;
-	private static bool _recordingSupported = true;
 	private static bool _singleCoreDevice;
 	private static bool _disableSingleCoreDevices;
-	private static bool _lowMemoryDevice;
-	private static int _targetFPS;
-	private static int _maxRecordingMinutesLength;
 	private static bool _isRecording;
 	private static bool _isPaused;
 	private static bool _hasRecording;
@@ -47,7 +43,7 @@ public static class Everyplay
 
 	public static bool IsRecordingSupported()
 	{
-		return _recordingSupported && !(_singleCoreDevice && _disableSingleCoreDevices);
+		return !(_singleCoreDevice && _disableSingleCoreDevices);
 	}
 
 	public static bool IsSingleCoreDevice()
@@ -62,17 +58,14 @@ public static class Everyplay
 
 	public static void SetLowMemoryDevice(bool lowMemoryDevice)
 	{
-		_lowMemoryDevice = lowMemoryDevice;
 	}
 
 	public static void SetTargetFPS(int fps)
 	{
-		_targetFPS = fps;
 	}
 
 	public static void SetMaxRecordingMinutesLength(int minutes)
 	{
-		_maxRecordingMinutesLength = minutes;
 	}
 
 	public static void SetMetadata(Dictionary<string, object> metadata)
@@ -175,12 +168,8 @@ public static class Everyplay
 		RecordingStopped = null;
 		UploadDidComplete = null;
 		_readyForRecording = true;
-		_recordingSupported = true;
 		_singleCoreDevice = false;
 		_disableSingleCoreDevices = false;
-		_lowMemoryDevice = false;
-		_targetFPS = 0;
-		_maxRecordingMinutesLength = 0;
 		_isRecording = false;
 		_isPaused = false;
 		_hasRecording = false;

@@ -1,4 +1,4 @@
-// Stand-in for the Flurry analytics SDK: keeps the session keys and the events logged, in order,
+// Stand-in for the Flurry analytics SDK: keeps the session state and the events logged, in order,
 // and logs each; sends nothing.
 using System.Collections.Generic;
 using System.Linq;
@@ -29,8 +29,6 @@ namespace Analytics
 			get { return _instance; }
 		}
 
-		private string _iOSApiKey;
-		private string _androidApiKey;
 		private bool _sessionStarted;
 
 		public bool IsSessionStarted
@@ -40,8 +38,6 @@ namespace Analytics
 
 		public void StartSession(string iOSApiKey, string androidApiKey)
 		{
-			_iOSApiKey = iOSApiKey;
-			_androidApiKey = androidApiKey;
 			_sessionStarted = true;
 			UnityEngine.Debug.Log("Flurry: session started");
 		}
@@ -74,7 +70,6 @@ namespace Analytics
 		{
 			SentEvents.Clear();
 			_instance = new Flurry();
-			FlurryAndroid.ResetState();
 		}
 	}
 }

@@ -1,19 +1,10 @@
-// Stand-in for the Android part of the Flurry analytics SDK: keeps the log setting.
+// Stand-in for the Android part of the Flurry analytics SDK: the log setting changes nothing here.
 namespace Analytics
 {
 	public static class FlurryAndroid
 	{
-		private static bool _logEnabled = true;
-
 		public static void SetLogEnabled(bool enabled)
 		{
-			_logEnabled = enabled;
-		}
-
-		// Stand-in only.
-		public static void ResetState()
-		{
-			_logEnabled = true;
 		}
 	}
 }

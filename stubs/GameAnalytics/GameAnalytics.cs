@@ -15,9 +15,6 @@ namespace GameAnalyticsSDK
 			// The design value, or the business amount in cents.
 			public float value;
 			public string currency;
-			public string cartType;
-			public string receipt;
-			public string signature;
 			public GAErrorSeverity severity;
 
 			public override string ToString()
@@ -44,12 +41,12 @@ namespace GameAnalyticsSDK
 
 		public static void NewBusinessEvent(string currency, int amount, string itemType, string itemId, string cartType)
 		{
-			Send(new SentEvent { category = "business", eventId = itemType + ":" + itemId, value = amount, currency = currency, cartType = cartType });
+			Send(new SentEvent { category = "business", eventId = itemType + ":" + itemId, value = amount, currency = currency });
 		}
 
 		public static void NewBusinessEventGooglePlay(string currency, int amount, string itemType, string itemId, string cartType, string receipt, string signature)
 		{
-			Send(new SentEvent { category = "business", eventId = itemType + ":" + itemId, value = amount, currency = currency, cartType = cartType, receipt = receipt, signature = signature });
+			Send(new SentEvent { category = "business", eventId = itemType + ":" + itemId, value = amount, currency = currency });
 		}
 
 		public static void NewErrorEvent(GAErrorSeverity severity, string message)

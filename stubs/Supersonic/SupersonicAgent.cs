@@ -6,8 +6,6 @@ public class SupersonicAgent
 	public const int NoAdsToShowErrorCode = 1;
 
 	private bool _rewardedVideoAvailable;
-	private string _rewardName = string.Empty;
-	private int _rewardAmount;
 
 	public bool isRewardedVideoAvailable()
 	{
@@ -25,7 +23,7 @@ public class SupersonicAgent
 
 		UnityEngine.Debug.Log("Supersonic: showing rewarded video for placement " + placementName);
 		SupersonicEvents.RaiseRewardedVideoAdOpened();
-		SupersonicEvents.RaiseRewardedVideoAdRewarded(placementName, _rewardName, _rewardAmount);
+		SupersonicEvents.RaiseRewardedVideoAdRewarded(placementName, string.Empty, 0);
 		SupersonicEvents.RaiseRewardedVideoAdClosed();
 	}
 

@@ -183,7 +183,7 @@ namespace UnityEngine
 		public void Emit(int count)
 		{
 			var list = new List<Particle>(_particles);
-			for (int i = 0; i < count; i++) list.Add(new Particle { position = transform.position, lifetime = startLifetime, startLifetime = startLifetime });
+			for (int i = 0; i < count; i++) list.Add(new Particle { position = transform.position, lifetime = startLifetime });
 			_particles = list.ToArray();
 		}
 		// Particles age with the frame and are gone when their lifetime runs out.
@@ -209,7 +209,6 @@ namespace UnityEngine
 			public Vector3 position;
 			public Vector3 velocity;
 			public float lifetime;
-			public float startLifetime;
 		}
 
 		internal class EmissionState { public bool enabled = true; public MinMaxCurve rate; }

@@ -20,7 +20,6 @@ namespace UnityEngine
 
 		internal class Invocation
 		{
-			public MonoBehaviour owner;
 			public string method;
 			public float time;
 			public float repeat;
@@ -200,7 +199,7 @@ namespace UnityEngine
 
 		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
 		{
-			owner._invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + time, repeat = repeat });
+			owner._invokes.Add(new Invocation { method = method, time = Time.time + time, repeat = repeat });
 		}
 
 		static MonoBehaviour[] Live()

@@ -1,6 +1,6 @@
 // Stand-in for the engine's 2D physics: bodies integrate velocity, gravity, forces, impulses and
-// torque at each fixed step; contacts are found (overlap of circles and boxes; a polygon, edge or
-// capsule by its bounds) and reported, not resolved. Joints keep their settings.
+// torque at each fixed step; contacts are found (overlap of circles and boxes) and reported, not
+// resolved. Joints keep their settings.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -97,22 +97,11 @@ namespace UnityEngine
 		}
 	}
 
-	public struct ContactPoint2D
-	{
-		public Vector2 point { get; internal set; }
-		public Vector2 normal { get; internal set; }
-		public Collider2D collider { get; internal set; }
-		public Collider2D otherCollider { get; internal set; }
-	}
-
 	public class Collision2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Collider2D otherCollider { get; internal set; }
 		public Rigidbody2D rigidbody { get; internal set; }
-		public Rigidbody2D otherRigidbody { get; internal set; }
 		public Vector2 relativeVelocity { get; internal set; }
-		public ContactPoint2D[] contacts { get; internal set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
 	}
 
@@ -224,19 +213,16 @@ namespace UnityEngine
 				return;
 			}
 			Vector2 rel = relative ?? Velocity(b) - Velocity(a);
-			Vector2 point = (a.Center + b.Center) * 0.5f;
-			Send(a, "OnCollision" + phase + "2D", Make(b, a, -rel, point));
-			if (a != null && b != null) Send(b, "OnCollision" + phase + "2D", Make(a, b, rel, point));
+			Send(a, "OnCollision" + phase + "2D", Make(b, -rel));
+			if (a != null && b != null) Send(b, "OnCollision" + phase + "2D", Make(a, rel));
 		}
 
-		static Collision2D Make(Collider2D other, Collider2D self, Vector2 rel, Vector2 point)
+		static Collision2D Make(Collider2D other, Vector2 rel)
 		{
-			Vector2 n = (self.Center - other.Center).normalized;
 			return new Collision2D
 			{
-				collider = other, otherCollider = self, rigidbody = other.attachedRigidbody, otherRigidbody = self.attachedRigidbody,
-				relativeVelocity = rel,
-				contacts = new[] { new ContactPoint2D { point = point, normal = n, collider = other, otherCollider = self } }
+				collider = other, rigidbody = other.attachedRigidbody,
+				relativeVelocity = rel
 			};
 		}
 

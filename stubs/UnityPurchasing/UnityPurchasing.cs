@@ -24,8 +24,6 @@ namespace UnityEngine.Purchasing
 
 	public class ProductMetadata
 	{
-		public string localizedPriceString;
-		public string localizedTitle;
 		public string isoCurrencyCode;
 		public decimal localizedPrice;
 	}
@@ -103,7 +101,7 @@ namespace UnityEngine.Purchasing
 		{
 			var store = new Store(listener, builder.products.Select(d => new Product {
 				definition = d,
-				metadata = new ProductMetadata { localizedPriceString = "$0.99", localizedTitle = d.id, isoCurrencyCode = "USD", localizedPrice = 0.99m }
+				metadata = new ProductMetadata { isoCurrencyCode = "USD", localizedPrice = 0.99m }
 			}).ToArray());
 			listener.OnInitialized(store, store);
 		}
