@@ -1,7 +1,6 @@
 // Stand-in for the SimpleJSON library's node: an object, array or value of parsed JSON. JSON null, and
-// a key or index that is not there, read as null, and null converts to null, 0 or false.
+// a key or index that is not there, read as null, and null converts to a null string.
 using System.Collections.Generic;
-using System.Globalization;
 using System.Text.Json;
 
 namespace SimpleJSON
