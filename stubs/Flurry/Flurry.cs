@@ -1,4 +1,4 @@
-// Stand-in for the Flurry analytics SDK: keeps the session keys and the events logged, in order,
+// Stand-in for the Flurry analytics SDK: keeps the session state and the events logged, in order,
 // and logs each; sends nothing.
 using System.Collections.Generic;
 using System.Linq;
@@ -29,8 +29,6 @@ namespace Analytics
 			get { return _instance; }
 		}
 
-		private string _iOSApiKey;
-		private string _androidApiKey;
 		private bool _sessionStarted;
 
 		public bool IsSessionStarted
@@ -38,20 +36,8 @@ namespace Analytics
 			get { return _sessionStarted; }
 		}
 
-		public string IOSApiKey
-		{
-			get { return _iOSApiKey; }
-		}
-
-		public string AndroidApiKey
-		{
-			get { return _androidApiKey; }
-		}
-
 		public void StartSession(string iOSApiKey, string androidApiKey)
 		{
-			_iOSApiKey = iOSApiKey;
-			_androidApiKey = androidApiKey;
 			_sessionStarted = true;
 			UnityEngine.Debug.Log("Flurry: session started");
 		}
@@ -84,7 +70,6 @@ namespace Analytics
 		{
 			SentEvents.Clear();
 			_instance = new Flurry();
-			FlurryAndroid.ResetState();
 		}
 	}
 }

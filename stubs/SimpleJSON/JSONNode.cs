@@ -1,7 +1,6 @@
 // Stand-in for the SimpleJSON library's node: an object, array or value of parsed JSON. JSON null, and
-// a key or index that is not there, read as null, and null converts to null, 0 or false.
+// a key or index that is not there, read as null, and null converts to a null string.
 using System.Collections.Generic;
-using System.Globalization;
 using System.Text.Json;
 
 namespace SimpleJSON
@@ -105,35 +104,6 @@ namespace SimpleJSON
 		public static implicit operator string(JSONNode node)
 		{
 			return node != null ? node.Value : null;
-		}
-
-		public static implicit operator double(JSONNode node)
-		{
-			double result;
-			if (node == null || node._value == null || !double.TryParse(node._value, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
-				return 0.0;
-			return result;
-		}
-
-		public static implicit operator float(JSONNode node)
-		{
-			return (float)(double)node;
-		}
-
-		public static implicit operator int(JSONNode node)
-		{
-			int result;
-			if (node != null && node._value != null && int.TryParse(node._value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result))
-				return result;
-			return (int)(double)node;
-		}
-
-		public static implicit operator bool(JSONNode node)
-		{
-			bool result;
-			if (node == null || node._value == null || !bool.TryParse(node._value, out result))
-				return false;
-			return result;
 		}
 	}
 }

@@ -6,8 +6,6 @@ public class SupersonicAgent
 	public const int NoAdsToShowErrorCode = 1;
 
 	private bool _rewardedVideoAvailable;
-	private string _rewardName = string.Empty;
-	private int _rewardAmount;
 
 	public bool isRewardedVideoAvailable()
 	{
@@ -25,7 +23,7 @@ public class SupersonicAgent
 
 		UnityEngine.Debug.Log("Supersonic: showing rewarded video for placement " + placementName);
 		SupersonicEvents.RaiseRewardedVideoAdOpened();
-		SupersonicEvents.RaiseRewardedVideoAdRewarded(placementName, _rewardName, _rewardAmount);
+		SupersonicEvents.RaiseRewardedVideoAdRewarded(placementName, string.Empty, 0);
 		SupersonicEvents.RaiseRewardedVideoAdClosed();
 	}
 
@@ -33,16 +31,6 @@ public class SupersonicAgent
 	{
 		UnityEngine.Debug.Log("Supersonic: no interstitial to load");
 		SupersonicEvents.RaiseInterstitialLoadFailed(NoAdsToShowErrorCode, "No interstitial available");
-	}
-
-	public bool isInterstitialReady()
-	{
-		return false;
-	}
-
-	public bool isOfferwallAvailable()
-	{
-		return false;
 	}
 
 	public void showOfferwall()
@@ -60,13 +48,5 @@ public class SupersonicAgent
 
 		_rewardedVideoAvailable = available;
 		SupersonicEvents.RaiseRewardedVideoAvailabilityChanged(available);
-	}
-
-	// Stand-in only: the reward that the rewarded callback names (the SDK reads it from the
-	// placement's settings on its server); none until set.
-	public void SetRewardedVideoReward(string rewardName, int rewardAmount)
-	{
-		_rewardName = rewardName;
-		_rewardAmount = rewardAmount;
 	}
 }
