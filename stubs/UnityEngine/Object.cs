@@ -68,7 +68,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum SendMessageOptions { RequireReceiver }
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	public class GameObject : Object
 	{
@@ -202,6 +202,15 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
+		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
+		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+		{
+			if (!activeInHierarchy) return;
+			SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
+			foreach (Transform child in _transform._children.ToArray()) child.gameObject.BroadcastMessage(methodName, parameter, options);
+		}
 
 		public static GameObject Find(string name)
 		{
@@ -242,6 +251,8 @@ namespace UnityEngine
 		public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
 		public bool CompareTag(string tag) { return _gameObject.CompareTag(tag); }
 		public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
+		public void BroadcastMessage(string methodName) { _gameObject.BroadcastMessage(methodName); }
+		public void BroadcastMessage(string methodName, object parameter) { _gameObject.BroadcastMessage(methodName, parameter); }
 	}
 
 	public class Behaviour : Component
@@ -301,6 +312,7 @@ namespace UnityEngine
 		public void StopAllCoroutines() { foreach (Coroutine c in _coroutines) c.done = true; }
 
 		public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time, -1f); }
+		public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineHost.AddInvoke(this, methodName, time, repeatRate); }
 		public void CancelInvoke(string methodName) { foreach (var i in _invokes) if (i.method == methodName) i.cancelled = true; }
 
 		public static void print(object message) { Debug.Log(message); }

@@ -1,6 +1,6 @@
 // Stand-in for the engine's 2D physics: bodies integrate velocity, gravity, forces, impulses and
-// torque at each fixed step; contacts are found (overlap of circles and boxes) and reported, not
-// resolved. Joints keep their settings.
+// torque at each fixed step; contacts are found (overlap of circles and boxes; a polygon or edge
+// by its bounds) and reported, not resolved. Joints keep their settings.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -95,6 +95,26 @@ namespace UnityEngine
 				b.Encapsulate(t.TransformPoint(offset + new Vector2((i & 1) == 0 ? -size.x / 2 : size.x / 2, (i & 2) == 0 ? -size.y / 2 : size.y / 2)));
 			return b;
 		}
+	}
+
+	// A polygon or an edge takes part in contacts and queries by its bounds.
+	public class PolygonCollider2D : Collider2D
+	{
+		public Vector2[] points = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
+		public override Bounds bounds { get { return Points(transform, offset, points); } }
+		internal static Bounds Points(Transform t, Vector2 offset, Vector2[] points)
+		{
+			if (points == null || points.Length == 0) return new Bounds(t.TransformPoint(offset), Vector3.zero);
+			var b = new Bounds(t.TransformPoint(offset + points[0]), Vector3.zero);
+			foreach (Vector2 p in points) b.Encapsulate(t.TransformPoint(offset + p));
+			return b;
+		}
+	}
+
+	public class EdgeCollider2D : Collider2D
+	{
+		public Vector2[] points = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
+		public override Bounds bounds { get { return PolygonCollider2D.Points(transform, offset, points); } }
 	}
 
 	public class Collision2D
