@@ -183,7 +183,7 @@ public class BaseScene : MonoBehaviour
     /// has come. Where the round settings reset them, they go back after suddenDeathResetTime more
     /// seconds and the count starts over.
     /// </summary>
-    private void Update()
+    protected virtual void Update()
     {
         if (roundOver || !_roundSettings.suddenDeathEnabled)
         {

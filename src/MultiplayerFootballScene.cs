@@ -28,8 +28,9 @@ public class MultiplayerFootballScene : FootballScene
     /// There is no tutorial online: the first game starts once the screens are up, and the game
     /// after a retry once every player is ready.
     /// </summary>
-    private void Update()
+    protected override void Update()
     {
+        base.Update();
         if (!_started || (WaitForPlayers && Multiplayer.AllReadyToPlay()))
         {
             if (!_started)

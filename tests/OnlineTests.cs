@@ -287,4 +287,13 @@ public class OnlineTests : TestBase
 		Physics2D.ReportContact(mine.GetComponent<Collider2D>(), Car(2).transform.Find("Body").GetComponent<Collider2D>(), Vector2.zero);
 		Assert.True(mine.IsTriggered);
 	}
+
+	[Fact]
+	public void SuddenDeathComesOnlineToo()
+	{
+		Host();
+		Arena arena = Object.FindObjectOfType<BaseScene>().mapScript;
+		arena.suddenDeathTypes = new[] { SuddenDeathType.Water };
+		Assert.True(EngineHost.StepUntil(() => gm.EveryplayManager.metadata.suddenDeathActivations > 0, 60 * 60));
+	}
 }
