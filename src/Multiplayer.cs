@@ -130,9 +130,50 @@ public class Multiplayer : NetworkBehaviour
 	}
 
 	/// <summary>
-	/// The car of the player on the other side steers from that player's networked input.
+	/// An online scene follows the match while it is enabled: the host sends each point to the
+	/// other side, and the other side's car steers from that player's networked input.
 	/// </summary>
-	public static void SteerRemoteCar(CarBehavior car)
+	public static void FollowScene(bool follow)
+	{
+		if (follow)
+		{
+			BaseScene.PlayerScored += SendPoint;
+			BaseScene.CarAdded += SteerRemoteCar;
+		}
+		else
+		{
+			BaseScene.PlayerScored -= SendPoint;
+			BaseScene.CarAdded -= SteerRemoteCar;
+		}
+	}
+
+	private static void SendPoint(int player, int score, bool playerWon)
+	{
+		if (NetworkServer.active)
+		{
+			SingletonBase<GameManager>.Instance.multiplayerSettings.player.CallRpcPlayerScored(player, score);
+		}
+	}
+
+	/// <summary>
+	/// There is no tutorial online: an online scene's first game starts once the screens are up,
+	/// and the game after a retry once every player is ready. True when the next game starts now.
+	/// </summary>
+	public static bool GameStarts(ref bool started, bool waitForPlayers)
+	{
+		if (started && !(waitForPlayers && AllReadyToPlay()))
+		{
+			return false;
+		}
+		if (!started)
+		{
+			SingletonBase<GameManager>.Instance.multiplayerSettings.player.CallCmdSetReadyForLevelItems();
+		}
+		started = true;
+		return true;
+	}
+
+	private static void SteerRemoteCar(CarBehavior car)
 	{
 		int localPlayer = NetworkServer.active ? 1 : 2;
 		if (car.GetPlayer() == localPlayer)
@@ -148,7 +189,7 @@ public class Multiplayer : NetworkBehaviour
 		}
 	}
 
-	public static bool AllReadyToPlay()
+	private static bool AllReadyToPlay()
 	{
 		return FindObjectsOfType<Multiplayer>().All(x => x.readyToPlay);
 	}

@@ -1,5 +1,3 @@
-using UnityEngine.Networking;
-
 /// <summary>
 /// An online football match.
 /// </summary>
@@ -14,40 +12,21 @@ public class MultiplayerFootballScene : FootballScene
 
     private void OnEnable()
     {
-        PlayerScored += SendPoint;
-        CarAdded += Multiplayer.SteerRemoteCar;
+        Multiplayer.FollowScene(true);
     }
 
     private void OnDisable()
     {
-        PlayerScored -= SendPoint;
-        CarAdded -= Multiplayer.SteerRemoteCar;
+        Multiplayer.FollowScene(false);
     }
 
-    /// <summary>
-    /// There is no tutorial online: the first game starts once the screens are up, and the game
-    /// after a retry once every player is ready.
-    /// </summary>
     protected override void Update()
     {
         base.Update();
-        if (!_started || (WaitForPlayers && Multiplayer.AllReadyToPlay()))
+        if (Multiplayer.GameStarts(ref _started, WaitForPlayers))
         {
-            if (!_started)
-            {
-                SingletonBase<GameManager>.Instance.multiplayerSettings.player.CallCmdSetReadyForLevelItems();
-            }
-            _started = true;
             WaitForPlayers = false;
             StartGame();
-        }
-    }
-
-    private void SendPoint(int player, int score, bool playerWon)
-    {
-        if (NetworkServer.active)
-        {
-            SingletonBase<GameManager>.Instance.multiplayerSettings.player.CallRpcPlayerScored(player, score);
         }
     }
 
