@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -15,15 +14,6 @@ public class ClassicMatchTests : TestBase
 	BaseScene scene;
 	GameUI ui;
 	readonly List<string> events = new List<string>();
-
-	public ClassicMatchTests()
-	{
-		// The reset drops objects without their OnDisable, so their handlers would stay on the
-		// game's static events.
-		foreach (Type type in new[] { typeof(BaseScene), typeof(InputManager) })
-			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-				if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
-	}
 
 	// The menus set the match and load the Game scene, whose loader object builds it.
 	void LoadMatch(bool p2AIOn = true, bool p1AIOn = false)

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Serializer;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -15,15 +14,6 @@ public class DailyChallengeTests : TestBase
 	GameManager gm;
 	GameUI ui;
 	GameObject canvas;
-
-	public DailyChallengeTests()
-	{
-		// The reset drops objects without their OnDisable, so their handlers would stay on the
-		// game's static events.
-		foreach (Type type in new[] { typeof(BaseScene), typeof(InputManager), typeof(LocalizationManager) })
-			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-				if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
-	}
 
 	public override void Dispose()
 	{

@@ -16,17 +16,6 @@ public class KothFootballTests : TestBase
 	GameUI ui;
 	readonly List<string> events = new List<string>();
 
-	public KothFootballTests() { DropHandlers(); }
-
-	// The reset drops objects without their OnDisable, so their handlers would stay on the game's
-	// static events.
-	static void DropHandlers()
-	{
-		foreach (Type type in new[] { typeof(BaseScene), typeof(InputManager) })
-			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-				if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
-	}
-
 	// The Game scene's loader builds the match of the settings; the cars hover where they spawn.
 	void LoadMatch(GameMode mode, int level, int car = 1, int helmet = 1)
 	{
@@ -90,7 +79,6 @@ public class KothFootballTests : TestBase
 
 		// The best score is kept in the save and shown in the next game on that arena.
 		Restart();
-		DropHandlers();
 		gm = null;
 		LoadMatch(GameMode.Koth, 1);
 		Assert.Equal("2", Text("KothModeUI/HighScoreBase/HighScore"));

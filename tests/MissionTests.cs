@@ -15,12 +15,6 @@ public class MissionTests : TestBase
 	MissionRingView ring;
 	Button play;
 
-	public MissionTests()
-	{
-		foreach (FieldInfo f in typeof(BaseScene).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-			if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
-	}
-
 	public override void Dispose()
 	{
 		if (canvas != null) canvas.SetActive(false);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Networking;
@@ -23,8 +22,6 @@ public class OnlineTests : TestBase
 	// The first scene holds the game manager with its network connector, and the network manager.
 	public OnlineTests()
 	{
-		foreach (FieldInfo f in typeof(BaseScene).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-			if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
 		MyNetworkManager.ClientPlayers.Clear();
 		MyNetworkManager.disconnectionInfo = new DisconnectionInfo();
 		gm = Boot();

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Utils;
@@ -11,12 +10,6 @@ public class SuddenDeathTests : TestBase
 {
 	GameManager gm;
 	BaseScene scene;
-
-	public SuddenDeathTests()
-	{
-		foreach (FieldInfo f in typeof(BaseScene).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-			if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
-	}
 
 	// What the Game scene holds besides the loader: the main camera, its view from -100 to 100.
 	static void MainCamera()

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -15,7 +16,7 @@ public abstract class TestBase : IDisposable
 		dataPath = Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dataPath);
 		Environment.SetEnvironmentVariable("PROGRAM_DATA", dataPath);
-		EngineHost.Reset();
+		Restart();
 	}
 
 	public virtual void Dispose()
@@ -28,6 +29,10 @@ public abstract class TestBase : IDisposable
 	protected static void Restart()
 	{
 		EngineHost.Reset();
+		// A new process starts with the game's static events empty, the tests' own handlers gone.
+		foreach (Type type in new[] { typeof(BaseScene), typeof(InputManager), typeof(LocalizationManager) })
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+				if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
 	}
 
 	// What the first scene holds: the game manager and the managers beside it.
