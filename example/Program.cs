@@ -9,22 +9,13 @@ public static class Program
 	public static void Main()
 	{
 		Console.WriteLine("Data folder: " + Application.persistentDataPath);
-		new GameObject("GameManager").AddComponent<GameManager>();
-		new GameObject("AnalyticsController").AddComponent<AnalyticsController>();
-		new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
-		var audio = new GameObject("AudioManager");
-		audio.SetActive(false);
-		audio.AddComponent<AudioSource>();
-		audio.AddComponent<AudioSource>();
-		var audioManager = audio.AddComponent<AudioManager>();
-		audioManager.menuMusicFile = "menu_music";
-		audioManager.basicMusicFile = "game_music";
-		audio.SetActive(true);
+		CreateFirstScene();
 		EngineHost.Step(60);
 
 		foreach (string line in Debug.Logs.Where(l => l.Contains("Save") || l.Contains("save") || l.Contains("player") || l.Contains("Mute") || l.Contains("Music")))
 			Console.WriteLine("game: " + line);
 		GameManager gm = GameManager.Instance;
+		AudioManager audioManager = AudioManager.Instance;
 		Serializer.PlayerDataObject data = gm.PlayerData;
 		Console.WriteLine("Player " + data.playerIdString + " (save version " + data.saveVersion + ")");
 		Console.WriteLine("Coins: " + data.coins + ", keys: " + data.keys);
@@ -40,8 +31,45 @@ public static class Program
 		PlayClassicMatch(gm);
 	}
 
+	// What the first scene holds: the game manager with its network connector and the managers
+	// beside it, the ad helper (tagged "Supersonic") and the network manager with its player prefab.
+	public static void CreateFirstScene()
+	{
+		GameObject gameManager = new GameObject("GameManager");
+		gameManager.AddComponent<GameManager>();
+		gameManager.AddComponent<NetworkConnector>();
+		new GameObject("AnalyticsController").AddComponent<AnalyticsController>();
+		new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
+		new GameObject("AssetManager").AddComponent<AssetManager>();
+		var audio = new GameObject("AudioManager");
+		audio.SetActive(false);
+		audio.AddComponent<AudioSource>();
+		audio.AddComponent<AudioSource>();
+		var audioManager = audio.AddComponent<AudioManager>();
+		audioManager.menuMusicFile = "menu_music";
+		audioManager.basicMusicFile = "game_music";
+		audio.SetActive(true);
+		var ads = new GameObject("Supersonic");
+		ads.tag = "Supersonic";
+		ads.AddComponent<SuperSonicHelper>();
+		var network = new GameObject("NetworkManager");
+		network.SetActive(false);
+		network.AddComponent<MyNetworkManager>().playerPrefab = Resources.Load<GameObject>("Multiplayer/Player");
+		network.SetActive(true);
+	}
+
+	// What the Game scene holds besides the game's code: its main camera, its view from -100 to
+	// 100, and the object carrying the game's loader.
+	public static void CreateGameScene()
+	{
+		var camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>().orthographicSize = 100f;
+		new GameObject("Loader").AddComponent<Loader>();
+	}
+
 	// The Game scene with a Classic match of the computer against the computer. The host creates
-	// the object carrying the game's loader, presses Submit to leave the tutorial and steps frames;
+	// what the scene holds, presses Submit to leave the tutorial and steps frames;
 	// the game does the rest.
 	static void PlayClassicMatch(GameManager gm)
 	{
@@ -59,7 +87,7 @@ public static class Program
 		BaseScene.CarAdded += car => Console.WriteLine(string.Format("{0,6:0.00} s  car added: player {1}, {2}, at {3}", Time.time, car.GetPlayer(), car.nameKey, car.transform.position));
 
 		UnityEngine.SceneManagement.SceneManager.LoadScene("Game");
-		new GameObject("Loader").AddComponent<Loader>();
+		CreateGameScene();
 		EngineHost.Step();
 		Console.WriteLine("Tutorial showing: " + GameObject.Find("Tutorial").activeSelf);
 		Input.buttonsDown.Add("Submit");

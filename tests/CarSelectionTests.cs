@@ -294,7 +294,7 @@ public class CarSelectionTests : TestBase
 		Assert.False(gm.matchSettings.demoMode);
 		Assert.Contains(GameAnalytics.SentEvents, e => e.eventId == "Game:Started:1P Classic:From menu");
 
-		new GameObject("Loader").AddComponent<Loader>();
+		Program.CreateGameScene();
 		EngineHost.Step();
 		Object.FindObjectOfType<GameUI>().transform.Find("Tutorial/Play").GetComponent<Button>().onClick.Invoke();
 		EngineHost.Step();

@@ -27,7 +27,7 @@ public class KothFootballTests : TestBase
 	void Play()
 	{
 		SceneManager.LoadScene("Game");
-		new GameObject("Loader").AddComponent<Loader>();
+		Program.CreateGameScene();
 		EngineHost.Step();
 		Physics2D.gravity = Vector2.zero;
 		scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BaseScene>();

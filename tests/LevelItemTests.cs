@@ -86,7 +86,7 @@ public class LevelItemTests : TestBase
 	{
 		gm = Boot();
 		gm.matchSettings = new MatchSettings { level = 1, p1Car = 1, p2Car = 2, p1Helmet = 1, p2Helmet = 2, p2AIOn = true };
-		new GameObject("Loader").AddComponent<Loader>();
+		Program.CreateGameScene();
 		EngineHost.Step();
 		BaseScene scene = Object.FindObjectOfType<BaseScene>();
 		scene.StartGame();

@@ -100,7 +100,7 @@ public class MissionTests : TestBase
 
 		play.onClick.Invoke();
 		Assert.Equal("Game", SceneManager.GetActiveScene().name);
-		new GameObject("Loader").AddComponent<Loader>();
+		Program.CreateGameScene();
 		EngineHost.Step();
 		var scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BaseScene>();
 		var ui = Object.FindObjectOfType<GameUI>();
@@ -169,7 +169,7 @@ public class MissionTests : TestBase
 		};
 		gm.matchSettings = new MatchSettings { level = 1, p1Car = 1, p2Car = 2, p1Helmet = 1, p2Helmet = 2, p2AIOn = true };
 		SceneManager.LoadScene("Game");
-		new GameObject("Loader").AddComponent<Loader>();
+		Program.CreateGameScene();
 		EngineHost.Step();
 		var scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BaseScene>();
 		Assert.Equal(2, scene.mapScript.id);
@@ -181,7 +181,7 @@ public class MissionTests : TestBase
 		gm.currentMission = null;
 		gm.matchSettings.level = 1;
 		SceneManager.LoadScene("Game");
-		new GameObject("Loader").AddComponent<Loader>();
+		Program.CreateGameScene();
 		EngineHost.Step();
 		Assert.Equal(gm.resourceManager.levelContentInfo[1].theme, gm.currentGameTheme);
 	}
@@ -241,9 +241,6 @@ public class MissionTests : TestBase
 		screen.normalRewardText = Child(go, "NormalText").AddComponent<Text>();
 		screen.doubleRewardText = Child(go, "DoubleText").AddComponent<Text>();
 		screen.topic = Child(go, "Topic").AddComponent<Text>();
-		var ads = new GameObject("Supersonic");
-		ads.tag = "Supersonic";
-		ads.AddComponent<SuperSonicHelper>();
 		go.SetActive(true);
 		return screen;
 	}
@@ -305,8 +302,6 @@ public class MissionTests : TestBase
 	public void SkipAMissionByVideo()
 	{
 		GameManager gm = Boot();
-		new GameObject("Supersonic").tag = "Supersonic";
-		GameObject.FindGameObjectWithTag("Supersonic").AddComponent<SuperSonicHelper>();
 		MissionScreen();
 		MissionItem card = Card(0);
 		Assert.True(card.skipButton.activeSelf);
@@ -401,8 +396,6 @@ public class MissionTests : TestBase
 
 		// A missed day opens after a rewarded video.
 		Supersonic.Agent.SetRewardedVideoAvailable(true);
-		var ads = new GameObject("Supersonic");
-		ads.AddComponent<SuperSonicHelper>();
 		Day(calendar, 12).GetComponent<Button>().onClick.Invoke();
 		Popup popup = canvas.GetComponentsInChildren<Popup>().Single(p => p.gameObject.activeSelf);
 		popup.button2Obj.GetComponent<Button>().onClick.Invoke();

@@ -81,7 +81,7 @@ public class ReplayRecordingTests : TestBase
 		GameManager gm = Boot();
 		gm.matchSettings = new MatchSettings { gameMode = Utils.GameMode.Classic, level = 1, p1Car = 1, p2Car = 2, p1Helmet = 1, p2Helmet = 2, p1AIOn = true, p2AIOn = true };
 		SceneManager.LoadScene("Game");
-		new GameObject("Loader").AddComponent<Loader>();
+		Program.CreateGameScene();
 		EngineHost.Step();
 		Assert.Equal("Buggy", Everyplay.Metadata["car"]);
 		Assert.Equal("Truck", Everyplay.Metadata["opponent"]);

@@ -5,9 +5,6 @@ public class RewardedVideoTests : TestBase
 {
 	static CalendarController CalendarWaitingForAVideo(int missionId)
 	{
-		var ads = new GameObject("Supersonic");
-		ads.tag = "Supersonic";
-		ads.AddComponent<SuperSonicHelper>();
 		var calendar = new GameObject("Calendar").AddComponent<CalendarController>();
 		calendar.SetPendingDailyMission(missionId, null);
 		return calendar;
@@ -49,9 +46,6 @@ public class RewardedVideoTests : TestBase
 	public void AWatchedCoinVideoPaysItsCoinsOnceTimesTheMultiplier()
 	{
 		GameManager gm = Boot();
-		var ads = new GameObject("Supersonic");
-		ads.tag = "Supersonic";
-		ads.AddComponent<SuperSonicHelper>();
 		gm.PlayerData.openHelmetIds.Add(999);
 		Supersonic.Agent.SetRewardedVideoAvailable(true);
 

@@ -322,9 +322,6 @@ public class ShopTests : TestBase
 	{
 		GameManager gm = Scene(0);
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		var ads = new GameObject("Supersonic");
-		ads.tag = "Supersonic";
-		ads.AddComponent<SuperSonicHelper>();
 		IAPShopMenu shop = Shop();
 		Open(shop);
 		IAPCard[] cards = Cards(shop);

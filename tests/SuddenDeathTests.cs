@@ -11,22 +11,13 @@ public class SuddenDeathTests : TestBase
 	GameManager gm;
 	BaseScene scene;
 
-	// What the Game scene holds besides the loader: the main camera, its view from -100 to 100.
-	static void MainCamera()
-	{
-		var cam = new GameObject("Main Camera");
-		cam.tag = "MainCamera";
-		cam.AddComponent<Camera>().orthographicSize = 100f;
-	}
-
 	// A match in level 1, its arena's sudden deaths set as in the inspector; the cars hover.
 	Arena LoadMatch(params SuddenDeathType[] types)
 	{
 		gm = gm ?? Boot();
 		gm.matchSettings = new MatchSettings { gameMode = GameMode.Classic, level = 1, p1Car = 1, p2Car = 2, p1Helmet = 1, p2Helmet = 2, p2AIOn = true };
 		SceneManager.LoadScene("Game");
-		MainCamera();
-		new GameObject("Loader").AddComponent<Loader>();
+		Program.CreateGameScene();
 		scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BaseScene>();
 		Arena arena = scene.mapScript;
 		arena.suddenDeathTypes = types;
@@ -115,7 +106,9 @@ public class SuddenDeathTests : TestBase
 	Arena MakeArena(SuddenDeathType type, Action<Arena> setup = null)
 	{
 		gm = Boot();
-		MainCamera();
+		var cam = new GameObject("Main Camera");
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>().orthographicSize = 100f;
 		new GameObject(Loader.SCENE_MANAGER_NAME).AddComponent<BaseScene>();
 		Arena arena = Object.Instantiate(gm.GetLevel(1));
 		arena.suddenDeathTypes = new[] { type };

@@ -35,23 +35,11 @@ public abstract class TestBase : IDisposable
 				if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
 	}
 
-	// What the first scene holds: the game manager and the managers beside it.
+	// What the first scene holds: the game manager and the managers beside it, as the start makes them.
 	protected static GameManager Boot()
 	{
-		var go = new GameObject("GameManager");
-		var gm = go.AddComponent<GameManager>();
-		new GameObject("AnalyticsController").AddComponent<AnalyticsController>();
-		new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
-		new GameObject("AssetManager").AddComponent<AssetManager>();
-		var audio = new GameObject("AudioManager");
-		audio.SetActive(false);
-		audio.AddComponent<AudioSource>();
-		audio.AddComponent<AudioSource>();
-		var am = audio.AddComponent<AudioManager>();
-		am.menuMusicFile = "menu_music";
-		am.basicMusicFile = "game_music";
-		audio.SetActive(true);
+		Program.CreateFirstScene();
 		EngineHost.Step();
-		return gm;
+		return GameManager.Instance;
 	}
 }
