@@ -296,6 +296,8 @@ namespace UnityEngine
 					if (co.done || b._destroyed) continue;
 					object y = co.waitingFor;
 					if (!kind(y)) continue;
+					// As in the engine, a routine waiting for a later frame does not resume in the frame it yielded.
+					if ((y == NextFrame || y is WaitForSeconds) && co.yieldFrame == Time.frameCount) continue;
 					if (y is WaitForSeconds && Time.time + 1e-5f < co.resumeTime) continue;
 					if (y is Coroutine other && !other.done) continue;
 					co.Advance();

@@ -326,6 +326,7 @@ namespace UnityEngine
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitingFor;
 		internal float resumeTime;
+		internal int yieldFrame;
 		internal bool done;
 		internal string methodName;
 
@@ -358,6 +359,7 @@ namespace UnityEngine
 				object y = top.Current;
 				if (y is IEnumerator nested) { stack.Push(nested); continue; }
 				waitingFor = y ?? EngineHost.NextFrame;
+				yieldFrame = Time.frameCount;
 				if (y is WaitForSeconds ws) resumeTime = Time.time + ws.seconds;
 				if (y is WaitForSecondsRealtime wr) resumeTime = Time.realtimeSinceStartup + wr.waitTime;
 				return;
