@@ -164,13 +164,10 @@ public class ClassicMatchTests : TestBase
 		Assert.Equal("scored 1 1 False", events[2]);
 	}
 
-	GameObject Water(string tag = "Untagged")
+	// The water that the Water sudden death raises, still far below the arena.
+	static GameObject Water()
 	{
-		var water = new GameObject("Water");
-		water.layer = LayerMask.NameToLayer("Water");
-		water.tag = tag;
-		water.AddComponent<BoxCollider2D>().isTrigger = true;
-		return water;
+		return Object.Instantiate(Resources.Load<GameObject>("Sudden Death Prefabs/Water"), new Vector3(0f, -2000f, 0f), Quaternion.identity);
 	}
 
 	[Fact]
@@ -520,7 +517,7 @@ public class ClassicMatchTests : TestBase
 		Physics2D.ReportContact(Part(1, "Body"), Ground, new Vector2(0f, 200f));
 		Assert.Equal(before + 2, crashes());
 
-		Collider2D water = Water("Water").GetComponent<Collider2D>();
+		Collider2D water = Water().GetComponent<Collider2D>();
 		Physics2D.ReportContact(Part(2, "Body"), water, Vector2.zero);
 		Physics2D.ReportContact(Part(2, "Body"), water, Vector2.zero);
 		Assert.Equal(new[] { "WaterIn" }, audio.fx.playedOneShots.Select(c => c.name));
