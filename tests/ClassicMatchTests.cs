@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Utils;
@@ -244,20 +245,26 @@ public class ClassicMatchTests : TestBase
 		Assert.False(scene.roundOver);
 	}
 
-	[Fact]
-	public void SteeringByAPlayer()
+	// A finger on an on-screen button of the controls panel, or off it.
+	void Touch(string button, bool down)
 	{
-		LoadMatch(p2AIOn: false);
-		Click("Tutorial/Play");
-		ui.OnBtnDownP1Left();
+		var trigger = UI(button).GetComponent<EventTrigger>();
+		if (down) trigger.OnPointerDown(new PointerEventData(EventSystem.current)); else trigger.OnPointerUp(new PointerEventData(EventSystem.current));
 		EngineHost.Step(2);
-		Assert.Equal(-1f, Car(1).Input);
-		Assert.Equal(1500f, Car(1).transform.Find("TyreBack").GetComponent<Rigidbody2D>().angularVelocity);
-		Assert.Equal(0f, Car(2).Input);
+	}
 
-		ui.OnBtnDownP2Right();
-		EngineHost.Step(2);
-		Assert.Equal(1f, Car(2).Input);
+	[Theory]
+	[InlineData(true, "Panel1PControls/P1Right", 1)]
+	[InlineData(false, "Panel2PControls/P2Right", 2)]
+	public void SteeringByTouch(bool p2AIOn, string button, int player)
+	{
+		LoadMatch(p2AIOn);
+		Click("Tutorial/Play");
+		Touch(button, true);
+		Assert.Equal(1f, Car(player).Input);
+		Assert.Equal(-1500f, Car(player).transform.Find("TyreBack").GetComponent<Rigidbody2D>().angularVelocity);
+		Touch(button, false);
+		Assert.Equal(0f, Car(player).Input);
 	}
 
 	[Fact]

@@ -13,7 +13,8 @@
 // `@Path/To/Object` a GameObject of the prefab (path from the prefab's root, `@` alone is the
 // root) and `@Path:Type` one of its components; `res:Path` an asset loaded by Resources.Load;
 // `[a, b, c]` an array or list of such values; for a UnityEvent (a button's onClick)
-// `@Path:Type Method`, a listener as the inspector stores it. Lines starting with # are comments.
+// `@Path:Type Method`, a listener as the inspector stores it; for an event trigger's entry
+// `<EventTriggerType> @Path:Type Method`. Lines starting with # are comments.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -247,6 +248,12 @@ namespace UnityEngine
 				var list = (IList)Activator.CreateInstance(type);
 				foreach (object o in items) list.Add(o);
 				return list;
+			}
+			if (type == typeof(EventSystems.EventTrigger.Entry))
+			{
+				int space = value.IndexOf(' ');
+				var callback = (EventSystems.EventTrigger.TriggerEvent)Parse(typeof(EventSystems.EventTrigger.TriggerEvent), value.Substring(space + 1), root);
+				return new EventSystems.EventTrigger.Entry { eventID = (EventSystems.EventTriggerType)Enum.Parse(typeof(EventSystems.EventTriggerType), value.Substring(0, space)), callback = callback };
 			}
 			if (typeof(Events.UnityEventBase).IsAssignableFrom(type))
 			{
