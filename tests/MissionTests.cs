@@ -120,6 +120,23 @@ public class MissionTests : TestBase
 		Assert.Equal(2, pool.missionsUnlocked);
 		ui.OnClickPause();
 		Assert.Equal("1/1", Text(ui, "MissionModeUI/Popup/Progress"));
+		ui.OnClickUnpause();
+		for (int round = 2; round <= 5; round++)
+		{
+			Assert.True(EngineHost.StepUntil(() => !scene.roundOver, 60 * 5));
+			EngineHost.Step();
+			Object.FindObjectsOfType<CarBehavior>().Single(c => c.GetPlayer() == 2 && c.alive).transform.Find("Helmet").position = new Vector3(60f, -401f, 0f);
+			Assert.True(EngineHost.StepUntil(() => scene.roundOver, 120));
+		}
+
+		// The end screen's mission bar opens the reward choice; the normal reward pays and goes to the menu.
+		Assert.True(EngineHost.StepUntil(() => ui.transform.Find("Sliders/MissionCompleteBar").gameObject.activeSelf, 60 * 10));
+		ui.transform.Find("Sliders/MissionCompleteBar/Button").GetComponent<Button>().onClick.Invoke();
+		Assert.Equal("Your gift", Text(ui, "ChooseMissionReward/Topic"));
+		Assert.Equal("50", Text(ui, "ChooseMissionReward/NormalReward/Text"));
+		ui.transform.Find("ChooseMissionReward/NormalReward").GetComponent<Button>().onClick.Invoke();
+		Assert.Equal(50, gm.PlayerData.coins);
+		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
 
 		Restart();
 		gm = Boot();

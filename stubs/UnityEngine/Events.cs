@@ -22,12 +22,18 @@ namespace UnityEngine.Events
 		public Object target;
 		public string methodName;
 		public UnityEventCallState callState = UnityEventCallState.RuntimeOnly;
+		// The value given in the inspector to a method that takes one, such as GameObject.SetActive.
+		public object argument;
 
 		internal void Invoke(object[] args)
 		{
 			if (callState == UnityEventCallState.Off || target == null)
 			{
 				return;
+			}
+			if (argument != null)
+			{
+				args = new[] { argument };
 			}
 			MethodInfo method = UnityEventBase.FindMethod(target.GetType(), methodName, args);
 			if (method == null)
@@ -59,7 +65,7 @@ namespace UnityEngine.Events
 		}
 
 		// Stands in for a listener authored in the inspector; it runs before the runtime listeners.
-		public void AddPersistentListener(Object target, string methodName)
+		public void AddPersistentListener(Object target, string methodName, object argument = null)
 		{
 			if (target == null)
 			{
@@ -69,7 +75,7 @@ namespace UnityEngine.Events
 			{
 				throw new ArgumentException("No public method " + methodName + " on " + target.GetType().Name, "methodName");
 			}
-			PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+			PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
 		}
 
 		public void SetPersistentListenerState(int index, UnityEventCallState state)

@@ -13,7 +13,8 @@
 // `@Path/To/Object` a GameObject of the prefab (path from the prefab's root, `@` alone is the
 // root) and `@Path:Type` one of its components; `res:Path` an asset loaded by Resources.Load;
 // `[a, b, c]` an array or list of such values; for a UnityEvent (a button's onClick)
-// `@Path:Type Method`, a listener as the inspector stores it; for an event trigger's entry
+// `@Path:Type Method [argument]`, a listener as the inspector stores it (`@Path:GameObject` for
+// the object itself); for an event trigger's entry
 // `<EventTriggerType> @Path:Type Method`. Lines starting with # are comments.
 using System;
 using System.Collections;
@@ -259,7 +260,9 @@ namespace UnityEngine
 			{
 				var ev = (Events.UnityEventBase)Activator.CreateInstance(type);
 				string[] call = value.Split(' ');
-				ev.AddPersistentListener((Object)Parse(typeof(Component), call[0], root), call[1]);
+				var target = (Object)Parse(typeof(Component), call[0], root);
+				object argument = call.Length > 2 ? Parse(Events.UnityEventBase.FindMethod(target.GetType(), call[1], null).GetParameters()[0].ParameterType, call[2], root) : null;
+				ev.AddPersistentListener(target, call[1], argument);
 				return ev;
 			}
 			if (value.StartsWith("@"))
@@ -270,7 +273,7 @@ namespace UnityEngine
 				if (colon >= 0) { typeName = path.Substring(colon + 1); path = path.Substring(0, colon); }
 				GameObject go = path.Length == 0 ? root : root.transform.Find(path)?.gameObject;
 				if (go == null) throw new InvalidDataException("no object " + path + " in prefab " + root.name);
-				if (type == typeof(GameObject)) return go;
+				if (type == typeof(GameObject) || typeName == "GameObject") return go;
 				return go.GetComponent(typeName != null ? FindType(typeName) : type);
 			}
 			if (value.StartsWith("res:")) return Resources.Load(value.Substring(4), type);
