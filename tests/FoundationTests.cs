@@ -15,6 +15,18 @@ public class FoundationTests : TestBase
 	string SaveFile { get { return Path.Combine(dataPath, "playerdata.dat"); } }
 
 	[Fact]
+	public void TheStartBootsAndPlaysAComputerMatchToItsEnd()
+	{
+		TextWriter console = Console.Out;
+		var output = new StringWriter();
+		Console.SetOut(output);
+		try { Program.Main(); } finally { Console.SetOut(console); }
+		Assert.Contains("Open cars: 1, 2", output.ToString());
+		Assert.Matches("Result: (Blue|Red) wins!", output.ToString());
+		Assert.Contains("Game-over menu showing: True", output.ToString());
+	}
+
+	[Fact]
 	public void SaveAndLoadPlayerData()
 	{
 		GameManager gm = Boot();
