@@ -90,6 +90,15 @@ public class GameManager : SingletonBase<GameManager>
 		LoadMissionPools();
 		EveryplayManager = new EveryplayManager();
 		EveryplayManager.Initialize();
+		BaseScene.PlayerScored += AskForRatingAfterAWin;
+	}
+
+	// A match won by the player asks for a rating in the next menu, until the popup was shown once.
+	private void AskForRatingAfterAWin(int player, int score, bool playerWon)
+	{
+		if (playerWon && player == 1 && !matchSettings.p1AIOn && !PlayerData.rateUsPopupShown) {
+			showRateUsPopup = true;
+		}
 	}
 
 	private static string SavePath {

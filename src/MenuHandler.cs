@@ -20,6 +20,8 @@ public class MenuHandler : MonoBehaviour {
 	private List<Popup> _queuedPopups = new List<Popup>();
 
 	void Start() {
+		// Back from a match, the menus play their own music again.
+		SingletonBase<AudioManager>.Instance.ChangeMusic(SingletonBase<AudioManager>.Instance.menuMusicFile);
 		ChangeScreen(firstScreen);
 		GameManager gman = GameManager.Instance;
 		if (gman.menuToOpen.HasValue) {

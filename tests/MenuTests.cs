@@ -4,8 +4,10 @@ using System.Reflection;
 using Serializer;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class MenuTests : TestBase
 {
@@ -195,11 +197,31 @@ public class MenuTests : TestBase
 		Assert.Equal(new Vector3(6, 6, 1), shown[1].imageObj.transform.localScale);
 	}
 
+	// A Classic match against the computer that player 1 wins, then back to the Menu scene.
+	static void WinAMatch(GameManager gm)
+	{
+		gm.matchSettings = new MatchSettings { gameMode = Utils.GameMode.Classic, level = 1, p1Car = 1, p2Car = 2, p1Helmet = 1, p2Helmet = 2, p2AIOn = true };
+		SceneManager.LoadScene("Game");
+		new GameObject("Loader").AddComponent<Loader>();
+		EngineHost.Step();
+		BaseScene scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BaseScene>();
+		Object.FindObjectOfType<GameUI>().transform.Find("Tutorial/Play").GetComponent<Button>().onClick.Invoke();
+		for (int round = 0; round < scene.MatchLength; round++)
+		{
+			EngineHost.Step();
+			CarBehavior red = Object.FindObjectsOfType<CarBehavior>().Single(c => c.GetPlayer() == 2);
+			Physics2D.ReportContact(red.transform.Find("Helmet").GetComponent<Collider2D>(), scene.mapScript.transform.Find("Ground").GetComponent<Collider2D>(), Vector2.zero);
+			EngineHost.StepSeconds(2.1f);
+		}
+		scene.Back();
+		EngineHost.Step();
+	}
+
 	[Fact]
-	public void RateUsPopupShowsOnce()
+	public void RateUsPopupAfterAWinShowsOnce()
 	{
 		GameManager gm = Boot();
-		gm.showRateUsPopup = true;
+		WinAMatch(gm);
 		Open(MenuScene(), Screen<MenuScreenBase>("Main"));
 
 		Popup popup = Assert.Single(ShownPopups());
@@ -214,8 +236,56 @@ public class MenuTests : TestBase
 		Restart();
 		gm = Boot();
 		Assert.True(gm.PlayerData.rateUsPopupShown);
+		WinAMatch(gm);
 		Open(MenuScene(), Screen<MenuScreenBase>("Main"));
 		Assert.Empty(ShownPopups());
+	}
+
+	[Fact]
+	public void MenuMusicBackFromAMatch()
+	{
+		GameManager gm = Boot();
+		AudioManager.Instance.ChangeMusic(AudioManager.Instance.basicMusicFile);
+		WinAMatch(gm);
+		Assert.Equal("game_music", AudioManager.Instance.ambient.clip.name);
+		Open(MenuScene(), Screen<MenuScreenBase>("Main"));
+		Assert.Equal("menu_music", AudioManager.Instance.ambient.clip.name);
+		Assert.True(AudioManager.Instance.ambient.isPlaying);
+	}
+
+	[Fact]
+	public void EveryScreenOpensFromAButtonAndBack()
+	{
+		Boot();
+		MenuHandler handler = MenuScene();
+		var main = Screen<MenuScreenBase>("Main");
+		var screens = new MenuScreenBase[Enum.GetValues(typeof(Utils.Menus)).Length];
+		Utils.Menus[] menus = { Utils.Menus.Settings, Utils.Menus.Statistics, Utils.Menus.ModeSelection, Utils.Menus.ModeSelection2P, Utils.Menus.Calendar, Utils.Menus.SuperstarStadium };
+		var next = new Button[menus.Length];
+		var back = new Button[menus.Length];
+		for (int i = 0; i < menus.Length; i++)
+		{
+			screens[(int)menus[i]] = Screen<MenuScreenBase>(menus[i].ToString());
+			next[i] = MenuButton(main, menus[i], false);
+			back[i] = MenuButton(screens[(int)menus[i]], menus[i], true);
+		}
+		Open(handler, main, screens);
+
+		for (int i = 0; i < menus.Length; i++)
+		{
+			MenuScreenBase screen = screens[(int)menus[i]];
+			next[i].onClick.Invoke();
+			Assert.True(screen.gameObject.activeSelf);
+			main.OutTransitionFinished();
+			EngineHost.Step();
+			InAnimationEnds(screen);
+			back[i].onClick.Invoke();
+			screen.OutTransitionFinished();
+			Assert.False(screen.gameObject.activeSelf);
+			Assert.True(main.gameObject.activeSelf);
+			EngineHost.Step();
+			InAnimationEnds(main);
+		}
 	}
 
 	[Fact]

@@ -6,6 +6,12 @@ namespace Utils
 		MissionMenu,
 		IAPShop,
 		Casino,
-		PrizeMachine
+		PrizeMachine,
+		Settings,
+		Statistics,
+		ModeSelection,
+		ModeSelection2P,
+		Calendar,
+		SuperstarStadium
 	}
 }
