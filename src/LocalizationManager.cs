@@ -62,6 +62,13 @@ public class LocalizationManager : SingletonBase<LocalizationManager> {
 		}
 	}
 
+	/// <summary>
+	/// The language at this index of Languages, as the language dropdown lists them.
+	/// </summary>
+	public void LoadLanguage(int languageIndex) {
+		LoadLanguage(((Languages)languageIndex).ToString());
+	}
+
 	public Languages GetCurrentLanguage() {
 		return _currentLanguage;
 	}
