@@ -116,6 +116,7 @@ public class StatisticsMenu : MenuScreenBase
 	public override void DidEnterMenu()
 	{
 		base.DidEnterMenu();
+		UpdateStatisticsValues();
 
 		AnalyticsController.GameAnalyticsDesignEvent(new string[]
 			{

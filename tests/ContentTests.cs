@@ -177,6 +177,18 @@ public class ContentTests : TestBase
 	}
 
 	[Fact]
+	public void StatisticsRefreshWhenEntered()
+	{
+		GameManager gm = Boot();
+		StatisticsMenu stats = OpenStatistics();
+		Assert.Equal("Helmets unlocked: 2/6    33.3%", Tiles(stats.contentGameObject)[1]);
+
+		gm.AddItemToPlayersCollection(Utils.ItemType.Helmet, 3, true, false);
+		stats.SendMessage("InTransitionFinished");
+		Assert.Equal("Helmets unlocked: 3/6    50.0%", Tiles(stats.contentGameObject)[1]);
+	}
+
+	[Fact]
 	public void NoFavoriteBeforeAnyMatch()
 	{
 		Statistics stats = new Statistics();
