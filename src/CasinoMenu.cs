@@ -746,7 +746,7 @@ public class CasinoMenu : MenuScreenBase
         SetSprite(finalRow[0].prizeType, finalRow[0].id, slot1.transform.GetChild(0).GetComponent<Image>());
         SetSprite(finalRow[1].prizeType, finalRow[1].id, slot2.transform.GetChild(0).GetComponent<Image>());
         SetSprite(finalRow[2].prizeType, finalRow[2].id, slot3.transform.GetChild(0).GetComponent<Image>());
-        chanceText.text = (WhatIsChanceToWin() * 100f).ToString(".0") + "%";
+        chanceText.text = (WhatIsChanceToWin() * 100f).ToString("0.0") + "%";
         if (finalRow[0].prizeType == Prize.FreeSpin && finalRow[1].prizeType == Prize.FreeSpin && finalRow[2].prizeType == Prize.FreeSpin)
         {
             AudioManager.Instance.FXPlayOneShot("slot_machine_victory", true);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -6,6 +7,23 @@ using UnityEngine.UI;
 /// </summary>
 public class inventoryScrollView : MonoBehaviour
 {
+	// The cars, then the helmets, then the arenas fill the slots page after page; unreleased
+	// content is never listed.
+	void Start()
+	{
+		ResourceManager resources = GameManager.Instance.resourceManager;
+		List<ContentInfo> content = new List<ContentInfo>(resources.carContentArray);
+		content.AddRange(resources.helmetContentArray);
+		content.AddRange(resources.levelContentArray);
+		content.RemoveAll(info => info.unlockedBy == Utils.UnlockedBy.Unreleased);
+		foreach (InventoryPage page in GetComponentsInChildren<InventoryPage>(true))
+		{
+			int count = Mathf.Min(page.GetComponentsInChildren<InventoryPageSlot>().Length, content.Count);
+			page.InitInventoryPage(content.GetRange(0, count));
+			content.RemoveRange(0, count);
+		}
+	}
+
 	public void ScrollTo(int id)
 	{
 		int pageCount = GetComponentsInChildren<InventoryPage>(true).Length;

@@ -465,6 +465,54 @@ public class ShopTests : TestBase
 	}
 
 	[Fact]
+	public void InventoryShowsTheItems()
+	{
+		Scene(0);
+		var view = new GameObject("Inventory");
+		view.SetActive(false);
+		view.AddComponent<ScrollRect>();
+		view.AddComponent<inventoryScrollView>();
+		var slots = new System.Collections.Generic.List<InventoryPageSlot>();
+		for (int p = 0; p < 2; p++)
+		{
+			GameObject page = Child(view.transform, "Page" + p);
+			page.AddComponent<InventoryPage>();
+			for (int i = 0; i < 7; i++)
+			{
+				slots.Add(Wire(Child(page.transform, "Slot" + i).AddComponent<InventoryPageSlot>()));
+				Child(slots.Last().priceButton, "Text").AddComponent<Text>();
+			}
+		}
+		view.SetActive(true);
+		EngineHost.Step();
+
+		Assert.Equal(new[] { "buggy_blue_built", "truck_blue_built", "tank_blue_built", "helmet1Blue", "helmet2Blue", "helmet3Blue", "helmet4Blue",
+			"helmet5Blue", "helmet999Blue", "level1", "level2", "level3" }, slots.Take(12).Select(s => s.thumbImage.sprite.name));
+		Assert.Equal(1f, slots[0].thumbImage.color.r);
+		Assert.False(slots[0].priceButton.gameObject.activeSelf);
+		Assert.Equal(0.4f, slots[2].thumbImage.color.r, 3);
+		Assert.Equal("9999", slots[2].priceButton.GetComponentInChildren<Text>().text);
+		Assert.False(slots[12].thumbImage.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TheLastItemWonLeavesNoChance()
+	{
+		GameManager gm = Scene(100000);
+		gm.PlayerData.openCarIds.Add(3);
+		gm.PlayerData.openLevelIds.Add(3);
+		CasinoMenu casino = Casino();
+		Open(casino);
+		for (int i = 0; !gm.PlayerData.HasItem(Utils.ItemType.Helmet, 3); i++)
+		{
+			Assert.True(i < 100);
+			casino.OnStartButtonClick();
+			while (!casino.backButton.interactable) Frames(0.5f);
+		}
+		Assert.Equal("0.0%", casino.chanceText.text);
+	}
+
+	[Fact]
 	public void TheMatchEndsPrizesBarOpensThePrizeMachine()
 	{
 		GameManager gm = Scene(0, () => new GameObject("SceneManager").AddComponent<BaseScene>().OnClickWinPrizesSlider());
