@@ -170,21 +170,21 @@ namespace QuameLio {
 
         /// <summary>
         /// Called on the refresh event. It reads the current player state and passes it back
-        /// through Toggle, which writes that same state again.
+        /// through IsToggled, which keeps the flag and writes that same state again.
         /// </summary>
         private void RefreshButton() {
             switch(debugToolsItemType) {
                 case DebugToolsContentItemType.CAR:
-                    Toggle(GameManager.Instance.PlayerData.HasItem(Utils.ItemType.Car, id));
+                    IsToggled = GameManager.Instance.PlayerData.HasItem(Utils.ItemType.Car, id);
                     break;
                 case DebugToolsContentItemType.HELMET:
-                    Toggle(GameManager.Instance.PlayerData.HasItem(Utils.ItemType.Helmet, id));
+                    IsToggled = GameManager.Instance.PlayerData.HasItem(Utils.ItemType.Helmet, id);
                     break;
                 case DebugToolsContentItemType.LEVEL:
-                    Toggle(GameManager.Instance.PlayerData.HasItem(Utils.ItemType.Level, id));
+                    IsToggled = GameManager.Instance.PlayerData.HasItem(Utils.ItemType.Level, id);
                     break;
 				case DebugToolsContentItemType.MISSION:
-					Toggle(GameManager.Instance.PlayerData.HasCompletedMission(id));
+					IsToggled = GameManager.Instance.PlayerData.HasCompletedMission(id);
 					break;
 			}
         }
