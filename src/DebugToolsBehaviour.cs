@@ -59,19 +59,22 @@ public class DebugToolsBehaviour : SingletonBase<DebugToolsBehaviour>
 	}
 
 	/// <summary>
-	/// Rebuilds the shown lists, whose texts were read once in the old language.
+	/// Rebuilds the lists of every tab, shown or hidden, whose texts were read once in the old
+	/// language.
 	/// </summary>
 	public void ReloadContentTabs()
 	{
-		foreach (DebugToolsScrollView scrollView in GetComponentsInChildren<DebugToolsScrollView>())
+		// Every row is rebuilt below and subscribes again; the destroyed ones must not hear the event.
+		OnDebugToolsRefreshed = null;
+		foreach (DebugToolsScrollView scrollView in GetComponentsInChildren<DebugToolsScrollView>(true))
 		{
 			scrollView.Reload();
 		}
-		foreach (DebugToolsMissionList missionList in GetComponentsInChildren<DebugToolsMissionList>())
+		foreach (DebugToolsMissionList missionList in GetComponentsInChildren<DebugToolsMissionList>(true))
 		{
 			missionList.Reload();
 		}
-		foreach (DebugToolsMissionPoolList missionPoolList in GetComponentsInChildren<DebugToolsMissionPoolList>())
+		foreach (DebugToolsMissionPoolList missionPoolList in GetComponentsInChildren<DebugToolsMissionPoolList>(true))
 		{
 			missionPoolList.Reload();
 		}

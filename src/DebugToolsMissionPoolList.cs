@@ -12,7 +12,10 @@ public class DebugToolsMissionPoolList : MonoBehaviour {
     public DebugToolsNumberSelector template;
 	// Use this for initialization
 	void Start () {
-        Load();
+        // A reload before the first Start has already filled the list.
+        if(transform.childCount == 0) {
+            Load();
+        }
 	}
 
     void Load() {

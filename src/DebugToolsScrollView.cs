@@ -16,6 +16,10 @@ public class DebugToolsScrollView : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         Debug.Log("Start at DebugToolsScrollView");
+        // A reload before the first Start has already filled the list.
+        if(referencesToListObjects.Count > 0) {
+            return;
+        }
         if(itemType != DebugToolsContentItemType.MISSION) {
             PopulateWithContentItems();
         } else {
@@ -66,7 +70,7 @@ public class DebugToolsScrollView : MonoBehaviour {
             if(list[i].unlockedBy != ContentInfo.ContentUnlockType.NoValue) {
                 GameObject item = (GameObject)Instantiate(scrollItemPrefab, Vector3.zero, Quaternion.identity, this.transform);
 
-                item.GetComponentInChildren<DebugToolsContentButton>().InitContentButton(list[i], debugToolItemType);
+                item.GetComponentInChildren<DebugToolsContentButton>(true).InitContentButton(list[i], debugToolItemType);
                 referencesToListObjects.Add(item);
             }
         }
@@ -84,13 +88,13 @@ public class DebugToolsScrollView : MonoBehaviour {
             foreach(Serializer.Mission mission in SingletonBase<GameManager>.Instance.stadiumManager.GetStadiumMissions(stadiumType).Values) {
                 GameObject item = (GameObject)Instantiate(scrollItemPrefab, Vector3.zero, Quaternion.identity, this.transform);
 
-                item.GetComponentInChildren<DebugToolsContentButton>().InitContentButton(mission);
+                item.GetComponentInChildren<DebugToolsContentButton>(true).InitContentButton(mission);
                 referencesToListObjects.Add(item);
 
                 // A hardcore variant gets its own row directly after its base mission.
                 if(mission.hardcoreVersion != null) {
                     GameObject hcItem = (GameObject)Instantiate(scrollItemPrefab, Vector3.zero, Quaternion.identity, this.transform);
-                    hcItem.GetComponentInChildren<DebugToolsContentButton>().InitContentButton(mission.hardcoreVersion);
+                    hcItem.GetComponentInChildren<DebugToolsContentButton>(true).InitContentButton(mission.hardcoreVersion);
                     referencesToListObjects.Add(hcItem);
                 }
             }

@@ -84,4 +84,28 @@ public class DebugToolsTests : TestBase
 		Row(panel, mission).GetComponent<Button>().onClick.Invoke();
 		Assert.False(gm.PlayerData.HasCompletedMission(mission));
 	}
+
+	[Fact]
+	public void DebugLanguageButtonsRebuildEveryList()
+	{
+		GameManager gm = Boot();
+		Panel();
+		Click("LANGUAGEButton");
+		Language("English");
+		Language("German");
+		Click("CARButton");
+		Assert.Equal("Laster", Row(panel, 2).transform.Find("Name").GetComponent<Text>().text);
+		Assert.Equal(0.4f, Row(panel, 3).GetComponent<Image>().color.a, 3);
+		Click("CARTab/SelectAll");
+		Assert.Contains(3, gm.PlayerData.openCarIds);
+
+		Click("MISSIONButton");
+		string[] ids = panel.GetComponentsInChildren<DebugToolsContentButton>().Select(r => r.transform.Find("Id").GetComponent<Text>().text).ToArray();
+		Assert.Equal(ids.Distinct(), ids);
+		Transform names = panel.transform.Find("MISSIONTab/Names");
+		Assert.Equal(ids.Length, names.childCount);
+		Assert.Contains("Dinojagd", names.GetComponentsInChildren<Text>().Select(t => t.text));
+		Click("MISSION_POOLButton");
+		Assert.Equal(2 * gm.PlayerData.missionPools.Count, panel.GetComponentsInChildren<DebugToolsNumberSelector>().Length);
+	}
 }

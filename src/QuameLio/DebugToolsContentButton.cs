@@ -70,7 +70,7 @@ namespace QuameLio {
             // below.
             _buttonImages[1].sprite = thumb;
 
-            // Subscribes again every time Init runs, and nothing here unsubscribes.
+            // Subscribes again every time Init runs; ReloadContentTabs drops the rows' old subscriptions.
             GetComponentInParent<DebugToolsBehaviour>().OnDebugToolsRefreshed += RefreshButton;
         }
 
@@ -80,8 +80,8 @@ namespace QuameLio {
             // make one click toggle it twice.
             button.onClick.AddListener(() => { OnToggleButton(); });
 
-            _buttonImages = GetComponentsInChildren<Image>();
-            _buttonTexts = GetComponentsInChildren<Text>();
+            _buttonImages = GetComponentsInChildren<Image>(true);
+            _buttonTexts = GetComponentsInChildren<Text>(true);
         }
 
         public void InitContentButton(Serializer.Mission mission) {
@@ -149,7 +149,7 @@ namespace QuameLio {
         /// every visual refresh also sends an add or remove.
         /// </summary>
         private void Toggle(bool active) {
-            foreach(Graphic component in GetComponentsInChildren<Graphic>()) {
+            foreach(Graphic component in GetComponentsInChildren<Graphic>(true)) {
                 component.color = active ? new Color(component.color.r, component.color.g, component.color.b, 1.0f) : new Color(component.color.r, component.color.g, component.color.b, 0.4f);
             }
 
