@@ -460,6 +460,7 @@ public class GameManager : SingletonBase<GameManager>
 				PlayerData.missionPools.Add(pool);
 			}
 			pool.missions = new List<Mission>(stadiumManager.GetStadiumMissions(type).Values);
+			pool.nameKey = "stadium_" + type.ToString().ToLowerInvariant();
 		}
 	}
 

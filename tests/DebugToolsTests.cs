@@ -106,6 +106,17 @@ public class DebugToolsTests : TestBase
 		Assert.Equal(ids.Length, names.childCount);
 		Assert.Contains("Dinojagd", names.GetComponentsInChildren<Text>().Select(t => t.text));
 		Click("MISSION_POOLButton");
-		Assert.Equal(2 * gm.PlayerData.missionPools.Count, panel.GetComponentsInChildren<DebugToolsNumberSelector>().Length);
+		string[] labels = panel.GetComponentsInChildren<DebugToolsNumberSelector>().Select(n => n.LabelText).ToArray();
+		Assert.Equal(new[] { "Klassisches Stadion", "Hardcore Klassisches Stadion", "Dinosaurier-Stadion", "Hardcore Dinosaurier-Stadion" }, labels);
+	}
+
+	[Fact]
+	public void DebugPoolSpinnersShowTheStadiumNames()
+	{
+		Boot();
+		Panel();
+		Click("MISSION_POOLButton");
+		string[] labels = panel.GetComponentsInChildren<DebugToolsNumberSelector>().Select(n => n.LabelText).ToArray();
+		Assert.Equal(new[] { "Classic stadium", "Hardcore Classic stadium", "Dinosaur stadium", "Hardcore Dinosaur stadium" }, labels);
 	}
 }
