@@ -119,4 +119,18 @@ public class DebugToolsTests : TestBase
 		string[] labels = panel.GetComponentsInChildren<DebugToolsNumberSelector>().Select(n => n.LabelText).ToArray();
 		Assert.Equal(new[] { "Classic stadium", "Hardcore Classic stadium", "Dinosaur stadium", "Hardcore Dinosaur stadium" }, labels);
 	}
+
+	[Fact]
+	public void DebugMissionRowsShowTheirPool()
+	{
+		GameManager gm = Boot();
+		Panel();
+		Debug.Logs.Clear();
+		Click("MISSIONButton");
+		Assert.DoesNotContain(Debug.Logs, l => l.Contains("Pool type couldn't be resolved"));
+		DebugToolsContentButton classic = Row(panel, ((Serializer.MissionPool)gm.PlayerData.missionPools[0]).missions[0].id);
+		DebugToolsContentButton dinosaur = Row(panel, ((Serializer.MissionPool)gm.PlayerData.missionPools[1]).missions[0].id);
+		Assert.NotNull(classic.transform.Find("Thumb").GetComponent<Image>().sprite);
+		Assert.NotEqual(classic.GetComponent<Image>().color, dinosaur.GetComponent<Image>().color);
+	}
 }

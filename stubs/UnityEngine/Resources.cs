@@ -12,7 +12,8 @@
 // a curve as "time value time value" from its first key to its last;
 // `@Path/To/Object` a GameObject of the prefab (path from the prefab's root, `@` alone is the
 // root) and `@Path:Type` one of its components; `res:Path` an asset loaded by Resources.Load;
-// `[a, b, c]` an array or list of such values; for a UnityEvent (a button's onClick)
+// `[a, b, c]` an array or list of such values; `{field value; field value}` an object of a
+// plain serializable class; for a UnityEvent (a button's onClick)
 // `@Path:Type Method`, a listener as the inspector stores it. Lines starting with # are comments.
 using System;
 using System.Collections;
@@ -266,6 +267,17 @@ namespace UnityEngine
 				if (type == typeof(GameObject)) return go;
 				return go.GetComponent(typeName != null ? FindType(typeName) : type);
 			}
+			if (value.StartsWith("{"))
+			{
+				object o = Activator.CreateInstance(type);
+				foreach (string pair in value.Substring(1, value.Length - 2).Split(';'))
+				{
+					string[] kv = pair.Trim().Split(new[] { ' ' }, 2);
+					MemberInfo m = FindMember(type, kv[0]);
+					Set(o, m, Parse(MemberType(m), kv[1].Trim(), root));
+				}
+				return o;
+			}
 			if (value.StartsWith("res:")) return Resources.Load(value.Substring(4), type);
 			if (type == typeof(string)) return value.Length >= 2 && value.StartsWith("\"") && value.EndsWith("\"") ? value.Substring(1, value.Length - 2) : value;
 			if (type.IsEnum) return Enum.Parse(type, value);
@@ -289,8 +301,8 @@ namespace UnityEngine
 			int depth = 0, start = 0;
 			for (int i = 0; i < s.Length; i++)
 			{
-				if (s[i] == '[') depth++;
-				else if (s[i] == ']') depth--;
+				if (s[i] == '[' || s[i] == '{') depth++;
+				else if (s[i] == ']' || s[i] == '}') depth--;
 				else if (s[i] == ',' && depth == 0) { yield return s.Substring(start, i - start); start = i + 1; }
 			}
 			yield return s.Substring(start);
