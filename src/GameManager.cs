@@ -469,6 +469,7 @@ public class GameManager : SingletonBase<GameManager>
 				PlayerData.missionPools.Add(pool);
 			}
 			pool.missions = new List<Mission>(stadiumManager.GetStadiumMissions(type).Values);
+			pool.nameKey = "stadium_" + type.ToString().ToLowerInvariant();
 		}
 	}
 
