@@ -294,6 +294,7 @@ public class CarSelectionTests : TestBase
 		Assert.False(gm.matchSettings.demoMode);
 		Assert.Contains(GameAnalytics.SentEvents, e => e.eventId == "Game:Started:1P Classic:From menu");
 
+		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>().orthographicSize = 100f; // the Game scene's camera, as the host makes it
 		new GameObject("Loader").AddComponent<Loader>();
 		EngineHost.Step();
 		Object.FindObjectOfType<GameUI>().transform.Find("Tutorial/Play").GetComponent<Button>().onClick.Invoke();

@@ -27,6 +27,7 @@ public class KothFootballTests : TestBase
 	void Play()
 	{
 		SceneManager.LoadScene("Game");
+		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>().orthographicSize = 100f; // the Game scene's camera, as the host makes it
 		new GameObject("Loader").AddComponent<Loader>();
 		EngineHost.Step();
 		Physics2D.gravity = Vector2.zero;

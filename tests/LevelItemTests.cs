@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Utils;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -81,6 +82,34 @@ public class LevelItemTests : TestBase
 		Assert.Equal(props.OrderBy(p => p), spawners.SelectMany(Items).Distinct().OrderBy(p => p));
 	}
 
+	// The level items that a shipped arena's spawners place in a match that the loader builds there.
+	string[] ArenaItems(GameMode mode, int level, int car)
+	{
+		gm.matchSettings = new MatchSettings { gameMode = mode, level = level, p1Car = car, p2Car = car, p1Helmet = 1, p2Helmet = 1, p2AIOn = true };
+		SceneManager.LoadScene("Game");
+		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>().orthographicSize = 100f; // the Game scene's camera, as the host makes it
+		new GameObject("Loader").AddComponent<Loader>();
+		EngineHost.Step();
+		Arena arena = Object.FindObjectOfType<Arena>();
+		return arena.GetComponentsInChildren<ItemSpawner>().Cast<Component>().Concat(arena.GetComponentsInChildren<CustomSpawner>()).SelectMany(Items).ToArray();
+	}
+
+	[Theory]
+	[InlineData(GameMode.Classic, 1, 1, "Mine", "Ramp", "LooseTyreSmall", "LooseTyreBig", "WoodenBoxLarge", "WoodenBoxSmall", "Cone")]
+	[InlineData(GameMode.Koth, 2, 2, "Mine", "Penguin", "SnowBallBig", "SnowBallSmall")]
+	[InlineData(GameMode.Classic, 3, 3, "Mine", "LooseTyreSmall", "LooseTyreBig", "SteelDrum", "Cone")]
+	[InlineData(GameMode.Football, 86, 127, "Cone")]
+	public void ArenasPlaceTheirLevelItemsWhenRandomObjectsAreOn(GameMode mode, int level, int car, params string[] items)
+	{
+		gm = Boot();
+		string[] placed = Enumerable.Range(0, 10).SelectMany(i => ArenaItems(mode, level, car)).Distinct().ToArray();
+		Assert.NotEmpty(placed);
+		Assert.Subset(items.ToHashSet(), placed.ToHashSet());
+
+		PlayerPrefs.SetInt("RandomObjectsEnabled", -1);
+		Assert.Empty(ArenaItems(mode, level, car));
+	}
+
 	// A match whose cars hover at their spawn points.
 	BaseScene LoadMatch()
 	{
@@ -138,7 +167,8 @@ public class LevelItemTests : TestBase
 	[Fact]
 	public void MineCanKnockOffAWheelNearby()
 	{
-		LoadMatch();
+		// The arena's sudden death stays away so that the round goes on.
+		LoadMatch().mapScript.suddenDeathTypes = new SuddenDeathType[0];
 		Transform tyre = Part(1, "TyreBack");
 		// One blast in ten breaks it off.
 		for (int i = 0; i < 100 && tyre.tag != "DetachedPart"; i++)

@@ -169,6 +169,7 @@ public class MissionTests : TestBase
 		};
 		gm.matchSettings = new MatchSettings { level = 1, p1Car = 1, p2Car = 2, p1Helmet = 1, p2Helmet = 2, p2AIOn = true };
 		SceneManager.LoadScene("Game");
+		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>().orthographicSize = 100f; // the Game scene's camera, as the host makes it
 		new GameObject("Loader").AddComponent<Loader>();
 		EngineHost.Step();
 		var scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BaseScene>();

@@ -65,6 +65,47 @@ public class SuddenDeathTests : TestBase
 		Assert.Equal(2, gm.EveryplayManager.metadata.suddenDeathActivations);
 	}
 
+	// A match that the loader builds in a shipped arena as it is; the cars hover.
+	void PlayInArena(GameMode mode, int level, int car, int helmet)
+	{
+		gm = Boot();
+		gm.matchSettings = new MatchSettings { gameMode = mode, level = level, p1Car = car, p2Car = car, p1Helmet = helmet, p2Helmet = helmet, p2AIOn = true };
+		SceneManager.LoadScene("Game");
+		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>().orthographicSize = 100f; // the Game scene's camera, as the host makes it
+		new GameObject("Loader").AddComponent<Loader>();
+		EngineHost.Step();
+		scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BaseScene>();
+		scene.StartGame();
+		Physics2D.gravity = Vector2.zero;
+	}
+
+	[Theory]
+	[InlineData(GameMode.Classic, 1, 1, 1, 1)]
+	[InlineData(GameMode.Koth, 2, 1, 1, 2)]
+	[InlineData(GameMode.Classic, 3, 2, 2, 2)]
+	[InlineData(GameMode.Football, 86, 127, 940, 1)]
+	[InlineData(GameMode.Football, 88, 118, 941, 1)]
+	public void EveryArenaBringsItsSuddenDeaths(GameMode mode, int level, int car, int helmet, int suddenDeaths)
+	{
+		PlayInArena(mode, level, car, helmet);
+		EngineHost.StepSeconds(9.9f);
+		Assert.Equal(0, gm.EveryplayManager.metadata.suddenDeathActivations);
+		EngineHost.StepSeconds(0.2f);
+		Assert.Equal(1, gm.EveryplayManager.metadata.suddenDeathActivations);
+		// A second one follows after its delay.
+		EngineHost.StepSeconds(3f);
+		Assert.Equal(suddenDeaths, gm.EveryplayManager.metadata.suddenDeathActivations);
+	}
+
+	[Fact]
+	public void TheComputerDrownsInTheArenasWaterForTheDailyChallenge()
+	{
+		PlayInArena(GameMode.Classic, 1, 1, 1);
+		Assert.Equal(Serializer.Mission.EndConditionType.WaterKills, gm.CurrentDailyChallenge.conditionType);
+		Assert.True(EngineHost.StepUntil(() => scene.roundOver, 60 * 30));
+		Assert.Equal(1, gm.CurrentDailyChallenge.status);
+	}
+
 	// A mission's round settings take the place of the mode's.
 	void Mission(Serializer.RoundSettings settings)
 	{
@@ -180,16 +221,16 @@ public class SuddenDeathTests : TestBase
 	[InlineData(SuddenDeathWater.WaterType.Lava, "Lava(Clone)", 40f)]
 	public void LiquidRisesToItsHeightAndRetracts(SuddenDeathWater.WaterType type, string name, float offset)
 	{
-		Arena arena = MakeArena(SuddenDeathType.Water, a => { a.suddenDeathWaterType = type; a.maxWaterHeight = 14f; });
+		Arena arena = MakeArena(SuddenDeathType.Water, a => { a.suddenDeathWaterType = type; a.maxWaterHeight = 314f; });
 		Transform liquid = arena.transform.Find(name);
-		Assert.Equal(-400f + offset, liquid.position.y, 1);
+		Assert.Equal(-100f + offset, liquid.position.y, 1);
 		EngineHost.StepSeconds(1f);
-		Assert.Equal(-400f + offset + 7f, liquid.position.y, 1);
+		Assert.Equal(-100f + offset + 7f, liquid.position.y, 1);
 		EngineHost.StepSeconds(2f);
-		Assert.Equal(-400f + offset + 14f, liquid.position.y, 1);
+		Assert.Equal(-100f + offset + 14f, liquid.position.y, 1);
 		arena.RetractSuddenDeath(true);
 		EngineHost.StepSeconds(0.2f);
-		Assert.Equal(-400f + offset + 9f, liquid.position.y, 1);
+		Assert.Equal(-100f + offset + 9f, liquid.position.y, 1);
 	}
 
 	[Fact]
@@ -197,7 +238,7 @@ public class SuddenDeathTests : TestBase
 	{
 		Arena arena = MakeArena(SuddenDeathType.StaticWater);
 		EngineHost.StepSeconds(1f);
-		Assert.Equal(-400f, arena.transform.Find("Water(Clone)").position.y, 1);
+		Assert.Equal(-100f, arena.transform.Find("Water(Clone)").position.y, 1);
 	}
 
 	[Fact]

@@ -12,7 +12,8 @@
 // a curve as "time value time value" from its first key to its last;
 // `@Path/To/Object` a GameObject of the prefab (path from the prefab's root, `@` alone is the
 // root) and `@Path:Type` one of its components; `res:Path` an asset loaded by Resources.Load;
-// `[a, b, c]` an array or list of such values; for a UnityEvent (a button's onClick)
+// `[a, b, c]` an array or list of such values; `{field value, field value}` an object of a
+// serializable class; for a UnityEvent (a button's onClick)
 // `@Path:Type Method`, a listener as the inspector stores it. Lines starting with # are comments.
 using System;
 using System.Collections;
@@ -255,6 +256,17 @@ namespace UnityEngine
 				ev.AddPersistentListener((Object)Parse(typeof(Component), call[0], root), call[1]);
 				return ev;
 			}
+			if (value.StartsWith("{"))
+			{
+				object o = Activator.CreateInstance(type, true);
+				foreach (string pair in SplitList(value.Substring(1, value.Length - 2)))
+				{
+					string[] kv = pair.Trim().Split(new[] { ' ' }, 2);
+					MemberInfo m = FindMember(type, kv[0]);
+					Set(o, m, Parse(MemberType(m), kv[1].Trim(), root));
+				}
+				return o;
+			}
 			if (value.StartsWith("@"))
 			{
 				string path = value.Substring(1);
@@ -289,8 +301,8 @@ namespace UnityEngine
 			int depth = 0, start = 0;
 			for (int i = 0; i < s.Length; i++)
 			{
-				if (s[i] == '[') depth++;
-				else if (s[i] == ']') depth--;
+				if (s[i] == '[' || s[i] == '{') depth++;
+				else if (s[i] == ']' || s[i] == '}') depth--;
 				else if (s[i] == ',' && depth == 0) { yield return s.Substring(start, i - start); start = i + 1; }
 			}
 			yield return s.Substring(start);
