@@ -262,6 +262,23 @@ public class LevelItemTests : TestBase
 	}
 
 	[Fact]
+	public void TheTanksTurretShootsTheOpponentsHelmet()
+	{
+		gm = Boot();
+		gm.matchSettings = new MatchSettings { level = 1, p1Car = 3, p2Car = 1, p1Helmet = 1, p2Helmet = 2, p2AIOn = true };
+		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>().orthographicSize = 100f; // the Game scene's camera, as the host makes it
+		new GameObject("Loader").AddComponent<Loader>();
+		EngineHost.Step();
+		BaseScene scene = Object.FindObjectOfType<BaseScene>();
+		scene.StartGame();
+		Physics2D.gravity = Vector2.zero;
+		Assert.True(EngineHost.StepUntil(() => scene.roundOver, 60 * 5));
+		Assert.Equal(1, gm.PlayerData.statistics.Headshots);
+		Transform tank = Part(1, "Turret").parent;
+		Assert.Contains(tank.GetComponentsInChildren<ImpactSmokeBehaviour>(), s => s.name.StartsWith("BlueBulletImpactSmoke"));
+	}
+
+	[Fact]
 	public void HeadshotByPlayer1Counts()
 	{
 		BaseScene scene = LoadMatch();
