@@ -179,13 +179,25 @@ public class BaseScene : MonoBehaviour
     }
 
     /// <summary>
-    /// Counts the round's sudden-death time down; the arena starts each sudden death when its time
-    /// has come. Where the round settings reset them, they go back after suddenDeathResetTime more
-    /// seconds and the count starts over.
+    /// Ends a round won by time once it has lasted winTime. Counts the round's sudden-death time
+    /// down; the arena starts each sudden death when its time has come. Where the round settings
+    /// reset them, they go back after suddenDeathResetTime more seconds and the count starts over.
     /// </summary>
     protected virtual void Update()
     {
-        if (roundOver || !_roundSettings.suddenDeathEnabled)
+        if (roundOver)
+        {
+            return;
+        }
+
+        // Time up: playerToWinByTime wins the round as if the other player's helmet had been hit.
+        if (_roundSettings.winByTime && _hitPlayers.Count == 0 && Time.time - _roundStartTime >= _roundSettings.winTime)
+        {
+            _hitPlayers.Add(_roundSettings.playerToWinByTime == 1 ? 2 : 1);
+            StartCoroutine(EndRound());
+        }
+
+        if (!_roundSettings.suddenDeathEnabled)
         {
             return;
         }
@@ -282,6 +294,13 @@ public class BaseScene : MonoBehaviour
             player = _hitPlayers[0] == 1 ? 2 : 1;
             score = ++_scores[player];
             playerWon = score >= MatchLength;
+        }
+        // A King of the Hill game against the clock goes to the time's winner, or is lost with
+        // player 1's helmet.
+        else if (_hitPlayers.Count == 1 && _roundSettings.winByTime)
+        {
+            player = _hitPlayers[0] == 1 ? 2 : 1;
+            playerWon = true;
         }
         AdvanceMission(player, playerWon);
 

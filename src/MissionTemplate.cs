@@ -27,6 +27,12 @@ public class MissionTemplate : ScriptableObject
 	/// Above 0, the mission's rounds settings end the game at this score.
 	/// </summary>
 	public int scoreToEndGame;
+	/// <summary>
+	/// Above 0, the mission's round settings give the round to playerToWinByTime after this many
+	/// seconds.
+	/// </summary>
+	public float winTime;
+	public int playerToWinByTime;
 	public bool epic;
 	public Rarity rarity;
 	public MissionTheme missionTheme;

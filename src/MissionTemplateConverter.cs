@@ -39,10 +39,13 @@ public static class MissionTemplateConverter
 		}
 		mission.rewards = rewards.ToArray();
 
-		if (missionTemplate.scoreToEndGame > 0)
+		if (missionTemplate.scoreToEndGame > 0 || missionTemplate.winTime > 0)
 		{
 			mission.roundSettingsOverride = new RoundSettings(missionTemplate.gameMode);
 			mission.roundSettingsOverride.scoreToEndGame = missionTemplate.scoreToEndGame;
+			mission.roundSettingsOverride.winByTime = missionTemplate.winTime > 0;
+			mission.roundSettingsOverride.winTime = missionTemplate.winTime;
+			mission.roundSettingsOverride.playerToWinByTime = missionTemplate.playerToWinByTime;
 		}
 		mission.epic = missionTemplate.epic;
 		mission.rarity = missionTemplate.rarity;

@@ -129,6 +129,39 @@ public class MissionTests : TestBase
 	}
 
 	[Fact]
+	public void SurviveTheKingOfTheHillMissionUntilTheTimeIsUp()
+	{
+		GameManager gm = Boot();
+		gm.currentMission = gm.PlayerData.missionPools.Cast<MissionPool>().Single(p => p.id == MissionPoolType.Dinosaur).missions.Single(m => m.id == 13);
+		MenuScreen<MissionMenu>().OnClickPlay();
+		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>().orthographicSize = 100f; // the Game scene's camera, as the host makes it
+		new GameObject("Loader").AddComponent<Loader>();
+		EngineHost.Step();
+		var scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BaseScene>();
+		var ui = Object.FindObjectOfType<GameUI>();
+		ui.transform.Find("Tutorial/Play").GetComponent<Button>().onClick.Invoke();
+		Physics2D.gravity = Vector2.zero;
+
+		// Player 1 outlasts the clock.
+		EngineHost.StepSeconds(29.9f);
+		Assert.False(scene.roundOver);
+		Assert.True(EngineHost.StepUntil(() => scene.roundOver, 30));
+		Assert.True(gm.currentMission.completed);
+		Assert.Equal("Mission complete!", Text(ui, "KothModeUI/FinalScore"));
+	}
+
+	[Fact]
+	public void TheDinosaurStadiumsCarouselShowsItsCards()
+	{
+		GameManager gm = Boot();
+		foreach (Mission m in gm.CurrentMissionPool.missions) gm.CurrentMissionPool.finishedMissionIds.Add(m.id);
+		MissionScreen();
+		Assert.Equal(MissionPoolType.Dinosaur, gm.CurrentMissionPool.id);
+		Assert.Equal("Dino Hunt", Card(0).nameText.text);
+		Assert.Equal(173.2f, Card(1).transform.localPosition.x - Card(0).transform.localPosition.x, 1);
+	}
+
+	[Fact]
 	public void MissionsCompleteOnceAndLossConditionsFailOrReset()
 	{
 		GameManager gm = Boot();
@@ -425,14 +458,14 @@ public class MissionTests : TestBase
 		Assert.Equal(new[] { 1, 2, 3 }, classic.Keys);
 		Assert.All(classic.Values, m => Assert.Equal(MissionPoolType.Classic, m.poolId));
 		Assert.NotSame(classic[1], gm.stadiumManager.GetStadiumMissions(MissionPoolType.Classic)[1]);
-		Assert.Equal(5, gm.resourceManager.StadiumMissionCount);
+		Assert.Equal(6, gm.resourceManager.StadiumMissionCount);
 		Assert.Equal("mission_dino_king", gm.resourceManager.GetMission(12).missionName);
 		Assert.Null(gm.resourceManager.GetMission(99));
 
 		// The dinosaur stadium comes up once the classic one is finished.
 		foreach (Mission m in gm.CurrentMissionPool.missions) gm.CurrentMissionPool.finishedMissionIds.Add(m.id);
 		Assert.Equal(MissionPoolType.Dinosaur, gm.CurrentMissionPool.id);
-		Assert.Equal(2, gm.CurrentMissionPool.missions.Count);
+		Assert.Equal(3, gm.CurrentMissionPool.missions.Count);
 
 		gm.today = new DateTime(2016, 12, 31, 23, 0, 0);
 		MenuScreen<SuperstarStadiumMenu>().DidEnterMenu();

@@ -12,8 +12,8 @@
 // a curve as "time value time value" from its first key to its last;
 // `@Path/To/Object` a GameObject of the prefab (path from the prefab's root, `@` alone is the
 // root) and `@Path:Type` one of its components; `res:Path` an asset loaded by Resources.Load;
-// `[a, b, c]` an array or list of such values; `{field value, field value}` an object of a
-// serializable class; for a UnityEvent (a button's onClick)
+// `{field value, field value}` an object of a serializable class with those fields set;
+// `[a, b, c]` an array or list of such values; for a UnityEvent (a button's onClick)
 // `@Path:Type Method`, a listener as the inspector stores it. Lines starting with # are comments.
 using System;
 using System.Collections;
