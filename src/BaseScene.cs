@@ -41,6 +41,7 @@ public class BaseScene : MonoBehaviour
     private int[] _scores = new int[3];
     private List<int> _hitPlayers = new List<int>();
     private float _roundStartTime;
+    private float _gameStartTime;
     private float _suddenDeathTimer;
 
     public bool LevelMirrored { get; protected set; }
@@ -77,6 +78,7 @@ public class BaseScene : MonoBehaviour
         StopAllCoroutines();
         Unpause();
         _scores = new int[3];
+        _gameStartTime = Time.time;
         if (GameStateChanged != null)
         {
             GameStateChanged(GameStateEvent.GameStarted);
@@ -304,6 +306,18 @@ public class BaseScene : MonoBehaviour
         }
         AdvanceMission(player, playerWon);
 
+        // The replay carries the score of each point.
+        EveryplayMetadata metadata = gman.EveryplayManager.metadata;
+        if (koth)
+        {
+            metadata.kothScore = _scores[1];
+        }
+        else
+        {
+            metadata.blueStars = _scores[1];
+            metadata.redStars = _scores[2];
+        }
+
         if (PlayerScored != null && !koth)
         {
             PlayerScored(player, score, playerWon);
@@ -316,6 +330,7 @@ public class BaseScene : MonoBehaviour
         // A King of the Hill game is one round.
         if (playerWon || koth)
         {
+            TagGameEnd(player);
             if (GameStateChanged != null)
             {
                 GameStateChanged(GameStateEvent.GameEnded);
@@ -331,6 +346,7 @@ public class BaseScene : MonoBehaviour
     private IEnumerator NextOpponent(CarBehavior opponent)
     {
         int score = ++_scores[1];
+        SingletonBase<GameManager>.Instance.EveryplayManager.metadata.kothScore = score;
         if (PlayerScored != null)
         {
             PlayerScored(1, score, false);
@@ -362,12 +378,23 @@ public class BaseScene : MonoBehaviour
         if (playerWon)
         {
             roundOver = true;
+            TagGameEnd(player);
             if (GameStateChanged != null)
             {
                 GameStateChanged(GameStateEvent.GameEnded);
             }
             SingletonBase<GameManager>.Instance.EveryplayManager.StopRecording(NextRoundDelay);
         }
+    }
+
+    /// <summary>
+    /// Tags the replay with the game's winner (0 for none) and its length in seconds.
+    /// </summary>
+    private void TagGameEnd(int winner)
+    {
+        EveryplayMetadata metadata = SingletonBase<GameManager>.Instance.EveryplayManager.metadata;
+        metadata.winner = winner;
+        metadata.gameTime = (int)(Time.time - _gameStartTime);
     }
 
     public void PlayReplay()

@@ -173,6 +173,7 @@ public class HelmetBehavior : MonoBehaviour
                 {
                     collidingObject.GetComponent<HelmetBehavior>().KillPlayer();
                 }
+                GameManager.Instance.EveryplayManager.metadata.deathBy = collidingObject.name.Replace("(Clone)", "");
                 KillPlayer();
             }
         }
@@ -227,6 +228,7 @@ public class HelmetBehavior : MonoBehaviour
            {
 
                 UpdateStats(_waterLayerMask);
+                GameManager.Instance.EveryplayManager.metadata.deathBy = "Water";
                 KillPlayer();
             }
     }

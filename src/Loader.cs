@@ -56,6 +56,17 @@ public class Loader : MonoBehaviour
 
         // The replay of this match carries its own cars and arena, not the last match's details.
         gman.EveryplayManager.ResetMetaData();
+        EveryplayMetadata metadata = gman.EveryplayManager.metadata;
+        metadata.car1Id = p1Car;
+        metadata.car2Id = p2Car;
+        metadata.helmet1Id = p1Helmet;
+        metadata.helmet2Id = p2Helmet;
+        metadata.levelId = level;
+        metadata.humanPlayers = (settings.p1AIOn ? 0 : 1) + (settings.p2AIOn ? 0 : 1);
+        metadata.gameMode = settings.gameMode;
+        // The mines count up from none as they are placed and explode.
+        metadata.minesOnField = 0;
+        metadata.minesExploded = 0;
         gman.EveryplayManager.SetMetaData(p1Car, p2Car, level);
 
         Instantiate(Resources.Load<GameObject>("UI/GameUI"));

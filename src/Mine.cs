@@ -28,6 +28,8 @@ public class Mine : MonoBehaviour
 
 		_beepTimer = beepInterval;
 		_fuseTimer = fuseLength;
+
+		GameManager.Instance.EveryplayManager.metadata.minesOnField++;
 	}
 
 	private void Update()

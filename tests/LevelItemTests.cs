@@ -154,7 +154,7 @@ public class LevelItemTests : TestBase
 		EngineHost.StepSeconds(1.5f);
 		Assert.True(mine == null);
 		Assert.NotNull(GameObject.Find("MineExplosion(Clone)"));
-		Assert.Equal(0, gm.EveryplayManager.metadata.minesExploded);
+		Assert.Equal(1, gm.EveryplayManager.metadata.minesExploded);
 		Assert.True(Get<Rigidbody2D>(body).velocity.x > 0f && Get<Rigidbody2D>(body).velocity.y > 0f);
 		Assert.True(Get<Rigidbody2D>(Part(1, "Body")).velocity.x < 0f);
 

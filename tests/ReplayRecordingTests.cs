@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -9,26 +10,42 @@ public class ReplayRecordingTests : TestBase
 	public void AMatchIsRecordedAndItsReplayPlaysWithTheMatchsMetadata()
 	{
 		GameManager gm = Boot();
-		EveryplayManager everyplay = gm.EveryplayManager;
-		Assert.True(everyplay.IsEnabled);
+		gm.matchSettings = new MatchSettings { gameMode = Utils.GameMode.Classic, level = 1, p1Car = 1, p2Car = 2, p1Helmet = 1, p2Helmet = 2, p2AIOn = true };
+		SceneManager.LoadScene("Game");
+		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>().orthographicSize = 100f; // the Game scene's camera, as the host makes it
+		new GameObject("Loader").AddComponent<Loader>();
+		EngineHost.Step();
+		Physics2D.gravity = Vector2.zero;
+		Object.FindObjectOfType<GameUI>().transform.Find("Tutorial/Play").GetComponent<Button>().onClick.Invoke();
+		BaseScene scene = Object.FindObjectOfType<BaseScene>();
+		// A mine is placed where no car comes.
+		Object.Instantiate(Resources.Load<GameObject>("Level Items/Mine"), new Vector3(150f, 0f, 0f), Quaternion.identity);
 
-		everyplay.StartRecording();
-
-		everyplay.metadata.blueStars = 3;
-		everyplay.metadata.humanPlayers = 1;
-		everyplay.PlayLastRecording();
+		// Player 2's helmet hits the ground in each of five rounds.
+		for (int round = 0; round < 5; round++)
+		{
+			EngineHost.StepSeconds(1f);
+			Transform helmet = Object.FindObjectsOfType<CarBehavior>().Single(c => c.GetPlayer() == 2).transform.Find("Helmet");
+			Physics2D.ReportContact(helmet.GetComponent<Collider2D>(), scene.mapScript.transform.Find("Ground").GetComponent<Collider2D>(), Vector2.zero);
+			EngineHost.StepSeconds(2.1f);
+		}
+		scene.PlayReplay();
 		Assert.Equal(1, Everyplay.LastRecordingPlayCount);
-		Assert.Equal("3", Everyplay.Metadata["blueStars"]);
-		Assert.Equal("1", Everyplay.Metadata["humanPlayers"]);
-		Assert.Equal("0", Everyplay.Metadata["missionId"]);
-		Assert.Equal("Classic", Everyplay.Metadata["gameMode"]);
-		Assert.False(Everyplay.Metadata.ContainsKey("redStars"));
-		Assert.False(Everyplay.Metadata.ContainsKey("kothScore"));
-		Assert.False(Everyplay.Metadata.ContainsKey("car"));
-		Assert.False(Everyplay.Metadata.ContainsKey("missionCompleted"));
+		var tags = Everyplay.Metadata;
+		Assert.Equal(new[] { "1", "2", "1", "2", "1" }, new[] { "car1Id", "car2Id", "helmet1Id", "helmet2Id", "levelId" }.Select(k => tags[k]));
+		Assert.Equal("Buggy", tags["car"]);
+		Assert.Equal("1", tags["humanPlayers"]);
+		Assert.Equal("Classic", tags["gameMode"]);
+		Assert.Equal("5", tags["blueStars"]);
+		Assert.Equal("0", tags["redStars"]);
+		Assert.Equal("1", tags["winner"]);
+		Assert.Equal("13", tags["gameTime"]);
+		Assert.Equal("Ground", tags["deathBy"]);
+		Assert.Equal(Object.FindObjectsOfType<Mine>().Length.ToString(), tags["minesOnField"]);
+		Assert.Equal("0", tags["minesExploded"]);
 
-		everyplay.ResetMetaData();
-		everyplay.PlayLastRecording();
+		gm.EveryplayManager.ResetMetaData();
+		scene.PlayReplay();
 		Assert.False(Everyplay.Metadata.ContainsKey("blueStars"));
 	}
 
