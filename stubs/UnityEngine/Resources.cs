@@ -12,7 +12,6 @@
 // a curve as "time value time value" from its first key to its last;
 // `@Path/To/Object` a GameObject of the prefab (path from the prefab's root, `@` alone is the
 // root) and `@Path:Type` one of its components; `res:Path` an asset loaded by Resources.Load;
-// `{field value, field value}` an object of a serializable class with those fields set;
 // `[a, b, c]` an array or list of such values; for a UnityEvent (a button's onClick)
 // `@Path:Type Method`, a listener as the inspector stores it. Lines starting with # are comments.
 using System;
@@ -256,17 +255,6 @@ namespace UnityEngine
 				ev.AddPersistentListener((Object)Parse(typeof(Component), call[0], root), call[1]);
 				return ev;
 			}
-			if (value.StartsWith("{"))
-			{
-				object o = Activator.CreateInstance(type, true);
-				foreach (string pair in SplitList(value.Substring(1, value.Length - 2)))
-				{
-					string[] kv = pair.Trim().Split(new[] { ' ' }, 2);
-					MemberInfo m = FindMember(type, kv[0]);
-					Set(o, m, Parse(MemberType(m), kv[1].Trim(), root));
-				}
-				return o;
-			}
 			if (value.StartsWith("@"))
 			{
 				string path = value.Substring(1);
@@ -277,6 +265,17 @@ namespace UnityEngine
 				if (go == null) throw new InvalidDataException("no object " + path + " in prefab " + root.name);
 				if (type == typeof(GameObject)) return go;
 				return go.GetComponent(typeName != null ? FindType(typeName) : type);
+			}
+			if (value.StartsWith("{"))
+			{
+				object o = Activator.CreateInstance(type);
+				foreach (string pair in value.Substring(1, value.Length - 2).Split(';'))
+				{
+					string[] kv = pair.Trim().Split(new[] { ' ' }, 2);
+					MemberInfo m = FindMember(type, kv[0]);
+					Set(o, m, Parse(MemberType(m), kv[1].Trim(), root));
+				}
+				return o;
 			}
 			if (value.StartsWith("res:")) return Resources.Load(value.Substring(4), type);
 			if (type == typeof(string)) return value.Length >= 2 && value.StartsWith("\"") && value.EndsWith("\"") ? value.Substring(1, value.Length - 2) : value;
@@ -301,8 +300,8 @@ namespace UnityEngine
 			int depth = 0, start = 0;
 			for (int i = 0; i < s.Length; i++)
 			{
-				if (s[i] == '[' || s[i] == '{') depth++;
-				else if (s[i] == ']' || s[i] == '}') depth--;
+				if (s[i] == '[') depth++;
+				else if (s[i] == ']') depth--;
 				else if (s[i] == ',' && depth == 0) { yield return s.Substring(start, i - start); start = i + 1; }
 			}
 			yield return s.Substring(start);
