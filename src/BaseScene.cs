@@ -41,6 +41,7 @@ public class BaseScene : MonoBehaviour
     private int[] _scores = new int[3];
     private List<int> _hitPlayers = new List<int>();
     private float _roundStartTime;
+    private float _gameStartTime;
     private float _suddenDeathTimer;
 
     public bool LevelMirrored { get; protected set; }
@@ -77,6 +78,7 @@ public class BaseScene : MonoBehaviour
         StopAllCoroutines();
         Unpause();
         _scores = new int[3];
+        _gameStartTime = Time.time;
         if (GameStateChanged != null)
         {
             GameStateChanged(GameStateEvent.GameStarted);
@@ -179,13 +181,25 @@ public class BaseScene : MonoBehaviour
     }
 
     /// <summary>
-    /// Counts the round's sudden-death time down; the arena starts each sudden death when its time
-    /// has come. Where the round settings reset them, they go back after suddenDeathResetTime more
-    /// seconds and the count starts over.
+    /// Ends a round won by time once it has lasted winTime. Counts the round's sudden-death time
+    /// down; the arena starts each sudden death when its time has come. Where the round settings
+    /// reset them, they go back after suddenDeathResetTime more seconds and the count starts over.
     /// </summary>
     protected virtual void Update()
     {
-        if (roundOver || !_roundSettings.suddenDeathEnabled)
+        if (roundOver)
+        {
+            return;
+        }
+
+        // Time up: playerToWinByTime wins the round as if the other player's helmet had been hit.
+        if (_roundSettings.winByTime && _hitPlayers.Count == 0 && Time.time - _roundStartTime >= _roundSettings.winTime)
+        {
+            _hitPlayers.Add(_roundSettings.playerToWinByTime == 1 ? 2 : 1);
+            StartCoroutine(EndRound());
+        }
+
+        if (!_roundSettings.suddenDeathEnabled)
         {
             return;
         }
@@ -283,7 +297,26 @@ public class BaseScene : MonoBehaviour
             score = ++_scores[player];
             playerWon = score >= MatchLength;
         }
+        // A King of the Hill game against the clock goes to the time's winner, or is lost with
+        // player 1's helmet.
+        else if (_hitPlayers.Count == 1 && _roundSettings.winByTime)
+        {
+            player = _hitPlayers[0] == 1 ? 2 : 1;
+            playerWon = true;
+        }
         AdvanceMission(player, playerWon);
+
+        // The replay carries the score of each point.
+        EveryplayMetadata metadata = gman.EveryplayManager.metadata;
+        if (koth)
+        {
+            metadata.kothScore = _scores[1];
+        }
+        else
+        {
+            metadata.blueStars = _scores[1];
+            metadata.redStars = _scores[2];
+        }
 
         if (PlayerScored != null && !koth)
         {
@@ -297,6 +330,7 @@ public class BaseScene : MonoBehaviour
         // A King of the Hill game is one round.
         if (playerWon || koth)
         {
+            TagGameEnd(player);
             if (GameStateChanged != null)
             {
                 GameStateChanged(GameStateEvent.GameEnded);
@@ -312,6 +346,7 @@ public class BaseScene : MonoBehaviour
     private IEnumerator NextOpponent(CarBehavior opponent)
     {
         int score = ++_scores[1];
+        SingletonBase<GameManager>.Instance.EveryplayManager.metadata.kothScore = score;
         if (PlayerScored != null)
         {
             PlayerScored(1, score, false);
@@ -343,12 +378,23 @@ public class BaseScene : MonoBehaviour
         if (playerWon)
         {
             roundOver = true;
+            TagGameEnd(player);
             if (GameStateChanged != null)
             {
                 GameStateChanged(GameStateEvent.GameEnded);
             }
             SingletonBase<GameManager>.Instance.EveryplayManager.StopRecording(NextRoundDelay);
         }
+    }
+
+    /// <summary>
+    /// Tags the replay with the game's winner (0 for none) and its length in seconds.
+    /// </summary>
+    private void TagGameEnd(int winner)
+    {
+        EveryplayMetadata metadata = SingletonBase<GameManager>.Instance.EveryplayManager.metadata;
+        metadata.winner = winner;
+        metadata.gameTime = (int)(Time.time - _gameStartTime);
     }
 
     public void PlayReplay()

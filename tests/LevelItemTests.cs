@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Utils;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -81,6 +82,33 @@ public class LevelItemTests : TestBase
 		Assert.Equal(props.OrderBy(p => p), spawners.SelectMany(Items).Distinct().OrderBy(p => p));
 	}
 
+	// The level items that a shipped arena's spawners place in a match that the loader builds there.
+	string[] ArenaItems(GameMode mode, int level, int car)
+	{
+		gm.matchSettings = new MatchSettings { gameMode = mode, level = level, p1Car = car, p2Car = car, p1Helmet = 1, p2Helmet = 1, p2AIOn = true };
+		SceneManager.LoadScene("Game");
+		Program.CreateGameScene();
+		EngineHost.Step();
+		Arena arena = Object.FindObjectOfType<Arena>();
+		return arena.GetComponentsInChildren<ItemSpawner>().Cast<Component>().Concat(arena.GetComponentsInChildren<CustomSpawner>()).SelectMany(Items).ToArray();
+	}
+
+	[Theory]
+	[InlineData(GameMode.Classic, 1, 1, "Mine", "Ramp", "LooseTyreSmall", "LooseTyreBig", "WoodenBoxLarge", "WoodenBoxSmall", "Cone")]
+	[InlineData(GameMode.Koth, 2, 2, "Mine", "Penguin", "SnowBallBig", "SnowBallSmall")]
+	[InlineData(GameMode.Classic, 3, 3, "Mine", "LooseTyreSmall", "LooseTyreBig", "SteelDrum", "Cone")]
+	[InlineData(GameMode.Football, 86, 127, "Cone")]
+	public void ArenasPlaceTheirLevelItemsWhenRandomObjectsAreOn(GameMode mode, int level, int car, params string[] items)
+	{
+		gm = Boot();
+		string[] placed = Enumerable.Range(0, 10).SelectMany(i => ArenaItems(mode, level, car)).Distinct().ToArray();
+		Assert.NotEmpty(placed);
+		Assert.Subset(items.ToHashSet(), placed.ToHashSet());
+
+		PlayerPrefs.SetInt("RandomObjectsEnabled", -1);
+		Assert.Empty(ArenaItems(mode, level, car));
+	}
+
 	// A match whose cars hover at their spawn points.
 	BaseScene LoadMatch()
 	{
@@ -125,7 +153,7 @@ public class LevelItemTests : TestBase
 		EngineHost.StepSeconds(1.5f);
 		Assert.True(mine == null);
 		Assert.NotNull(GameObject.Find("MineExplosion(Clone)"));
-		Assert.Equal(0, gm.EveryplayManager.metadata.minesExploded);
+		Assert.Equal(1, gm.EveryplayManager.metadata.minesExploded);
 		Assert.True(Get<Rigidbody2D>(body).velocity.x > 0f && Get<Rigidbody2D>(body).velocity.y > 0f);
 		Assert.True(Get<Rigidbody2D>(Part(1, "Body")).velocity.x < 0f);
 
@@ -138,7 +166,8 @@ public class LevelItemTests : TestBase
 	[Fact]
 	public void MineCanKnockOffAWheelNearby()
 	{
-		LoadMatch();
+		// The arena's sudden death stays away so that the round goes on.
+		LoadMatch().mapScript.suddenDeathTypes = new SuddenDeathType[0];
 		Transform tyre = Part(1, "TyreBack");
 		// One blast in ten breaks it off.
 		for (int i = 0; i < 100 && tyre.tag != "DetachedPart"; i++)
@@ -229,6 +258,22 @@ public class LevelItemTests : TestBase
 		Physics2D.ReportContact(Get<Collider2D>(bullet.transform), Get<Collider2D>(Part(2, "Body")), Vector2.zero);
 		Assert.NotNull(GameObject.Find("MineExplosion(Clone)"));
 		Assert.True(Get<Rigidbody2D>(Part(2, "Helmet")).velocity.y > 0f);
+	}
+
+	[Fact]
+	public void TheTanksTurretShootsTheOpponentsHelmet()
+	{
+		gm = Boot();
+		gm.matchSettings = new MatchSettings { level = 1, p1Car = 3, p2Car = 1, p1Helmet = 1, p2Helmet = 2, p2AIOn = true };
+		Program.CreateGameScene();
+		EngineHost.Step();
+		BaseScene scene = Object.FindObjectOfType<BaseScene>();
+		scene.StartGame();
+		Physics2D.gravity = Vector2.zero;
+		Assert.True(EngineHost.StepUntil(() => scene.roundOver, 60 * 5));
+		Assert.Equal(1, gm.PlayerData.statistics.Headshots);
+		Transform tank = Part(1, "Turret").parent;
+		Assert.Contains(tank.GetComponentsInChildren<ImpactSmokeBehaviour>(), s => s.name.StartsWith("BlueBulletImpactSmoke"));
 	}
 
 	[Fact]
