@@ -15,8 +15,7 @@
 // `[a, b, c]` an array or list of such values; `{field value; field value}` an object of a
 // plain serializable class; for a UnityEvent (a button's onClick)
 // `@Path:Type Method [argument]`, a listener as the inspector stores it (`@Path:GameObject` for
-// the object itself); for an event trigger's entry
-// `<EventTriggerType> @Path:Type Method`. Lines starting with # are comments.
+// the object itself). Lines starting with # are comments.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -250,12 +249,6 @@ namespace UnityEngine
 				var list = (IList)Activator.CreateInstance(type);
 				foreach (object o in items) list.Add(o);
 				return list;
-			}
-			if (type == typeof(EventSystems.EventTrigger.Entry))
-			{
-				int space = value.IndexOf(' ');
-				var callback = (EventSystems.EventTrigger.TriggerEvent)Parse(typeof(EventSystems.EventTrigger.TriggerEvent), value.Substring(space + 1), root);
-				return new EventSystems.EventTrigger.Entry { eventID = (EventSystems.EventTriggerType)Enum.Parse(typeof(EventSystems.EventTriggerType), value.Substring(0, space)), callback = callback };
 			}
 			if (typeof(Events.UnityEventBase).IsAssignableFrom(type))
 			{
