@@ -110,10 +110,10 @@ public class LevelItemTests : TestBase
 	}
 
 	// A match whose cars hover at their spawn points.
-	BaseScene LoadMatch()
+	BaseScene LoadMatch(int p1Car = 1, int p2Car = 2)
 	{
 		gm = Boot();
-		gm.matchSettings = new MatchSettings { level = 1, p1Car = 1, p2Car = 2, p1Helmet = 1, p2Helmet = 2, p2AIOn = true };
+		gm.matchSettings = new MatchSettings { level = 1, p1Car = p1Car, p2Car = p2Car, p1Helmet = 1, p2Helmet = 2, p2AIOn = true };
 		Program.CreateGameScene();
 		EngineHost.Step();
 		BaseScene scene = Object.FindObjectOfType<BaseScene>();
@@ -263,13 +263,7 @@ public class LevelItemTests : TestBase
 	[Fact]
 	public void TheTanksTurretShootsTheOpponentsHelmet()
 	{
-		gm = Boot();
-		gm.matchSettings = new MatchSettings { level = 1, p1Car = 3, p2Car = 1, p1Helmet = 1, p2Helmet = 2, p2AIOn = true };
-		Program.CreateGameScene();
-		EngineHost.Step();
-		BaseScene scene = Object.FindObjectOfType<BaseScene>();
-		scene.StartGame();
-		Physics2D.gravity = Vector2.zero;
+		BaseScene scene = LoadMatch(3, 1);
 		Assert.True(EngineHost.StepUntil(() => scene.roundOver, 60 * 5));
 		Assert.Equal(1, gm.PlayerData.statistics.Headshots);
 		Transform tank = Part(1, "Turret").parent;
