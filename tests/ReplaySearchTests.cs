@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using System.Threading;
 using Serializer;
@@ -97,18 +98,33 @@ public class ReplaySearchTests : TestBase
 	}
 
 	// Whoever asks for a mission's video during a frame: its answer is in before that frame ends.
+	// Its routine then waits for a request that the server answered before it was waited for.
 	class AskDuringAFrame : MonoBehaviour
 	{
 		public Action ask;
-		void Update() { ask?.Invoke(); ask = null; Thread.Sleep(300); }
+		public string answeredUrl;
+		public int waitedIn, resumedIn;
+		void Update() { ask?.Invoke(); ask = null; Thread.Sleep(300); if (answeredUrl != null) StartCoroutine(WaitForAnswered()); }
+		IEnumerator WaitForAnswered()
+		{
+			var www = new WWW(answeredUrl);
+			answeredUrl = null;
+			while (!www.isDone) Thread.Sleep(1);
+			waitedIn = Time.frameCount;
+			yield return www;
+			resumedIn = Time.frameCount;
+		}
 	}
 
 	[Fact]
 	public void AVideoAskedForDuringAFrameIsFetchedAfterItsFetcherStarted()
 	{
 		ReplayCard card = Card(out GameObject thumbnail);
-		new GameObject("Host").AddComponent<AskDuringAFrame>().ask = () => card.ShowReplay(MissionWithId(5));
+		var host = new GameObject("Host").AddComponent<AskDuringAFrame>();
+		host.ask = () => card.ShowReplay(MissionWithId(5));
+		host.answeredUrl = _server.url + "/videos/101";
 		Assert.True(StepUntilAnswered(() => card.GetComponents<EveryplayVideoFetcher>().Any(f => f.Texture != null)));
+		Assert.True(host.resumedIn > host.waitedIn);
 	}
 
 	[Fact]

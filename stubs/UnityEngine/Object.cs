@@ -357,7 +357,8 @@ namespace UnityEngine
 				if (done) return;
 				if (!more) { stack.Pop(); continue; }
 				object y = top.Current;
-				if (y is IEnumerator nested) { stack.Push(nested); continue; }
+				// A web request, however fast it was answered, resumes its routine in a later frame.
+				if (y is IEnumerator nested) { stack.Push(nested); if (!(nested is WWW)) continue; y = null; }
 				waitingFor = y ?? EngineHost.NextFrame;
 				yieldFrame = Time.frameCount;
 				if (y is WaitForSeconds ws) resumeTime = Time.time + ws.seconds;
