@@ -296,6 +296,10 @@ public class BaseScene : MonoBehaviour
             player = _hitPlayers[0] == 1 ? 2 : 1;
             score = ++_scores[player];
             playerWon = score >= MatchLength;
+            if (player == 1)
+            {
+                CountHelmetSmashed();
+            }
         }
         // A King of the Hill game against the clock goes to the time's winner, or is lost with
         // player 1's helmet.
@@ -346,6 +350,7 @@ public class BaseScene : MonoBehaviour
     private IEnumerator NextOpponent(CarBehavior opponent)
     {
         int score = ++_scores[1];
+        CountHelmetSmashed();
         SingletonBase<GameManager>.Instance.EveryplayManager.metadata.kothScore = score;
         if (PlayerScored != null)
         {
@@ -388,13 +393,68 @@ public class BaseScene : MonoBehaviour
     }
 
     /// <summary>
-    /// Tags the replay with the game's winner (0 for none) and its length in seconds.
+    /// Tags the replay with the game's winner (0 for none) and its length in seconds, and counts
+    /// the game in the player's statistics.
     /// </summary>
     private void TagGameEnd(int winner)
     {
-        EveryplayMetadata metadata = SingletonBase<GameManager>.Instance.EveryplayManager.metadata;
+        GameManager gman = SingletonBase<GameManager>.Instance;
+        EveryplayMetadata metadata = gman.EveryplayManager.metadata;
         metadata.winner = winner;
         metadata.gameTime = (int)(Time.time - _gameStartTime);
+
+        // As HelmetBehavior's counters, not in demo mode and not when the computer drives both cars.
+        Serializer.Statistics stats = gman.PlayerData.statistics;
+        if (gman.matchSettings.demoMode || metadata.humanPlayers == 0)
+        {
+            return;
+        }
+        stats.TotalPlayTimeHours += (Time.time - _gameStartTime) / 3600f;
+        CountCar(stats.CarsPlayed, metadata.car1Id);
+        if (gman.matchSettings.gameMode == Utils.GameMode.Koth)
+        {
+            stats.KotAverageScore = (stats.KotAverageScore * stats.GamesPlayed1PKot + _scores[1]) / ++stats.GamesPlayed1PKot;
+        }
+        else if (metadata.humanPlayers == 2)
+        {
+            stats.GamesPlayed2PScore++;
+        }
+        else
+        {
+            stats.GamesPlayed1PScore++;
+            if (winner == 1)
+            {
+                stats.GamesWon1PScore++;
+                // Flawless: the computer got no point.
+                if ((this is FootballScene ? gman.footballScore2 : _scores[2]) == 0)
+                {
+                    stats.FlawlessVictories++;
+                }
+            }
+            else if (winner == 2)
+            {
+                CountCar(stats.CarsLostTo, metadata.car2Id);
+            }
+        }
+    }
+
+    private static void CountCar(Serializer.SerializableDictionary<int, int> counts, int carId)
+    {
+        int count;
+        counts.TryGetValue(carId, out count);
+        counts[carId] = count + 1;
+    }
+
+    /// <summary>
+    /// Player 1 smashed the computer's helmet.
+    /// </summary>
+    private static void CountHelmetSmashed()
+    {
+        GameManager gman = SingletonBase<GameManager>.Instance;
+        if (!gman.matchSettings.demoMode && !gman.matchSettings.p1AIOn && gman.matchSettings.p2AIOn)
+        {
+            gman.PlayerData.statistics.HelmetSmashed++;
+        }
     }
 
     public void PlayReplay()

@@ -387,6 +387,7 @@ public class GameManager : SingletonBase<GameManager>
 		}
 		if (missionCompletedForFirstTime) {
 			PlayerData.missionsCompleted++;
+			PlayerData.statistics.MissionCompleted++;
 		}
 		mission.firstCompletion = missionCompletedForFirstTime;
 		SaveGame();

@@ -143,6 +143,7 @@ public class MissionTests : TestBase
 		Assert.Equal(new[] { 1 }, gm.CurrentMissionPool.finishedMissionIds);
 		Assert.Equal(2, gm.CurrentMissionPool.missionsUnlocked);
 		Assert.Equal(1, gm.PlayerData.missionsCompleted);
+		Assert.Equal(1, gm.PlayerData.statistics.MissionCompleted);
 	}
 
 	[Fact]
