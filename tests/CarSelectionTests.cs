@@ -61,13 +61,6 @@ public class CarSelectionTests : TestBase
 		return go.AddComponent<T>();
 	}
 
-	static GameObject Child(Component parent, string name)
-	{
-		var go = new GameObject(name);
-		go.AddComponent<RectTransform>();
-		go.transform.SetParent(parent.transform, false);
-		return go;
-	}
 
 	static GameObject Button(Component screen, string name, string method)
 	{

@@ -57,12 +57,6 @@ public class MenuTests : TestBase
 		screen.SendMessage("InTransitionFinished");
 	}
 
-	static GameObject Child(Component parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
-	}
 
 	static Button MenuButton(MenuScreenBase screen, Utils.Menus target, bool back)
 	{

@@ -73,7 +73,8 @@ public class ShopTests : TestBase
 		return owner;
 	}
 
-	static GameObject Child(Component parent, string name)
+	// A plain object under the parent; the callers here add a RectTransform where they need one.
+	new static GameObject Child(Component parent, string name)
 	{
 		var go = new GameObject(name);
 		go.transform.SetParent(parent.transform, false);

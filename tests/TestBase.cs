@@ -35,6 +35,16 @@ public abstract class TestBase : IDisposable
 				if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
 	}
 
+	// A UI object under the parent, as a scene's canvas holds it.
+	protected static GameObject Child(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		go.AddComponent<RectTransform>();
+		go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+	protected static GameObject Child(Component parent, string name) { return Child(parent.gameObject, name); }
+
 	// What the first scene holds: the game manager and the managers beside it, as the start makes them.
 	protected static GameManager Boot()
 	{
