@@ -3,10 +3,8 @@ using System.Linq;
 using Serializer;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
-using Object = UnityEngine.Object;
 
 public class ContentTests : TestBase
 {
@@ -169,27 +167,6 @@ public class ContentTests : TestBase
 		// Sharing is an achievement: the next menu entered grants its helmet.
 		stats.SendMessage("InTransitionFinished");
 		Assert.Equal("Camera", Assert.Single(ShownPopups()).textLabel.text);
-	}
-
-	// A match as the menus set it and the Game scene's loader builds it, the cars hovering where they
-	// spawn; each listed player's helmet is knocked out in turn.
-	static void PlayMatch(Utils.GameMode mode, bool p1AIOn, params int[] knockedOut)
-	{
-		GameManager.Instance.matchSettings = new MatchSettings { gameMode = mode, level = 1, p1Car = 1, p2Car = 2, p1Helmet = 1, p2Helmet = 2, p1AIOn = p1AIOn, p2AIOn = true };
-		SceneManager.LoadScene("Game");
-		Program.CreateGameScene();
-		EngineHost.Step();
-		Physics2D.gravity = Vector2.zero;
-		Object.FindObjectOfType<GameUI>().transform.Find("Tutorial/Play").GetComponent<Button>().onClick.Invoke();
-		EngineHost.Step();
-		Collider2D ground = Object.FindObjectOfType<Arena>().transform.Find("Ground").GetComponent<Collider2D>();
-		foreach (int player in knockedOut)
-		{
-			CarBehavior car = Object.FindObjectsOfType<CarBehavior>().Single(c => c.GetPlayer() == player && c.alive);
-			Physics2D.ReportContact(car.transform.Find("Helmet").GetComponent<Collider2D>(), ground, Vector2.zero);
-			EngineHost.StepSeconds(2.1f);
-		}
-		SceneManager.LoadScene("Menu");
 	}
 
 	[Fact]

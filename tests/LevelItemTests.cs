@@ -86,9 +86,7 @@ public class LevelItemTests : TestBase
 	string[] ArenaItems(GameMode mode, int level, int car)
 	{
 		gm.matchSettings = new MatchSettings { gameMode = mode, level = level, p1Car = car, p2Car = car, p1Helmet = 1, p2Helmet = 1, p2AIOn = true };
-		SceneManager.LoadScene("Game");
-		Program.CreateGameScene();
-		EngineHost.Step();
+		LoadGameScene();
 		Arena arena = Object.FindObjectOfType<Arena>();
 		return arena.GetComponentsInChildren<ItemSpawner>().Cast<Component>().Concat(arena.GetComponentsInChildren<CustomSpawner>()).SelectMany(Items).ToArray();
 	}

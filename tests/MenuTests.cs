@@ -4,10 +4,8 @@ using System.Reflection;
 using Serializer;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
-using Object = UnityEngine.Object;
 
 public class MenuTests : TestBase
 {
@@ -191,31 +189,11 @@ public class MenuTests : TestBase
 		Assert.Equal(new Vector3(6, 6, 1), shown[1].imageObj.transform.localScale);
 	}
 
-	// A Classic match against the computer that player 1 wins, then back to the Menu scene.
-	static void WinAMatch(GameManager gm)
-	{
-		gm.matchSettings = new MatchSettings { gameMode = Utils.GameMode.Classic, level = 1, p1Car = 1, p2Car = 2, p1Helmet = 1, p2Helmet = 2, p2AIOn = true };
-		SceneManager.LoadScene("Game");
-		new GameObject("Loader").AddComponent<Loader>();
-		EngineHost.Step();
-		BaseScene scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BaseScene>();
-		Object.FindObjectOfType<GameUI>().transform.Find("Tutorial/Play").GetComponent<Button>().onClick.Invoke();
-		for (int round = 0; round < scene.MatchLength; round++)
-		{
-			EngineHost.Step();
-			CarBehavior red = Object.FindObjectsOfType<CarBehavior>().Single(c => c.GetPlayer() == 2);
-			Physics2D.ReportContact(red.transform.Find("Helmet").GetComponent<Collider2D>(), scene.mapScript.transform.Find("Ground").GetComponent<Collider2D>(), Vector2.zero);
-			EngineHost.StepSeconds(2.1f);
-		}
-		scene.Back();
-		EngineHost.Step();
-	}
-
 	[Fact]
 	public void RateUsPopupAfterAWinShowsOnce()
 	{
 		GameManager gm = Boot();
-		WinAMatch(gm);
+		PlayMatch(Utils.GameMode.Classic, false, 2, 2, 2, 2, 2);
 		Open(MenuScene(), Screen<MenuScreenBase>("Main"));
 
 		Popup popup = Assert.Single(ShownPopups());
@@ -230,7 +208,7 @@ public class MenuTests : TestBase
 		Restart();
 		gm = Boot();
 		Assert.True(gm.PlayerData.rateUsPopupShown);
-		WinAMatch(gm);
+		PlayMatch(Utils.GameMode.Classic, false, 2, 2, 2, 2, 2);
 		Open(MenuScene(), Screen<MenuScreenBase>("Main"));
 		Assert.Empty(ShownPopups());
 	}
@@ -240,7 +218,7 @@ public class MenuTests : TestBase
 	{
 		GameManager gm = Boot();
 		AudioManager.Instance.ChangeMusic(AudioManager.Instance.basicMusicFile);
-		WinAMatch(gm);
+		PlayMatch(Utils.GameMode.Classic, false, 2, 2, 2, 2, 2);
 		Assert.Equal("game_music", AudioManager.Instance.ambient.clip.name);
 		Open(MenuScene(), Screen<MenuScreenBase>("Main"));
 		Assert.Equal("menu_music", AudioManager.Instance.ambient.clip.name);

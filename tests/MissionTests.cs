@@ -211,10 +211,7 @@ public class MissionTests : TestBase
 			roundSettingsOverride = new RoundSettings { useCustomTheme = true, levelTheme = (Utils.LevelTheme)3, scoreToEndGame = 2 }
 		};
 		gm.matchSettings = new MatchSettings { level = 1, p1Car = 1, p2Car = 2, p1Helmet = 1, p2Helmet = 2, p2AIOn = true };
-		SceneManager.LoadScene("Game");
-		Program.CreateGameScene();
-		EngineHost.Step();
-		var scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BaseScene>();
+		var scene = LoadGameScene();
 		Assert.Equal(2, scene.mapScript.id);
 		Assert.Equal(1, gm.matchSettings.p1Car);
 		Assert.Equal(3, gm.matchSettings.p2Car);
@@ -223,9 +220,7 @@ public class MissionTests : TestBase
 
 		gm.currentMission = null;
 		gm.matchSettings.level = 1;
-		SceneManager.LoadScene("Game");
-		Program.CreateGameScene();
-		EngineHost.Step();
+		LoadGameScene();
 		Assert.Equal(gm.resourceManager.levelContentInfo[1].theme, gm.currentGameTheme);
 	}
 

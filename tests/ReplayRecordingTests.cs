@@ -11,9 +11,7 @@ public class ReplayRecordingTests : TestBase
 	{
 		GameManager gm = Boot();
 		gm.matchSettings = new MatchSettings { gameMode = Utils.GameMode.Classic, level = 1, p1Car = 1, p2Car = 2, p1Helmet = 1, p2Helmet = 2, p2AIOn = true };
-		SceneManager.LoadScene("Game");
-		Program.CreateGameScene();
-		EngineHost.Step();
+		LoadGameScene();
 		Physics2D.gravity = Vector2.zero;
 		Object.FindObjectOfType<GameUI>().transform.Find("Tutorial/Play").GetComponent<Button>().onClick.Invoke();
 		BaseScene scene = Object.FindObjectOfType<BaseScene>();
@@ -96,9 +94,7 @@ public class ReplayRecordingTests : TestBase
 	{
 		GameManager gm = Boot();
 		gm.matchSettings = new MatchSettings { gameMode = Utils.GameMode.Classic, level = 1, p1Car = 1, p2Car = 2, p1Helmet = 1, p2Helmet = 2, p1AIOn = true, p2AIOn = true };
-		SceneManager.LoadScene("Game");
-		Program.CreateGameScene();
-		EngineHost.Step();
+		LoadGameScene();
 		Assert.Equal("Buggy", Everyplay.Metadata["car"]);
 		Assert.Equal("Truck", Everyplay.Metadata["opponent"]);
 		Assert.False(Everyplay.IsRecording());

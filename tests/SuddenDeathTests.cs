@@ -61,10 +61,7 @@ public class SuddenDeathTests : TestBase
 	{
 		gm = Boot();
 		gm.matchSettings = new MatchSettings { gameMode = mode, level = level, p1Car = car, p2Car = car, p1Helmet = helmet, p2Helmet = helmet, p2AIOn = true };
-		SceneManager.LoadScene("Game");
-		Program.CreateGameScene();
-		EngineHost.Step();
-		scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BaseScene>();
+		scene = LoadGameScene();
 		scene.StartGame();
 		Physics2D.gravity = Vector2.zero;
 	}
