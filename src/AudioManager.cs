@@ -90,8 +90,8 @@ public class AudioManager : SingletonBase<AudioManager> {
 		}
 
 		if (audioEntries.ContainsKey(audioID)) {
-			// Each pooled source plays one clip and is deactivated after the clip's length,
-			// returning it to the pool.
+			// Each pooled source plays one clip and is deactivated after the clip's length at
+			// its pitch, returning it to the pool.
 			GameObject newAudioSource = _audioSourcePool.AcquireObject();
 			AudioSource audioSource = newAudioSource.GetComponent<AudioSource>();
 			AudioClip audioClip = audioEntries[audioID];
@@ -100,7 +100,7 @@ public class AudioManager : SingletonBase<AudioManager> {
 			audioSource.pitch = pitch;
 			audioSource.panStereo = pan;
 			audioSource.Play();
-			StartCoroutine(ReturnAudioSourceToPool(newAudioSource, audioClip.length));
+			StartCoroutine(ReturnAudioSourceToPool(newAudioSource, audioClip.length / pitch));
 		} else {
 			Debug.LogError("ERROR!!! soundfile with a name: " + audioID + " doesn't exist in audioentries!");
 		}

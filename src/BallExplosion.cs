@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 public class BallExplosion : MonoBehaviour
 {
@@ -19,10 +20,12 @@ public class BallExplosion : MonoBehaviour
 
         Vector3 transformPosition = transform.position;
         Collider2D[] cols = Physics2D.OverlapCircleAll(transformPosition, explosionRadius);
+        // A body with several colliders is pushed once.
+        HashSet<Rigidbody2D> pushed = new HashSet<Rigidbody2D>();
         foreach(var col in cols)
         {
             Rigidbody2D rb = col.GetComponent<Rigidbody2D>();
-            if (rb == null)
+            if (rb == null || !pushed.Add(rb))
             {
                 continue;
             }

@@ -6,10 +6,11 @@ public class BodyBehaviour : MonoBehaviour
     /// <summary>
     /// Holds a layer index, not a bit mask, so it is compared against gameObject.layer directly.
     /// </summary>
-    private int waterLayerMask = LayerMask.NameToLayer("Water");
+    private int waterLayerMask;
 
     void Awake()
     {
+        waterLayerMask = LayerMask.NameToLayer("Water");
         parentGameobject = transform.parent.gameObject;
     }
 

@@ -142,8 +142,8 @@ public class ClassicModeUI : MonoBehaviour
                     _sliderPanelScript.missionCompleteBar.Init(string.Empty, _lman.GetString("choose_reward"));
                     if (_gman.EveryplayManager.IsEnabled)
                     {
-                        // With replays on, the replay bar sits at position0, which is off screen,
-                        // and the mission bar sits at position4.
+                        // With replays on, the replay bar sits at position0, below slot 1, and the
+                        // mission bar sits at position4.
                         _sliderPanelScript.RunSlideAction(new SliderPanel.SlideAction(_sliderPanelScript.viewReplayBar, SliderPanel.Animations.slideInFromLeft, 0.5f, _sliderPanelScript.position0));
                         _sliderPanelScript.RunSlideAction(new SliderPanel.SlideAction(_sliderPanelScript.missionCompleteBar, SliderPanel.Animations.slideInFromRight, 0.7f, _sliderPanelScript.position4));
                     }

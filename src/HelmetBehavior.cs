@@ -121,8 +121,8 @@ public class HelmetBehavior : MonoBehaviour
             }
 
             GameObject collidingObject = collision.gameObject;
-            // This assumes every colliding object has a parent transform.
-            CarBehavior objectsCarBehavior = collidingObject.transform.parent.GetComponent<CarBehavior>();
+            // An object at the top of the scene has no parent, and so no car.
+            CarBehavior objectsCarBehavior = collidingObject.transform.parent != null ? collidingObject.transform.parent.GetComponent<CarBehavior>() : null;
 
             if (objectsCarBehavior != null && !objectsCarBehavior.alive)
             {

@@ -22,11 +22,11 @@ public class JointSpring : MonoBehaviour {
         float joinLimitMax = Mathf.Max(_joint.limits.max, _joint.limits.min);
 
         // Past a limit, a torque that grows with the square of the overshoot pushes the body back.
-        if (_joint.jointAngle > _joint.limits.max)
+        if (_joint.jointAngle > joinLimitMax)
         {
             distance = _joint.jointAngle - joinLimitMax;
         }
-        else if (_joint.jointAngle < _joint.limits.min)
+        else if (_joint.jointAngle < joinLimitMin)
         {
             distance = _joint.jointAngle - joinLimitMin;
         }

@@ -112,7 +112,7 @@ public class KothModeUI : MonoBehaviour {
                 {
                     _currentScore = 0;
                     score.SetActive(true);
-                    _scoreLabel.text = "0";
+                    _scoreLabel.text = (_gman.currentMission != null && _gman.currentMission.roundSettingsOverride != null && _gman.currentMission.roundSettingsOverride.winByCollectingItems) ? "0/" + _gman.currentMission.roundSettingsOverride.itemsToCollect : "0";
                 }
                 break;
             // The label text is picked in priority order: mission complete, then a new best (only

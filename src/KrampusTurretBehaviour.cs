@@ -160,7 +160,7 @@ public class KrampusTurretBehaviour : MonoBehaviour
                 bulletBehaviour.originalRotation = bullet.transform.rotation.z;
                 bulletBehaviour.originalVelocity = velocity;
 
-                ClientScene.RegisterPrefab(bullet, NetworkHash128.Parse("BlueBullet"));
+                ClientScene.RegisterPrefab(bullet, NetworkHash128.Parse(bullet.name.Replace("(Clone)", "")));
                 NetworkServer.Spawn(bullet);
             }
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 using UnityEngine.Networking;
 
 /// <summary>
@@ -95,11 +96,13 @@ public class Mine : MonoBehaviour
 
 		Vector3 pos = _transform.position;
 		Collider2D[] colliders = Physics2D.OverlapCircleAll(pos, explosionRadius);
+		// A body with several colliders is pushed once.
+		HashSet<Rigidbody2D> pushed = new HashSet<Rigidbody2D>();
 
 		foreach (Collider2D col in colliders)
 		{
 			Rigidbody2D rb = col.GetComponent<Rigidbody2D>();
-			if (rb != null)
+			if (rb != null && pushed.Add(rb))
 			{
 				Vector2 explosionVector = (Vector2)(rb.position - (Vector2)_transform.position);
 				float distance = explosionVector.magnitude;

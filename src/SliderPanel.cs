@@ -29,7 +29,7 @@ public class SliderPanel : MonoBehaviour {
     }
 
     [HideInInspector]
-    public Vector3 position0; // Points off screen
+    public Vector3 position0; // Below slot 1
     //--------------------------------------
     // KEY POINTS
     //--------------------------------------

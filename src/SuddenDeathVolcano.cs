@@ -108,7 +108,11 @@ public class SuddenDeathVolcano : MonoBehaviour, ISuddenDeath {
 	/// </summary>
 	public void Reset() {
 		foreach(var asteroid in asteroids) {
-			Destroy(asteroid);
+			if (NetworkServer.active) {
+				NetworkServer.Destroy(asteroid);
+			} else {
+				Destroy(asteroid);
+			}
 		}
 		asteroids.Clear();
 		active = false;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
+using System.Collections.Generic;
 
 
 public abstract class TouchArea : MonoBehaviour
@@ -14,7 +15,7 @@ public abstract class TouchArea : MonoBehaviour
 	public bool touchEnabled = true;
 
 	private bool _mouseButtonDown;
-	private int _touchesDown;
+	private HashSet<int> _touchesDown = new HashSet<int>();
 
 	// Use this for initialization
 	void Start()
@@ -42,7 +43,7 @@ public abstract class TouchArea : MonoBehaviour
 
 		// Touches already held from earlier frames count, so the mouse stays ignored until every
 		// tracked finger has lifted or been canceled.
-		bool wasTouch = _touchesDown > 0;
+		bool wasTouch = _touchesDown.Count > 0;
 		RectTransform area = GetComponent<RectTransform>();
 
 		foreach (Touch touch in Input.touches)
@@ -59,9 +60,9 @@ public abstract class TouchArea : MonoBehaviour
 
 
 				TouchBegan(touch.fingerId, pos);
-				// Counts only touches that began inside, yet every Ended or Canceled decrements,
-				// so a finger that started outside can push the count below zero.
-				_touchesDown++;
+				// Only fingers that began inside are held; ending one that began outside changes
+				// nothing.
+				_touchesDown.Add(touch.fingerId);
 
 				wasTouch = true;
 			}
@@ -72,12 +73,12 @@ public abstract class TouchArea : MonoBehaviour
 			else if (touch.phase == TouchPhase.Ended)
 			{
 				TouchEnded(touch.fingerId, pos);
-				_touchesDown--;
+				_touchesDown.Remove(touch.fingerId);
 			}
 			else if (touch.phase == TouchPhase.Canceled)
 			{
 				TouchCanceled(touch.fingerId);
-				_touchesDown--;
+				_touchesDown.Remove(touch.fingerId);
 			}
 		}
 
@@ -106,7 +107,7 @@ public abstract class TouchArea : MonoBehaviour
 				TouchMoved(-1, pos);
 			}
 
-			if (Input.GetMouseButtonUp(0))
+			if (Input.GetMouseButtonUp(0) && _mouseButtonDown)
 			{
 				TouchEnded(-1, pos);
 				_mouseButtonDown = false;

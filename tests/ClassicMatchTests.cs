@@ -204,8 +204,8 @@ public class ClassicMatchTests : TestBase
 		LoadMatch();
 		Click("Tutorial/Play");
 		EngineHost.Step();
+		// A rock on its own at the top of the scene, with no parent.
 		var rock = new GameObject("Rock");
-		rock.transform.parent = scene.mapScript.transform;
 		rock.layer = LayerMask.NameToLayer("Asteroids");
 		rock.AddComponent<CircleCollider2D>();
 		Physics2D.ReportContact(Part(1, "Helmet"), rock.GetComponent<Collider2D>(), Vector2.zero);
@@ -446,18 +446,20 @@ public class ClassicMatchTests : TestBase
 	}
 
 	[Theory]
-	[InlineData(1, 1f)]
-	[InlineData(2, -1f)]
-	public void JointSpringPushesBackPastItsLimits(int player, float sign)
+	[InlineData(1, -10f, 10f, 30f, 1f)]
+	[InlineData(2, -10f, 10f, 30f, -1f)]
+	// Limits set the other way round hold the same range: an angle inside it is left alone.
+	[InlineData(1, 10f, -10f, 5f, 0f)]
+	public void JointSpringPushesBackPastItsLimits(int player, float min, float max, float baseAngle, float sign)
 	{
 		gm = Boot();
 		GameObject part = CarPart("Arm", player, 1f);
 		HingeJoint2D hinge = part.AddComponent<HingeJoint2D>();
-		hinge.limits = new JointAngleLimits2D { min = -10f, max = 10f };
+		hinge.limits = new JointAngleLimits2D { min = min, max = max };
 		var other = new GameObject("Base");
 		hinge.connectedBody = other.AddComponent<Rigidbody2D>();
 		other.GetComponent<Rigidbody2D>().gravityScale = 0f;
-		other.transform.eulerAngles = new Vector3(0f, 0f, 30f);
+		other.transform.eulerAngles = new Vector3(0f, 0f, baseAngle);
 		part.AddComponent<JointSpring>();
 		part.SetActive(true);
 		Rigidbody2D body = part.GetComponent<Rigidbody2D>();
