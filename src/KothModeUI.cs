@@ -165,7 +165,7 @@ public class KothModeUI : MonoBehaviour {
                     print("replay unity tvos");
                     _sliderPanelScript.viewReplayBar.Init(string.Empty, lman.GetString("watch_replay"), _sceneScript.PlayReplay);
 
-                    // The replay bar goes in a higher slot (position0) when the mission is
+                    // The replay bar goes in a lower slot (position0) when the mission is
                     // complete, to leave room for the reward bar added at game end.
                     if (_gman.EveryplayManager.IsEnabled)
                     {
