@@ -159,8 +159,12 @@ public class CarSelectionMenu : MenuScreenBase {
             targetSpace.position = previousSpace.position;
 
             // This has to agree with the views just activated, because SwapCarsToHelmets flips
-            // this flag before it acts.
+            // this flag before it acts. The swap button offers the helmets again.
             showCars = true;
+            SpriteState st = chooseHelmetButton.GetComponent<SoundButton>().spriteState;
+            st.pressedSprite = helmetDownImage;
+            chooseHelmetButton.GetComponent<SoundButton>().spriteState = st;
+            chooseHelmetButton.GetComponent<Image>().sprite = helmetUpImage;
 
             //change parent frame of reference to shuffle enable scroll buttons
             RectTransform buttonTargetSpace = enableBlueHelmetsScrollButton.GetComponent<RectTransform>();

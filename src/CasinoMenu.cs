@@ -355,7 +355,7 @@ public class CasinoMenu : MenuScreenBase
 
     private Prize GiveRandomPrize()
     {
-        int chance = Random.Range(0, 101);
+        int chance = Random.Range(0, 100);
         float winChance = WhatIsChanceToWin() * 100.0f;
         if (chance >= winChance)
         {

@@ -125,8 +125,8 @@ public class DailyChallengeUI : MonoBehaviour
 		challengeTitleText.SetKey("daily_challenge_complete");
 
 		if (SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionReplaceStrings != null){
-			// Unlike RefreshContent, the replace strings go in untranslated here.
-			challengeDescriptionText.SetKey(SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionKey, SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionReplaceStrings);
+			// As in RefreshContent, each replace string is translated first.
+			challengeDescriptionText.SetKey(SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionKey, System.Array.ConvertAll(SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionReplaceStrings, SingletonBase<LocalizationManager>.Instance.GetString));
 		} else{
 			challengeDescriptionText.SetKey(SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionKey);
 		}

@@ -37,16 +37,27 @@ public class InventoryPageSlot : MonoBehaviour {
     // Slots are covered by this amount if you don't own the item.
     private float _dim = .4f;
 
+    // The thumbnail's and background's own colors, kept at the first InitInventoryPageSlot so
+    // dimming always starts from them.
+    private Color _thumbColor;
+    private Color _backgroundColor;
+
     /// <summary>
     /// Collect the slot's images and buttons and hook every button up to the slot click.
     /// </summary>
     public void InitInventoryPageSlot() {
+        if (_slotImages == null)
+        {
+            _thumbColor = thumbImage.color;
+            _backgroundColor = slotBackground.color;
+        }
         _slotImages = GetComponentsInChildren<Image>();
         _buttons = GetComponentsInChildren<Button>();
         for (int i = 0; i < _buttons.Length; i++)
         {
-            // Each call adds another listener, so calling this twice makes a click fire twice.
-            _buttons[i].onClick.AddListener(delegate { OnSlotButtonClick(); });
+            // Removed first, so calling this again does not make a click fire twice.
+            _buttons[i].onClick.RemoveListener(OnSlotButtonClick);
+            _buttons[i].onClick.AddListener(OnSlotButtonClick);
         }
     }
 
@@ -71,7 +82,8 @@ public class InventoryPageSlot : MonoBehaviour {
     /// </summary>
     private void UpdateSlotInfo()
     {
-
+        thumbImage.gameObject.SetActive(true);
+        slotBackground.color = _backgroundColor;
         thumbImage.sprite = GameManager.Instance.resourceManager.GetItemThumb(_info.itemType, _info.id);
         
         switch (_info.rarity)
@@ -81,7 +93,7 @@ public class InventoryPageSlot : MonoBehaviour {
                 rarityFrame.gameObject.SetActive(false);
                 break;
             default:
-                // rarityFrame default, do nothing
+                rarityFrame.gameObject.SetActive(true);
                 break;
 
         }
@@ -90,24 +102,28 @@ public class InventoryPageSlot : MonoBehaviour {
         if (GameManager.Instance.PlayerData.HasItem(_info.itemType, _info.id))
         {
             priceButton.gameObject.SetActive(false);
+            infoButton.gameObject.SetActive(true);
+            thumbImage.color = _thumbColor;
 
-            // Listeners added here pile up when the same slot is populated more than once.
-            infoButton.onClick.AddListener(delegate { OnInfoButtonClick(); });
+            infoButton.onClick.RemoveListener(OnInfoButtonClick);
+            infoButton.onClick.AddListener(OnInfoButtonClick);
         }
         // If player does not own content.
         else
         {
             // dim the color, 
-            thumbImage.color = new Color(thumbImage.color.r * _dim, thumbImage.color.g * _dim, thumbImage.color.b * _dim, 1);
+            thumbImage.color = new Color(_thumbColor.r * _dim, _thumbColor.g * _dim, _thumbColor.b * _dim, 1);
 
 
             // Disable the info button.
             infoButton.gameObject.SetActive(false);
+            priceButton.gameObject.SetActive(true);
 
             // Rarities without a price show -1 here.
             priceButton.GetComponentInChildren<Text>().text = RewardValues.GetRarityBoltPrice(_info.rarity).ToString();
 
-            priceButton.onClick.AddListener(delegate { OnPriceButtonClick(); });
+            priceButton.onClick.RemoveListener(OnPriceButtonClick);
+            priceButton.onClick.AddListener(OnPriceButtonClick);
         }
     }
 
@@ -141,8 +157,7 @@ public class InventoryPageSlot : MonoBehaviour {
         priceButton.gameObject.SetActive(false);
         infoButton.gameObject.SetActive(false);
 
-        // Multiplies the alpha as well, so repeated calls keep darkening the slot.
-        slotBackground.color *= _dim;
+        slotBackground.color = new Color(_backgroundColor.r * _dim, _backgroundColor.g * _dim, _backgroundColor.b * _dim, _backgroundColor.a);
     }
 
     /// <summary>

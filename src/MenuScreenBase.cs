@@ -271,7 +271,7 @@ public class MenuScreenBase : MonoBehaviour, IMenuScreen {
 
 		string desc;
 		if (challenge.descriptionReplaceStrings != null) {
-			desc = localiz.GetFormattedString(challenge.descriptionKey, challenge.descriptionReplaceStrings);
+			desc = localiz.GetFormattedString(challenge.descriptionKey, System.Array.ConvertAll(challenge.descriptionReplaceStrings, localiz.GetString));
 		}
 		else {
 			desc = localiz.GetString(challenge.descriptionKey);

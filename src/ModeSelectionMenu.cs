@@ -63,7 +63,7 @@ public class ModeSelectionMenu : MenuScreenBase
 		_gman.matchSettings.demoMode = false;
 		
 		// Pick level for match randomly
-		int[] footballLevels = new int [] {86,88,88};
+		int[] footballLevels = new int [] {86,88};
 		int rand = Random.Range(0, footballLevels.Length);
 		_gman.matchSettings.level = footballLevels[rand];
 		

@@ -132,6 +132,7 @@ public class ModeSelectionMenu2P : MenuScreenBase
         // Level 0 is written before an online search; the level is not chosen here.
         _gman.matchSettings.level = 0;
         _gman.selectedGameMode = Utils.GameMode.Multiplayer;
+        _gman.multiplayerSettings.multiplayerMode = GameManager.MultiplayerMode.Classic;
 
         GameObject screen = GetMultiplayerInfoScreen();
         screen.SetActive(true);

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 public class PrizeMachineMenu : MenuScreenBase
 {
@@ -212,8 +213,19 @@ public class PrizeMachineMenu : MenuScreenBase
                 }
             }
         }
-        // In duplicates-only mode with no owned slot-machine items the pool is empty, and the
-        // draw, or the print of _prize below, fails.
+        // In duplicates-only mode with no owned slot-machine items the pool is empty, so the draw
+        // takes the whole pool instead.
+        if (onlyDuplicateItems && weights.commonTotal + weights.rareTotal + weights.legendaryTotal == 0)
+        {
+            onlyDuplicateItems = false;
+            foreach (ContentInfo item in carContentArray.Concat(helmetContentArray).Concat(levelContentArray))
+            {
+                if (item.unlockedBy == Utils.UnlockedBy.SlotMachine)
+                {
+                    weights.addToRarityGroup(item);
+                }
+            }
+        }
         _prize = weights.getWeightedRandomItem();
 
         print("Weighted random values");

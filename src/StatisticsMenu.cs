@@ -452,6 +452,7 @@ public class StatisticsMenu : MenuScreenBase
 
 		byte[] bytes = screenShot.EncodeToPNG();
 		Destroy(screenShot);
+		Destroy(rTex);
 
 		if (saveScreenShot)
 		{

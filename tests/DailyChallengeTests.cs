@@ -155,10 +155,27 @@ public class DailyChallengeTests : TestBase
 	}
 
 
-	// A completed challenge waits in the queue until the player enters a menu.
-	Popup RewardPopup()
+	// The toast in the match and the reward popup in the menu tell the count in the player's
+	// language.
+	[Fact]
+	public void ACompletedChallengeTellsItsCountInThePlayersLanguage()
 	{
 		gm = Boot();
+		LocalizationManager.Instance.LoadLanguage("German");
+		gm.UpdateDailyChallenge(true);
+		gm.CurrentDailyChallenge.status = 2;
+		LoadMatch();
+		ui.transform.Find("Tutorial/Play").GetComponent<Button>().onClick.Invoke();
+		EngineHost.StepSeconds(2.1f);
+		Drown(2);
+		Assert.Equal("Versenke das Auto des Computers drei Mal!", Text("Description"));
+		Assert.Equal("Versenke das Auto des Computers drei Mal!", RewardPopup(false).textLabel.text);
+	}
+
+	// A completed challenge waits in the queue until the player enters a menu.
+	Popup RewardPopup(bool boot = true)
+	{
+		if (boot) gm = Boot();
 		gm.CurrentDailyChallenge.IncreaseConditionTypeBy(Mission.EndConditionType.WaterKills, 1);
 		new GameObject("EventSystem").AddComponent<EventSystem>();
 		canvas = new GameObject("Canvas");

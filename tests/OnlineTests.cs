@@ -106,6 +106,8 @@ public class OnlineTests : TestBase
 		int interstitials = 0;
 		SupersonicEvents.onInterstitialLoadFailedEvent += (code, text) => interstitials++;
 		ModeSelectionMenu2P menu = OpenMenu();
+		// The mode that a search of the other kind, backed out of, left set.
+		gm.multiplayerSettings.multiplayerMode = football ? GameManager.MultiplayerMode.Classic : GameManager.MultiplayerMode.Football;
 		menu.transform.Find(football ? "OnlineFootball" : "Online").GetComponent<Button>().onClick.Invoke();
 		Assert.True(info.activeSelf);
 		Assert.Equal("Searching for an opponent...", InfoText);

@@ -415,6 +415,22 @@ public class ShopTests : TestBase
 		Assert.Equal(50, gm.PlayerData.coins);
 	}
 
+	// One roll in four draws only from what the player owns; one who owns nothing from the machine
+	// still wins an item.
+	[Fact]
+	public void ADuplicatesOnlyRollWithNothingOwnedDrawsFromTheWholePool()
+	{
+		GameManager gm = Scene(100);
+		PrizeMachineMenu machine = Machine();
+		Open(machine);
+		gm.PlayerData.openCarIds.Clear();
+		gm.PlayerData.openHelmetIds.Clear();
+		gm.PlayerData.openLevelIds.Clear();
+		UnityEngine.Random.InitState(1);
+		machine.OnRollButtonOnClick();
+		Assert.Equal(1, gm.PlayerData.openCarIds.Count + gm.PlayerData.openLevelIds.Count + gm.PlayerData.openHelmetIds.Count);
+	}
+
 	[Fact]
 	public void ThePrizeMachineWithTooFewCoinsOffersTheShop()
 	{
@@ -460,6 +476,13 @@ public class ShopTests : TestBase
 
 		slots[1].priceButton.onClick.Invoke();
 		Assert.StartsWith("ContentItemInfo", Shown().name);
+
+		// Filled again: each slot shows its new item whole.
+		page.InitInventoryPage(new[] { rareTank, gm.resourceManager.carContentInfo[1], gm.resourceManager.carContentInfo[2] }.ToList());
+		Assert.True(slots[0].rarityFrame.gameObject.activeSelf);
+		Assert.True(slots[0].priceButton.gameObject.activeSelf);
+		Assert.True(slots[1].infoButton.gameObject.activeSelf);
+		Assert.True(slots[2].thumbImage.gameObject.activeSelf);
 	}
 
 	[Fact]

@@ -93,6 +93,11 @@ namespace UnityEngine.Events
 			Calls.Add(call);
 		}
 
+		protected void RemoveCall(Delegate call)
+		{
+			Calls.Remove(call);
+		}
+
 		protected void InvokeCalls(object[] args)
 		{
 			PersistentCall[] persistent = PersistentCalls.ToArray();
@@ -159,6 +164,11 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction call)
 		{
 			AddCall(call);
+		}
+
+		public void RemoveListener(UnityAction call)
+		{
+			RemoveCall(call);
 		}
 
 		public void Invoke()
