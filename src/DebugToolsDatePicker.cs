@@ -26,8 +26,8 @@ public class DebugToolsDatePicker : MonoBehaviour {
 	}
 
     public void SetDate() {
-        // Throws if the chosen day does not exist in that month, for example 31 with month 2.
-        DateTime date = new DateTime(year.Value, month.Value, day.Value);
+        // A day past the month's end takes its last day, for example 31 with month 2.
+        DateTime date = new DateTime(year.Value, month.Value, Math.Min(day.Value, DateTime.DaysInMonth(year.Value, month.Value)));
 
         GameManager.Instance.today = date;
         SceneManager.LoadScene("Menu");

@@ -79,8 +79,9 @@ public class DebugToolsTabViewController : MonoBehaviour {
         // The tab and its button must share the same id; if either is missing, the current tab is
         // left unchanged.
         if(_tabs.ContainsKey(tabID) && _tabButtons.ContainsKey(tabID)) {
-            _tabs[_currentTab].SetTabActive(false);
-            _tabButtons[_currentTab].SetTabButtonActive(false);
+            // The current id is unregistered when no tab matched defaultTab at Start.
+            if(_tabs.ContainsKey(_currentTab)) _tabs[_currentTab].SetTabActive(false);
+            if(_tabButtons.ContainsKey(_currentTab)) _tabButtons[_currentTab].SetTabButtonActive(false);
 
             _currentTab = tabID;
             _tabs[_currentTab].SetTabActive(true);

@@ -100,7 +100,9 @@ public class EveryplayVideoFetcher : MonoBehaviour
 
         // video Fetch complete
         Debug.Log("EveryplayVideoFetcher received JSON");
-        json = www.text;
+        // A failed request leaves nothing to parse.
+        json = www.error == null ? www.text : null;
+        www.Dispose();
         thread.Start();
     }
 
@@ -117,6 +119,7 @@ public class EveryplayVideoFetcher : MonoBehaviour
 
 
         texture = www.texture;
+        www.Dispose();
         RawImage image = GetComponent<RawImage>();
         if (image != null)
         {
@@ -170,9 +173,10 @@ public class EveryplayVideoFetcher : MonoBehaviour
             }
 
 
-            parseState = 1;
-
             _videoUrl = apiUrl + "/videos/" + videoId;
+
+            // Set last, so the main thread reads every field written above.
+            parseState = 1;
         }
     }
 

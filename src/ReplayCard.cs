@@ -26,15 +26,24 @@ public class ReplayCard : MonoBehaviour
 
     void Start()
     {
-        _missionReplays = new Dictionary<int, MissionVideoQueryEntry>();
+        // ShowReplay may have run first and created it.
+        if (_missionReplays == null)
+        {
+            _missionReplays = new Dictionary<int, MissionVideoQueryEntry>();
+        }
 
         GetComponentInChildren<Button>().onClick.AddListener(() =>
         {
             OnPlayButtonOnClick();
         });
 
-        // Today's mission is queried at startup so its video can be ready before it is selected.
-        CreateMissionQueryEntry(GameManager.Instance.GetDailyMission(GameManager.Instance.today));
+        // Today's mission is queried at startup so its video can be ready before it is selected,
+        // unless ShowReplay already asked for it.
+        Serializer.Mission dailyMission = GameManager.Instance.GetDailyMission(GameManager.Instance.today);
+        if (!_missionReplays.ContainsKey(dailyMission.id))
+        {
+            CreateMissionQueryEntry(dailyMission);
+        }
     }
 
     public void ShowReplay(Serializer.Mission mission)
@@ -110,12 +119,13 @@ public class ReplayCard : MonoBehaviour
 	IEnumerator MovementRoutine(int direction) {
 		bool process = true;
 
-		Vector3 distance = endPos - transform.position;
+		Vector3 origin = transform.localPosition;
+		Vector3 distance = endPos - origin;
 
 		float scale = 0f;
 
 		if(direction < 0) {
-			distance = startPos - transform.position;
+			distance = startPos - origin;
 			scale = 1f;
 		}
 
@@ -134,7 +144,7 @@ public class ReplayCard : MonoBehaviour
 			float travel = movementEase.Evaluate(progress);
 
 			// The curve value scales the whole distance; for example, 0.5 places the card halfway.
-			transform.localPosition = distance * travel;
+			transform.localPosition = origin + distance * travel;
 			
 			transform.localScale = new Vector3(scale, scale, scale);
 

@@ -63,9 +63,11 @@ public class ReplaySearchTests : TestBase
 		var card = go.AddComponent<ReplayCard>();
 		card.movementEase = AnimationCurve.Linear(0f, 0f, 1f, 1f);
 		card.easeSpeed = 2f;
+		card.startPos = new Vector3(-50f, 0f, 0f);
 		card.endPos = new Vector3(100f, 0f, 0f);
+		go.transform.localPosition = card.startPos;
 		card.viralityRatio = AnimationCurve.Linear(0f, 1f, 1f, 1f);
-		// Start queries today's mission from the missions table, which this test does not hold.
+		// Start, which queries today's mission too, waits for the test.
 		card.enabled = false;
 		go.SetActive(true);
 		return card;
@@ -95,6 +97,19 @@ public class ReplaySearchTests : TestBase
 		card.DismissReplayCard();
 		EngineHost.StepSeconds(1f);
 		Assert.Equal(Vector3.zero, go.transform.localScale);
+		Assert.Equal(card.startPos, go.transform.localPosition);
+	}
+
+	// Asked for before its Start, as ShowReplay allows: the card keeps the missions asked for.
+	[Fact]
+	public void AReplayAskedForBeforeTheCardStartsIsShown()
+	{
+		ReplayCard card = Card(out GameObject thumbnail);
+		card.ShowReplay(GameManager.Instance.GetDailyMission(GameManager.Instance.today));
+		card.ShowReplay(MissionWithId(5));
+		card.enabled = true;
+		Assert.True(StepUntilAnswered(() => thumbnail.GetComponent<RawImage>().texture != null));
+		Assert.Equal(2, card.GetComponents<EveryplayVideoFetcher>().Length);
 	}
 
 	// Whoever asks for a mission's video during a frame: its answer is in before that frame ends.

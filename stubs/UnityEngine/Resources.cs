@@ -343,6 +343,7 @@ namespace UnityEngine
 		public bool isDone { get { return _task.IsCompleted; } }
 		public string text { get { return _task.IsCompleted && !_task.IsFaulted ? _task.Result : ""; } }
 		public Texture2D texture { get { return new Texture2D(1, 1) { name = url }; } }
+		public string error { get { return _task.IsFaulted ? _task.Exception.InnerException.Message : null; } }
 		public void Dispose() { }
 	}
 }
