@@ -130,12 +130,12 @@ public class AnalyticsController : SingletonBase<AnalyticsController>
 
 	public static void FlurryEvent(string eventName, Dictionary<string, string> parameters)
 	{
-		EventRecordStatus status = Flurry.Instance.LogEvent(eventName, parameters);
+		Flurry.Instance.LogEvent(eventName, parameters);
 	}
 
 	public static void FlurryEvent(string eventName)
 	{
-		EventRecordStatus status = Flurry.Instance.LogEvent(eventName);
+		Flurry.Instance.LogEvent(eventName);
 	}
 	
 	private string readIOSReceipt(string originalReceiptUrl)

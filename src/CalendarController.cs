@@ -151,12 +151,12 @@ public class CalendarController : MonoBehaviour
 				// days and the rest are disabled.
 				if (weekDaysCount <= firstMonthOffset || weekDaysCount > daysInCurrentMonth + firstMonthOffset)
 				{
-					GameObject slotInstance = (GameObject)Instantiate(disabledSlotPrefab, Vector3.zero, Quaternion.identity, transform);
+					GameObject slotInstance = Instantiate(disabledSlotPrefab, Vector3.zero, Quaternion.identity, transform);
 					slotInstance.GetComponent<RectTransform>().anchoredPosition = new Vector2(slotsOffSet.x + slotPadding.x * day, slotsOffSet.y - slotPadding.y * week);
 				}
 				else
 				{
-					GameObject slotInstance = (GameObject)Instantiate(calendarSlotPrefab, Vector3.zero, Quaternion.identity, transform);
+					GameObject slotInstance = Instantiate(calendarSlotPrefab, Vector3.zero, Quaternion.identity, transform);
 					slotInstance.GetComponent<RectTransform>().anchoredPosition = new Vector2(slotsOffSet.x + slotPadding.x * day, slotsOffSet.y - slotPadding.y * week);
 
 					CalendarSlot slot = slotInstance.GetComponent<CalendarSlot>();

@@ -137,9 +137,9 @@ public class CalendarSlot : MonoBehaviour, IPointerUpHandler, IPointerDownHandle
 
         // todays mission will have the same date.day as the slot its in
         Serializer.Mission mission = GameManager.Instance.GetDailyMission(date);
-        DateTime t = GameManager.Instance.today;
+        DateTime today = GameManager.Instance.today;
 		// True for days after today. Those slots are disabled and their date text dimmed.
-		bool isCurrentDate = (_missionDate.Day > t.Day);
+		bool isFutureDate = (_missionDate.Day > today.Day);
 
         // Stored before the sprites are set so that deselecting can restore this rarity.
         _rarity = mission.rarity;
@@ -147,7 +147,7 @@ public class CalendarSlot : MonoBehaviour, IPointerUpHandler, IPointerDownHandle
         SetSlotState(mission);
 		SetSlotOnClickListener();
 
-		if(isCurrentDate) {
+		if(isFutureDate) {
 			_button.interactable = false;
 			_dateText.color = new Color(0.5f, 0.5f, 0.5f, 1f);
 		}
@@ -187,7 +187,7 @@ public class CalendarSlot : MonoBehaviour, IPointerUpHandler, IPointerDownHandle
 	}
 
 	void SetSlotState(Serializer.Mission mission) {
-        DateTime t = GameManager.Instance.today;
+        DateTime today = GameManager.Instance.today;
 
 		// The first matching theme wins. If none matches, the icon keeps the sprite it already
 		// has.
@@ -200,7 +200,7 @@ public class CalendarSlot : MonoBehaviour, IPointerUpHandler, IPointerDownHandle
 
 		// Completion is looked up by dayOffset, but unlocks by mission id. Only past days can be
 		// video-locked, so today's unfinished mission is always open.
-		if(_missionDate.Day <= t.Day) {
+		if(_missionDate.Day <= today.Day) {
 			// calc currentstate of the slot
             Serializer.PlayerDataObject pdo = GameManager.Instance.PlayerData;
             if(pdo.completedDailyMissions.Contains(mission.dayOffset)) {
@@ -209,7 +209,7 @@ public class CalendarSlot : MonoBehaviour, IPointerUpHandler, IPointerDownHandle
 			else if(pdo.unlockedDailyMissions.Contains(mission.id)) {
 				stateIcon.gameObject.SetActive(false);
 			}
-			else if(_missionDate.Day < t.Day) {
+			else if(_missionDate.Day < today.Day) {
 				stateIcon.sprite = videoIcon;
 				_isVideoLocked = true;
 			}

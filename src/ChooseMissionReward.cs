@@ -49,7 +49,6 @@ public class ChooseMissionReward : MonoBehaviour
         if (_gman.currentMission == null || !_gman.currentMission.active)
             return;
 
-        var id = _gman.currentMission.id;
         // Missions from a pool, or with id 20000 and above, take the first-time branch; other
         // missions always pay the plain and ad amounts.
         if (_gman.CurrentMissionPool != null || (_gman.CurrentMissionPool == null && _gman.currentMission.id >= 20000))
