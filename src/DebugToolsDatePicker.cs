@@ -16,9 +16,9 @@ public class DebugToolsDatePicker : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         DateTime date = GameManager.Instance.today.Date;
-        this.day.Value = date.Day;
-        this.month.Value = date.Month;
-        this.year.Value = date.Year;
+        day.Value = date.Day;
+        month.Value = date.Month;
+        year.Value = date.Year;
     }
 	
 	// Update is called once per frame

@@ -19,9 +19,9 @@ public class DebugToolsLanguageSelector : MonoBehaviour {
 			// Moves the "Chinese" prefix to the end for display; the click still loads the enum
 			// name.
 			if (buttonText.StartsWith("Chinese")) {
-				var s1 = buttonText.Substring(0, "Chinese".Length);
-				var s2 = buttonText.Substring("Chinese".Length, buttonText.Length - s1.Length );
-				buttonText = s2 + " " + s1;
+				var prefix = buttonText.Substring(0, "Chinese".Length);
+				var variant = buttonText.Substring("Chinese".Length, buttonText.Length - prefix.Length );
+				buttonText = variant + " " + prefix;
 			}
 
 			// now create a button for each and assign an event handler. Those don't have to exist in Unity

@@ -21,12 +21,12 @@ public class DebugToolsMissionList : MonoBehaviour {
     void Load() {
         foreach(Serializer.MissionPoolType pool in SingletonBase<GameManager>.Instance.stadiumManager.availableStadiums) {
             foreach(Mission mission in SingletonBase<GameManager>.Instance.stadiumManager.GetStadiumMissions(pool).Values) {
-                Text label = (Text)Instantiate(missionNameLabel, transform);
+                Text label = Instantiate(missionNameLabel, transform);
                 label.text = SingletonBase<LocalizationManager>.Instance.GetString(mission.missionName);
                 label.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
 
                 if(mission.hardcoreVersion != null) {
-                    label = (Text)Instantiate(missionNameLabel, transform);
+                    label = Instantiate(missionNameLabel, transform);
                     label.text = SingletonBase<LocalizationManager>.Instance.GetString("hardcore") + " " + SingletonBase<LocalizationManager>.Instance.GetString(mission.missionName);
                     label.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
                 }

@@ -23,7 +23,7 @@ public class DebugToolsMissionPoolList : MonoBehaviour {
             // Copied into a local so each delegate below captures its own pool rather than the
             // shared loop variable.
             MissionPool curPool = missionPool;
-            DebugToolsNumberSelector item = (DebugToolsNumberSelector)Instantiate(template, transform);
+            DebugToolsNumberSelector item = Instantiate(template, transform);
             item.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
             item.LabelText = SingletonBase<LocalizationManager>.Instance.GetString(curPool.nameKey);
             item.MinValue = 0;
@@ -41,7 +41,7 @@ public class DebugToolsMissionPoolList : MonoBehaviour {
             // twice.
             item.OpenAllOnClick.AddListener( delegate { item.Value = item.MaxValue; curPool.missionsCompleted = item.Value; curPool.missionsUnlocked = item.Value; foreach(Mission m in curPool.missions) { if(! curPool.finishedMissionIds.Contains(m.id)) { curPool.finishedMissionIds.Add(m.id); } } } );
 
-            DebugToolsNumberSelector hcItem = (DebugToolsNumberSelector)Instantiate(template, transform);
+            DebugToolsNumberSelector hcItem = Instantiate(template, transform);
             hcItem.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
             hcItem.LabelText = SingletonBase<LocalizationManager>.Instance.GetString("hardcore") + " " + SingletonBase<LocalizationManager>.Instance.GetString(curPool.nameKey);
             // Hardcore unlocks start at 1, so CloseAll can bring them back down to 1 but never to

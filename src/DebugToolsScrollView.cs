@@ -68,7 +68,7 @@ public class DebugToolsScrollView : MonoBehaviour {
         for(int i = 0; i < list.Length; ++i) {
             // Entries with no unlock type get no button.
             if(list[i].unlockedBy != ContentInfo.ContentUnlockType.NoValue) {
-                GameObject item = (GameObject)Instantiate(scrollItemPrefab, Vector3.zero, Quaternion.identity, this.transform);
+                GameObject item = Instantiate(scrollItemPrefab, Vector3.zero, Quaternion.identity, transform);
 
                 item.GetComponentInChildren<DebugToolsContentButton>(true).InitContentButton(list[i], debugToolItemType);
                 referencesToListObjects.Add(item);
@@ -86,14 +86,14 @@ public class DebugToolsScrollView : MonoBehaviour {
 
         foreach(Serializer.MissionPoolType stadiumType in SingletonBase<GameManager>.Instance.stadiumManager.availableStadiums) {
             foreach(Serializer.Mission mission in SingletonBase<GameManager>.Instance.stadiumManager.GetStadiumMissions(stadiumType).Values) {
-                GameObject item = (GameObject)Instantiate(scrollItemPrefab, Vector3.zero, Quaternion.identity, this.transform);
+                GameObject item = Instantiate(scrollItemPrefab, Vector3.zero, Quaternion.identity, transform);
 
                 item.GetComponentInChildren<DebugToolsContentButton>(true).InitContentButton(mission);
                 referencesToListObjects.Add(item);
 
                 // A hardcore variant gets its own row directly after its base mission.
                 if(mission.hardcoreVersion != null) {
-                    GameObject hcItem = (GameObject)Instantiate(scrollItemPrefab, Vector3.zero, Quaternion.identity, this.transform);
+                    GameObject hcItem = Instantiate(scrollItemPrefab, Vector3.zero, Quaternion.identity, transform);
                     hcItem.GetComponentInChildren<DebugToolsContentButton>(true).InitContentButton(mission.hardcoreVersion);
                     referencesToListObjects.Add(hcItem);
                 }

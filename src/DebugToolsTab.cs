@@ -10,6 +10,6 @@ public class DebugToolsTab : MonoBehaviour {
     public void SetTabActive(bool active) {
         // Deactivating the object also stops Start and Update on its children until it is shown
         // again.
-        this.gameObject.SetActive(active);
+        gameObject.SetActive(active);
     }
 }

@@ -149,8 +149,8 @@ namespace QuameLio {
         /// every visual refresh also sends an add or remove.
         /// </summary>
         private void Toggle(bool active) {
-            foreach(Graphic component in GetComponentsInChildren<Graphic>(true)) {
-                component.color = active ? new Color(component.color.r, component.color.g, component.color.b, 1.0f) : new Color(component.color.r, component.color.g, component.color.b, 0.4f);
+            foreach(Graphic graphic in GetComponentsInChildren<Graphic>(true)) {
+                graphic.color = active ? new Color(graphic.color.r, graphic.color.g, graphic.color.b, 1.0f) : new Color(graphic.color.r, graphic.color.g, graphic.color.b, 0.4f);
             }
 
             if(active) {
