@@ -102,7 +102,7 @@ public class EveryplayManager
 		if (Everyplay.IsSingleCoreDevice())
 		{
 			Everyplay.SetDisableSingleCoreDevices(true);
-			PlayerPrefs.SetInt("EveryplayEnabled", (-1));
+			PlayerPrefs.SetInt("EveryplayEnabled", -1);
 			IsEnabled = false;
 			IsSupported = false;
 			Debug.Log("Everyplay IsEnabled = false as singleCoreDevice");
@@ -111,7 +111,7 @@ public class EveryplayManager
 		{
 			// A stored -1 means the player turned recording off; an unset pref reads 0 and leaves
 			// recording enabled.
-			if (PlayerPrefs.GetInt("EveryplayEnabled") == (-1))
+			if (PlayerPrefs.GetInt("EveryplayEnabled") == -1)
 			{
 				IsEnabled = false;
 				Debug.Log("Everyplay IsEnabled = false as prefs off");

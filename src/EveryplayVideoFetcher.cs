@@ -146,19 +146,19 @@ public class EveryplayVideoFetcher : MonoBehaviour
             return;
         }
 
-        SimpleJSON.JSONNode item = SimpleJSON.JSON.Parse(json);
-        if (item != null && item.Count > 0)
+        SimpleJSON.JSONNode results = SimpleJSON.JSON.Parse(json);
+        if (results != null && results.Count > 0)
         {
 
             System.Random rng = new System.Random();
             // Picks a random item from the returned list.
-            node = item[rng.Next(0, item.Count)];
+            node = results[rng.Next(0, results.Count)];
 
             thumbURL = node["preview_thumbnail"];
             videoId = node["id"];
             _title = node["title"];
 
-            var user = node["user"] as SimpleJSON.JSONNode;
+            var user = node["user"];
             if (user != null)
             {
                 _username = user["username"];

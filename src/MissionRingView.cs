@@ -103,48 +103,48 @@ public class MissionRingView : RingViewBehavior, RingViewBehavior.Listener
 
         if ( item != null && hardcoreMissionsOn)
         {
-            MissionItem it = item.GetComponent<MissionItem>();
-            it.mission = _pool.missions[index].hardcoreVersion;
-            it.locked = ( index >= _pool.hardcoreMissionsUnlocked && !ALL_MISSIONS_OPEN );
-			if ( it.normalCardBase != null && it.hcCardBase != null )
+            MissionItem missionItem = item.GetComponent<MissionItem>();
+            missionItem.mission = _pool.missions[index].hardcoreVersion;
+            missionItem.locked = ( index >= _pool.hardcoreMissionsUnlocked && !ALL_MISSIONS_OPEN );
+			if ( missionItem.normalCardBase != null && missionItem.hcCardBase != null )
 			{
-				it.normalCardBase.SetActive(false);
-				it.hcCardBase.SetActive(true);
+				missionItem.normalCardBase.SetActive(false);
+				missionItem.hcCardBase.SetActive(true);
 			}
 
-			if ( it.hcGiftBaseSprite != null && it.giftBase != null )
+			if ( missionItem.hcGiftBaseSprite != null && missionItem.giftBase != null )
 			{
-				it.giftBase.GetComponent<Image>().sprite = it.hcGiftBaseSprite;
+				missionItem.giftBase.GetComponent<Image>().sprite = missionItem.hcGiftBaseSprite;
 			}
 
-			if ( it.hcKeyBaseSprite != null && it.keyBase != null )
+			if ( missionItem.hcKeyBaseSprite != null && missionItem.keyBase != null )
 			{
-				it.keyBase.GetComponent<Image>().sprite = it.hcKeyBaseSprite;
+				missionItem.keyBase.GetComponent<Image>().sprite = missionItem.hcKeyBaseSprite;
 			}
 
-            it.ResetCardInfo();
+            missionItem.ResetCardInfo();
         }
         else if (item != null && hardcoreMissionsOn == false)
         {
-            MissionItem it = item.GetComponent<MissionItem>();
-            it.mission = _pool.missions[index];
-            it.locked = ( index >= _pool.missionsUnlocked && !ALL_MISSIONS_OPEN );
-			if ( it.normalCardBase != null && it.hcCardBase != null )
+            MissionItem missionItem = item.GetComponent<MissionItem>();
+            missionItem.mission = _pool.missions[index];
+            missionItem.locked = ( index >= _pool.missionsUnlocked && !ALL_MISSIONS_OPEN );
+			if ( missionItem.normalCardBase != null && missionItem.hcCardBase != null )
 			{
-				it.normalCardBase.SetActive(true);
-				it.hcCardBase.SetActive(false);
+				missionItem.normalCardBase.SetActive(true);
+				missionItem.hcCardBase.SetActive(false);
 			}
-			if ( it.normalGiftBaseSprite != null && it.giftBase != null )
+			if ( missionItem.normalGiftBaseSprite != null && missionItem.giftBase != null )
 			{
-				it.giftBase.GetComponent<Image>().sprite = it.normalGiftBaseSprite;
-			}
-
-			if ( it.normalKeyBaseSprite != null && it.keyBase != null )
-			{
-				it.keyBase.GetComponent<Image>().sprite = it.normalKeyBaseSprite;
+				missionItem.giftBase.GetComponent<Image>().sprite = missionItem.normalGiftBaseSprite;
 			}
 
-            it.ResetCardInfo();
+			if ( missionItem.normalKeyBaseSprite != null && missionItem.keyBase != null )
+			{
+				missionItem.keyBase.GetComponent<Image>().sprite = missionItem.normalKeyBaseSprite;
+			}
+
+            missionItem.ResetCardInfo();
         }
         return item;
     }
@@ -156,7 +156,7 @@ public class MissionRingView : RingViewBehavior, RingViewBehavior.Listener
 
     private GameObject CreateComingSoonCard()
     {
-        GameObject comingSoonCardObject = (GameObject) Instantiate(comingSoonItemPrefab);
+        GameObject comingSoonCardObject = Instantiate(comingSoonItemPrefab);
         MissionItem comingSoonMissionItem = comingSoonCardObject.GetComponent<MissionItem>();
         comingSoonMissionItem.mission = null;
         comingSoonMissionItem.ResetCardInfo();
@@ -172,19 +172,19 @@ public class MissionRingView : RingViewBehavior, RingViewBehavior.Listener
             return null;
         }
 
-        GameObject itemObject = (GameObject) Instantiate(scrollViewItemPrefab);
-        MissionItem mission = itemObject.GetComponent<MissionItem>();
-        mission.id = index;
-        mission.mission = _pool.missions[index];
-        mission.locked = (index >= _pool.missionsUnlocked && !ALL_MISSIONS_OPEN);
-        mission.ResetCardInfo();
+        GameObject itemObject = Instantiate(scrollViewItemPrefab);
+        MissionItem missionItem = itemObject.GetComponent<MissionItem>();
+        missionItem.id = index;
+        missionItem.mission = _pool.missions[index];
+        missionItem.locked = (index >= _pool.missionsUnlocked && !ALL_MISSIONS_OPEN);
+        missionItem.ResetCardInfo();
 
-        if (mission.indexText != null)
+        if (missionItem.indexText != null)
         {
-            mission.indexText.text = (index + 1).ToString();
+            missionItem.indexText.text = (index + 1).ToString();
         }
 
-        mission.playMissionButton = playMissionButton;
+        missionItem.playMissionButton = playMissionButton;
         return itemObject;
     }
 
@@ -198,12 +198,12 @@ public class MissionRingView : RingViewBehavior, RingViewBehavior.Listener
             _currentObject.GetComponent<MissionItem>().Highlight(false);
         }
 
-        MissionItem mission = item.GetComponent<MissionItem>();
-        mission.Highlight(true);
-        GameManager.Instance.currentMission = mission.mission;
+        MissionItem missionItem = item.GetComponent<MissionItem>();
+        missionItem.Highlight(true);
+        GameManager.Instance.currentMission = missionItem.mission;
 
         _currentObject = item;
-        if (mission.mission != null && !mission.locked)
+        if (missionItem.mission != null && !missionItem.locked)
         {
             playMissionButton.interactable = true;
             AudioManager.Instance.FXPlayOneShot("Wheel of fortune_ver2.1");
@@ -265,12 +265,12 @@ public class MissionRingView : RingViewBehavior, RingViewBehavior.Listener
         }
         else
         {
-            int tmp = _pool.missionsUnlocked - 1;
+            int latestIndex = _pool.missionsUnlocked - 1;
             if ( _pool.missionsUnlocked > _pool.missions.Count )
-                tmp = 0;
+                latestIndex = 0;
 
             _previousItem = -1;
-            CurrentItem = tmp;
+            CurrentItem = latestIndex;
         }
 
     }
@@ -294,8 +294,8 @@ public class MissionRingView : RingViewBehavior, RingViewBehavior.Listener
         _currentObject = null;
         CurrentItem = CurrentItem;
 
-        MissionItem mission = _currentObject.GetComponent<MissionItem>();
-        if (mission.mission != null && !mission.locked)
+        MissionItem missionItem = _currentObject.GetComponent<MissionItem>();
+        if (missionItem.mission != null && !missionItem.locked)
         {
             playMissionButton.interactable = true;
         }

@@ -58,8 +58,8 @@ public class MissionVideoQueryEntry
             // check some random video from the top entries
             DateTime now = GameManager.Instance.GetServerOrDeviceTime();
             DateTime tommorowMidnight = now.Date.AddDays(1);
-            TimeSpan t = tommorowMidnight - now;
-            Int64 timeDifSeconds = t.Ticks / TimeSpan.TicksPerSecond;
+            TimeSpan timeUntilMidnight = tommorowMidnight - now;
+            Int64 timeDifSeconds = timeUntilMidnight.Ticks / TimeSpan.TicksPerSecond;
             Int64 totalTimeSeconds = 24 * 60 * 60;
             float dayPart = (float)timeDifSeconds / (float)totalTimeSeconds;
             float ratio = viralityRatio.Evaluate(1.0f - dayPart);

@@ -29,7 +29,7 @@ public class RandomMissionData : ScriptableObject
     /// </summary>
     public bool hasTag(Utils.MissionGeneratorTags wantedTag)
     {
-        foreach (Utils.MissionGeneratorTags missiontag in this.tags)
+        foreach (Utils.MissionGeneratorTags missiontag in tags)
         {
             if (missiontag == wantedTag)
             {
@@ -46,9 +46,9 @@ public class RandomMissionData : ScriptableObject
     public ArrayList intLevelpool()
     {
         ArrayList arrayList = new ArrayList();
-        foreach (LevelID current in this.levelpool)
+        foreach (LevelID level in levelpool)
         {
-            arrayList.Add((int)current);
+            arrayList.Add((int)level);
         }
         return arrayList;
     }
@@ -56,9 +56,9 @@ public class RandomMissionData : ScriptableObject
     public ArrayList intHelmetpool()
     {
         ArrayList arrayList = new ArrayList();
-        foreach (LevelID current2 in this.helmetpool)
+        foreach (HelmetID helmet in helmetpool)
         {
-            arrayList.Add((int)current2);
+            arrayList.Add((int)helmet);
         }
         return arrayList;
     }
@@ -66,9 +66,9 @@ public class RandomMissionData : ScriptableObject
     public ArrayList intCarpool()
     {
         ArrayList arrayList = new ArrayList();
-        foreach (LevelID current2 in this.carpool)
+        foreach (CarID car in carpool)
         {
-            arrayList.Add((int)current2);
+            arrayList.Add((int)car);
         }
         return arrayList;
     }

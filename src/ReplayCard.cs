@@ -82,7 +82,7 @@ public class ReplayCard : MonoBehaviour
     public void CreateMissionQueryEntry(Serializer.Mission mission)
     {
         Debug.Log("creating replay query for " + mission.missionName);
-        EveryplayVideoFetcher fetcher = this.gameObject.AddComponent<EveryplayVideoFetcher>();
+        EveryplayVideoFetcher fetcher = gameObject.AddComponent<EveryplayVideoFetcher>();
         _missionReplays.Add(mission.id, new MissionVideoQueryEntry(mission, fetcher, viralityRatio, this));
     }
 
