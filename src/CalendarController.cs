@@ -66,11 +66,11 @@ public class CalendarController : MonoBehaviour
 
 	protected bool CheckCompletedDailyMissions(DateTime date)
 	{
-		int offsetFromNow = SingletonBase<GameManager>.Instance.MissionOffsetForDate(date);
+		int offsetFromNow = GameManager.Instance.MissionOffsetForDate(date);
 		// A day counts as completed under either its plain offset or that offset plus 20100, so
 		// both id ranges must stay in sync with how completions are stored.
-		if (SingletonBase<GameManager>.Instance.PlayerData.completedDailyMissions.Contains(offsetFromNow) ||
-			SingletonBase<GameManager>.Instance.PlayerData.completedDailyMissions.Contains(20100 + offsetFromNow)
+		if (GameManager.Instance.PlayerData.completedDailyMissions.Contains(offsetFromNow) ||
+			GameManager.Instance.PlayerData.completedDailyMissions.Contains(20100 + offsetFromNow)
 			)
 		{
 			return true;
@@ -83,7 +83,7 @@ public class CalendarController : MonoBehaviour
 	/// </summary>
 	protected string GetMonthName(int month)
 	{
-		LocalizationManager lm = SingletonBase<LocalizationManager>.Instance;
+		LocalizationManager lm = LocalizationManager.Instance;
 
 		switch (month)
 		{
@@ -121,7 +121,7 @@ public class CalendarController : MonoBehaviour
 
 	protected virtual void InitCalendar()
 	{
-		DateTime today = SingletonBase<GameManager>.Instance.today;
+		DateTime today = GameManager.Instance.today;
 
 		JulianCalendar julian = new JulianCalendar();
 		// Day counts come from the Julian calendar, which differs from the Gregorian DateTime only
@@ -164,12 +164,12 @@ public class CalendarController : MonoBehaviour
 
 					// An explicitly chosen day wins; today is selected only when no mission was
 					// chosen (negative value).
-					if (SingletonBase<GameManager>.Instance.selectedDailyMission == daysPassed)
+					if (GameManager.Instance.selectedDailyMission == daysPassed)
 					{
 						slot.IsSelected = true;
 						 SelectedSlot = slot;
 					}
-					else if(daysPassed == today.Day && SingletonBase<GameManager>.Instance.selectedDailyMission < 0)
+					else if(daysPassed == today.Day && GameManager.Instance.selectedDailyMission < 0)
 					{
 						slot.IsSelected = true;
 						SelectedSlot = slot;
@@ -188,9 +188,9 @@ public class CalendarController : MonoBehaviour
 		if (pendingDailyMissionID > 0)
 		{
 			// unlock given daily mission
-			SingletonBase<GameManager>.Instance.PlayerData.unlockedDailyMissions.Add(pendingDailyMissionID);
+			GameManager.Instance.PlayerData.unlockedDailyMissions.Add(pendingDailyMissionID);
 			// Saved right after adding so the unlock persists before the slot redraws.
-			SingletonBase<GameManager>.Instance.SaveGame();
+			GameManager.Instance.SaveGame();
 
 			// refresh missions calendar slot
 			if (pendingSlot != null)

@@ -44,7 +44,7 @@ public class ChooseMissionReward : MonoBehaviour
 
     void OnEnable()
     {
-        _gman = SingletonBase<GameManager>.Instance;
+        _gman = GameManager.Instance;
 
         if (_gman.currentMission == null || !_gman.currentMission.active)
             return;
@@ -103,11 +103,11 @@ public class ChooseMissionReward : MonoBehaviour
             doubleRewardParent.SetActive(false);
             normalRewardParent.anchorMin = new Vector2(0.5f, normalRewardParent.anchorMin.y);
             normalRewardParent.anchorMax = new Vector2(0.5f, normalRewardParent.anchorMax.y);
-            topic.text = SingletonBase<LocalizationManager>.Instance.GetString("your_gift");
+            topic.text = LocalizationManager.Instance.GetString("your_gift");
         }
         else
         {
-            topic.text = SingletonBase<LocalizationManager>.Instance.GetString("choose_reward");
+            topic.text = LocalizationManager.Instance.GetString("choose_reward");
             StartCoroutine(Sparkle());
         }
     }
@@ -185,7 +185,7 @@ public class ChooseMissionReward : MonoBehaviour
     private void GoToMenu()
     {
         SceneManager.LoadScene("Menu");
-        SingletonBase<GameManager>.Instance.activeScene = Utils.Scenes.Menu;
+        GameManager.Instance.activeScene = Utils.Scenes.Menu;
     }
 
     private IEnumerator Sparkle()

@@ -28,15 +28,15 @@ public class DailyChallengeUI : MonoBehaviour
 		if (extraPopup != null) {
 			// The cross-promo popup appears only in football mode, at most three times per counter
 			// lifetime, while the campaign is on and the player has not clicked it before.
-			if (SingletonBase<GameManager>.Instance.matchSettings.gameMode == Utils.GameMode.Football
-					&& SingletonBase<GameManager>.Instance.footballCrossPromoCounter < 3
-					&& SingletonBase<GameManager>.Instance.ShouldShowCampaign("SportsSoccerPopup")
-					&& !SingletonBase<GameManager>.Instance.PlayerData.seenGuideItems.Contains("SportsSoccerPopupClick")) {
+			if (GameManager.Instance.matchSettings.gameMode == Utils.GameMode.Football
+					&& GameManager.Instance.footballCrossPromoCounter < 3
+					&& GameManager.Instance.ShouldShowCampaign("SportsSoccerPopup")
+					&& !GameManager.Instance.PlayerData.seenGuideItems.Contains("SportsSoccerPopupClick")) {
 				extraPopup.SetActive(true);
 				// Counted on show, not on click, so the cap of three limits impressions.
-				SingletonBase<GameManager>.Instance.footballCrossPromoCounter++;
-				AnalyticsController.GameAnalyticsDesignEvent(new string[]{ "Crosspromo", "Shown", "SportsSoccerPopup", SingletonBase<GameManager>.Instance.PlayerData.countryCode });
-				AnalyticsController.FlurryEvent("CROSSPROMO_SHOWN", new Dictionary<string,string> { {"campaign","SportsSoccerPopup"}, {"country",SingletonBase<GameManager>.Instance.PlayerData.countryCode} });
+				GameManager.Instance.footballCrossPromoCounter++;
+				AnalyticsController.GameAnalyticsDesignEvent(new string[]{ "Crosspromo", "Shown", "SportsSoccerPopup", GameManager.Instance.PlayerData.countryCode });
+				AnalyticsController.FlurryEvent("CROSSPROMO_SHOWN", new Dictionary<string,string> { {"campaign","SportsSoccerPopup"}, {"country",GameManager.Instance.PlayerData.countryCode} });
 			} else {
 				extraPopup.SetActive(false);
 			}
@@ -46,7 +46,7 @@ public class DailyChallengeUI : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		GameManager gman = SingletonBase<GameManager>.Instance;
+		GameManager gman = GameManager.Instance;
 		// An active mission owns the screen, so the daily challenge popup stays hidden.
 		if (gman.currentMission != null && gman.currentMission.active) {
 
@@ -61,7 +61,7 @@ public class DailyChallengeUI : MonoBehaviour
 
 	public void ShowDailyChallengePopUp()
 	{
-		GameManager gman = SingletonBase<GameManager>.Instance;
+		GameManager gman = GameManager.Instance;
 		// Status at or above requirement counts as completed, so overshooting the target still
 		// completes.
 		bool challengeCompleted = gman.CurrentDailyChallenge.status >= gman.CurrentDailyChallenge.requirement;
@@ -85,33 +85,33 @@ public class DailyChallengeUI : MonoBehaviour
 			_timeField = StartCoroutine(UpdateTimeField());
 		} else {
 			challengeTitleText.SetKey("daily_challenge");
-			if (SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionReplaceStrings != null){
+			if (GameManager.Instance.CurrentDailyChallenge.descriptionReplaceStrings != null){
 
 				// Each replace string is a localization key and is translated before being passed
 				// as a format argument.
-				string[] replaceStrings = new string[SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionReplaceStrings.Length];
+				string[] replaceStrings = new string[GameManager.Instance.CurrentDailyChallenge.descriptionReplaceStrings.Length];
 
-				for(int i = 0; i < SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionReplaceStrings.Length; i++){
-					string stringKey = SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionReplaceStrings[i];
-					replaceStrings[i] = SingletonBase<LocalizationManager>.Instance.GetString(stringKey);
+				for(int i = 0; i < GameManager.Instance.CurrentDailyChallenge.descriptionReplaceStrings.Length; i++){
+					string stringKey = GameManager.Instance.CurrentDailyChallenge.descriptionReplaceStrings[i];
+					replaceStrings[i] = LocalizationManager.Instance.GetString(stringKey);
 				}
 
-				challengeDescriptionText.SetKey(SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionKey, replaceStrings);
+				challengeDescriptionText.SetKey(GameManager.Instance.CurrentDailyChallenge.descriptionKey, replaceStrings);
 			} else{
-				challengeDescriptionText.SetKey(SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionKey);
+				challengeDescriptionText.SetKey(GameManager.Instance.CurrentDailyChallenge.descriptionKey);
 			}
 
 			// Owning helmet 999 doubles the shown reward, e.g. 50 coins display as 100.
-			if (SingletonBase<GameManager>.Instance.PlayerData.openHelmetIds.Contains(999)) {
-				prizeText.text = (SingletonBase<GameManager>.Instance.CurrentDailyChallenge.CoinRewardAmount () * 2).ToString ();
+			if (GameManager.Instance.PlayerData.openHelmetIds.Contains(999)) {
+				prizeText.text = (GameManager.Instance.CurrentDailyChallenge.CoinRewardAmount () * 2).ToString ();
 			} else {
-				prizeText.text = SingletonBase<GameManager>.Instance.CurrentDailyChallenge.CoinRewardAmount ().ToString ();
+				prizeText.text = GameManager.Instance.CurrentDailyChallenge.CoinRewardAmount ().ToString ();
 			}
 
 			prizeText.gameObject.SetActive(true);
 			prizeImage.SetActive(true);
 
-			progressText.text = SingletonBase<GameManager>.Instance.CurrentDailyChallenge.status + "/" + SingletonBase<GameManager>.Instance.CurrentDailyChallenge.requirement;
+			progressText.text = GameManager.Instance.CurrentDailyChallenge.status + "/" + GameManager.Instance.CurrentDailyChallenge.requirement;
 			progressText.gameObject.SetActive(true);
 		}
 	}
@@ -124,19 +124,19 @@ public class DailyChallengeUI : MonoBehaviour
 	{
 		challengeTitleText.SetKey("daily_challenge_complete");
 
-		if (SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionReplaceStrings != null){
+		if (GameManager.Instance.CurrentDailyChallenge.descriptionReplaceStrings != null){
 			// As in RefreshContent, each replace string is translated first.
-			challengeDescriptionText.SetKey(SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionKey, System.Array.ConvertAll(SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionReplaceStrings, SingletonBase<LocalizationManager>.Instance.GetString));
+			challengeDescriptionText.SetKey(GameManager.Instance.CurrentDailyChallenge.descriptionKey, System.Array.ConvertAll(GameManager.Instance.CurrentDailyChallenge.descriptionReplaceStrings, LocalizationManager.Instance.GetString));
 		} else{
-			challengeDescriptionText.SetKey(SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionKey);
+			challengeDescriptionText.SetKey(GameManager.Instance.CurrentDailyChallenge.descriptionKey);
 		}
 
 		// No helmet doubling is applied here, unlike RefreshContent.
-		prizeText.text = SingletonBase<GameManager>.Instance.CurrentDailyChallenge.CoinRewardAmount ().ToString ();
+		prizeText.text = GameManager.Instance.CurrentDailyChallenge.CoinRewardAmount ().ToString ();
 		prizeText.gameObject.SetActive(true);
 		prizeImage.SetActive(true);
 
-		progressText.text = SingletonBase<GameManager>.Instance.CurrentDailyChallenge.requirement + "/" + SingletonBase<GameManager>.Instance.CurrentDailyChallenge.requirement;
+		progressText.text = GameManager.Instance.CurrentDailyChallenge.requirement + "/" + GameManager.Instance.CurrentDailyChallenge.requirement;
 		progressText.gameObject.SetActive(true);
 
 		popUpAnimator.SetBool(_showParam, true);
@@ -145,7 +145,7 @@ public class DailyChallengeUI : MonoBehaviour
 
 	public void ShowPopup()
 	{
-		GameManager gman = SingletonBase<GameManager>.Instance;
+		GameManager gman = GameManager.Instance;
 		bool challengeCompleted = gman.CurrentDailyChallenge.status >= gman.CurrentDailyChallenge.requirement;
 		RefreshContent(challengeCompleted);
 		popUpAnimator.SetBool(_showParam, true);
@@ -153,7 +153,7 @@ public class DailyChallengeUI : MonoBehaviour
 
 	public void HidePopup()
 	{
-		GameManager gman = SingletonBase<GameManager>.Instance;
+		GameManager gman = GameManager.Instance;
 		// Closes the challenge popup under the same conditions Start used to open it.
 		if (gman.currentMission != null && gman.currentMission.active) {
 
@@ -183,7 +183,7 @@ public class DailyChallengeUI : MonoBehaviour
 
 	IEnumerator UpdateTimeField()
 	{
-		GameManager gman = SingletonBase<GameManager>.Instance;
+		GameManager gman = GameManager.Instance;
 		while (gman.CurrentDailyChallenge.status >= gman.CurrentDailyChallenge.requirement) {
 			SetTimerLabel();
 			yield return StartCoroutine( CoroutineUtils.WaitForUnscaledSeconds(1f) );
@@ -192,20 +192,20 @@ public class DailyChallengeUI : MonoBehaviour
 
 	void SetTimerLabel()
 	{
-		System.DateTime timeNow = SingletonBase<GameManager>.Instance.GetServerOrDeviceTime ();
+		System.DateTime timeNow = GameManager.Instance.GetServerOrDeviceTime ();
 		System.TimeSpan timeDifference;
 		// Once the deadline has passed, the challenge is refreshed and the content redrawn instead
 		// of showing a negative time.
-		if (System.DateTime.Compare (SingletonBase<GameManager>.Instance.CurrentDailyChallenge.deadline, timeNow) < 0) {
+		if (System.DateTime.Compare (GameManager.Instance.CurrentDailyChallenge.deadline, timeNow) < 0) {
 			timeDifference = System.TimeSpan.Zero;
 
-			GameManager gman = SingletonBase<GameManager>.Instance;
+			GameManager gman = GameManager.Instance;
 			gman.UpdateDailyChallenge(false);
 			bool challengeCompleted = gman.CurrentDailyChallenge.status >= gman.CurrentDailyChallenge.requirement;
 			RefreshContent(challengeCompleted);
 			return;
 		} else {
-			timeDifference = SingletonBase<GameManager>.Instance.CurrentDailyChallenge.deadline - timeNow;
+			timeDifference = GameManager.Instance.CurrentDailyChallenge.deadline - timeNow;
 		}
 
 		// The span is wrapped in a DateTime only for HH:mm:ss formatting; spans of 24 hours or
@@ -213,7 +213,7 @@ public class DailyChallengeUI : MonoBehaviour
 		System.DateTime roundedHours = new System.DateTime (timeDifference.Ticks);
 
 		string formatString = roundedHours.ToString ("HH:mm:ss");
-        string descriptionWithTime = SingletonBase<LocalizationManager>.Instance.GetFormattedString("new_daily_challenge_in", formatString);
+        string descriptionWithTime = LocalizationManager.Instance.GetFormattedString("new_daily_challenge_in", formatString);
 
 		challengeDescriptionText.gameObject.GetComponent<Text> ().text = descriptionWithTime;
 	}

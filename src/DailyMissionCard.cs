@@ -15,7 +15,7 @@ public class DailyMissionCard : MonoBehaviour
 		missionCard.mission = mission;
 		missionCard.locked = false;
 		missionCard.ResetCardInfo();
-		SingletonBase<GameManager>.Instance.currentMission = mission;
+		GameManager.Instance.currentMission = mission;
 		gameObject.SetActive(true);
 	}
 }

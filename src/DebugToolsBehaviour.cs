@@ -54,7 +54,7 @@ public class DebugToolsBehaviour : SingletonBase<DebugToolsBehaviour>
 
 	public void ApplyChanges()
 	{
-		SingletonBase<GameManager>.Instance.SaveGame();
+		GameManager.Instance.SaveGame();
 		SceneManager.LoadScene("Menu");
 	}
 
@@ -82,7 +82,7 @@ public class DebugToolsBehaviour : SingletonBase<DebugToolsBehaviour>
 
 	private void SetContentOwned(DebugToolsContentItemType itemType, int id, bool owned)
 	{
-		PlayerDataObject playerData = SingletonBase<GameManager>.Instance.PlayerData;
+		PlayerDataObject playerData = GameManager.Instance.PlayerData;
 		switch (itemType)
 		{
 			case DebugToolsContentItemType.CAR:
@@ -121,7 +121,7 @@ public class DebugToolsBehaviour : SingletonBase<DebugToolsBehaviour>
 
 	private List<int> AllContentIds(DebugToolsContentItemType itemType)
 	{
-		GameManager gman = SingletonBase<GameManager>.Instance;
+		GameManager gman = GameManager.Instance;
 		List<int> ids = new List<int>();
 		ContentInfo[] list = new ContentInfo[0];
 		switch (itemType)

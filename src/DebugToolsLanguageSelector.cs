@@ -30,7 +30,7 @@ public class DebugToolsLanguageSelector : MonoBehaviour {
 			langButton.GetComponentInChildren<Text>().text = buttonText;
 			langButton.GetComponent<Button>().onClick.AddListener(delegate() {
 				LocalizationManager.Instance.LoadLanguage(originalLanguage);
-				SingletonBase<DebugToolsBehaviour>.Instance.ReloadContentTabs();
+				DebugToolsBehaviour.Instance.ReloadContentTabs();
 			});
 		}
 

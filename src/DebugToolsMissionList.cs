@@ -19,15 +19,15 @@ public class DebugToolsMissionList : MonoBehaviour {
 	}
 
     void Load() {
-        foreach(Serializer.MissionPoolType pool in SingletonBase<GameManager>.Instance.stadiumManager.availableStadiums) {
-            foreach(Mission mission in SingletonBase<GameManager>.Instance.stadiumManager.GetStadiumMissions(pool).Values) {
+        foreach(Serializer.MissionPoolType pool in GameManager.Instance.stadiumManager.availableStadiums) {
+            foreach(Mission mission in GameManager.Instance.stadiumManager.GetStadiumMissions(pool).Values) {
                 Text label = Instantiate(missionNameLabel, transform);
-                label.text = SingletonBase<LocalizationManager>.Instance.GetString(mission.missionName);
+                label.text = LocalizationManager.Instance.GetString(mission.missionName);
                 label.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
 
                 if(mission.hardcoreVersion != null) {
                     label = Instantiate(missionNameLabel, transform);
-                    label.text = SingletonBase<LocalizationManager>.Instance.GetString("hardcore") + " " + SingletonBase<LocalizationManager>.Instance.GetString(mission.missionName);
+                    label.text = LocalizationManager.Instance.GetString("hardcore") + " " + LocalizationManager.Instance.GetString(mission.missionName);
                     label.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
                 }
             }

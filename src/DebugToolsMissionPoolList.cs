@@ -19,13 +19,13 @@ public class DebugToolsMissionPoolList : MonoBehaviour {
 	}
 
     void Load() {
-        foreach(MissionPool missionPool in SingletonBase<GameManager>.Instance.PlayerData.missionPools) {
+        foreach(MissionPool missionPool in GameManager.Instance.PlayerData.missionPools) {
             // Copied into a local so each delegate below captures its own pool rather than the
             // shared loop variable.
             MissionPool curPool = missionPool;
             DebugToolsNumberSelector item = Instantiate(template, transform);
             item.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
-            item.LabelText = SingletonBase<LocalizationManager>.Instance.GetString(curPool.nameKey);
+            item.LabelText = LocalizationManager.Instance.GetString(curPool.nameKey);
             item.MinValue = 0;
             item.MaxValue = curPool.missions.Count;
             item.Value = curPool.missionsCompleted;
@@ -43,7 +43,7 @@ public class DebugToolsMissionPoolList : MonoBehaviour {
 
             DebugToolsNumberSelector hcItem = Instantiate(template, transform);
             hcItem.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
-            hcItem.LabelText = SingletonBase<LocalizationManager>.Instance.GetString("hardcore") + " " + SingletonBase<LocalizationManager>.Instance.GetString(curPool.nameKey);
+            hcItem.LabelText = LocalizationManager.Instance.GetString("hardcore") + " " + LocalizationManager.Instance.GetString(curPool.nameKey);
             // Hardcore unlocks start at 1, so CloseAll can bring them back down to 1 but never to
             // 0.
             hcItem.MinValue = 1;

@@ -38,15 +38,15 @@ public class DebugToolsScrollView : MonoBehaviour {
 
         switch(itemType) {
             case DebugToolsContentItemType.CAR:
-                list = SingletonBase<GameManager>.Instance.resourceManager.carContentArray;
+                list = GameManager.Instance.resourceManager.carContentArray;
                 debugToolItemType = Utils.ItemType.Car;
                 break;
             case DebugToolsContentItemType.HELMET:
-                list = SingletonBase<GameManager>.Instance.resourceManager.helmetContentArray;
+                list = GameManager.Instance.resourceManager.helmetContentArray;
                 debugToolItemType = Utils.ItemType.Helmet;
                 break;
             case DebugToolsContentItemType.LEVEL:
-                list = SingletonBase<GameManager>.Instance.resourceManager.levelContentArray;
+                list = GameManager.Instance.resourceManager.levelContentArray;
                 debugToolItemType = Utils.ItemType.Level;
                 break;
         }
@@ -82,10 +82,10 @@ public class DebugToolsScrollView : MonoBehaviour {
         RectTransform rt = GetComponent<RectTransform>();
 
         // Doubled so there is room for a hardcore row under every mission.
-        rt.sizeDelta = new Vector2(rt.sizeDelta.x, contentItemHeight * SingletonBase<GameManager>.Instance.resourceManager.StadiumMissionCount * 2);
+        rt.sizeDelta = new Vector2(rt.sizeDelta.x, contentItemHeight * GameManager.Instance.resourceManager.StadiumMissionCount * 2);
 
-        foreach(Serializer.MissionPoolType stadiumType in SingletonBase<GameManager>.Instance.stadiumManager.availableStadiums) {
-            foreach(Serializer.Mission mission in SingletonBase<GameManager>.Instance.stadiumManager.GetStadiumMissions(stadiumType).Values) {
+        foreach(Serializer.MissionPoolType stadiumType in GameManager.Instance.stadiumManager.availableStadiums) {
+            foreach(Serializer.Mission mission in GameManager.Instance.stadiumManager.GetStadiumMissions(stadiumType).Values) {
                 GameObject item = Instantiate(scrollItemPrefab, Vector3.zero, Quaternion.identity, transform);
 
                 item.GetComponentInChildren<DebugToolsContentButton>(true).InitContentButton(mission);

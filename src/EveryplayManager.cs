@@ -75,7 +75,7 @@ public class EveryplayManager
 	/// </summary>
 	public void Initialize()
 	{
-		_gman = SingletonBase<GameManager>.Instance;
+		_gman = GameManager.Instance;
 
 		int androidYearClass = AndroidYearClass.GetAndroidYearClass();
 		// Devices with a year class below 2014 are flagged low-memory and capped at 30 fps; all
@@ -179,7 +179,7 @@ public class EveryplayManager
 	private void UploadDidComplete(int id)
 	{
 		_videoIdForUploadedVideo = id;
-		SingletonBase<GameManager>.Instance.AchievementManager.SetAchievementValue(AchievementManager.AchievementType.ShareClips, 1);
+		GameManager.Instance.AchievementManager.SetAchievementValue(AchievementManager.AchievementType.ShareClips, 1);
 		
 		Dictionary<string, string> appsFlyerEventValues = new Dictionary<string, string>();
 		appsFlyerEventValues.Add ("af_currency", "USD");
@@ -206,7 +206,7 @@ public class EveryplayManager
 	{
 		Dictionary<string, object> md = new Dictionary<string, object>();
 		
-		GameManager gman = SingletonBase<GameManager>.Instance;
+		GameManager gman = GameManager.Instance;
 
 		Serializer.Mission mission = gman.currentMission;
 		
@@ -243,14 +243,14 @@ public class EveryplayManager
 		// in GameManager or the name lookup fails.
 		if (metadata.car1Id > 0)
 		{
-			string p1Carname = SingletonBase<LocalizationManager>.Instance.GetString(_gman.GetCar(metadata.car1Id).localizationKey);
+			string p1Carname = LocalizationManager.Instance.GetString(_gman.GetCar(metadata.car1Id).localizationKey);
 			md.Add("car", p1Carname);
 			md.Add("car1Id", metadata.car1Id.ToString());
 		}
 		
 		if (metadata.car2Id > 0)
 		{
-			string p2Carname = SingletonBase<LocalizationManager>.Instance.GetString(_gman.GetCar(metadata.car2Id).localizationKey);
+			string p2Carname = LocalizationManager.Instance.GetString(_gman.GetCar(metadata.car2Id).localizationKey);
 			md.Add("opponent", p2Carname);
 			md.Add("car2Id", metadata.car2Id.ToString());
 		}
@@ -267,7 +267,7 @@ public class EveryplayManager
 		
 		if (metadata.levelId > 0)
 		{
-			string arenaname = SingletonBase<LocalizationManager>.Instance.GetString(_gman.GetLevel(metadata.levelId).nameKey);
+			string arenaname = LocalizationManager.Instance.GetString(_gman.GetLevel(metadata.levelId).nameKey);
 			md.Add("arena", arenaname);
 			md.Add("levelId", metadata.levelId.ToString());
 		}
@@ -281,10 +281,10 @@ public class EveryplayManager
 				md.Add("missionCompleted", "false");
 		}
 		if (metadata.missionNameKey != null)
-			md.Add("mission", SingletonBase<LocalizationManager>.Instance.GetString(metadata.missionNameKey));
+			md.Add("mission", LocalizationManager.Instance.GetString(metadata.missionNameKey));
 		if (metadata.dailyChallengeNameKey != null)
 		{
-			md.Add("daily_challenge", SingletonBase<LocalizationManager>.Instance.GetString(metadata.dailyChallengeNameKey));
+			md.Add("daily_challenge", LocalizationManager.Instance.GetString(metadata.dailyChallengeNameKey));
 			md.Add("dailyChallengeKey", metadata.dailyChallengeNameKey);
 		}
 
@@ -370,8 +370,8 @@ public class EveryplayManager
 	{
 		if(IsEnabled)
 		{
-			string p1Carname = SingletonBase<LocalizationManager>.Instance.GetString(_gman.GetCar(p1Car).localizationKey);
-			string arenaname = SingletonBase<LocalizationManager>.Instance.GetString(_gman.GetLevel(level).nameKey);
+			string p1Carname = LocalizationManager.Instance.GetString(_gman.GetCar(p1Car).localizationKey);
+			string arenaname = LocalizationManager.Instance.GetString(_gman.GetLevel(level).nameKey);
 			
 			Dictionary<string, object> metadata = new Dictionary<string, object>();
 			
@@ -380,7 +380,7 @@ public class EveryplayManager
 
 			if(_gman.matchSettings.gameMode == Utils.GameMode.Classic)
 			{
-				string p2Carname = SingletonBase<LocalizationManager>.Instance.GetString(_gman.GetCar(p2Car).localizationKey);
+				string p2Carname = LocalizationManager.Instance.GetString(_gman.GetCar(p2Car).localizationKey);
 				metadata.Add("opponent", p2Carname);
 			}
 			
@@ -449,7 +449,7 @@ public class EveryplayManager
 	{
 		if (IsEnabled)
 		{
-			SingletonBase<GameManager>.Instance.StopEveryplayRecordingAfterDelay(delay);
+			GameManager.Instance.StopEveryplayRecordingAfterDelay(delay);
 			Debug.Log("Everyplay Stopping recording in" + delay);
 		}
 	}

@@ -69,10 +69,10 @@ public class MissionItem : MonoBehaviour {
 		_content = transform.GetChild( 0 ).gameObject;
 
 		if(nameText != null){
-			nameText.font = SingletonBase<LocalizationManager>.Instance.GetCurrentFontFamily();
+			nameText.font = LocalizationManager.Instance.GetCurrentFontFamily();
 		}
 		if(descriptionText != null){
-			descriptionText.font = SingletonBase<LocalizationManager>.Instance.GetCurrentFontFamily();
+			descriptionText.font = LocalizationManager.Instance.GetCurrentFontFamily();
 		}
 
 		GameManager gm = GameManager.Instance;
@@ -154,7 +154,7 @@ public class MissionItem : MonoBehaviour {
 		}
 
 		if(locked){
-			nameText.text = SingletonBase<LocalizationManager>.Instance.GetString("locked");
+			nameText.text = LocalizationManager.Instance.GetString("locked");
 			descriptionText.gameObject.SetActive (false);
 			SetCardColor(new Color(215f/255.0f, 16.0f/255.0f, 23.0f/255.0f)); //Red
 
@@ -163,13 +163,13 @@ public class MissionItem : MonoBehaviour {
 			}
 
 		} else if (mission != null) {
-			nameText.text = SingletonBase<LocalizationManager>.Instance.GetString(mission.missionName);
+			nameText.text = LocalizationManager.Instance.GetString(mission.missionName);
 			if(mission.missionDescriptionReplaceStrings != null && descriptionText != null) {
 				descriptionText.gameObject.SetActive (true);
-				descriptionText.text = SingletonBase<LocalizationManager>.Instance.GetFormattedString(mission.missionDescription, mission.missionDescriptionReplaceStrings);
+				descriptionText.text = LocalizationManager.Instance.GetFormattedString(mission.missionDescription, mission.missionDescriptionReplaceStrings);
 			} else if (descriptionText != null) {
 				descriptionText.gameObject.SetActive (true);
-				descriptionText.text = SingletonBase<LocalizationManager>.Instance.GetString(mission.missionDescription);
+				descriptionText.text = LocalizationManager.Instance.GetString(mission.missionDescription);
 			}
 			if(missionCompleted){
 				SetCardColor(new Color(0.0f/255.0f, 215.0f/255.0f, 132.0f/255.0f)); //Green
@@ -371,7 +371,7 @@ public class MissionItem : MonoBehaviour {
 			// popup button turns them back on.
 			mrw.touchEnabled = false;
 			mrw.CancelAllTouches();
-			skipPopUp.Init (SingletonBase<LocalizationManager>.Instance.GetString ("skip_mission"), SingletonBase<LocalizationManager>.Instance.GetString ("watch_ad_to_skip"), string.Empty, string.Empty, string.Empty, null, Vector2.zero, cancelDelegate, okDelegate);
+			skipPopUp.Init (LocalizationManager.Instance.GetString ("skip_mission"), LocalizationManager.Instance.GetString ("watch_ad_to_skip"), string.Empty, string.Empty, string.Empty, null, Vector2.zero, cancelDelegate, okDelegate);
 			mh.ShowPopup (skipPopUp,false);
 		} else {
 			Popup infoPopUp = mh.GetPopup (Utils.Popups.Info);
@@ -382,7 +382,7 @@ public class MissionItem : MonoBehaviour {
 				mrw.touchEnabled = true;
 			};
 			mrw.CancelAllTouches();
-			infoPopUp.Init (SingletonBase<LocalizationManager>.Instance.GetString ("whoops"), SingletonBase<LocalizationManager>.Instance.GetString ("already_skipped"), string.Empty, string.Empty, string.Empty, null, Vector2.zero, okDelegate, null);
+			infoPopUp.Init (LocalizationManager.Instance.GetString ("whoops"), LocalizationManager.Instance.GetString ("already_skipped"), string.Empty, string.Empty, string.Empty, null, Vector2.zero, okDelegate, null);
 			mh.ShowPopup (infoPopUp, false);
 		}
 	}

@@ -18,7 +18,7 @@ public class MissionMenu : MenuScreenBase
 		_gman.matchSettings.p1AIOn = false;
 		_gman.matchSettings.p2AIOn = true;
 		_gman.matchSettings.demoMode = false;
-		SingletonBase<AudioManager>.Instance.ChangeMusic(SingletonBase<AudioManager>.Instance.basicMusicFile);
+		AudioManager.Instance.ChangeMusic(AudioManager.Instance.basicMusicFile);
 		AnalyticsController.GameAnalyticsDesignEvent(new string[] { "Mission", "Started", mission.missionName });
 
 		SceneManager.LoadScene("Game");

@@ -16,7 +16,7 @@ public class MissionVideoQuery : MonoBehaviour {
     {
         if (Debug.isDebugBuild && testMission > 0)
         {
-            GetVideoForMission(SingletonBase<GameManager>.Instance.resourceManager.GetMission(testMission));
+            GetVideoForMission(GameManager.Instance.resourceManager.GetMission(testMission));
         }
     }
 
@@ -62,7 +62,7 @@ public class MissionVideoQuery : MonoBehaviour {
 		else if (isCurrentMonthly) {
 			// For monthly missions, the share of the day already past picks the sort. At 18:00 six
 			// hours remain, so dayLengthRatio is 0.25 and the curve is evaluated at 0.75.
-			System.DateTime time = SingletonBase<GameManager>.Instance.GetServerOrDeviceTime();
+			System.DateTime time = GameManager.Instance.GetServerOrDeviceTime();
 			System.DateTime endOfDay = time.Date.AddDays(1);
 			System.TimeSpan timeUntilEnd = endOfDay - time;
 			long timeUntilEndSeconds = timeUntilEnd.Ticks/System.TimeSpan.TicksPerSecond;

@@ -21,7 +21,7 @@ public class SummerAdventureMap : MonoBehaviour
 	private void Start()
 	{
 		Image imageComponent = GetComponent<Image>();
-		System.DateTime today = SingletonBase<GameManager>.Instance.GetServerOrDeviceTime();
+		System.DateTime today = GameManager.Instance.GetServerOrDeviceTime();
 
 		int week = HelperMethods.GetIso8601WeekOfYear(today);
 		System.DayOfWeek dayOfWeek = HelperMethods.GetDayOfWeek(today);

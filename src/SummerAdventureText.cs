@@ -11,7 +11,7 @@ public class SummerAdventureText : MonoBehaviour
 	{
 		Text textComponent = GetComponent<Text>();
 		LocalizationManager localizationManager = LocalizationManager.Instance;
-		System.DateTime today = SingletonBase<GameManager>.Instance.GetServerOrDeviceTime();
+		System.DateTime today = GameManager.Instance.GetServerOrDeviceTime();
 
 		int week = HelperMethods.GetIso8601WeekOfYear(today);
 		System.DayOfWeek dayOfWeek = HelperMethods.GetDayOfWeek(today);

@@ -56,7 +56,7 @@ public class SuperSonicHelper : SingletonBase<SuperSonicHelper>
 		}
 		_rewardPending = false;
 
-		GameManager gman = SingletonBase<GameManager>.Instance;
+		GameManager gman = GameManager.Instance;
 		switch (_rewardType)
 		{
 			case Utils.AdRewardType.Coins:

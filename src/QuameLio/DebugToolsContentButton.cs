@@ -39,25 +39,25 @@ namespace QuameLio {
             CacheComponents();
 
             _buttonTexts[0].text = info.id.ToString();
-            _buttonTexts[1].text = SingletonBase<LocalizationManager>.Instance.GetString(info.localizationKey);
+            _buttonTexts[1].text = LocalizationManager.Instance.GetString(info.localizationKey);
             Sprite thumb = null;
             id = info.id;
 
             if(itemType == Utils.ItemType.Car) {
-                thumb = SingletonBase<GameManager>.Instance.resourceManager.GetCarThumb(info.id);
+                thumb = GameManager.Instance.resourceManager.GetCarThumb(info.id);
                 debugToolsItemType = DebugToolsContentItemType.CAR;
             } else if(itemType == Utils.ItemType.Helmet) {
-                thumb = SingletonBase<GameManager>.Instance.resourceManager.GetHelmetThumb(info.id);
+                thumb = GameManager.Instance.resourceManager.GetHelmetThumb(info.id);
                 debugToolsItemType = DebugToolsContentItemType.HELMET;
             } else if(itemType == Utils.ItemType.Level) {
-                thumb = SingletonBase<GameManager>.Instance.resourceManager.GetLevelThumb(info.id);
+                thumb = GameManager.Instance.resourceManager.GetLevelThumb(info.id);
                 debugToolsItemType = DebugToolsContentItemType.LEVEL;
             } else {
                 Debug.LogError("ERROR! sprite for given item type not found");
             }
 
             // Toggle(true) here also calls AddContentToPlayer for an item the player already owns.
-            if(SingletonBase<GameManager>.Instance.GetUnlockedItems(itemType, info.unlockedBy).Contains(info.id)) {
+            if(GameManager.Instance.GetUnlockedItems(itemType, info.unlockedBy).Contains(info.id)) {
                 Toggle(true);
             } else {
                 // Calling Toggle directly, rather than setting IsToggled, still updates the
@@ -95,14 +95,14 @@ namespace QuameLio {
 
             // Hardcore missions are told apart by their id being larger than the hardcore id
             // offset.
-            if(mission.id > SingletonBase<GameManager>.Instance.hardcoreMissionIdAddition) {
+            if(mission.id > GameManager.Instance.hardcoreMissionIdAddition) {
                 StringBuilder str = new StringBuilder();
-                str.Append(SingletonBase<LocalizationManager>.Instance.GetString("hardcore"));
+                str.Append(LocalizationManager.Instance.GetString("hardcore"));
                 str.Append(" ");
-                str.Append(SingletonBase<LocalizationManager>.Instance.GetString(mission.missionName));
+                str.Append(LocalizationManager.Instance.GetString(mission.missionName));
                 _buttonTexts[1].text = str.ToString();
             } else {
-                _buttonTexts[1].text = SingletonBase<LocalizationManager>.Instance.GetString(mission.missionName);
+                _buttonTexts[1].text = LocalizationManager.Instance.GetString(mission.missionName);
             }
 
             bool themeFound = false;
@@ -130,7 +130,7 @@ namespace QuameLio {
 
             // Setting false first makes Toggle call RemoveContentFromPlayer, so the completion is
             // read before; a completed mission is then added back by the next line.
-            bool completed = SingletonBase<GameManager>.Instance.PlayerData.HasCompletedMission(mission.id);
+            bool completed = GameManager.Instance.PlayerData.HasCompletedMission(mission.id);
             IsToggled = false;
 
             if(completed) {
