@@ -123,17 +123,17 @@ public class DebugToolsBehaviour : SingletonBase<DebugToolsBehaviour>
 	{
 		GameManager gman = GameManager.Instance;
 		List<int> ids = new List<int>();
-		ContentInfo[] list = new ContentInfo[0];
+		ContentInfo[] contentInfos = new ContentInfo[0];
 		switch (itemType)
 		{
 			case DebugToolsContentItemType.CAR:
-				list = gman.resourceManager.carContentArray;
+				contentInfos = gman.resourceManager.carContentArray;
 				break;
 			case DebugToolsContentItemType.HELMET:
-				list = gman.resourceManager.helmetContentArray;
+				contentInfos = gman.resourceManager.helmetContentArray;
 				break;
 			case DebugToolsContentItemType.LEVEL:
-				list = gman.resourceManager.levelContentArray;
+				contentInfos = gman.resourceManager.levelContentArray;
 				break;
 			case DebugToolsContentItemType.MISSION:
 				foreach (MissionPool pool in gman.PlayerData.missionPools)
@@ -150,7 +150,7 @@ public class DebugToolsBehaviour : SingletonBase<DebugToolsBehaviour>
 				break;
 		}
 		// Entries with no unlock type have no row in the lists, so they are left alone.
-		foreach (ContentInfo info in list)
+		foreach (ContentInfo info in contentInfos)
 		{
 			if (info.unlockedBy != ContentInfo.ContentUnlockType.NoValue)
 			{

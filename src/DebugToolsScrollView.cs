@@ -34,29 +34,29 @@ public class DebugToolsScrollView : MonoBehaviour {
         RectTransform rt = GetComponent<RectTransform>();
 
         // Stays empty if itemType matches no case, which gives a zero-height list with no items.
-        ContentInfo[] list = new ContentInfo[0];
+        ContentInfo[] contentInfos = new ContentInfo[0];
 
         switch(itemType) {
             case DebugToolsContentItemType.CAR:
-                list = GameManager.Instance.resourceManager.carContentArray;
+                contentInfos = GameManager.Instance.resourceManager.carContentArray;
                 debugToolItemType = Utils.ItemType.Car;
                 break;
             case DebugToolsContentItemType.HELMET:
-                list = GameManager.Instance.resourceManager.helmetContentArray;
+                contentInfos = GameManager.Instance.resourceManager.helmetContentArray;
                 debugToolItemType = Utils.ItemType.Helmet;
                 break;
             case DebugToolsContentItemType.LEVEL:
-                list = GameManager.Instance.resourceManager.levelContentArray;
+                contentInfos = GameManager.Instance.resourceManager.levelContentArray;
                 debugToolItemType = Utils.ItemType.Level;
                 break;
         }
 
         // Height covers every entry in the array, including ones skipped below for having no
         // unlock type, so the content can end up taller than its rows.
-        rt.sizeDelta = new Vector2(rt.sizeDelta.x, contentItemHeight * list.Length);
+        rt.sizeDelta = new Vector2(rt.sizeDelta.x, contentItemHeight * contentInfos.Length);
         // Sorts the resource manager's own array in place, so its order stays changed after this
         // call. Example: ids 7, 2, 5 become 2, 5, 7.
-        Array.Sort(list, delegate(ContentInfo a, ContentInfo b) {
+        Array.Sort(contentInfos, delegate(ContentInfo a, ContentInfo b) {
             if(a.id == b.id) {
                 return 0;
             } else if(a.id < b.id) {
@@ -65,12 +65,12 @@ public class DebugToolsScrollView : MonoBehaviour {
                 return 1;
             }
         });
-        for(int i = 0; i < list.Length; ++i) {
+        for(int i = 0; i < contentInfos.Length; ++i) {
             // Entries with no unlock type get no button.
-            if(list[i].unlockedBy != ContentInfo.ContentUnlockType.NoValue) {
+            if(contentInfos[i].unlockedBy != ContentInfo.ContentUnlockType.NoValue) {
                 GameObject item = Instantiate(scrollItemPrefab, Vector3.zero, Quaternion.identity, transform);
 
-                item.GetComponentInChildren<DebugToolsContentButton>(true).InitContentButton(list[i], debugToolItemType);
+                item.GetComponentInChildren<DebugToolsContentButton>(true).InitContentButton(contentInfos[i], debugToolItemType);
                 referencesToListObjects.Add(item);
             }
         }

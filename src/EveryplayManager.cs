@@ -373,18 +373,18 @@ public class EveryplayManager
 			string p1Carname = LocalizationManager.Instance.GetString(_gman.GetCar(p1Car).localizationKey);
 			string arenaname = LocalizationManager.Instance.GetString(_gman.GetLevel(level).nameKey);
 			
-			Dictionary<string, object> metadata = new Dictionary<string, object>();
+			Dictionary<string, object> md = new Dictionary<string, object>();
 			
-			metadata.Add("car", p1Carname);
-			metadata.Add("arena", arenaname);
+			md.Add("car", p1Carname);
+			md.Add("arena", arenaname);
 
 			if(_gman.matchSettings.gameMode == Utils.GameMode.Classic)
 			{
 				string p2Carname = LocalizationManager.Instance.GetString(_gman.GetCar(p2Car).localizationKey);
-				metadata.Add("opponent", p2Carname);
+				md.Add("opponent", p2Carname);
 			}
 			
-			Everyplay.SetMetadata(metadata);
+			Everyplay.SetMetadata(md);
 		}
 	}
 

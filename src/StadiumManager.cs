@@ -38,13 +38,13 @@ public class StadiumManager {
             Debug.LogError("Stadium of type " + StadiumType.ToString() + " not found!");
         }
 
-        Dictionary<int, Mission> ms = new Dictionary<int, Mission>();
+        Dictionary<int, Mission> missions = new Dictionary<int, Mission>();
         MissionTemplate[] missionTemplates = _StadiumsByType[StadiumType].Missions;
         for(int i = 0; i < missionTemplates.Length; ++i) {
             Mission m = MissionTemplateConverter.ConvertTemplateToMission(missionTemplates[i]);
             m.poolId = StadiumType;
-            ms.Add(missionTemplates[i].id, m);
+            missions.Add(missionTemplates[i].id, m);
         }
-        return ms;
+        return missions;
     }
 }
