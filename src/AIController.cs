@@ -25,8 +25,8 @@ public class AIController : ICarController
     private float levelAngle = 2.0f;
 
     private float opponentCloseDistanceSq = 60.0f * 60.0f;
-    private float _timer1;
-    private float _timer2;
+    private float _closeOpponentTimer;
+    private float _tacticTimer;
     private float takeDownDirection;
     private float takeDownTimer;
     private float takeDownTime = 0.5f;
@@ -60,8 +60,7 @@ public class AIController : ICarController
     /// </summary>
     public float GetControl()
     {
-        Vector3 myPosition = Vector3.zero;
-        myPosition = myHead.position;
+        Vector3 myPosition = myHead.position;
 
         Vector3 bestTargetPos = Vector3.zero;
         // Distances are compared squared, so every threshold below is a squared value, e.g. 40 *
@@ -97,9 +96,9 @@ public class AIController : ICarController
         // execute move forward and backward tactic
         if (bestDistance < 40.0f * 40.0f)
         {
-            // Time accumulates only while an opponent is within 40 units; _timer1 reaching 5
-            // seconds switches to the back-and-forth tactic.
-            _timer1 += Time.deltaTime;
+            // Time accumulates only while an opponent is within 40 units; _closeOpponentTimer
+            // reaching 5 seconds switches to the back-and-forth tactic.
+            _closeOpponentTimer += Time.deltaTime;
         }
 
         // stabilize on air
@@ -158,7 +157,7 @@ public class AIController : ICarController
                 }
 
                 // execute move forward and backward tactic
-                if (_timer1 >= 5.0f)
+                if (_closeOpponentTimer >= 5.0f)
                 {
                     if (myPosition.x > bestTargetPos.x && myBody.rotation <= flippingAngle && myCarBehaviour.IsOnGround())
                     {
@@ -169,13 +168,13 @@ public class AIController : ICarController
                         return 1.0f;
                     }
 
-                    // Once the steering returns above stop firing, _timer2 runs for 2 seconds and
-                    // then both timers reset, ending the tactic.
-                    _timer2 += Time.deltaTime;
-                    if (_timer2 >= 2.0f)
+                    // Once the steering returns above stop firing, _tacticTimer runs for 2 seconds
+                    // and then both timers reset, ending the tactic.
+                    _tacticTimer += Time.deltaTime;
+                    if (_tacticTimer >= 2.0f)
                     {
-                        _timer1 = 0.0f;
-                        _timer2 = 0.0f;
+                        _closeOpponentTimer = 0.0f;
+                        _tacticTimer = 0.0f;
                     }
                 }
 

@@ -22,8 +22,8 @@ public class AIFootballController : ICarController
     private float levelAngle = 2.0f;
 
     private float opponentCloseDistanceSq = 60.0f * 60.0f;
-    private float _timer1;
-    private float _timer2;
+    private float _closeOpponentTimer;
+    private float _tacticTimer;
     private float takeDownDirection;
     private float takeDownTimer;
     private float takeDownTime = 0.5f;
@@ -74,16 +74,16 @@ public class AIFootballController : ICarController
             pwmPosition = 0;
         }
 
-        Vector3 target1pos = scoreCounter.ball.transform.position;
-        Vector3 target2pos = scoreCounter.redGoal.transform.position;
+        Vector3 ballPosition = scoreCounter.ball.transform.position;
+        Vector3 goalPosition = scoreCounter.redGoal.transform.position;
 
-        if (myPosition.x > target1pos.x + 30.0f)
+        if (myPosition.x > ballPosition.x + 30.0f)
         {
-            bestTargetPos = target1pos;
+            bestTargetPos = ballPosition;
         }
         else
         {
-            bestTargetPos = target2pos;
+            bestTargetPos = goalPosition;
         }
 
         // take down opponent
@@ -179,8 +179,8 @@ public class AIFootballController : ICarController
     /// </summary>
     private float PwmControl(float speed)
     {
-        int pwmWidth = (int) Mathf.Floor(this.pwmWidth * speed);
-        if (pwmPosition <= pwmWidth)
+        int onWidth = (int) Mathf.Floor(pwmWidth * speed);
+        if (pwmPosition <= onWidth)
         {
             return 1.0f;
         }

@@ -10,7 +10,7 @@ public class BeamOfLightBehavior : MonoBehaviour
 		
 		foreach (CarBehavior behavior in behaviours)
 		{
-			if (behavior.GetComponent<CarBehavior>().GetPlayer() == 1)
+			if (behavior.GetPlayer() == 1)
 			{
 				// Parent is set first, then the position snaps onto the body.
 				transform.parent = behavior.Body.transform;

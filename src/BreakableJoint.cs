@@ -14,7 +14,7 @@ public class BreakableJoint : MonoBehaviour
         {
             Rigidbody2D thisBody = GetComponent<Rigidbody2D>();
             Rigidbody2D otherBody = target.GetComponent<Rigidbody2D>();
-            CarBehavior c = gameObject.GetComponentInParent<CarBehavior>();
+            CarBehavior car = gameObject.GetComponentInParent<CarBehavior>();
 
             Vector2 relativeVelocity = otherBody.velocity - thisBody.velocity;
             float totalSpeedSq = relativeVelocity.magnitude * relativeVelocity.magnitude;
@@ -23,7 +23,7 @@ public class BreakableJoint : MonoBehaviour
             // breakingForce times the car's totalMass, e.g. speed 10, masses 2 and 3 give 500.
             float energy = totalSpeedSq * totalMass;
 
-            if (energy > breakingForce * c.totalMass)
+            if (energy > breakingForce * car.totalMass)
             {
                 HingeJoint2D hinge = GetComponent<HingeJoint2D>();
                 // Disabling the hinge is the break; nothing here re-enables it.

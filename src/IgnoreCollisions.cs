@@ -23,15 +23,15 @@ public class IgnoreCollisions : MonoBehaviour {
         {
             if (ignoreCollisionObjects[i] != null)
             {
-                Collider2D tyreCollider = ignoreCollisionObjects[i].GetComponent<Collider2D>();
+                Collider2D otherCollider = ignoreCollisionObjects[i].GetComponent<Collider2D>();
 
-                if (tyreCollider == null)
+                if (otherCollider == null)
                 {
                     Debug.LogWarning("null collider");
                     continue;
                 }
 
-                Physics2D.IgnoreCollision(myCollider, tyreCollider);
+                Physics2D.IgnoreCollision(myCollider, otherCollider);
             }
         }
     }

@@ -18,17 +18,17 @@ public class JointSpring : MonoBehaviour {
 	// Update is called once per frame
 	void FixedUpdate () {
         float distance = 0;
-        float joinLimitMin = Mathf.Min(_joint.limits.max, _joint.limits.min);
-        float joinLimitMax = Mathf.Max(_joint.limits.max, _joint.limits.min);
+        float jointLimitMin = Mathf.Min(_joint.limits.max, _joint.limits.min);
+        float jointLimitMax = Mathf.Max(_joint.limits.max, _joint.limits.min);
 
         // Past a limit, a torque that grows with the square of the overshoot pushes the body back.
-        if (_joint.jointAngle > joinLimitMax)
+        if (_joint.jointAngle > jointLimitMax)
         {
-            distance = _joint.jointAngle - joinLimitMax;
+            distance = _joint.jointAngle - jointLimitMax;
         }
-        else if (_joint.jointAngle < joinLimitMin)
+        else if (_joint.jointAngle < jointLimitMin)
         {
-            distance = _joint.jointAngle - joinLimitMin;
+            distance = _joint.jointAngle - jointLimitMin;
         }
 
         if (distance != 0)

@@ -38,10 +38,10 @@ public class TutorialText : MonoBehaviour {
         else
         {
             // With no mission, the mode comes from the current match settings.
-            Utils.GameMode m = GameManager.Instance.matchSettings.gameMode;
-            Debug.Log("Game Mode: "+m.ToString());
+            Utils.GameMode gameMode = GameManager.Instance.matchSettings.gameMode;
+            Debug.Log("Game Mode: "+gameMode.ToString());
             
-            switch (m)
+            switch (gameMode)
             {
                 case Utils.GameMode.Deathmatch:
                     GetComponent<UnityEngine.UI.Text>().text = LocalizationManager.Instance.GetString("smash_opponents_head");
