@@ -3,20 +3,17 @@ using UnityEngine;
 public class BodyBehaviour : MonoBehaviour
 {    
     private GameObject parentGameobject;
-    /// <summary>
-    /// Holds a layer index, not a bit mask, so it is compared against gameObject.layer directly.
-    /// </summary>
-    private int waterLayerMask;
+    private int waterLayer;
 
     void Awake()
     {
-        waterLayerMask = LayerMask.NameToLayer("Water");
+        waterLayer = LayerMask.NameToLayer("Water");
         parentGameobject = transform.parent.gameObject;
     }
 
     void OnTriggerEnter2D(Collider2D other)
     {
-        if (other.gameObject.layer == waterLayerMask)
+        if (other.gameObject.layer == waterLayer)
         {
             // SendMessage requires the parent to have a receiver unless DontRequireReceiver is
             // passed.
@@ -26,7 +23,7 @@ public class BodyBehaviour : MonoBehaviour
 
     void OnTriggerExit2D(Collider2D other)
     {
-        if (other.gameObject.layer == waterLayerMask)
+        if (other.gameObject.layer == waterLayer)
         {
             parentGameobject.SendMessage("BodyExitedWater");
         }

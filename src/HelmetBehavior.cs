@@ -16,11 +16,11 @@ public class HelmetBehavior : MonoBehaviour
     private BaseScene _sceneScript;
     private Transform _myTransform;
     protected bool _isHit = false;
-    private int _waterLayerMask;
-    private int _asteroidLayerMask;
-    private int _ufoLayerMask;
+    private int _waterLayer;
+    private int _asteroidLayer;
+    private int _ufoLayer;
 
-    // Player1 (front) car behavior
+    // The car this helmet sits on
     protected CarBehavior _car = null;
 
     private float _killZoneHeight;
@@ -29,9 +29,9 @@ public class HelmetBehavior : MonoBehaviour
 
     private void Awake()
     {
-        _waterLayerMask = LayerMask.NameToLayer("Water");
-        _asteroidLayerMask = LayerMask.NameToLayer("Asteroids");
-        _ufoLayerMask = LayerMask.NameToLayer("Ufo");
+        _waterLayer = LayerMask.NameToLayer("Water");
+        _asteroidLayer = LayerMask.NameToLayer("Asteroids");
+        _ufoLayer = LayerMask.NameToLayer("Ufo");
         _myTransform = GetComponent<Transform>();
         _car = _myTransform.parent.gameObject.GetComponent<CarBehavior>();
     }
@@ -135,13 +135,13 @@ public class HelmetBehavior : MonoBehaviour
             {
                 // Update stats
 
-                if (collidingObject.layer == _asteroidLayerMask)
+                if (collidingObject.layer == _asteroidLayer)
                 {
-                    UpdateStats(_asteroidLayerMask);
+                    UpdateStats(_asteroidLayer);
                 }
-                else if (collidingObject.layer == _ufoLayerMask)
+                else if (collidingObject.layer == _ufoLayer)
                 {
-                    UpdateStats(_ufoLayerMask);
+                    UpdateStats(_ufoLayer);
                 }
 
                 //shot by player1
@@ -189,7 +189,7 @@ public class HelmetBehavior : MonoBehaviour
             return;
         }
 
-        if (other.gameObject.layer == _waterLayerMask)
+        if (other.gameObject.layer == _waterLayer)
         {
             HitWater();
         }
@@ -198,7 +198,7 @@ public class HelmetBehavior : MonoBehaviour
     private void OnTriggerStay2D(Collider2D other)
     {
         // Water vehicle is still on water
-        if (other.gameObject.layer == _waterLayerMask && _car.isWaterVehicle && IsHitAngleTooSteep() && !_isHit)
+        if (other.gameObject.layer == _waterLayer && _car.isWaterVehicle && IsHitAngleTooSteep() && !_isHit)
         {
             KillPlayer();
         }
@@ -227,7 +227,7 @@ public class HelmetBehavior : MonoBehaviour
            if (!_car.isWaterVehicle || IsHitAngleTooSteep())
            {
 
-                UpdateStats(_waterLayerMask);
+                UpdateStats(_waterLayer);
                 GameManager.Instance.EveryplayManager.metadata.deathBy = "Water";
                 KillPlayer();
             }
@@ -259,18 +259,18 @@ public class HelmetBehavior : MonoBehaviour
 
                 if (gman != null)
                 {
-                    if (killedByLayer == _asteroidLayerMask)
+                    if (killedByLayer == _asteroidLayer)
                     {
                         gman.PlayerData.statistics.KilledByMeteor++;
                         Debug.Log("updated killed by meteor stat");
                     }
-                    else if (killedByLayer == _waterLayerMask)
+                    else if (killedByLayer == _waterLayer)
                     {
                         gman.PlayerData.statistics.KilledByWater++;
                         Debug.Log("updated killed by water stat");
                     }
                     
-                    else if (killedByLayer == _ufoLayerMask)
+                    else if (killedByLayer == _ufoLayer)
                     {
                         gman.AchievementManager.SetAchievementValue(AchievementManager.AchievementType.HitByUfo, 1);
                     }
@@ -285,7 +285,7 @@ public class HelmetBehavior : MonoBehaviour
             else
             {     
                 // Player 2 is hit with helmet
-                if (!GameManager.Instance.matchSettings.demoMode && killedByLayer == _waterLayerMask)
+                if (!GameManager.Instance.matchSettings.demoMode && killedByLayer == _waterLayer)
                 {
                     if (GameManager.Instance.CurrentDailyChallenge != null)
                     {

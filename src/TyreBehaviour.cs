@@ -15,7 +15,7 @@ public class TyreBehaviour : MonoBehaviour
     private static Vector3 smokeEmitterLeftRotation = new Vector3(330, -90, 90f);
     private CarBehavior _carScript;
     private GameObject _myGameobject;
-    private int _waterLayerMask;
+    private int _waterLayer;
     private bool _onGround = false;
     private Transform _transform;
     private Rigidbody2D _rigidBody2D;
@@ -26,7 +26,7 @@ public class TyreBehaviour : MonoBehaviour
 
     private void Awake()
     {
-        _waterLayerMask = LayerMask.NameToLayer("Water");
+        _waterLayer = LayerMask.NameToLayer("Water");
         _transform = transform;
         _radius = _transform.GetComponent<CircleCollider2D>().radius;
         // The wheel must be a direct child of an object that carries CarBehavior.
@@ -118,16 +118,16 @@ public class TyreBehaviour : MonoBehaviour
 
             if (car != null && car.GetPlayer() != _carScript.GetPlayer())
             {
-                Rigidbody2D hitTyreRididBody = collidingObject.GetComponent<Rigidbody2D>();
+                Rigidbody2D hitTyreRigidBody = collidingObject.GetComponent<Rigidbody2D>();
 
-                Vector2 relativeVelocity = hitTyreRididBody.velocity - _rigidBody2D.velocity;
-                float relveloMag2 = relativeVelocity.magnitude * relativeVelocity.magnitude;
-                float mass = hitTyreRididBody.mass + _rigidBody2D.mass;
+                Vector2 relativeVelocity = hitTyreRigidBody.velocity - _rigidBody2D.velocity;
+                float relativeSpeedSq = relativeVelocity.magnitude * relativeVelocity.magnitude;
+                float mass = hitTyreRigidBody.mass + _rigidBody2D.mass;
 
                 // This is not a true force: it is relative speed squared times the combined mass.
                 // Break-off needs more than 60000 times the car's total mass, and then succeeds on
                 // only 25% of such hits.
-                float impactForce = relveloMag2 * mass;
+                float impactForce = relativeSpeedSq * mass;
 
                 TyreBehaviour hitTyre = collidingObject.GetComponent<TyreBehaviour>();
                 if (hitTyre != null && impactForce > 60000 * _carScript.totalMass && Random.Range(0f, 1f) < 0.25f)
@@ -150,7 +150,7 @@ public class TyreBehaviour : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D other)
     {
-        if (other.gameObject.layer == _waterLayerMask)
+        if (other.gameObject.layer == _waterLayer)
         {
             _carScript.TyreEnteredWater(_myGameobject);
         }
@@ -158,7 +158,7 @@ public class TyreBehaviour : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D other)
     {
-        if (other.gameObject.layer == _waterLayerMask)
+        if (other.gameObject.layer == _waterLayer)
         {
             _carScript.TyreExitedWater(_myGameobject);
         }
