@@ -14,7 +14,7 @@ public class BallExplosion : MonoBehaviour
     /// </summary>
     public void Explode()
     {
-        GameObject explosion = Instantiate(explosionPrefab, transform.position, Quaternion.identity);
+        Instantiate(explosionPrefab, transform.position, Quaternion.identity);
         SingletonBase<AudioManager>.Instance.FXPlayOneShot("BallExplo");
         SingletonBase<GameManager>.Instance.EveryplayManager.metadata.minesExploded++;
 
@@ -29,13 +29,13 @@ public class BallExplosion : MonoBehaviour
             {
                 continue;
             }
-            Vector2 vect_distance = rb.position - new Vector2(transform.position.x, transform.position.y);
-            float dist = vect_distance.magnitude;
+            Vector2 explosionVector = rb.position - new Vector2(transform.position.x, transform.position.y);
+            float dist = explosionVector.magnitude;
             // Adds 40 to Y to tilt the push upward, then rescales the vector to the true distance,
             // so only its direction changes.
-            vect_distance = new Vector2(vect_distance.x, vect_distance.y + 40);
-            vect_distance = vect_distance.normalized * dist;
-            float distance = vect_distance.magnitude;
+            explosionVector = new Vector2(explosionVector.x, explosionVector.y + 40);
+            explosionVector = explosionVector.normalized * dist;
+            float distance = explosionVector.magnitude;
 
             // Bodies closer than 50 are treated as being at distance 20, a fixed boost for near
             // hits that also avoids dividing by a near-zero distance.
@@ -45,7 +45,7 @@ public class BallExplosion : MonoBehaviour
             // divisor is 2, so the force is halved.
             float explosionF = explosionForce * rb.mass / ((Time.fixedDeltaTime * 2) / Utils.GlobalConstants.FixedDeltaTime);
             float finalForce = explosionF / distance;
-            Vector2 finalVector = vect_distance.normalized * finalForce;
+            Vector2 finalVector = explosionVector.normalized * finalForce;
 
             rb.AddForce(finalVector, ForceMode2D.Impulse);
             if (rb.name.StartsWith("Tyre"))

@@ -97,24 +97,24 @@ public class BulletBehaviour : NetworkBehaviour
         // Local dir is computed but the stored launch direction _dir is used for the impulse.
         Vector2 dir = GetComponent<Rigidbody2D>().velocity.normalized;
 
-        TurretBehaviour t = GetComponentInParent<TurretBehaviour>();
-        if (t != null)
+        TurretBehaviour turret = GetComponentInParent<TurretBehaviour>();
+        if (turret != null)
         {
-            GameObject impactSmoke = t._bulletImpactSmokePool.AcquireObject();
+            GameObject impactSmoke = turret._bulletImpactSmokePool.AcquireObject();
             impactSmoke.transform.position = transform.position;
             impactSmoke.transform.rotation = Quaternion.identity;
             impactSmoke.GetComponent<ImpactSmokeBehaviour>().PlayImpactSmokeAnimation();
         }
         else
         {
-            KrampusTurretBehaviour kt = GetComponentInParent<KrampusTurretBehaviour>();
-            if (kt != null)
+            KrampusTurretBehaviour krampusTurret = GetComponentInParent<KrampusTurretBehaviour>();
+            if (krampusTurret != null)
             {
-                GameObject impactSmoke2 = kt._bulletImpactSmokePool.AcquireObject();
-                impactSmoke2.transform.position = transform.position;
-                impactSmoke2.transform.rotation = Quaternion.Euler(-1.0f * _dir.x, 0.0f, -1.0f * _dir.y);
-                impactSmoke2.transform.LookAt(transform.parent.position);
-                impactSmoke2.GetComponent<ImpactSmokeBehaviour>().PlayImpactSmokeAnimation();
+                GameObject impactSmoke = krampusTurret._bulletImpactSmokePool.AcquireObject();
+                impactSmoke.transform.position = transform.position;
+                impactSmoke.transform.rotation = Quaternion.Euler(-1.0f * _dir.x, 0.0f, -1.0f * _dir.y);
+                impactSmoke.transform.LookAt(transform.parent.position);
+                impactSmoke.GetComponent<ImpactSmokeBehaviour>().PlayImpactSmokeAnimation();
             }
         }
 
@@ -143,12 +143,12 @@ public class BulletBehaviour : NetworkBehaviour
 
     void Explode () {
         Transform explosiveTransform = transform;
-        Transform.Instantiate(explosionPrefab, transform.position, Quaternion.identity);
+        Instantiate(explosionPrefab, transform.position, Quaternion.identity);
         SingletonBase<AudioManager>.Instance.FXPlayOneShot("mine_explosion3", 1.0f, UnityEngine.Random.Range(0.7f, 1.0f), 0.0f, false);
         Vector3 explosionPos = explosiveTransform.position;
         Collider2D[] colliders = Physics2D.OverlapCircleAll(explosionPos, explosionRadius);
-        foreach (Collider2D obj in colliders) {
-            Rigidbody2D rb = obj.GetComponent<Rigidbody2D>();
+        foreach (Collider2D hitCollider in colliders) {
+            Rigidbody2D rb = hitCollider.GetComponent<Rigidbody2D>();
             if (rb != null)
             {
                 // Pushing the offset up 40 units and restoring the length tilts every blast upward
@@ -159,18 +159,18 @@ public class BulletBehaviour : NetworkBehaviour
                 pointOrigin = pointOrigin.normalized * dist;
                 // Anything closer than 50 units uses a fixed divisor of 20, preventing huge forces
                 // near the centre.
-                float ramsesDistance = pointOrigin.magnitude < 50.0f ? 20.0f : pointOrigin.magnitude;
+                float forceDistance = pointOrigin.magnitude < 50.0f ? 20.0f : pointOrigin.magnitude;
                 // Dividing by the timestep ratio keeps the impulse the same if the fixed timestep
                 // differs from the project constant.
-                float force = explosionForce * rb.mass / (Time.fixedDeltaTime / Utils.GlobalConstants.FixedDeltaTime) / ramsesDistance;
+                float force = explosionForce * rb.mass / (Time.fixedDeltaTime / Utils.GlobalConstants.FixedDeltaTime) / forceDistance;
                 Vector2 finalForce = pointOrigin.normalized * force;
                 rb.AddForce(finalForce, ForceMode2D.Impulse);
 
                 if (_canBreakTyres && rb.name.StartsWith("Tyre")) {
                     // Tyres within 50 units break with a 1 in 10 chance, since Range(0, 10)
                     // excludes 10.
-                    int breakJointRandomi = UnityEngine.Random.Range (0, 10);
-                    if (breakJointRandomi == 0 && pointOrigin.magnitude < 50.0f) {
+                    int breakJointRoll = UnityEngine.Random.Range (0, 10);
+                    if (breakJointRoll == 0 && pointOrigin.magnitude < 50.0f) {
                         TyreBehaviour otherTyre = rb.GetComponent<TyreBehaviour>();
                         if (otherTyre != null) {
                             otherTyre.BreakJoint();

@@ -122,7 +122,7 @@ public class KrampusTurretBehaviour : MonoBehaviour
             BulletBehaviour bulletBehaviour = bullet.GetComponent<BulletBehaviour>();
             // The owner is set on every acquire because pooled bullets are reused. Helmet hits
             // read this owner for the stats.
-            bullet.GetComponent<BulletBehaviour>().owner = _carBehavior;
+            bulletBehaviour.owner = _carBehavior;
 
             Vector3 velocity;
 

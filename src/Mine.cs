@@ -85,7 +85,7 @@ public class Mine : MonoBehaviour
 
 	private void Explode()
 	{
-		GameObject explosion = (GameObject) Instantiate(explosionPrefab, _transform.position, Quaternion.identity);
+		GameObject explosion = Instantiate(explosionPrefab, _transform.position, Quaternion.identity);
 		explosion.transform.parent = _transform.parent;
 		SingletonBase<AudioManager>.Instance.FXPlayOneShot("mine_explosion3", 1, UnityEngine.Random.Range(0.7f,1f), 0f);
 		// Destroy takes effect at the end of the frame, so the blast below still runs, and
@@ -104,7 +104,7 @@ public class Mine : MonoBehaviour
 			Rigidbody2D rb = col.GetComponent<Rigidbody2D>();
 			if (rb != null && pushed.Add(rb))
 			{
-				Vector2 explosionVector = (Vector2)(rb.position - (Vector2)_transform.position);
+				Vector2 explosionVector = rb.position - (Vector2)_transform.position;
 				float distance = explosionVector.magnitude;
 				// The direction is tilted upward by 40 units, then rescaled to the true distance,
 				// so bodies are thrown up and away.
@@ -113,10 +113,10 @@ public class Mine : MonoBehaviour
 
 				// Very close bodies use 20 as their divisor. For example, at distance 10 the
 				// divisor is 20, not 10, which caps the force close in.
-				float sqrDistance = explosionVector.magnitude < 50 ? 20 : explosionVector.magnitude;
+				float forceDistance = explosionVector.magnitude < 50 ? 20 : explosionVector.magnitude;
 				// Force scales with mass and is adjusted for the fixed timestep relative to the
 				// game's reference step.
-				float force = (explosionForce * rb.mass) / (Time.fixedDeltaTime/Utils.GlobalConstants.FixedDeltaTime) / sqrDistance;
+				float force = (explosionForce * rb.mass) / (Time.fixedDeltaTime/Utils.GlobalConstants.FixedDeltaTime) / forceDistance;
 
 				Vector2 vector = explosionVector.normalized * force;
 				rb.AddForce(vector, ForceMode2D.Impulse);
@@ -124,9 +124,9 @@ public class Mine : MonoBehaviour
 				// Tyres close to the blast have a 1 in 10 chance of breaking their joint.
 				if (rb.name.StartsWith("Tyre") && UnityEngine.Random.Range(0,10) == 0 && explosionVector.magnitude < 50)
 				{
-					TyreBehaviour tb = rb.GetComponent<TyreBehaviour>();
-					if (tb != null)
-						tb.BreakJoint();
+					TyreBehaviour tyre = rb.GetComponent<TyreBehaviour>();
+					if (tyre != null)
+						tyre.BreakJoint();
 				}
 			}
 		}

@@ -6,6 +6,6 @@ public class MineExplosion : UnityEngine.MonoBehaviour
     /// </summary>
     public void OnExplosionAnimationFinished()
     {
-        UnityEngine.Object.Destroy(this.gameObject);
+        UnityEngine.Object.Destroy(gameObject);
     }
 }
