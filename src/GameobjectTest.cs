@@ -35,7 +35,7 @@ public class GameobjectTest : MonoBehaviour {
         Debug.Log("Creating prefabs at " + startTime);
 
         for(int i = 0; i < amount; ++i) {
-            GameObject newObject = (GameObject)GameObject.Instantiate(prefab, new Vector3(100, 100, 0), Quaternion.identity);
+            GameObject newObject = GameObject.Instantiate(prefab, new Vector3(100, 100, 0), Quaternion.identity);
             objects.Add(newObject);
         }
         float endTime = Time.realtimeSinceStartup;

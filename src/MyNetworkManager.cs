@@ -18,7 +18,7 @@ public class MyNetworkManager : NetworkManager
 
 	public override void OnServerAddPlayer(NetworkConnection conn, short playerControllerId)
 	{
-		GameObject player = (GameObject)Instantiate(playerPrefab, Vector3.zero, Quaternion.identity);
+		GameObject player = Instantiate(playerPrefab, Vector3.zero, Quaternion.identity);
 		NetworkServer.AddPlayerForConnection(conn, player, playerControllerId);
 		ClientPlayers.Add(player.GetComponent<Multiplayer>());
 		// The match starts when the second player has joined the host.

@@ -68,10 +68,8 @@ public class SuddenDeathCows : MonoBehaviour, ISuddenDeath
 			
 			float x = Random.Range(screenLeft, screenRight);
 			
-			GameObject newCow = null;
-
 			// Spawns 100 units above the top edge so cows enter from off screen.
-			newCow = (GameObject)Instantiate(cowAsteroidprefab, new Vector3 (x, screenTop + 100, 0.0f), Quaternion.identity);
+			GameObject newCow = Instantiate(cowAsteroidprefab, new Vector3 (x, screenTop + 100, 0.0f), Quaternion.identity);
 			newCow.transform.parent = gameObject.transform;
 			
 			newCow.transform.FindChild("cow_body_blue").gameObject.GetComponent<Rigidbody2D>().AddForce(new Vector2(0, -2000));

@@ -70,11 +70,9 @@ public class SuddenDeathFootball : MonoBehaviour, ISuddenDeath
 
 			float x = Random.Range(screenLeft, screenRight);
 
-			GameObject newAsteroid = null;
-
 			// Spawns 100 units above the top edge; the random downward force of 500 to 1000 varies
 			// fall speed.
-			newAsteroid = (GameObject)Instantiate(footballAsteroidPrefab, new Vector3 (x, screenTop + 100, 0.0f), Quaternion.identity);
+			GameObject newAsteroid = Instantiate(footballAsteroidPrefab, new Vector3 (x, screenTop + 100, 0.0f), Quaternion.identity);
 			newAsteroid.transform.parent = gameObject.transform;
 
 			footballs.Add(newAsteroid);

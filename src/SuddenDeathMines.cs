@@ -71,9 +71,7 @@ public class SuddenDeathMines : MonoBehaviour, ISuddenDeath
 
 			float x = Random.Range(screenLeft, screenRight);
 
-			GameObject newMine = null;
-
-			newMine = (GameObject)Instantiate(minePrefab, new Vector3 (x, screenTop + 100, 0.0f), Quaternion.identity);
+			GameObject newMine = Instantiate(minePrefab, new Vector3 (x, screenTop + 100, 0.0f), Quaternion.identity);
 			newMine.transform.parent = gameObject.transform;
 
 			mines.Add(newMine);

@@ -60,7 +60,7 @@ public abstract class SuddenDeathShower : MonoBehaviour, ISuddenDeath
 
 			// Spawns 100 units above the top edge; the random downward force of 500 to 1000 varies
 			// fall speed.
-			GameObject newDrop = (GameObject)Instantiate(prefabs[Random.Range(0, prefabs.Length)], new Vector3 (x, screenTop + 100, 0.0f), Quaternion.identity);
+			GameObject newDrop = Instantiate(prefabs[Random.Range(0, prefabs.Length)], new Vector3 (x, screenTop + 100, 0.0f), Quaternion.identity);
 			newDrop.transform.parent = gameObject.transform;
 
 			drops.Add(newDrop);
@@ -121,9 +121,9 @@ public abstract class SuddenDeathShower : MonoBehaviour, ISuddenDeath
 
 	public void Reset()
 	{
-		foreach(GameObject go in drops)
+		foreach(GameObject drop in drops)
 		{
-			DestroyDrop(go);
+			DestroyDrop(drop);
 		}
 
 		drops.Clear();

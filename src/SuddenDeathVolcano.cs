@@ -37,7 +37,7 @@ public class SuddenDeathVolcano : MonoBehaviour, ISuddenDeath {
 		screenLeft = Camera.main.ViewportToWorldPoint(new Vector3(0, 0, Camera.main.nearClipPlane)).x;
 		screenRight = Camera.main.ViewportToWorldPoint(new Vector3(1, 0, Camera.main.nearClipPlane)).x;
 
-		asteroidPrefab = (GameObject)Resources.Load("Sudden Death Prefabs/"+"VolcanoAsteroid");
+		asteroidPrefab = (GameObject)Resources.Load("Sudden Death Prefabs/VolcanoAsteroid");
 		asteroids = new List<GameObject>(maxAsteroidsOnScreen/2);
 		Debug.Log("capacity: " + asteroids.Capacity);
 	}
@@ -52,8 +52,8 @@ public class SuddenDeathVolcano : MonoBehaviour, ISuddenDeath {
 			if(showerType == ShowerType.Volcano) {
 				// Rocks spawn at the horizontal centre, at a fixed height of 65, and get a random
 				// sideways push and a strong upward push so they arc out like an eruption.
-				GameObject asteroid = (GameObject)Instantiate(asteroidPrefab, new Vector3((screenLeft+screenRight)/2,65,0), Quaternion.identity);
-				asteroid.transform.parent = this.gameObject.transform;
+				GameObject asteroid = Instantiate(asteroidPrefab, new Vector3((screenLeft+screenRight)/2,65,0), Quaternion.identity);
+				asteroid.transform.parent = gameObject.transform;
 				asteroids.Add(asteroid);
 				float xForce = Random.Range(-400000f,400000f);
 				float yForce = Random.Range(1000000f,1600000f);

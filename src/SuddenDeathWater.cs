@@ -124,8 +124,8 @@ public class SuddenDeathWater : MonoBehaviour, ISuddenDeath
 			_waterBackLeftRenderer = _water.FindChild("backLeft").gameObject.GetComponent<SpriteRenderer>();
 			_waterFrontRightRenderer = _water.FindChild("frontRight").gameObject.GetComponent<SpriteRenderer>();
 			_waterBackRightRenderer = _water.FindChild("backRight").gameObject.GetComponent<SpriteRenderer>();
-			SpriteRenderer _frontBottom = _water.FindChild("frontBottom").gameObject.GetComponent<SpriteRenderer>();
-			_frontBottom.sprite = _frontBottomSprite;
+			SpriteRenderer frontBottom = _water.FindChild("frontBottom").gameObject.GetComponent<SpriteRenderer>();
+			frontBottom.sprite = _frontBottomSprite;
 		}
 	}
 
