@@ -51,8 +51,8 @@ public class CustomSpawner : MonoBehaviour
     {
         // Spawning happens only when this preference is exactly 1. A missing key reads as 0, so
         // nothing spawns until the preference is set.
-        int enabled = PlayerPrefs.GetInt("RandomObjectsEnabled");
-        if (enabled != 1)
+        int randomObjectsEnabled = PlayerPrefs.GetInt("RandomObjectsEnabled");
+        if (randomObjectsEnabled != 1)
         {
             return;
         }
@@ -62,7 +62,7 @@ public class CustomSpawner : MonoBehaviour
         }
 
         if (SingletonBase<GameManager>.Instance.matchSettings.gameMode == GameMode.Multiplayer) {
-            StartCoroutine(HandleMultiplyerSpawning());
+            StartCoroutine(HandleMultiplayerSpawning());
         } else {
             RunSpawner();
         }
@@ -72,7 +72,7 @@ public class CustomSpawner : MonoBehaviour
     /// Only the server picks and spawns. The ready flags are cleared afterwards so the next spawner
     /// waits for a fresh round of readiness.
     /// </summary>
-    IEnumerator HandleMultiplyerSpawning() {
+    IEnumerator HandleMultiplayerSpawning() {
         if (NetworkServer.active) {
             // Waits frame by frame until every client player has readyForLevelItems set. Objects
             // spawned earlier would not reach clients that are not ready yet.
@@ -217,28 +217,28 @@ public class CustomSpawner : MonoBehaviour
     /// </summary>
     private SpawnableItems SwitchToBasicProp()
     {
-        int v = 0;
+        int pick = 0;
         Arena arena = GetComponentInParent<Arena>();
 
         switch (arena.theme)
         {
             case LevelTheme.Winter:
-                v = UnityEngine.Random.Range(0, 2);
-                if (v == 0) return SpawnableItems.SnowBallBig;
-                if (v == 1) return SpawnableItems.SnowBallSmall;
+                pick = UnityEngine.Random.Range(0, 2);
+                if (pick == 0) return SpawnableItems.SnowBallBig;
+                if (pick == 1) return SpawnableItems.SnowBallSmall;
                 break;
             case LevelTheme.Dinosaurs:
-                v = UnityEngine.Random.Range(0, 2);
-                if (v == 0) return SpawnableItems.DinoBone;
-                if (v == 1) return SpawnableItems.DinoSkull;
+                pick = UnityEngine.Random.Range(0, 2);
+                if (pick == 0) return SpawnableItems.DinoBone;
+                if (pick == 1) return SpawnableItems.DinoSkull;
                 break;
             default:
-                v = UnityEngine.Random.Range(0, 5);
-                if (v == 0) return SpawnableItems.SmallTyre;
-                if (v == 1) return SpawnableItems.BigTyre;
-                if (v == 2) return SpawnableItems.WoodenBoxLarge;
-                if (v == 3) return SpawnableItems.WoodenBoxSmall;
-                if (v == 4) return SpawnableItems.Cone;
+                pick = UnityEngine.Random.Range(0, 5);
+                if (pick == 0) return SpawnableItems.SmallTyre;
+                if (pick == 1) return SpawnableItems.BigTyre;
+                if (pick == 2) return SpawnableItems.WoodenBoxLarge;
+                if (pick == 3) return SpawnableItems.WoodenBoxSmall;
+                if (pick == 4) return SpawnableItems.Cone;
                 break;
         }
         return SpawnableItems.SmallTyre;
@@ -246,24 +246,24 @@ public class CustomSpawner : MonoBehaviour
 
     private void SpawnObject(GameObject prefab)
     {
-        Quaternion angle = Quaternion.identity;
+        Quaternion rotation = Quaternion.identity;
         // A zero angle keeps the prefab upright with an identity rotation.
         if (_currentAngle != 0.0f)
         {
-            angle = Quaternion.Euler(new Vector3(0f, 0f, _currentAngle));
+            rotation = Quaternion.Euler(new Vector3(0f, 0f, _currentAngle));
         }
 
-        GameObject gb = Instantiate(prefab, transform.position, angle);
-        gb.transform.parent = transform;
+        GameObject spawnedObject = Instantiate(prefab, transform.position, rotation);
+        spawnedObject.transform.parent = transform;
         // The network components are added at runtime, and the prefab is registered under a hash
         // built from its name. Clients resolve the spawned object through that name, so prefab
         // names must be unique.
         if (SingletonBase<GameManager>.Instance.matchSettings.gameMode == GameMode.Multiplayer) {
-            gb.AddComponent<SyncTransform>();
-            gb.AddComponent<NetworkIdentity>();
+            spawnedObject.AddComponent<SyncTransform>();
+            spawnedObject.AddComponent<NetworkIdentity>();
 
-            ClientScene.RegisterPrefab(gb, NetworkHash128.Parse("LevelObject/" + prefab.name));
-            NetworkServer.Spawn(gb);
+            ClientScene.RegisterPrefab(spawnedObject, NetworkHash128.Parse("LevelObject/" + prefab.name));
+            NetworkServer.Spawn(spawnedObject);
         }
     }
 }

@@ -85,8 +85,8 @@ public class ItemSpawner : MonoBehaviour
     {
         // Spawning happens only when this preference is exactly 1. A missing key reads as 0, so
         // nothing spawns.
-        int enabled = PlayerPrefs.GetInt("RandomObjectsEnabled");
-        if(enabled != 1)
+        int randomObjectsEnabled = PlayerPrefs.GetInt("RandomObjectsEnabled");
+        if(randomObjectsEnabled != 1)
         {
             return;
         }
@@ -96,7 +96,7 @@ public class ItemSpawner : MonoBehaviour
         }
 
         if (SingletonBase<GameManager>.Instance.matchSettings.gameMode == GameMode.Multiplayer) {
-            StartCoroutine(HandleMultiplyerSpawning());
+            StartCoroutine(HandleMultiplayerSpawning());
         } else {
             InitValues();
             RunSpawner();
@@ -107,7 +107,7 @@ public class ItemSpawner : MonoBehaviour
     /// Only the server builds the presets and spawns. Ready flags are cleared afterwards so later
     /// spawners wait for the clients again.
     /// </summary>
-    IEnumerator HandleMultiplyerSpawning() {
+    IEnumerator HandleMultiplayerSpawning() {
         if (NetworkServer.active) {
             // Presets must exist before RunSpawner reads them. Dictionary.Add throws on a
             // duplicate key, so this must run once per instance.
@@ -257,37 +257,37 @@ public class ItemSpawner : MonoBehaviour
 
     private SpawnableItems SwitchToBasicProp()
     {
-        int v = 0;
+        int pick = 0;
         Arena arena = GetComponentInParent<Arena>();
 
         switch (arena.theme)
         {
             case LevelTheme.Winter:
-                v = UnityEngine.Random.Range(0, 2);
-                if (v == 0) return SpawnableItems.SnowBallBig;
-                if (v == 1) return SpawnableItems.SnowBallSmall;
+                pick = UnityEngine.Random.Range(0, 2);
+                if (pick == 0) return SpawnableItems.SnowBallBig;
+                if (pick == 1) return SpawnableItems.SnowBallSmall;
                 break;
             case LevelTheme.Dinosaurs:
-                v = UnityEngine.Random.Range(0, 2);
-                if (v == 0) return SpawnableItems.DinoBone;
-                if (v == 1) return SpawnableItems.DinoSkull;
+                pick = UnityEngine.Random.Range(0, 2);
+                if (pick == 0) return SpawnableItems.DinoBone;
+                if (pick == 1) return SpawnableItems.DinoSkull;
                 break;
             // Values 2 and 3 both map to SteelDrum, so on this theme a drum comes up 2 times in 5.
             case LevelTheme.Robots:
-                v = UnityEngine.Random.Range(0, 5);
-                if (v == 0) return SpawnableItems.SmallTyre;
-                if (v == 1) return SpawnableItems.BigTyre;
-                if (v == 2) return SpawnableItems.SteelDrum;
-                if (v == 3) return SpawnableItems.SteelDrum;
-                if (v == 4) return SpawnableItems.Cone;
+                pick = UnityEngine.Random.Range(0, 5);
+                if (pick == 0) return SpawnableItems.SmallTyre;
+                if (pick == 1) return SpawnableItems.BigTyre;
+                if (pick == 2) return SpawnableItems.SteelDrum;
+                if (pick == 3) return SpawnableItems.SteelDrum;
+                if (pick == 4) return SpawnableItems.Cone;
                 break;
             default:
-                v = UnityEngine.Random.Range(0, 5);
-                if (v == 0) return SpawnableItems.SmallTyre;
-                if (v == 1) return SpawnableItems.BigTyre;
-                if (v == 2) return SpawnableItems.WoodenBoxLarge;
-                if (v == 3) return SpawnableItems.WoodenBoxSmall;
-                if (v == 4) return SpawnableItems.Cone;
+                pick = UnityEngine.Random.Range(0, 5);
+                if (pick == 0) return SpawnableItems.SmallTyre;
+                if (pick == 1) return SpawnableItems.BigTyre;
+                if (pick == 2) return SpawnableItems.WoodenBoxLarge;
+                if (pick == 3) return SpawnableItems.WoodenBoxSmall;
+                if (pick == 4) return SpawnableItems.Cone;
                 break;
         }
         // Reached only if no theme branch returned.
@@ -296,23 +296,23 @@ public class ItemSpawner : MonoBehaviour
 
     private void SpawnObject(GameObject prefab)
     {
-        Quaternion angle = Quaternion.identity;
+        Quaternion rotation = Quaternion.identity;
         // A zero angle keeps the identity rotation.
         if (_currentAngle != 0.0f)
         {
-            angle = Quaternion.Euler(new Vector3(0f, 0f, _currentAngle));
+            rotation = Quaternion.Euler(new Vector3(0f, 0f, _currentAngle));
         }
 
-        GameObject gb = Instantiate(prefab, transform.position, angle);
-        gb.transform.parent = transform;
+        GameObject spawnedObject = Instantiate(prefab, transform.position, rotation);
+        spawnedObject.transform.parent = transform;
         // Clients find the object by a hash of "LevelObject/" plus the prefab name, so prefab
         // names must be distinct.
         if (SingletonBase<GameManager>.Instance.matchSettings.gameMode == GameMode.Multiplayer) {
-            gb.AddComponent<SyncTransform>();
-            gb.AddComponent<NetworkIdentity>();
+            spawnedObject.AddComponent<SyncTransform>();
+            spawnedObject.AddComponent<NetworkIdentity>();
 
-            ClientScene.RegisterPrefab(gb, NetworkHash128.Parse("LevelObject/" + prefab.name));
-            NetworkServer.Spawn(gb);
+            ClientScene.RegisterPrefab(spawnedObject, NetworkHash128.Parse("LevelObject/" + prefab.name));
+            NetworkServer.Spawn(spawnedObject);
         }
     }
 
@@ -400,25 +400,25 @@ public class ItemSpawner : MonoBehaviour
             new SpawnableInfo(SpawnableItems.Penguin, .75f)
         };
         premadeSpawners.Add(SpawnerType.RarePenguin, PenguinRare);
-        SpawnerTypeData rampbeampush = new SpawnerTypeData();
-        rampbeampush.changeToSpawnSomething = .66f;
-        rampbeampush.info = new SpawnableInfo[]
+        SpawnerTypeData RampBeamPush = new SpawnerTypeData();
+        RampBeamPush.changeToSpawnSomething = .66f;
+        RampBeamPush.info = new SpawnableInfo[]
         {
             new SpawnableInfo(SpawnableItems.Mine, .3f),
             new SpawnableInfo(SpawnableItems.Ramp, .6f),
             new SpawnableInfo(SpawnableItems.BeamPlatformPush, .5f)
         };
-        premadeSpawners.Add(SpawnerType.RampBeamPush, rampbeampush);
+        premadeSpawners.Add(SpawnerType.RampBeamPush, RampBeamPush);
 
-        SpawnerTypeData AllRams = new SpawnerTypeData();
-        AllRams.changeToSpawnSomething = .66f;
-        AllRams.info = new SpawnableInfo[]
+        SpawnerTypeData AllRamps = new SpawnerTypeData();
+        AllRamps.changeToSpawnSomething = .66f;
+        AllRamps.info = new SpawnableInfo[]
         {
             new SpawnableInfo(SpawnableItems.Mine, .3f),
             new SpawnableInfo(SpawnableItems.Ramp, .6f),
             new SpawnableInfo(SpawnableItems.BeamPlatformPush, .5f),
             new SpawnableInfo(SpawnableItems.RocketRamp, .5f)
         };
-        premadeSpawners.Add(SpawnerType.AllRamps, AllRams);
+        premadeSpawners.Add(SpawnerType.AllRamps, AllRamps);
     }
 }
