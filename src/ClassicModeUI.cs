@@ -191,16 +191,16 @@ public class ClassicModeUI : MonoBehaviour
     {
         int scorePosition = score - 1;
 
-        Text t = scoreText.GetComponent<Text>();
-        Text w = winText.GetComponent<Text>();
+        Text scoreLabel = scoreText.GetComponent<Text>();
+        Text winLabel = winText.GetComponent<Text>();
 
         //Mission Complete
         if (playerWon && _gman.currentMission != null && _gman.currentMission.active && _gman.currentMission.completed)
         {
-            t.text = _lman.GetString("mission_complete");
+            scoreLabel.text = _lman.GetString("mission_complete");
             // A completed mission is always shown in the blue colour and on p1's stars, even on a
             // client where p1 and p2 were swapped.
-            t.color = new Color32(67, 167, 248, 255);
+            scoreLabel.color = new Color32(67, 167, 248, 255);
 
             scoreText.SetActive(true);
 
@@ -213,8 +213,8 @@ public class ClassicModeUI : MonoBehaviour
         //Tie
         else if (player == 0)
         {
-            t.text = _lman.GetString("tie");
-            t.color = new Color32(115, 223, 74, 255);
+            scoreLabel.text = _lman.GetString("tie");
+            scoreLabel.color = new Color32(115, 223, 74, 255);
 
             scoreText.SetActive(true);
         }
@@ -223,15 +223,15 @@ public class ClassicModeUI : MonoBehaviour
         {
             if (playerWon)
             {
-                w.text = _lman.GetString(blueWinsText);
-                w.color = p1Color;
+                winLabel.text = _lman.GetString(blueWinsText);
+                winLabel.color = p1Color;
 
                 winText.SetActive(true);
             }
             else
             {
-                t.text = _lman.GetString(blueScoresText);
-                t.color = p1Color;
+                scoreLabel.text = _lman.GetString(blueScoresText);
+                scoreLabel.color = p1Color;
 
                 scoreText.SetActive(true);
             }
@@ -253,22 +253,22 @@ public class ClassicModeUI : MonoBehaviour
             if (gman.currentMission != null && gman.currentMission.active && gman.currentMission.Failed())
             {
                 //Mission Failed
-                t.text = _lman.GetString("whoops");
-                t.color = new Color32(255, 44, 51, 255);
+                scoreLabel.text = _lman.GetString("whoops");
+                scoreLabel.color = new Color32(255, 44, 51, 255);
 
                 scoreText.SetActive(true);
             }
             else if (playerWon)
             {
-                w.text = _lman.GetString(redWinsText);
-                w.color = p2Color;
+                winLabel.text = _lman.GetString(redWinsText);
+                winLabel.color = p2Color;
 
                 winText.SetActive(true);
             }
             else
             {
-                t.text = _lman.GetString(redScoresText);
-                t.color = p2Color;
+                scoreLabel.text = _lman.GetString(redScoresText);
+                scoreLabel.color = p2Color;
 
                 scoreText.SetActive(true);
             }
@@ -326,21 +326,21 @@ public class ClassicModeUI : MonoBehaviour
 
     private void ResetScores()
     {
-        foreach (GameObject s in p1ScoreStars)
+        foreach (GameObject star in p1ScoreStars)
         {
-            s.SetActive(false);
+            star.SetActive(false);
         }
-        foreach (GameObject s in p2ScoreStars)
+        foreach (GameObject star in p2ScoreStars)
         {
-            s.SetActive(false);
+            star.SetActive(false);
         }
-        foreach (GameObject s in p1BlancStars)
+        foreach (GameObject star in p1BlancStars)
         {
-            s.SetActive(true);
+            star.SetActive(true);
         }
-        foreach (GameObject s in p2BlancStars)
+        foreach (GameObject star in p2BlancStars)
         {
-            s.SetActive(true);
+            star.SetActive(true);
         }
     }
 }

@@ -146,7 +146,7 @@ public class FootballModeUI : MonoBehaviour {
 
                     // Default slot for the prizes bar; it moves down when the replay or ad bars
                     // take the upper slots.
-                    Vector3 _pos = _sliderPanelScript.position3;
+                    Vector3 pos = _sliderPanelScript.position3;
 
                     Slider.BtnDelegate replayFunction = new Slider.BtnDelegate(_sceneScript.PlayReplay);
                     // Set up in every mode, but slid in only in the single-player branches below.
@@ -166,22 +166,22 @@ public class FootballModeUI : MonoBehaviour {
                                 _sliderPanelScript.RunSlideAction(new SliderPanel.SlideAction(_sliderPanelScript.missionCompleteBar, SliderPanel.Animations.slideInFromRight, 0.7f, _sliderPanelScript.position3));
                             }
                         } else {
-                            Slider.BtnDelegate function2 = new Slider.BtnDelegate(() => { Debug.Log("WATCH AD!");
+                            Slider.BtnDelegate watchAdDelegate = new Slider.BtnDelegate(() => { Debug.Log("WATCH AD!");
                                     // The rewarded video is for 30 coins from the end screen.
                                     GameObject.FindGameObjectWithTag("Supersonic").GetComponent<SuperSonicHelper>().ShowRewardedVideo(Utils.AdRewardType.Coins, "Endscreen", 30); });
                             if (_gman.EveryplayManager.IsEnabled) {
                                 _sliderPanelScript.RunSlideAction(new SliderPanel.SlideAction(_sliderPanelScript.viewReplayBar, SliderPanel.Animations.slideInFromLeft, 1.5f, _sliderPanelScript.position1));
                                 _sliderPanelScript.RunSlideAction(new SliderPanel.SlideAction(_sliderPanelScript.watchAdBar, SliderPanel.Animations.slideInFromRight, 1.7f,   _sliderPanelScript.position3));
-                                _pos = _sliderPanelScript.position5;
+                                pos = _sliderPanelScript.position5;
                             } else {
                                 _sliderPanelScript.RunSlideAction(new SliderPanel.SlideAction(_sliderPanelScript.watchAdBar, SliderPanel.Animations.slideInFromRight, 1.7f,   _sliderPanelScript.position2));
-                                _pos = _sliderPanelScript.position4;
+                                pos = _sliderPanelScript.position4;
                             }
-                            _sliderPanelScript.watchAdBar.Init(string.Empty, _lman.GetString("earn_coins"), function2);
+                            _sliderPanelScript.watchAdBar.Init(string.Empty, _lman.GetString("earn_coins"), watchAdDelegate);
                             // With the campaign on, the prizes bar advertises the sister app and
                             // its image is swapped to that logo at 0.15 scale.
                             if (_gman.ShouldShowCampaign("SportsEndscreen")) {
-                                Slider.BtnDelegate function3 = new Slider.BtnDelegate(() => {
+                                Slider.BtnDelegate sportsPromoDelegate = new Slider.BtnDelegate(() => {
                                     Debug.Log("Directing to da sports page...");
                                     // Do analytics
                                     AnalyticsController.GameAnalyticsDesignEvent(new string[]{ "Crosspromo", "Selected", "SportsEndscreen", SingletonBase<GameManager>.Instance.PlayerData.countryCode });
@@ -195,16 +195,16 @@ public class FootballModeUI : MonoBehaviour {
                                 // Logged as shown when the bar is set up, before any click.
                                 AnalyticsController.GameAnalyticsDesignEvent(new string[]{ "Crosspromo", "Shown", "SportsEndscreen", SingletonBase<GameManager>.Instance.PlayerData.countryCode });
                                 AnalyticsController.FlurryEvent("CROSSPROMO_SHOWN", new Dictionary<string,string> { {"campaign","SportsEndscreen"}, {"country",SingletonBase<GameManager>.Instance.PlayerData.countryCode} });
-                                _sliderPanelScript.winPrizesBar.Init(string.Empty, _lman.GetString("get_driveahead_sports"), function3);
+                                _sliderPanelScript.winPrizesBar.Init(string.Empty, _lman.GetString("get_driveahead_sports"), sportsPromoDelegate);
                                 prizesImage.sprite = daSportsLogo;
                                 prizesImage.SetNativeSize();
                                 prizesImage.rectTransform.localScale = new Vector3(0.15f, 0.15f, 1);
                                 prizesSoundButton.transition = Selectable.Transition.ColorTint;
-                                _sliderPanelScript.RunSlideAction(new SliderPanel.SlideAction(_sliderPanelScript.winPrizesBar, SliderPanel.Animations.slideInFromLeft, 1.9f, _pos));
+                                _sliderPanelScript.RunSlideAction(new SliderPanel.SlideAction(_sliderPanelScript.winPrizesBar, SliderPanel.Animations.slideInFromLeft, 1.9f, pos));
                             } else {
-                                Slider.BtnDelegate function = new Slider.BtnDelegate(_sceneScript.OnClickWinPrizesSlider);
-                                _sliderPanelScript.winPrizesBar.Init(string.Empty, _lman.GetString("win_prizes"), function);
-                                _sliderPanelScript.RunSlideAction(new SliderPanel.SlideAction(_sliderPanelScript.winPrizesBar, SliderPanel.Animations.slideInFromLeft, 1.9f, _pos));
+                                Slider.BtnDelegate winPrizesDelegate = new Slider.BtnDelegate(_sceneScript.OnClickWinPrizesSlider);
+                                _sliderPanelScript.winPrizesBar.Init(string.Empty, _lman.GetString("win_prizes"), winPrizesDelegate);
+                                _sliderPanelScript.RunSlideAction(new SliderPanel.SlideAction(_sliderPanelScript.winPrizesBar, SliderPanel.Animations.slideInFromLeft, 1.9f, pos));
                             }
                         }
                     }
@@ -239,9 +239,9 @@ public class FootballModeUI : MonoBehaviour {
             {
                 // Star order is mirrored between host and client views; e.g. with three stars the
                 // first goal lights index 0 on one side and index 2 on the other.
-                int pIndex = !NetworkServer.active && NetworkClient.active ? p1BlancStars.Length - 1 - index : index;
-                p1ScoreStars[pIndex].SetActive(true);
-                p1ScoreStars[pIndex].GetComponent<Animator>().SetTrigger("Run");
+                int starIndex = !NetworkServer.active && NetworkClient.active ? p1BlancStars.Length - 1 - index : index;
+                p1ScoreStars[starIndex].SetActive(true);
+                p1ScoreStars[starIndex].GetComponent<Animator>().SetTrigger("Run");
             }
         }
         else if (player == 2)
@@ -266,9 +266,9 @@ public class FootballModeUI : MonoBehaviour {
             
             if (index >= 0 && index < p2ScoreStars.Length)
             {
-                int pIndex = !NetworkServer.active && NetworkClient.active ? index : p2BlancStars.Length - 1 - index;
-                p2ScoreStars[pIndex].SetActive(true);
-                p2ScoreStars[pIndex].GetComponent<Animator>().SetTrigger("Run");
+                int starIndex = !NetworkServer.active && NetworkClient.active ? index : p2BlancStars.Length - 1 - index;
+                p2ScoreStars[starIndex].SetActive(true);
+                p2ScoreStars[starIndex].GetComponent<Animator>().SetTrigger("Run");
             }
         }
         
@@ -279,8 +279,8 @@ public class FootballModeUI : MonoBehaviour {
         {
             if (_gman.matchSettings.gameMode != Utils.GameMode.Multiplayer && _gman.matchSettings.gameMode != Utils.GameMode.Football)
             {
-                Slider.BtnDelegate function = new Slider.BtnDelegate(_sceneScript.PlayReplay);
-                _sliderPanelScript.viewReplayBar.Init(string.Empty, _lman.GetString("watch_replay"), function);
+                Slider.BtnDelegate replayDelegate = new Slider.BtnDelegate(_sceneScript.PlayReplay);
+                _sliderPanelScript.viewReplayBar.Init(string.Empty, _lman.GetString("watch_replay"), replayDelegate);
                 _sliderPanelScript.RunSlideAction(new SliderPanel.SlideAction(_sliderPanelScript.viewReplayBar, SliderPanel.Animations.slideInFromLeft, 0.5f, _sliderPanelScript.position1));
             }
 
@@ -288,13 +288,13 @@ public class FootballModeUI : MonoBehaviour {
             {
                 // Unlike the star lighting above, there is no range check here, so a score outside
                 // 1..stars count would index out of range.
-                int pIndex = !NetworkServer.active && NetworkClient.active ? p1BlancStars.Length - 1 - index : index;
-                ShowSpinnerAtPosition(blueSpinner, p1ScoreStars[pIndex].transform.position);
+                int starIndex = !NetworkServer.active && NetworkClient.active ? p1BlancStars.Length - 1 - index : index;
+                ShowSpinnerAtPosition(blueSpinner, p1ScoreStars[starIndex].transform.position);
             }
             else if (player == 2)
             {
-                int pIndex = !NetworkServer.active && NetworkClient.active ? index : p2BlancStars.Length - 1 - index;
-                ShowSpinnerAtPosition(redSpinner, p2ScoreStars[pIndex].transform.position);
+                int starIndex = !NetworkServer.active && NetworkClient.active ? index : p2BlancStars.Length - 1 - index;
+                ShowSpinnerAtPosition(redSpinner, p2ScoreStars[starIndex].transform.position);
             }
         }
 

@@ -92,22 +92,22 @@ public class MultiplayerQuitButton : MonoBehaviour
 
     private void SetInactiveSprites()
     {
-        Button newButton = this.gameObject.GetComponent<Button>();
-        SpriteState newSpriteState = newButton.spriteState;
-        newSpriteState.pressedSprite = quitInactiveDown;
+        Button button = gameObject.GetComponent<Button>();
+        SpriteState spriteState = button.spriteState;
+        spriteState.pressedSprite = quitInactiveDown;
 
-        newButton.spriteState = newSpriteState;
+        button.spriteState = spriteState;
         targetImage.sprite = quitInactiveUp;
         
     }
 
     private void SetActiveSprites()
     {
-        Button newButton = this.gameObject.GetComponent<Button>();
-        SpriteState newSpriteState = newButton.spriteState;
-        newSpriteState.pressedSprite = quitActiveDown;
+        Button button = gameObject.GetComponent<Button>();
+        SpriteState spriteState = button.spriteState;
+        spriteState.pressedSprite = quitActiveDown;
 
-        newButton.spriteState = newSpriteState;
+        button.spriteState = spriteState;
         targetImage.sprite = quitActiveUp;
     }
 

@@ -30,10 +30,10 @@ public class Slider : MonoBehaviour {
         }
         if (buttonObj != null && btnDelegate != null)
         {
-            Button bt = buttonObj.GetComponent<Button>();
+            Button button = buttonObj.GetComponent<Button>();
             // The listener is added on each enable and all listeners are removed on disable, so
             // clicks don't pile up duplicate handlers.
-            bt.onClick.AddListener(() =>
+            button.onClick.AddListener(() =>
             {
                 btnDelegate();
             });
