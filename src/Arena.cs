@@ -116,28 +116,28 @@ public class Arena : MonoBehaviour
         // player spawns; every "Spawn*" child, those two included, goes into _spawnPositions.
         // Missing Spawn1 or Spawn2 leaves the field null, and the spawn properties and the swap
         // below then throw.
-        foreach (Transform item in transform)
+        foreach (Transform child in transform)
         {
-            if (item.name.Equals("Spawn1"))
+            if (child.name.Equals("Spawn1"))
             {
-                _spawn1 = item;
-                _spawnPositions.Add(item.transform.position);
+                _spawn1 = child;
+                _spawnPositions.Add(child.transform.position);
                 continue;
             }
-            else if (item.name.Equals("Spawn2"))
+            else if (child.name.Equals("Spawn2"))
             {
-                _spawn2 = item;
-                _spawnPositions.Add(item.transform.position);
+                _spawn2 = child;
+                _spawnPositions.Add(child.transform.position);
                 continue;
             }
-            else if (item.name.StartsWith("Spawn"))
+            else if (child.name.StartsWith("Spawn"))
             {
-                _spawnPositions.Add(item.transform.position);
+                _spawnPositions.Add(child.transform.position);
                 continue;
             }
-            else if (item.name.StartsWith("LightSpawn"))
+            else if (child.name.StartsWith("LightSpawn"))
             {
-                _lightSpawnPosition = item.position;
+                _lightSpawnPosition = child.position;
                 continue;
             }
         }

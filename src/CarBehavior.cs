@@ -132,30 +132,30 @@ public class CarBehavior : MonoBehaviour
         return _tyresOnGround.Count > 0;
     }
 
-    public void TyreTouchedGround(GameObject myGameobject)
+    public void TyreTouchedGround(GameObject tyre)
     {
-        if (!_tyresOnGround.Contains(myGameobject))
+        if (!_tyresOnGround.Contains(tyre))
         {
-            _tyresOnGround.Add(myGameobject);
+            _tyresOnGround.Add(tyre);
         }
     }
 
-    public void TyreLeftGround(GameObject myGameobject)
+    public void TyreLeftGround(GameObject tyre)
     {
-        _tyresOnGround.Remove(myGameobject);
+        _tyresOnGround.Remove(tyre);
     }
 
-    public void TyreEnteredWater(GameObject myGameobject)
+    public void TyreEnteredWater(GameObject tyre)
     {
-        if (!_tyresInWater.Contains(myGameobject))
+        if (!_tyresInWater.Contains(tyre))
         {
-            _tyresInWater.Add(myGameobject);
+            _tyresInWater.Add(tyre);
         }
     }
 
-    public void TyreExitedWater(GameObject myGameobject)
+    public void TyreExitedWater(GameObject tyre)
     {
-        _tyresInWater.Remove(myGameobject);
+        _tyresInWater.Remove(tyre);
     }
 
     /// <summary>

@@ -24,14 +24,14 @@ public class CarCollisionSounds : MonoBehaviour
         {
             _lastSoundTriggered = Time.time;
 
-            float cmag = col.relativeVelocity.magnitude;
+            float collisionMagnitude = col.relativeVelocity.magnitude;
             if (col.relativeVelocity.magnitude > _minCollisionMagnitude) // Only a strong enough collision plays a sound.
             {
                 // Normalize the collision magnitude
-                float normalizedCmag = (cmag - _minCollisionMagnitude)/(_maxCollisionMagnitude - _minCollisionMagnitude);
-				normalizedCmag = Mathf.Clamp(normalizedCmag, 0, 0.8f);
+                float normalizedMagnitude = (collisionMagnitude - _minCollisionMagnitude)/(_maxCollisionMagnitude - _minCollisionMagnitude);
+				normalizedMagnitude = Mathf.Clamp(normalizedMagnitude, 0, 0.8f);
 
-				SingletonBase<AudioManager>.Instance.PlayRandomFXOneShot(crashSoundKeys, normalizedCmag, Random.Range(0.8f,1.1f),0,false);
+				SingletonBase<AudioManager>.Instance.PlayRandomFXOneShot(crashSoundKeys, normalizedMagnitude, Random.Range(0.8f,1.1f),0,false);
             }
         }
     }

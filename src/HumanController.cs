@@ -11,7 +11,7 @@ public class HumanController:ICarController
 
     public HumanController(int player)
     {
-        this._player = player;
+        _player = player;
     }
 
     public float GetControl()

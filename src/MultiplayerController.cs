@@ -4,7 +4,7 @@ public class MultiplayerController : ICarController
 
     public MultiplayerController(Multiplayer player)
     {
-        this._player = player;
+        _player = player;
     }
 
     public float GetControl()

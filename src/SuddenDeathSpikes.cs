@@ -34,13 +34,13 @@ public class SuddenDeathSpikes : MonoBehaviour, ISuddenDeath
 		
 		_state = SuddenDeathState.Inactive;
 		
-		Vector3 tempVector = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 1.0f, Camera.main.nearClipPlane));
+		Vector3 viewEdge = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 1.0f, Camera.main.nearClipPlane));
 		// Parking point is 50 units above the top of the view so hidden spikes start fully off
 		// screen.
-		_highestPosition = tempVector + new Vector3(0.0f, 50.0f, 0.0f);
+		_highestPosition = viewEdge + new Vector3(0.0f, 50.0f, 0.0f);
 		
-		tempVector = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 0.0f, Camera.main.nearClipPlane));   
-		_lowestPosition = tempVector;
+		viewEdge = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 0.0f, Camera.main.nearClipPlane));   
+		_lowestPosition = viewEdge;
 		
 		_spikes = (GameObject)Instantiate(Resources.Load("Sudden Death Prefabs/Spikes"), _highestPosition, Quaternion.identity);
 		_spikes.transform.parent = gameObject.transform;
