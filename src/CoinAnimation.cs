@@ -24,17 +24,17 @@ public class CoinAnimation : MonoBehaviour
 	/// <summary>
 	/// True shakes until SetShaking(false).
 	/// </summary>
-	public void SetShaking(bool flag)
+	public void SetShaking(bool shaking)
 	{
-		if (flag && !_shaking)
+		if (shaking && !_shaking)
 		{
 			_restPosition = transform.localPosition;
 		}
-		else if (!flag && _shaking)
+		else if (!shaking && _shaking)
 		{
 			transform.localPosition = _restPosition;
 		}
-		_shaking = flag;
+		_shaking = shaking;
 		_shakeTimeLeft = 0f;
 	}
 

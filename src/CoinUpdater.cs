@@ -12,7 +12,7 @@ public class CoinUpdater : MonoBehaviour
 
 	public void runGetAnimation(Vector3 position)
 	{
-		GameObject icon = (GameObject)Instantiate(flyingIconPrefab, position, Quaternion.identity, transform.parent);
+		GameObject icon = Instantiate(flyingIconPrefab, position, Quaternion.identity, transform.parent);
 		StartCoroutine(Fly(icon.transform, position));
 	}
 

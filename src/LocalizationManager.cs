@@ -39,8 +39,8 @@ public class LocalizationManager : SingletonBase<LocalizationManager> {
 		}
 	}
 
-	public void LoadLanguage(string originalLanguage) {
-		Languages language = (Languages)Enum.Parse(typeof(Languages), originalLanguage);
+	public void LoadLanguage(string languageName) {
+		Languages language = (Languages)Enum.Parse(typeof(Languages), languageName);
 		_currentLanguage = language;
 		_strings = new Dictionary<string, string>();
 

@@ -116,7 +116,7 @@ public class MenuHandler : MonoBehaviour {
 		}
 	}
 
-	public void ToggleCoinCounter(bool flag) {
-		coinCounter.SetActive(flag);
+	public void ToggleCoinCounter(bool show) {
+		coinCounter.SetActive(show);
 	}
 }

@@ -45,8 +45,8 @@ public class MoveOnEnable : MonoBehaviour
 			{
 				timer = moveTime;
 			}
-			float position = curve.Evaluate(timer / moveTime);
-			rt.localPosition = new Vector2(startPosition.x + moveVector.x*position, startPosition.y + moveVector.y*position);
+			float progress = curve.Evaluate(timer / moveTime);
+			rt.localPosition = new Vector2(startPosition.x + moveVector.x*progress, startPosition.y + moveVector.y*progress);
 			yield return null;
 		}
 	}

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices.ComTypes;
 using UnityEngine;
-using System;
 using UnityEngine.UI;
 
 /// <summary>

@@ -42,10 +42,10 @@ public class ParticleAttraction : MonoBehaviour
         {
             // With no target set, the particles fly to the parent, which must have a
             // RectTransform.
-            target = transform.parent.transform;
+            target = transform.parent;
         }
-        Vector3 centeralPoint = target.GetComponent<RectTransform>().rect.center;
-        _targetPosition = target.GetComponent<RectTransform>().TransformPoint(centeralPoint);
+        Vector3 centerPoint = target.GetComponent<RectTransform>().rect.center;
+        _targetPosition = target.GetComponent<RectTransform>().TransformPoint(centerPoint);
         // Stored relative to this transform, so it assumes particles simulate in local space; it
         // must be recalculated whenever this object moves.
         _targetPosition -= transform.position;
@@ -62,9 +62,9 @@ public class ParticleAttraction : MonoBehaviour
     void Update()
     {
         _particles = new ParticleSystem.Particle[_particleSystem.particleCount];
-        int c = _particleSystem.GetParticles(_particles);
+        int count = _particleSystem.GetParticles(_particles);
 
-        for (int i = 0; i < c; i++)
+        for (int i = 0; i < count; i++)
         {
             ParticleSystem.Particle particle = _particles[i];
 
@@ -72,7 +72,7 @@ public class ParticleAttraction : MonoBehaviour
             // Speed grows with particle age (total lifetime minus remaining), which starts a
             // little negative and is clamped to 0, so coins hang briefly before accelerating, up
             // to _maxSpeed per frame.
-            float step = Mathf.Clamp(Time.deltaTime * (_particleTotalLifetime - particle.lifetime + (-0.15f))*  _speed, 0, _maxSpeed);
+            float step = Mathf.Clamp(Time.deltaTime * (_particleTotalLifetime - particle.lifetime - 0.15f)*  _speed, 0, _maxSpeed);
 
             _movement = _direction * step;
             float distance = Vector3.Distance(_targetPosition, particle.position);
@@ -94,6 +94,6 @@ public class ParticleAttraction : MonoBehaviour
             }
             _particles[i] = particle;
         }
-        _particleSystem.SetParticles(_particles, c);
+        _particleSystem.SetParticles(_particles, count);
     }
 }

@@ -3,11 +3,11 @@
 /// </summary>
 public class PopupManager : SingletonBase<PopupManager>
 {
-	public void ShowPopup(bool flag, Utils.Popups popupType)
+	public void ShowPopup(bool show, Utils.Popups popupType)
 	{
 		MenuHandler menuHandler = FindObjectOfType<MenuHandler>();
 		Popup popup = menuHandler.GetPopup(popupType);
-		if (flag)
+		if (show)
 		{
 			menuHandler.ShowPopup(popup);
 		}

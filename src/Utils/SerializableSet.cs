@@ -18,16 +18,16 @@ namespace Utils
 		public SerializableSet(SerializationInfo info, StreamingContext context) 
 		                       : base()
 		{
-			var l = (List<T>) info.GetValue("setaslist",typeof(List<T>));
+			var list = (List<T>) info.GetValue("setaslist",typeof(List<T>));
 			
-			UnionWith(l);    
+			UnionWith(list);    
 		}
 		
 		public override void GetObjectData(SerializationInfo info, StreamingContext context)
 		{   
 			// The set is copied into a new list, so the serialized data does not share storage
 			// with the live set.
-			info.AddValue("setaslist", (List<T>) new List<T> (this), typeof(List<T>));
+			info.AddValue("setaslist", new List<T> (this), typeof(List<T>));
 		}
 	}
 }
