@@ -29,7 +29,7 @@ public class CoinCounterAnimation : MonoBehaviour
     private int _playerDataValue = -1;
     private bool _updating;
     private bool _overrideAmount;
-    private int _amountFromplayCall;
+    private int _amountFromPlayCall;
     private bool _hasStarted;
     private void Awake()
     {
@@ -105,7 +105,7 @@ public class CoinCounterAnimation : MonoBehaviour
         {
             plusCoinsText.GetComponent<ShowCoinUpdate>().Reset();
             _amount = amount;
-            _amountFromplayCall = _amount;
+            _amountFromPlayCall = _amount;
             // The counter waits 0.7 s so the flying coins can reach the bar before the number
             // starts moving.
             Invoke("StartUpdating", 0.7f);
@@ -207,14 +207,14 @@ public class CoinCounterAnimation : MonoBehaviour
             {
                 // When PlayCoins passed an amount it is shown below instead, so the gain text
                 // appears only once.
-                if (_amountFromplayCall == 0)
+                if (_amountFromPlayCall == 0)
                     plusCoinsText.GetComponent<ShowCoinUpdate>().Show(_amount);
             }
             _amount = 0;
         }
-        if (_amountFromplayCall != 0)
-            plusCoinsText.GetComponent<ShowCoinUpdate>().Show(_amountFromplayCall);
-        _amountFromplayCall = 0;
+        if (_amountFromPlayCall != 0)
+            plusCoinsText.GetComponent<ShowCoinUpdate>().Show(_amountFromPlayCall);
+        _amountFromPlayCall = 0;
     }
     void StartCoins(int amount)
     {

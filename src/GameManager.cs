@@ -322,11 +322,11 @@ public class GameManager : SingletonBase<GameManager>
 	/// Runs the menu's coin counter up or down by amount, which is already in the balance; the
 	/// callers that pay a reward pass true, which lets the coins fly.
 	/// </summary>
-	public void PlayFlyingCoins(int amount, bool silent = false)
+	public void PlayFlyingCoins(int amount, bool showCoins = false)
 	{
 		CoinCounterAnimation counter = FindObjectOfType<CoinCounterAnimation>();
 		if (counter != null) {
-			counter.PlayCoins(amount, silent);
+			counter.PlayCoins(amount, showCoins);
 		}
 	}
 

@@ -26,7 +26,6 @@ public class IAPShopMenu : MenuScreenBase
     private float _buttonCooldown = 1f;
     private int buttonCount;
     private int btnCountBeforeFestiveButtons;
-    private static Popup.BtnDelegate bks;
 
     protected override void Awake()
     {
@@ -191,9 +190,8 @@ public class IAPShopMenu : MenuScreenBase
     {
         var supersonicObject = GameObject.FindGameObjectWithTag("Supersonic").GetComponent<SuperSonicHelper>();
 
-        // The ad reward type, placement name and amount of 30 are passed here directly; the card
-        // text instead shows AD_REWARD times the reward multiplier.
-        supersonicObject.ShowRewardedVideo(Utils.AdRewardType.Coins, "IAP Menu", 30, 0);
+        // The video pays AD_REWARD times the reward multiplier, as the card shows.
+        supersonicObject.ShowRewardedVideo(Utils.AdRewardType.Coins, "IAP Menu", RewardValues.AD_REWARD, 0);
     }
 
     public void LikeOnFBClicked()
@@ -219,7 +217,7 @@ public class IAPShopMenu : MenuScreenBase
 
         l_GameManager.SaveGame();
 
-        l_GameManager.PlayFlyingCoins(Utils.GlobalConstants.FBLikeRewardAmount, silent: true);
+        l_GameManager.PlayFlyingCoins(Utils.GlobalConstants.FBLikeRewardAmount, showCoins: true);
 
         AnalyticsController.GameAnalyticsDesignEvent(new string[] { "Social", "LikeOnFacebookClicked" });
 
@@ -300,9 +298,7 @@ public class IAPShopMenu : MenuScreenBase
 
                     var popup = MenuHandlerScript.GetPopup(Utils.Popups.Iap);
 
-                    // This local hides the static field of the same name; the field is never
-                    // assigned.
-                    Popup.BtnDelegate bks = () =>
+                    Popup.BtnDelegate l_dismissAction = () =>
                     {
                         // dismissed
                         AnalyticsController.GameAnalyticsDesignEvent(new string[] { "Golden Helmet Popup", "Dismissed" });
@@ -331,7 +327,7 @@ public class IAPShopMenu : MenuScreenBase
 
                     popup.Init(SingletonBase<LocalizationManager>.Instance.GetString(StaticDataObjects.GetLocalizationKeyForItem(Utils.ItemType.Helmet, 999)),
                                 SingletonBase<LocalizationManager>.Instance.GetString("golden_helmet_description"), l_buyText, string.Empty, string.Empty,
-                                SingletonBase<AssetManager>.Instance.GetSprite("helmet999Blue"), l_iapScale, buyAction : l_buyAction, dismissAction : bks);
+                                SingletonBase<AssetManager>.Instance.GetSprite("helmet999Blue"), l_iapScale, buyAction : l_buyAction, dismissAction : l_dismissAction);
 
                     AnalyticsController.GameAnalyticsDesignEvent(new string[] { "Golden Helmet Popup", "Shown" });
                     MenuHandlerScript.ShowPopup(popup, false);
@@ -449,7 +445,7 @@ public class IAPShopMenu : MenuScreenBase
             }
 
             // Moves 0.015 of the scroll range each frame, about 20 frames to reach 0.3.
-            scroller.horizontalNormalizedPosition += step * 1;
+            scroller.horizontalNormalizedPosition += step;
             previousPos = scroller.horizontalNormalizedPosition;
 
             if (step > 0 && scroller.horizontalNormalizedPosition >= pos)
