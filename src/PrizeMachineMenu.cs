@@ -55,7 +55,7 @@ public class PrizeMachineMenu : MenuScreenBase
         /// 60 + 20 + 5 = 85, so Common is 60/85*100, about 70.6. If every group is empty the sum is
         /// zero and the result is NaN.
         /// </summary>
-        public float getWeightedChange(Rarity rarity)
+        public float getWeightedChance(Rarity rarity)
         {
             float rarityWeight = commonTotal * commonWeight;
             switch (rarity)
@@ -73,11 +73,11 @@ public class PrizeMachineMenu : MenuScreenBase
             // the Common band covers [0, common%) and Rare the next band up, with everything above
             // falling through to Legendary.
             float value = Random.Range(0, 100);
-            if (value < getWeightedChange(Rarity.Common))
+            if (value < getWeightedChance(Rarity.Common))
             {
                 return Rarity.Common;
             }
-            if (value >= getWeightedChange(Rarity.Common) && value < getWeightedChange(Rarity.Common) + getWeightedChange(Rarity.Rare))
+            if (value >= getWeightedChance(Rarity.Common) && value < getWeightedChance(Rarity.Common) + getWeightedChance(Rarity.Rare))
             {
                 return Rarity.Rare;
             }
@@ -119,8 +119,8 @@ public class PrizeMachineMenu : MenuScreenBase
 
         _prizeMachineCamera = GameObject.Find("PrizeMachineCamera").GetComponent<CameraMover>();
 
-        _prizeMachine = Instantiate(prizeMachinePrefab, new Vector3(_origin.x, _prizeMachineCamera.originalCameraHeight, _origin.z), Quaternion.identity) as GameObject;
-        _dropPoint = _prizeMachine.transform.FindChild("SpawnPoint").transform;
+        _prizeMachine = Instantiate(prizeMachinePrefab, new Vector3(_origin.x, _prizeMachineCamera.originalCameraHeight, _origin.z), Quaternion.identity);
+        _dropPoint = _prizeMachine.transform.FindChild("SpawnPoint");
     }
 
     protected override void OnEnable()
@@ -183,33 +183,33 @@ public class PrizeMachineMenu : MenuScreenBase
         }
         for (int j = 0; j < helmetContentArray.Length; j++)
         {
-            ContentInfo contentInfo2 = helmetContentArray[j];
-            if (contentInfo2.unlockedBy == Utils.UnlockedBy.SlotMachine)
+            ContentInfo item = helmetContentArray[j];
+            if (item.unlockedBy == Utils.UnlockedBy.SlotMachine)
             {
                 if (!onlyDuplicateItems)
                 {
-                    weights.addToRarityGroup(contentInfo2);
+                    weights.addToRarityGroup(item);
                     continue;
                 }
-                if (gameManager.PlayerData.openHelmetIds.Contains(contentInfo2.id))
+                if (gameManager.PlayerData.openHelmetIds.Contains(item.id))
                 {
-                    weights.addToRarityGroup(contentInfo2);
+                    weights.addToRarityGroup(item);
                 }
             }
         }
         for (int k = 0; k < levelContentArray.Length; k++)
         {
-            ContentInfo item2 = levelContentArray[k];
-            if (item2.unlockedBy == Utils.UnlockedBy.SlotMachine)
+            ContentInfo item = levelContentArray[k];
+            if (item.unlockedBy == Utils.UnlockedBy.SlotMachine)
             {
                 if (!onlyDuplicateItems)
                 {
-                    weights.addToRarityGroup(item2);
+                    weights.addToRarityGroup(item);
                     continue;
                 }
-                if (gameManager.PlayerData.openLevelIds.Contains(item2.id))
+                if (gameManager.PlayerData.openLevelIds.Contains(item.id))
                 {
-                    weights.addToRarityGroup(item2);
+                    weights.addToRarityGroup(item);
                 }
             }
         }
@@ -229,9 +229,9 @@ public class PrizeMachineMenu : MenuScreenBase
         _prize = weights.getWeightedRandomItem();
 
         print("Weighted random values");
-        print(weights.commonTotal + " --- " + weights.getWeightedChange(Rarity.Common));
-        print(weights.rareTotal + " --- " + weights.getWeightedChange(Rarity.Rare));
-        print(weights.legendaryTotal + " --- " + weights.getWeightedChange(Rarity.Legendary));
+        print(weights.commonTotal + " --- " + weights.getWeightedChance(Rarity.Common));
+        print(weights.rareTotal + " --- " + weights.getWeightedChance(Rarity.Rare));
+        print(weights.legendaryTotal + " --- " + weights.getWeightedChance(Rarity.Legendary));
         print("duplicates only: "+onlyDuplicateItems);
         print("prize " + _prize.LocalizedName + " - " + _prize.itemType);
         // Must be checked before AddItemToPlayersCollection, otherwise every prize would already
@@ -280,7 +280,7 @@ public class PrizeMachineMenu : MenuScreenBase
                     itemSprite,
                     Vector2.zero,
                     sharedDelegate,
-                    (Popup.BtnDelegate)null);
+                    null);
     }
     /// <summary>
     /// Branches on _prize.itemType but looks up prize.id; callers always pass _prize, so both refer
@@ -288,23 +288,23 @@ public class PrizeMachineMenu : MenuScreenBase
     /// </summary>
     private bool CheckDuplicate(ContentInfo prize)
     {
-        GameManager s = SingletonBase<GameManager>.Instance;
+        GameManager gameManager = SingletonBase<GameManager>.Instance;
         if (_prize.itemType == Utils.ItemType.Car)
         {
-            if (s.PlayerData.openCarIds.Contains(prize.id))
+            if (gameManager.PlayerData.openCarIds.Contains(prize.id))
             {
                 return true;
             }
         }
         else if (_prize.itemType == Utils.ItemType.Helmet)
         {
-            if (s.PlayerData.openHelmetIds.Contains(prize.id))
+            if (gameManager.PlayerData.openHelmetIds.Contains(prize.id))
             {
                 return true;
             }
         }
         else if (_prize.itemType == Utils.ItemType.Level &&
-                 s.PlayerData.openLevelIds.Contains(prize.id))
+                 gameManager.PlayerData.openLevelIds.Contains(prize.id))
         {
             return true;
         }
@@ -339,8 +339,8 @@ public class PrizeMachineMenu : MenuScreenBase
         float power = 300f;
         int layerToShake = 0;
 
-        Vector3 tempPos = _prizeMachine.transform.position;
-        Vector3 tempButtonPos = rollButton.transform.position;
+        Vector3 machinePosition = _prizeMachine.transform.position;
+        Vector3 buttonPosition = rollButton.transform.position;
 
         Coroutine shake = StartCoroutine(ShakeHead());
         while (shakes > 0) {
@@ -353,14 +353,14 @@ public class PrizeMachineMenu : MenuScreenBase
 
 			Collider2D[] colliders = Physics2D.OverlapCircleAll(center, maxDistance);
 			foreach (Collider2D coll in colliders) {
-				Rigidbody2D r = coll.gameObject.GetComponent<Rigidbody2D>();
-				if (r != null && coll.gameObject.layer == 23-layerToShake){
+				Rigidbody2D body = coll.gameObject.GetComponent<Rigidbody2D>();
+				if (body != null && coll.gameObject.layer == 23-layerToShake){
                     // Force points from the body toward the center and is applied negated, so
                     // bodies are pushed outward; scaling by mass gives every body the same
                     // velocity change.
                     Vector2 force = (center - coll.transform.position);
 					force = force.normalized;
-					r.AddForce ( -force * r.mass * power, ForceMode2D.Impulse);
+					body.AddForce ( -force * body.mass * power, ForceMode2D.Impulse);
 				}
 			}
 			yield return new WaitForSeconds(0.15f);
@@ -369,26 +369,26 @@ public class PrizeMachineMenu : MenuScreenBase
         // after.
         StopCoroutine(shake);
 
-        _prizeMachine.transform.position = tempPos;
-        rollButton.transform.position = tempButtonPos;
+        _prizeMachine.transform.position = machinePosition;
+        rollButton.transform.position = buttonPosition;
 
 		yield return new WaitForSeconds(0.5f);
-        var box = Instantiate(gift, _dropPoint.transform.position, Quaternion.identity) as GameObject;
+        var box = Instantiate(gift, _dropPoint.position, Quaternion.identity);
 
         box.transform.SetParent(_prizeMachine.transform);
-		Rigidbody2D boxR = box.GetComponent<Rigidbody2D>();
-		boxR.AddForce(new Vector2(Random.Range(-2000f,2000f),-12000) * boxR.mass);
-		boxR.AddTorque(Random.Range(-8000f,8000f) * boxR.mass);
+		Rigidbody2D boxBody = box.GetComponent<Rigidbody2D>();
+		boxBody.AddForce(new Vector2(Random.Range(-2000f,2000f),-12000) * boxBody.mass);
+		boxBody.AddTorque(Random.Range(-8000f,8000f) * boxBody.mass);
 
         yield return new WaitForSeconds(0.4f);
         
         // About a 7% chance (0..6 of 0..99) of also dropping the cow.
         if (Random.Range(0, 100) < 7) {
-			var cow = Instantiate(prizeCow, _dropPoint.transform.position, Quaternion.identity) as GameObject;
+			var cow = Instantiate(prizeCow, _dropPoint.position, Quaternion.identity);
 			cow.transform.SetParent(_prizeMachine.transform);
-			Rigidbody2D cowR = cow.transform.GetChild(0).GetComponent<Rigidbody2D>();
-			cowR.AddForce(new Vector2(Random.Range(-6000f,6000f),-6000) * cowR.mass);
-			cowR.AddTorque(Random.Range(-5000f,5000f) * cowR.mass);
+			Rigidbody2D cowBody = cow.transform.GetChild(0).GetComponent<Rigidbody2D>();
+			cowBody.AddForce(new Vector2(Random.Range(-6000f,6000f),-6000) * cowBody.mass);
+			cowBody.AddTorque(Random.Range(-5000f,5000f) * cowBody.mass);
         }
 
 
@@ -397,7 +397,7 @@ public class PrizeMachineMenu : MenuScreenBase
         // Destroy takes effect at the end of the frame, so box.transform.position is still
         // readable on the next line.
         Destroy(box);
-        GameObject transitionBox = Instantiate(giftTransition, box.transform.position, Quaternion.identity) as GameObject;
+        GameObject transitionBox = Instantiate(giftTransition, box.transform.position, Quaternion.identity);
         // The transition box calls showPopup when its effect ends, which chains on to
         // popUpAnimation and clears _isRunning.
         transitionBox.GetComponent<giftMovementAnimation>().InitializeBox(this, _prizeMachine.transform.position, _prize.rarity);

@@ -41,8 +41,8 @@ public class giftMovementAnimation : MonoBehaviour {
 
     private Coroutine shake;
 
-	public void InitializeBox(PrizeMachineMenu p, Vector3 target, Rarity rarity=Rarity.Common, Sprite sprite = null){
-        prizeMachine = p;
+	public void InitializeBox(PrizeMachineMenu prizeMachineMenu, Vector3 target, Rarity rarity=Rarity.Common, Sprite sprite = null){
+        prizeMachine = prizeMachineMenu;
         _targetPosition = target;
         // _startPosition is set in Awake, which Unity runs during Instantiate, so it is already
         // valid here.
@@ -104,18 +104,18 @@ public class giftMovementAnimation : MonoBehaviour {
 
         yield return new WaitForSeconds(0.7f);
 
-		var smoke = Instantiate(giftSmokeCommon, _transform.position, Quaternion.identity) as GameObject;
+		var smoke = Instantiate(giftSmokeCommon, _transform.position, Quaternion.identity);
 		var particleSystem = smoke.GetComponent<ParticleSystem>();
         // Each effect gets a new seed so repeated opens look different.
         particleSystem.randomSeed = (uint)Random.Range(0, int.MaxValue);
 		particleSystem.Play();
 
-		var smokeTrails = Instantiate(giftParticleTrails, _transform.position, Quaternion.identity) as GameObject;
+		var smokeTrails = Instantiate(giftParticleTrails, _transform.position, Quaternion.identity);
 		particleSystem = smokeTrails.GetComponent<ParticleSystem>();
         particleSystem.randomSeed = (uint)Random.Range(0, int.MaxValue);
 		particleSystem.Play();
 		
-		var metalPieces = Instantiate(giftMetalPieces, _transform.position, Quaternion.identity) as GameObject;
+		var metalPieces = Instantiate(giftMetalPieces, _transform.position, Quaternion.identity);
 		particleSystem = metalPieces.GetComponent<ParticleSystem>();
         particleSystem.randomSeed = (uint)Random.Range(0, int.MaxValue);
 		particleSystem.Play();
@@ -128,7 +128,7 @@ public class giftMovementAnimation : MonoBehaviour {
 		var breaches = 7;
 		while(breaches > 0){
 			breaches--;
-			var breach = Instantiate(giftSmokeFlow, _transform.position, Quaternion.Euler(new Vector3(0f, 0f, Random.Range(0f, 360f)))) as GameObject;
+			var breach = Instantiate(giftSmokeFlow, _transform.position, Quaternion.Euler(new Vector3(0f, 0f, Random.Range(0f, 360f))));
 			// Parenting ties the smoke flows to the gift, so they are destroyed along with it in
 			// animationFinished.
 			breach.transform.parent = _transform;
@@ -137,24 +137,24 @@ public class giftMovementAnimation : MonoBehaviour {
 		var instantExplosions = 12;
 		while(instantExplosions > 0){
 			instantExplosions--;
-			var expPos = ((Vector3)_transform.position + new Vector3(Random.Range(-areaSize, areaSize), Random.Range(-areaSize, areaSize),0f));
-			var explosion = Instantiate(mineExplosion, expPos, Quaternion.identity) as GameObject;
+			var expPos = _transform.position + new Vector3(Random.Range(-areaSize, areaSize), Random.Range(-areaSize, areaSize),0f);
+			var explosion = Instantiate(mineExplosion, expPos, Quaternion.identity);
 			// The explosions are parented to the gift's parent so they survive when the gift is
 			// destroyed.
 			explosion.transform.parent = _transform.parent;
 		}
 
-		var smoke = Instantiate(giftSmokeRare, _transform.position, Quaternion.identity) as GameObject;
+		var smoke = Instantiate(giftSmokeRare, _transform.position, Quaternion.identity);
 		var particleSystem = smoke.GetComponent<ParticleSystem>();
         particleSystem.randomSeed = (uint)Random.Range(0, int.MaxValue);
 		particleSystem.Play();
 
-		var smokeTrails = Instantiate(giftParticleTrailsRare, _transform.position, Quaternion.identity) as GameObject;
+		var smokeTrails = Instantiate(giftParticleTrailsRare, _transform.position, Quaternion.identity);
 		particleSystem = smokeTrails.GetComponent<ParticleSystem>();
         particleSystem.randomSeed = (uint)Random.Range(0, int.MaxValue);
 		particleSystem.Play();
 		
-		var metalPieces = Instantiate(giftMetalPieces, _transform.position, Quaternion.identity) as GameObject;
+		var metalPieces = Instantiate(giftMetalPieces, _transform.position, Quaternion.identity);
 		particleSystem = metalPieces.GetComponent<ParticleSystem>();
         particleSystem.randomSeed = (uint)Random.Range(0, int.MaxValue);
 		particleSystem.Play();
@@ -167,8 +167,8 @@ public class giftMovementAnimation : MonoBehaviour {
     }
 	private	IEnumerator LegendaryExplode(){
 
-		var smoke2 = Instantiate(giftImplosion, _transform.position, Quaternion.identity) as GameObject;
-		var particleSystem = smoke2.GetComponent<ParticleSystem>();
+		var implosion = Instantiate(giftImplosion, _transform.position, Quaternion.identity);
+		var particleSystem = implosion.GetComponent<ParticleSystem>();
         particleSystem.randomSeed = (uint)Random.Range(0, int.MaxValue);
 		particleSystem.Play();
 
@@ -185,27 +185,27 @@ public class giftMovementAnimation : MonoBehaviour {
 		var instantExplosions = 12;
 		while(instantExplosions > 0){
 			instantExplosions--;
-			var expPos = ((Vector3)_transform.position + new Vector3(Random.Range(-areaSize, areaSize), Random.Range(-areaSize, areaSize),0f));
-			var explosion = Instantiate(mineExplosion, expPos, Quaternion.identity) as GameObject;
+			var expPos = _transform.position + new Vector3(Random.Range(-areaSize, areaSize), Random.Range(-areaSize, areaSize),0f);
+			var explosion = Instantiate(mineExplosion, expPos, Quaternion.identity);
 			explosion.transform.parent = _transform.parent;
 		}
 
-		var smoke = Instantiate(giftSmokeCommon, _transform.position, Quaternion.identity) as GameObject;
-		var particleSystem3 = smoke.GetComponent<ParticleSystem>();
-		particleSystem3.randomSeed = (uint)Random.Range(0, int.MaxValue);
-		particleSystem3.Play();
+		var smoke = Instantiate(giftSmokeCommon, _transform.position, Quaternion.identity);
+		var smokeParticles = smoke.GetComponent<ParticleSystem>();
+		smokeParticles.randomSeed = (uint)Random.Range(0, int.MaxValue);
+		smokeParticles.Play();
         
 		yield return new WaitForSeconds(0.15f);
 
-		var smoke1 = Instantiate(giftSmokeLegendary, _transform.position, Quaternion.identity) as GameObject;
-		var particleSystem1 = smoke1.GetComponent<ParticleSystem>();
-        particleSystem1.randomSeed = (uint)Random.Range(0, int.MaxValue);
-		particleSystem1.Play();
+		var legendarySmoke = Instantiate(giftSmokeLegendary, _transform.position, Quaternion.identity);
+		var legendarySmokeParticles = legendarySmoke.GetComponent<ParticleSystem>();
+        legendarySmokeParticles.randomSeed = (uint)Random.Range(0, int.MaxValue);
+		legendarySmokeParticles.Play();
 		
-		var metalPieces = Instantiate(giftMetalPieces, _transform.position, Quaternion.identity) as GameObject;
-		var particleSystem2 = metalPieces.GetComponent<ParticleSystem>();
-        particleSystem2.randomSeed = (uint)Random.Range(0, int.MaxValue);
-		particleSystem2.Play();
+		var metalPieces = Instantiate(giftMetalPieces, _transform.position, Quaternion.identity);
+		var metalParticles = metalPieces.GetComponent<ParticleSystem>();
+        metalParticles.randomSeed = (uint)Random.Range(0, int.MaxValue);
+		metalParticles.Play();
 
 		SingletonBase<AudioManager>.Instance.PlayRandomFXOneShot(new string[] 
                 {
