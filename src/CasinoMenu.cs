@@ -386,7 +386,7 @@ public class CasinoMenu : MenuScreenBase
             }
             else if (cash >= 92)
             {
-                _cashAmount = Mathf.RoundToInt((float)_bet * 1.5f);
+                _cashAmount = Mathf.RoundToInt(_bet * 1.5f);
                 _gman.PlayerData.coins += _cashAmount;
                 _gman.SaveGame();
                 return Prize.CashPrize;
@@ -400,7 +400,7 @@ public class CasinoMenu : MenuScreenBase
             }
             else if (cash > 83)
             {
-                _cashAmount = Mathf.RoundToInt((float)_bet / 2.0f);
+                _cashAmount = Mathf.RoundToInt(_bet / 2.0f);
                 _gman.PlayerData.coins += _cashAmount;
                 _gman.SaveGame();
                 return Prize.CashPrize;
@@ -487,13 +487,13 @@ public class CasinoMenu : MenuScreenBase
         SetCasinoButtonsInteractable(false);
         UpdateInfoScreen();
 
-        HashSet<int> unlockedCarIds = _gman.GetLockedItems(Utils.ItemType.Car, Utils.UnlockedBy.SlotMachine);
-        HashSet<int> unlockedHelmetIds = _gman.GetLockedItems(Utils.ItemType.Helmet, Utils.UnlockedBy.SlotMachine);
-        HashSet<int> unlockedLevelIds = _gman.GetLockedItems(Utils.ItemType.Level, Utils.UnlockedBy.SlotMachine);
+        HashSet<int> lockedCarIds = _gman.GetLockedItems(Utils.ItemType.Car, Utils.UnlockedBy.SlotMachine);
+        HashSet<int> lockedHelmetIds = _gman.GetLockedItems(Utils.ItemType.Helmet, Utils.UnlockedBy.SlotMachine);
+        HashSet<int> lockedLevelIds = _gman.GetLockedItems(Utils.ItemType.Level, Utils.UnlockedBy.SlotMachine);
 
-        int[] unlockedCarIdsArray = HashSetToIntArray(unlockedCarIds);
-        int[] unlockedHelmetIdsArray = HashSetToIntArray(unlockedHelmetIds);
-        int[] unlockedLevelIdsArray = HashSetToIntArray(unlockedLevelIds);
+        int[] lockedCarIdsArray = HashSetToIntArray(lockedCarIds);
+        int[] lockedHelmetIdsArray = HashSetToIntArray(lockedHelmetIds);
+        int[] lockedLevelIdsArray = HashSetToIntArray(lockedLevelIds);
 
         Prize prizeWon = GiveRandomPrize();
         Debug.Log("prize won: " + prizeWon);
@@ -502,27 +502,27 @@ public class CasinoMenu : MenuScreenBase
         switch (prizeWon)
         {
             case Prize.Car:
-                prizeId = unlockedCarIdsArray[Random.Range(0, unlockedCarIdsArray.Length)];
+                prizeId = lockedCarIdsArray[Random.Range(0, lockedCarIdsArray.Length)];
                 GameManager.Instance.AddItemToPlayersCollection(Utils.ItemType.Car, prizeId, true, true);
                 Debug.Log("car added with id " + prizeId);
-                unlockedCarIds.Remove(prizeId);
-                unlockedCarIdsArray = HashSetToIntArray(unlockedCarIds);
+                lockedCarIds.Remove(prizeId);
+                lockedCarIdsArray = HashSetToIntArray(lockedCarIds);
                 GameManager.Instance.AchievementManager.SetAchievementValue(AchievementManager.AchievementType.WinCarsFromCasino, GameManager.Instance.GetUnlockedItems(Utils.ItemType.Car, Utils.UnlockedBy.SlotMachine).Count - _gman.starterCarCount);
                 break;
             case Prize.Helmet:
-                prizeId = unlockedHelmetIdsArray[Random.Range(0, unlockedHelmetIdsArray.Length)];
+                prizeId = lockedHelmetIdsArray[Random.Range(0, lockedHelmetIdsArray.Length)];
                 GameManager.Instance.AddItemToPlayersCollection(Utils.ItemType.Helmet, prizeId, true, true);
                 Debug.Log("helmet added with id " + prizeId);
-                unlockedHelmetIds.Remove(prizeId);
-                unlockedHelmetIdsArray = HashSetToIntArray(unlockedHelmetIds);
+                lockedHelmetIds.Remove(prizeId);
+                lockedHelmetIdsArray = HashSetToIntArray(lockedHelmetIds);
                 GameManager.Instance.AchievementManager.SetAchievementValue(AchievementManager.AchievementType.WinHelmetsFromCasino, GameManager.Instance.GetUnlockedItems(Utils.ItemType.Helmet, Utils.UnlockedBy.SlotMachine).Count - _gman.starterHelmetCount);
                 break;
             case Prize.Level:
-                prizeId = unlockedLevelIdsArray[Random.Range(0, unlockedLevelIdsArray.Length)];
+                prizeId = lockedLevelIdsArray[Random.Range(0, lockedLevelIdsArray.Length)];
                 GameManager.Instance.AddItemToPlayersCollection(Utils.ItemType.Level, prizeId, true, true);
                 Debug.Log("level added with id " + prizeId);
-                unlockedLevelIds.Remove(prizeId);
-                unlockedLevelIdsArray = HashSetToIntArray(unlockedLevelIds);
+                lockedLevelIds.Remove(prizeId);
+                lockedLevelIdsArray = HashSetToIntArray(lockedLevelIds);
                 GameManager.Instance.AchievementManager.SetAchievementValue(AchievementManager.AchievementType.WinArenasFromCasino, GameManager.Instance.GetUnlockedItems(Utils.ItemType.Level, Utils.UnlockedBy.SlotMachine).Count - _gman.starterLevelCount);
                 break;
             default:
@@ -533,17 +533,17 @@ public class CasinoMenu : MenuScreenBase
         GameManager.Instance.AchievementManager.SetAchievementValue(AchievementManager.AchievementType.WinItemsFromCasino, items);
 
         List<SlotEntry> lockedContent = new List<SlotEntry>();
-        for (int i = 0; i < unlockedCarIdsArray.Length; i++)
+        for (int i = 0; i < lockedCarIdsArray.Length; i++)
         {
-            lockedContent.Add(new SlotEntry(Prize.Car, unlockedCarIdsArray[i]));
+            lockedContent.Add(new SlotEntry(Prize.Car, lockedCarIdsArray[i]));
         }
-        for (int i = 0; i < unlockedHelmetIdsArray.Length; i++)
+        for (int i = 0; i < lockedHelmetIdsArray.Length; i++)
         {
-            lockedContent.Add(new SlotEntry(Prize.Helmet, unlockedHelmetIdsArray[i]));
+            lockedContent.Add(new SlotEntry(Prize.Helmet, lockedHelmetIdsArray[i]));
         }
-        for (int i = 0; i < unlockedLevelIdsArray.Length; i++)
+        for (int i = 0; i < lockedLevelIdsArray.Length; i++)
         {
-            lockedContent.Add(new SlotEntry(Prize.Level, unlockedLevelIdsArray[i]));
+            lockedContent.Add(new SlotEntry(Prize.Level, lockedLevelIdsArray[i]));
         }
 
         Image[] slot1Images = slot1Anim.gameObject.GetComponentsInChildren<Image>();
@@ -631,8 +631,8 @@ public class CasinoMenu : MenuScreenBase
                 }
                 else
                 {
-                    int sprite = Random.Range(0, 2);
-                    if (sprite == 0)
+                    int spriteIndex = Random.Range(0, 2);
+                    if (spriteIndex == 0)
                     {
                         images[i].sprite = chestSprite;
                     }
@@ -645,8 +645,8 @@ public class CasinoMenu : MenuScreenBase
             }
             else
             {
-                int sprite = Random.Range(0, 2);
-                if (sprite == 0)
+                int spriteIndex = Random.Range(0, 2);
+                if (spriteIndex == 0)
                 {
                     images[i].sprite = chestSprite;
                 }
@@ -759,7 +759,7 @@ public class CasinoMenu : MenuScreenBase
         {
             AudioManager.Instance.FXPlayOneShot("slot_machine_victory", true);
             ShowWinPopUp(_cashAmount.ToString() + " " + _lman.GetString("coins"), chestSprite, new Vector2(2f, 2f));
-            SingletonBase<GameManager>.Instance.PlayFlyingCoins((_cashAmount), true);
+            SingletonBase<GameManager>.Instance.PlayFlyingCoins(_cashAmount, true);
             _isSlotAnimRunning = false;
             SetCasinoButtonsInteractable(true);
         }
@@ -782,7 +782,7 @@ public class CasinoMenu : MenuScreenBase
             SetCasinoButtonsInteractable(true);
             int totalAmountOfItems = (_gman.GetAllUnlockableItems(Utils.ItemType.Car, Utils.UnlockedBy.SlotMachine).Count - _gman.starterCarCount) + (_gman.GetAllUnlockableItems(Utils.ItemType.Helmet, Utils.UnlockedBy.SlotMachine).Count - _gman.starterHelmetCount) + (_gman.GetAllUnlockableItems(Utils.ItemType.Level, Utils.UnlockedBy.SlotMachine).Count - _gman.starterLevelCount);
             int lockedItems = _gman.GetLockedItems(Utils.ItemType.Car, Utils.UnlockedBy.SlotMachine).Count + _gman.GetLockedItems(Utils.ItemType.Helmet, Utils.UnlockedBy.SlotMachine).Count + _gman.GetLockedItems(Utils.ItemType.Level, Utils.UnlockedBy.SlotMachine).Count;
-            float unlockedPercent = 1.0f - ((float)lockedItems / (float)totalAmountOfItems);
+            float unlockedPercent = 1.0f - ((float)lockedItems / totalAmountOfItems);
             AnalyticsController.GameAnalyticsDesignEvent(new string[] { "Slot machine", "Prize won", "Unlock percentage" }, unlockedPercent);
         }
         else
