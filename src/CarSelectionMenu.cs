@@ -355,7 +355,7 @@ public class CarSelectionMenu : MenuScreenBase {
         if (showCars)
         {
             SpriteState st = chooseHelmetButton.GetComponent<SoundButton>().spriteState;
-            st.pressedSprite = this.helmetDownImage;
+            st.pressedSprite = helmetDownImage;
             chooseHelmetButton.GetComponent<SoundButton>().spriteState = st;
             chooseHelmetButton.GetComponent<Image>().sprite = helmetUpImage;
             scrollViewCarsBlue.SetActive(true);
@@ -367,7 +367,7 @@ public class CarSelectionMenu : MenuScreenBase {
         else
         {
             SpriteState st = chooseHelmetButton.GetComponent<SoundButton>().spriteState;
-            st.pressedSprite = this.carDownImage;
+            st.pressedSprite = carDownImage;
             chooseHelmetButton.GetComponent<SoundButton>().spriteState = st;
             chooseHelmetButton.GetComponent<Image>().sprite = carUpImage;
             scrollViewCarsBlue.SetActive(false);
@@ -490,8 +490,8 @@ public partial class ArenaScrollView : ScrollViewBehavior, ScrollViewBehavior.Li
     }
 
     private GameObject CreateScrollViewItem(string name, Sprite[] sprites, bool hasButton, int objectId) {
-        GameObject newthing = (GameObject)Instantiate(scrollViewItemPrefab);
-        CarSelectionScrollViewItem selectButton = newthing.GetComponent<CarSelectionScrollViewItem>();
+        GameObject newItem = Instantiate(scrollViewItemPrefab);
+        CarSelectionScrollViewItem selectButton = newItem.GetComponent<CarSelectionScrollViewItem>();
 
         // Id 0 is the random option and is never locked. Any other id is locked unless it is in
         // openLevelIds.
@@ -522,7 +522,7 @@ public partial class ArenaScrollView : ScrollViewBehavior, ScrollViewBehavior.Li
             }
         }
         
-        return newthing;
+        return newItem;
     }
 
     public void SetKothModeLevels(bool kothModeLevels)
@@ -677,15 +677,15 @@ public partial class CarScrollView : ScrollViewBehavior, ScrollViewBehavior.List
     }
 
     private GameObject CreateScrollViewItem(string name, Sprite[] sprites, bool hasButton, int objectId, bool isBlue) {
-        GameObject newthing = (GameObject)Instantiate(scrollViewItemPrefab);
-        CarSelectionScrollViewItem selectButton = newthing.GetComponent<CarSelectionScrollViewItem>();
+        GameObject newItem = Instantiate(scrollViewItemPrefab);
+        CarSelectionScrollViewItem selectButton = newItem.GetComponent<CarSelectionScrollViewItem>();
 
         // Id 0, the random car, always counts as unlocked.
         bool isLocked = (objectId != 0 && !SingletonBase<GameManager>.Instance.PlayerData.openCarIds.Contains(objectId));
         selectButton.CreateScrollViewItem(name, sprites, hasButton, sprites.Length > 1, isLocked, Utils.ItemType.Car, isBlue);
         selectButton.objectId = objectId;
 
-        return newthing;
+        return newItem;
     }
 
     public void ItemSelected(GameObject item, ScrollViewBehavior sender) {
@@ -882,15 +882,15 @@ public class HelmetScrollView : ScrollViewBehavior, ScrollViewBehavior.Listener 
     }
 
     private GameObject CreateScrollViewItem(string name, Sprite[] sprites, bool hasButton, int objectId, bool isBlue) {
-        GameObject newthing = (GameObject)Instantiate(scrollViewItemPrefab);
-        CarSelectionScrollViewItem selectButton = newthing.GetComponent<CarSelectionScrollViewItem>();
+        GameObject newItem = Instantiate(scrollViewItemPrefab);
+        CarSelectionScrollViewItem selectButton = newItem.GetComponent<CarSelectionScrollViewItem>();
         
         // Id 0, the random helmet, always counts as unlocked.
         bool isLocked = (objectId != 0 && !SingletonBase<GameManager>.Instance.PlayerData.openHelmetIds.Contains(objectId));
         selectButton.CreateScrollViewItem(name, sprites, hasButton, sprites.Length > 1, isLocked, Utils.ItemType.Helmet, isBlue);
         selectButton.objectId = objectId;
 
-        return newthing;
+        return newItem;
     }
 
     public void ItemSelected(GameObject item, ScrollViewBehavior sender) {

@@ -178,7 +178,7 @@ public class MenuScreenBase : MonoBehaviour, IMenuScreen {
 			string acceptTxt = LocalizationManager.Instance.GetString("sure");
 			string denyTxt = LocalizationManager.Instance.GetString("no_thanks");
 
-			popup.Init(string.Empty, txt, acceptTxt, denyTxt, string.Empty, null, default(Vector2), yesDelegate, noDelegate);
+			popup.Init(string.Empty, txt, acceptTxt, denyTxt, string.Empty, null, Vector2.zero, yesDelegate, noDelegate);
 			MenuHandlerScript.ShowPopup(popup);
 			// Both flags are set before SaveGame below so the rate popup is not shown again after
 			// a restart.
@@ -279,7 +279,7 @@ public class MenuScreenBase : MonoBehaviour, IMenuScreen {
 		string txt1 = (challenge.CoinRewardAmount() * gman.GetRewardMultiplier()).ToString();
 		string txt2 = (challenge.CoinRewardAmount() * gman.GetRewardMultiplier() * 2).ToString();
 
-		popup.Init(localiz.GetString("daily_challenge_complete"), desc, txt1, txt2, string.Empty, null, default(Vector2), okDelegate, doubleDelegate);
+		popup.Init(localiz.GetString("daily_challenge_complete"), desc, txt1, txt2, string.Empty, null, Vector2.zero, okDelegate, doubleDelegate);
 
 		// Show centered if no video available
 		if (!Supersonic.Agent.isRewardedVideoAvailable()) {
@@ -346,7 +346,7 @@ public class MenuScreenBase : MonoBehaviour, IMenuScreen {
 
 		popup.Init(LocalizationManager.Instance.GetString(item.topic),
 				   LocalizationManager.Instance.GetString(item.description),
-				   itemText, string.Empty, string.Empty, sprite, default(Vector2), selectCancelDelegate);
+				   itemText, string.Empty, string.Empty, sprite, Vector2.zero, selectCancelDelegate);
 		MenuHandlerScript.ShowPopup(popup, false);
 	}
 }

@@ -307,7 +307,7 @@ public class StatisticsMenu : MenuScreenBase
 
 		for (int index = 0; index < statisticsValues.Length; index++)
 		{
-			GameObject scrollTile = (GameObject) Instantiate(scrollTilePrefab, new Vector3(0, 0, 0), Quaternion.identity);
+			GameObject scrollTile = Instantiate(scrollTilePrefab, new Vector3(0, 0, 0), Quaternion.identity);
 			scrollTile.GetComponent<RectTransform>().SetParent(contentGameObject);
 			// Rows stack downward from the top: the first sits height/2 above the content
 			// position, and each next row is 32 lower.
@@ -343,7 +343,7 @@ public class StatisticsMenu : MenuScreenBase
 	private void ShowScreenshotCapturedPopup()
 	{
 		Popup popup = MenuHandlerScript.GetPopup(Utils.Popups.NotifyPopup);
-		popup.Init("Snap!", "Screenshot Saved to Gallery!", string.Empty, string.Empty, string.Empty, null, default(Vector2), null, null, 1.5f);
+		popup.Init("Snap!", "Screenshot Saved to Gallery!", string.Empty, string.Empty, string.Empty, null, Vector2.zero, null, null, 1.5f);
 		MenuHandlerScript.ShowPopup(popup);
 	}
 
@@ -367,16 +367,16 @@ public class StatisticsMenu : MenuScreenBase
 		Debug.Log("static values count: " + statisticValues.Length);
 
 		// Placed at x = 1000 so the temporary camera and canvas sit apart from the visible menu.
-		GameObject screenShotCamObj = (GameObject) Instantiate(screenshotCamPrefab, new Vector3(1000, 0, 0), Quaternion.identity);
+		GameObject screenShotCamObj = Instantiate(screenshotCamPrefab, new Vector3(1000, 0, 0), Quaternion.identity);
 		Camera screenShotCam = screenShotCamObj.GetComponent<Camera>();
 
-		GameObject canvasObj = (GameObject) Instantiate(screenshotCanvasPrefab, new Vector3(1000, 0, 0), Quaternion.identity);
+		GameObject canvasObj = Instantiate(screenshotCanvasPrefab, new Vector3(1000, 0, 0), Quaternion.identity);
 		Canvas canvasComponent = canvasObj.GetComponent<Canvas>();
 		RectTransform canvasRTransform = canvasObj.GetComponent<RectTransform>();
 		// Top-center pivot, so layout offsets count down from the top edge.
 		canvasRTransform.pivot = new Vector2(0.5f, 1);
 
-		GameObject header = (GameObject) Instantiate(headerTilePrefab, new Vector3(1000, 0, 0), Quaternion.identity);
+		GameObject header = Instantiate(headerTilePrefab, new Vector3(1000, 0, 0), Quaternion.identity);
 		header.GetComponent<RectTransform>().SetParent(canvasRTransform, false);
 		header.GetComponent<RectTransform>().anchoredPosition = new Vector2(0.5f, imageHeight / 2);
 
@@ -388,7 +388,7 @@ public class StatisticsMenu : MenuScreenBase
 		// padding.
 		for (int i = 0; i < entriesCount / 2; i++)
 		{
-			GameObject leftTile = (GameObject) Instantiate(leftTilePrefab, new Vector3(1000, 0, 0), Quaternion.identity);
+			GameObject leftTile = Instantiate(leftTilePrefab, new Vector3(1000, 0, 0), Quaternion.identity);
 			leftTile.GetComponent<RectTransform>().SetParent(canvasRTransform, false);
 			leftTile.GetComponent<RectTransform>().anchoredPosition = new Vector2(0.5f, imageHeight / 2 - headerHeight - i * labelTileHeight);
 
@@ -403,7 +403,7 @@ public class StatisticsMenu : MenuScreenBase
 			leftTiletexts[0].font = LocalizationManager.Instance.GetCurrentFontFamily();
 			leftTiletexts[1].font = LocalizationManager.Instance.GetCurrentFontFamily();
 
-			GameObject rightTile = (GameObject) Instantiate(rightTilePrefab, new Vector3(1000, 0, 0), Quaternion.identity);
+			GameObject rightTile = Instantiate(rightTilePrefab, new Vector3(1000, 0, 0), Quaternion.identity);
 			rightTile.GetComponent<RectTransform>().SetParent(canvasRTransform, false);
 			rightTile.GetComponent<RectTransform>().anchoredPosition = new Vector2(0.5f, imageHeight / 2 - headerHeight - i * labelTileHeight);
 
@@ -419,7 +419,7 @@ public class StatisticsMenu : MenuScreenBase
 			rightTileTexts[1].font = LocalizationManager.Instance.GetCurrentFontFamily();
 		}
 
-		GameObject footer = (GameObject) Instantiate(footerTilePrefab, new Vector3(1000, 0, 0), Quaternion.identity);
+		GameObject footer = Instantiate(footerTilePrefab, new Vector3(1000, 0, 0), Quaternion.identity);
 		footer.GetComponent<RectTransform>().SetParent(canvasRTransform, false);
 		// Footer sits directly under the last row.
 		footer.GetComponent<RectTransform>().anchoredPosition = new Vector2(0.5f, imageHeight / 2 - headerHeight - contentHeight);
