@@ -181,11 +181,11 @@ public class AudioManager : SingletonBase<AudioManager> {
 	}
 
 	private void InitAudioSourcePool() {
-		GameObject audioSource = new GameObject("Pooled Audiosource");
-		DontDestroyOnLoad(audioSource);
-		AudioSource source = audioSource.AddComponent<AudioSource>();
+		GameObject audioSourceObj = new GameObject("Pooled Audiosource");
+		DontDestroyOnLoad(audioSourceObj);
+		AudioSource source = audioSourceObj.AddComponent<AudioSource>();
 		source.outputAudioMixerGroup = audioMixer.FindMatchingGroups("FX")[0];
-		_audioSourcePool = new DynamicGameObjectPool(audioSource, 10, 10, _transform);
+		_audioSourcePool = new DynamicGameObjectPool(audioSourceObj, 10, 10, _transform);
 	}
 
 	IEnumerator ReturnAudioSourceToPool(GameObject audioSourceObj, float delay) {

@@ -847,14 +847,14 @@ public class HelmetScrollView : ScrollViewBehavior, ScrollViewBehavior.Listener 
         sb.Append("helmet");
         // Random option
         if (helmet == null) {
-            string code = "Blue";
+            string colour = "Blue";
             if (!isBlue) {
-                code = "Red";
+                colour = "Red";
             }
             // Five sprites are loaded for the random option, helmet1 to helmet5, in the player's
             // colour.
             for (int count = 1; count < 6; count++) {
-                sprites.Add(SingletonBase<AssetManager>.Instance.GetSprite("helmet" + count + code));
+                sprites.Add(SingletonBase<AssetManager>.Instance.GetSprite("helmet" + count + colour));
             }
 
             name = SingletonBase<LocalizationManager>.Instance.GetString("random");

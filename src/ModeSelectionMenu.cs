@@ -55,7 +55,7 @@ public class ModeSelectionMenu : MenuScreenBase
 		_gman.footballScore2 = 0;
 		SingletonBase<GameManager>.Instance.currentMission = null; 
 		
-		// Pick car for player 2 randomly
+		// Pick the cars randomly
 		int[] cars = new int [] {127, 118};
 		// Both cars are drawn independently, so both players can end up in the same car.
 		_gman.matchSettings.p1Car = cars[Random.Range(0,cars.Length)];

@@ -99,7 +99,7 @@ public class ModeSelectionMenu2P : MenuScreenBase
         _gman.footballScore2 = 0;
         SingletonBase<GameManager>.Instance.currentMission = null;
 
-        // Pick car for player 2 randomly
+        // Pick the cars randomly
         int[] cars = new[] { 118, 127 };
         _gman.matchSettings.p1Car = cars[Random.Range(0, cars.Length)];
         _gman.matchSettings.p2Car = cars[Random.Range(0, cars.Length)];

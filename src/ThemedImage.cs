@@ -21,11 +21,11 @@ public class ThemedImage : MonoBehaviour
         {
             if (theme == entries[i].theme)
             {
-                Image im = GetComponent<Image>();
-                if (im != null)
+                Image image = GetComponent<Image>();
+                if (image != null)
                 {
-                    im.sprite = entries[i].themedSprite;
-                    im.SetNativeSize();
+                    image.sprite = entries[i].themedSprite;
+                    image.SetNativeSize();
                 }
                 break;
             }

@@ -94,10 +94,10 @@ public class PlayerDataObject
 	/// deserialized.
 	/// </summary>
 	public PlayerDataObject() {
-		this.statistics = new Statistics();
-		this.dailyReward = new DailyReward();
-		this.saleIAP = new SaleIAP();
-		this.settings = new Settings();
+		statistics = new Statistics();
+		dailyReward = new DailyReward();
+		saleIAP = new SaleIAP();
+		settings = new Settings();
 	}
 
 	/// <summary>
