@@ -438,9 +438,9 @@ public partial class ArenaScrollView : ScrollViewBehavior, ScrollViewBehavior.Li
             } else {
                 // Subtracting the enum values gives a negative, zero or positive result, as Sort
                 // expects. For example, themes 2 and 5 give -3, so x sorts first.
-                int colorCmp = (int)x.theme - (int)y.theme;
-                if (colorCmp != 0) {
-                    return colorCmp;
+                int themeCmp = (int)x.theme - (int)y.theme;
+                if (themeCmp != 0) {
+                    return themeCmp;
                 } else {
                     return x.id.CompareTo(y.id);
                 }
@@ -628,9 +628,9 @@ public partial class CarScrollView : ScrollViewBehavior, ScrollViewBehavior.List
             } else if (!xOpen && yOpen) {
                 return 1;
             } else {
-                int colorCmp = (int)x.theme - (int)y.theme;
-                if (colorCmp != 0) {
-                    return colorCmp;
+                int themeCmp = (int)x.theme - (int)y.theme;
+                if (themeCmp != 0) {
+                    return themeCmp;
                 } else {
                     return x.id.CompareTo(y.id);
                 }
