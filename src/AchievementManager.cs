@@ -34,7 +34,7 @@ public class AchievementManager
         }
         else
         {
-            Serializer.Statistics statistics = SingletonBase<GameManager>.Instance.PlayerData.statistics;
+            Serializer.Statistics statistics = GameManager.Instance.PlayerData.statistics;
             value = System.Convert.ToSingle(typeof(Serializer.Statistics).GetProperty(condition.counter).GetValue(statistics, null));
         }
         return value >= condition.target;

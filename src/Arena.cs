@@ -234,7 +234,7 @@ public class Arena : MonoBehaviour
                 // the flag.
                 if (!_suddenDeathAlarmPlayed)
                 {
-                    SingletonBase<AudioManager>.Instance.FXPlayOneShot("alarm3", 0.5f, 1.0f, 0, false);
+                    AudioManager.Instance.FXPlayOneShot("alarm3", 0.5f, 1.0f, 0, false);
                     _suddenDeathAlarmPlayed = true;
                 }
 
@@ -258,7 +258,7 @@ public class Arena : MonoBehaviour
         Debug.Log("Activate sudden death");
 
         // Register activated sudden deaths in Everyplay
-        SingletonBase<GameManager>.Instance.EveryplayManager.metadata.suddenDeathActivations++;
+        GameManager.Instance.EveryplayManager.metadata.suddenDeathActivations++;
 
         foreach (ISuddenDeath suddenDeath in _suddenDeaths)
         {

@@ -6,7 +6,7 @@ public partial class ArenaScrollView {
     /// A null contentInfo builds the random arena option.
     /// </summary>
     private GameObject CreateArenaScrollViewItem(ContentInfo contentInfo) {
-        GameManager gman = SingletonBase<GameManager>.Instance;
+        GameManager gman = GameManager.Instance;
         List<Sprite> sprites = new List<Sprite>();
         bool hasButton = false;
         string name;
@@ -16,7 +16,7 @@ public partial class ArenaScrollView {
             foreach (ContentInfo info in _arenas) {
                 sprites.Add(gman.resourceManager.GetLevelThumb(info.id));
             }
-            name = SingletonBase<LocalizationManager>.Instance.GetString("random");
+            name = LocalizationManager.Instance.GetString("random");
         } else {
             sprites.Add(gman.resourceManager.GetLevelThumb(contentInfo.id));
             name = contentInfo.LocalizedName;

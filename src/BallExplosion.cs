@@ -15,8 +15,8 @@ public class BallExplosion : MonoBehaviour
     public void Explode()
     {
         Instantiate(explosionPrefab, transform.position, Quaternion.identity);
-        SingletonBase<AudioManager>.Instance.FXPlayOneShot("BallExplo");
-        SingletonBase<GameManager>.Instance.EveryplayManager.metadata.minesExploded++;
+        AudioManager.Instance.FXPlayOneShot("BallExplo");
+        GameManager.Instance.EveryplayManager.metadata.minesExploded++;
 
         Vector3 transformPosition = transform.position;
         Collider2D[] cols = Physics2D.OverlapCircleAll(transformPosition, explosionRadius);

@@ -53,7 +53,7 @@ public class BaseScene : MonoBehaviour
 
     private void Awake()
     {
-        GameManager gman = SingletonBase<GameManager>.Instance;
+        GameManager gman = GameManager.Instance;
         Serializer.Mission mission = gman.currentMission;
         _roundSettings = (mission != null && mission.active && mission.roundSettingsOverride != null) ? mission.roundSettingsOverride : new Serializer.RoundSettings(gman.matchSettings.gameMode);
         MatchLength = _roundSettings.scoreToEndGame > 0 ? _roundSettings.scoreToEndGame : DefaultMatchLength;
@@ -83,7 +83,7 @@ public class BaseScene : MonoBehaviour
         {
             GameStateChanged(GameStateEvent.GameStarted);
         }
-        SingletonBase<GameManager>.Instance.EveryplayManager.StartRecording();
+        GameManager.Instance.EveryplayManager.StartRecording();
         StartRound();
     }
 
@@ -224,13 +224,13 @@ public class BaseScene : MonoBehaviour
     public void Pause()
     {
         Time.timeScale = 0f;
-        SingletonBase<GameManager>.Instance.EveryplayManager.PauseRecording(true);
+        GameManager.Instance.EveryplayManager.PauseRecording(true);
     }
 
     public void Unpause()
     {
         Time.timeScale = 1f;
-        SingletonBase<GameManager>.Instance.EveryplayManager.PauseRecording(false);
+        GameManager.Instance.EveryplayManager.PauseRecording(false);
     }
 
     /// <summary>
@@ -246,7 +246,7 @@ public class BaseScene : MonoBehaviour
     public void Back()
     {
         Unpause();
-        SingletonBase<GameManager>.Instance.activeScene = Utils.Scenes.Menu;
+        GameManager.Instance.activeScene = Utils.Scenes.Menu;
         SceneManager.LoadScene("Menu");
     }
 
@@ -257,7 +257,7 @@ public class BaseScene : MonoBehaviour
     {
         // In King of the Hill each opponent knocked out counts for player 1 and another one comes;
         // only player 1's helmet ends the round.
-        if (player == 2 && SingletonBase<GameManager>.Instance.matchSettings.gameMode == Utils.GameMode.Koth)
+        if (player == 2 && GameManager.Instance.matchSettings.gameMode == Utils.GameMode.Koth)
         {
             StartCoroutine(NextOpponent(helmet.GetComponentInParent<CarBehavior>()));
             return;
@@ -275,7 +275,7 @@ public class BaseScene : MonoBehaviour
         // once make a tie.
         yield return new WaitForEndOfFrame();
         roundOver = true;
-        GameManager gman = SingletonBase<GameManager>.Instance;
+        GameManager gman = GameManager.Instance;
         gman.secondsSurvided = (int)(Time.time - _roundStartTime);
         bool koth = gman.matchSettings.gameMode == Utils.GameMode.Koth;
 
@@ -339,7 +339,7 @@ public class BaseScene : MonoBehaviour
             {
                 GameStateChanged(GameStateEvent.GameEnded);
             }
-            SingletonBase<GameManager>.Instance.EveryplayManager.StopRecording(NextRoundDelay);
+            GameManager.Instance.EveryplayManager.StopRecording(NextRoundDelay);
             yield break;
         }
 
@@ -351,7 +351,7 @@ public class BaseScene : MonoBehaviour
     {
         int score = ++_scores[1];
         CountHelmetSmashed();
-        SingletonBase<GameManager>.Instance.EveryplayManager.metadata.kothScore = score;
+        GameManager.Instance.EveryplayManager.metadata.kothScore = score;
         if (PlayerScored != null)
         {
             PlayerScored(1, score, false);
@@ -388,7 +388,7 @@ public class BaseScene : MonoBehaviour
             {
                 GameStateChanged(GameStateEvent.GameEnded);
             }
-            SingletonBase<GameManager>.Instance.EveryplayManager.StopRecording(NextRoundDelay);
+            GameManager.Instance.EveryplayManager.StopRecording(NextRoundDelay);
         }
     }
 
@@ -398,7 +398,7 @@ public class BaseScene : MonoBehaviour
     /// </summary>
     private void TagGameEnd(int winner)
     {
-        GameManager gman = SingletonBase<GameManager>.Instance;
+        GameManager gman = GameManager.Instance;
         EveryplayMetadata metadata = gman.EveryplayManager.metadata;
         metadata.winner = winner;
         metadata.gameTime = (int)(Time.time - _gameStartTime);
@@ -450,7 +450,7 @@ public class BaseScene : MonoBehaviour
     /// </summary>
     private static void CountHelmetSmashed()
     {
-        GameManager gman = SingletonBase<GameManager>.Instance;
+        GameManager gman = GameManager.Instance;
         if (!gman.matchSettings.demoMode && !gman.matchSettings.p1AIOn && gman.matchSettings.p2AIOn)
         {
             gman.PlayerData.statistics.HelmetSmashed++;
@@ -459,7 +459,7 @@ public class BaseScene : MonoBehaviour
 
     public void PlayReplay()
     {
-        SingletonBase<GameManager>.Instance.EveryplayManager.PlayLastRecording();
+        GameManager.Instance.EveryplayManager.PlayLastRecording();
     }
 
     /// <summary>
@@ -467,7 +467,7 @@ public class BaseScene : MonoBehaviour
     /// </summary>
     public void OnClickWinPrizesSlider()
     {
-        SingletonBase<GameManager>.Instance.menuToOpen = Utils.Menus.PrizeMachine;
+        GameManager.Instance.menuToOpen = Utils.Menus.PrizeMachine;
         Back();
     }
 
@@ -477,7 +477,7 @@ public class BaseScene : MonoBehaviour
     /// </summary>
     private void AdvanceMission(int player, bool playerWon)
     {
-        Serializer.Mission mission = SingletonBase<GameManager>.Instance.currentMission;
+        Serializer.Mission mission = GameManager.Instance.currentMission;
         if (mission == null || !mission.active || player == 0)
         {
             return;

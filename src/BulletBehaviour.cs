@@ -144,7 +144,7 @@ public class BulletBehaviour : NetworkBehaviour
     void Explode () {
         Transform explosiveTransform = transform;
         Instantiate(explosionPrefab, transform.position, Quaternion.identity);
-        SingletonBase<AudioManager>.Instance.FXPlayOneShot("mine_explosion3", 1.0f, UnityEngine.Random.Range(0.7f, 1.0f), 0.0f, false);
+        AudioManager.Instance.FXPlayOneShot("mine_explosion3", 1.0f, UnityEngine.Random.Range(0.7f, 1.0f), 0.0f, false);
         Vector3 explosionPos = explosiveTransform.position;
         Collider2D[] colliders = Physics2D.OverlapCircleAll(explosionPos, explosionRadius);
         foreach (Collider2D hitCollider in colliders) {

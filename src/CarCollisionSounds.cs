@@ -31,7 +31,7 @@ public class CarCollisionSounds : MonoBehaviour
                 float normalizedMagnitude = (collisionMagnitude - _minCollisionMagnitude)/(_maxCollisionMagnitude - _minCollisionMagnitude);
 				normalizedMagnitude = Mathf.Clamp(normalizedMagnitude, 0, 0.8f);
 
-				SingletonBase<AudioManager>.Instance.PlayRandomFXOneShot(crashSoundKeys, normalizedMagnitude, Random.Range(0.8f,1.1f),0,false);
+				AudioManager.Instance.PlayRandomFXOneShot(crashSoundKeys, normalizedMagnitude, Random.Range(0.8f,1.1f),0,false);
             }
         }
     }
@@ -47,7 +47,7 @@ public class CarCollisionSounds : MonoBehaviour
             {
                 _lastWaterSoundTriggered = Time.time;
 
-                SingletonBase<AudioManager>.Instance.FXPlayOneShot(enterWaterSoundKey, false);
+                AudioManager.Instance.FXPlayOneShot(enterWaterSoundKey, false);
             }
         }
     }

@@ -6,7 +6,7 @@ public partial class CarScrollView {
     /// A null contentInfo builds the random car option.
     /// </summary>
     private GameObject CreateCarScrollViewItem(bool isBlue, ContentInfo contentInfo) {
-        GameManager gman = SingletonBase<GameManager>.Instance;
+        GameManager gman = GameManager.Instance;
         string colour = isBlue ? "_blue_built" : "_red_built";
         List<Sprite> sprites = new List<Sprite>();
         bool hasButton = false;
@@ -15,11 +15,11 @@ public partial class CarScrollView {
         // Random option: the open cars, one of which is picked, in the player's colour.
         if (contentInfo == null) {
             foreach (int id in gman.PlayerData.openCarIds) {
-                sprites.Add(SingletonBase<AssetManager>.Instance.GetSprite(gman.resourceManager.carContentInfo[id].nameKey + colour));
+                sprites.Add(AssetManager.Instance.GetSprite(gman.resourceManager.carContentInfo[id].nameKey + colour));
             }
-            name = SingletonBase<LocalizationManager>.Instance.GetString("random");
+            name = LocalizationManager.Instance.GetString("random");
         } else {
-            sprites.Add(SingletonBase<AssetManager>.Instance.GetSprite(contentInfo.nameKey + colour));
+            sprites.Add(AssetManager.Instance.GetSprite(contentInfo.nameKey + colour));
             name = contentInfo.LocalizedName;
             // Only locked cars that are unlocked by an achievement or a purchase get the info button.
             hasButton = !gman.PlayerData.openCarIds.Contains(contentInfo.id) &&

@@ -84,9 +84,9 @@ public class CarSelectionMenu : MenuScreenBase {
     {
         base.OnEnable();
 
-        lman = SingletonBase<LocalizationManager>.Instance;
+        lman = LocalizationManager.Instance;
 
-        GameManager gman = SingletonBase<GameManager>.Instance;
+        GameManager gman = GameManager.Instance;
         // The mode is copied in on entry, so the arena view filters by it.
         gman.matchSettings.gameMode = gman.selectedGameMode;
 
@@ -226,7 +226,7 @@ public class CarSelectionMenu : MenuScreenBase {
 
     public void positionEnableScrolllistButtons()
     {
-        GameManager gman = SingletonBase<GameManager>.Instance;
+        GameManager gman = GameManager.Instance;
 
         Vector2 p2EnableButtonScrollActivePosition = new Vector2(-0.5f, -4.5f);
     }
@@ -269,8 +269,8 @@ public class CarSelectionMenu : MenuScreenBase {
     public void OnClickPlay()
     {
         // The game mode is copied again in case it changed after OnEnable.
-        SingletonBase<GameManager>.Instance.matchSettings.gameMode = SingletonBase<GameManager>.Instance.selectedGameMode;
-        SingletonBase<AudioManager>.Instance.ChangeMusic(SingletonBase<AudioManager>.Instance.basicMusicFile);
+        GameManager.Instance.matchSettings.gameMode = GameManager.Instance.selectedGameMode;
+        AudioManager.Instance.ChangeMusic(AudioManager.Instance.basicMusicFile);
 
         // Both scores are reset before a new match.
         _gman.footballScore1 = 0;
@@ -292,7 +292,7 @@ public class CarSelectionMenu : MenuScreenBase {
                     _gman.PlayerData.openLevelIds.Contains(_gman.matchSettings.level))
                 {
                     // A menu match is not a mission, so any mission still set is cleared.
-                    SingletonBase<GameManager>.Instance.currentMission = null;
+                    GameManager.Instance.currentMission = null;
 
                     int blueCar = _gman.matchSettings.p1Car;
                     int redCar = _gman.matchSettings.p2Car;
@@ -324,7 +324,7 @@ public class CarSelectionMenu : MenuScreenBase {
                     _gman.matchSettings.demoMode = false;
                    
                     SceneManager.LoadScene("Game");
-                    SingletonBase<GameManager>.Instance.activeScene = Utils.Scenes.Main;
+                    GameManager.Instance.activeScene = Utils.Scenes.Main;
                     // The return skips the log below. Reaching that log means some check failed.
                     return;
                 }
@@ -403,14 +403,14 @@ public partial class ArenaScrollView : ScrollViewBehavior, ScrollViewBehavior.Li
     }
 
     public override void CreateList() {
-        GameManager gman = SingletonBase<GameManager>.Instance;
+        GameManager gman = GameManager.Instance;
 
         _arenas.Clear();
         // The mode is kept so that Refresh can tell when the list was built for a different mode
         // and must be rebuilt.
-        _selectedGameMode = SingletonBase<GameManager>.Instance.matchSettings.gameMode;
+        _selectedGameMode = GameManager.Instance.matchSettings.gameMode;
 
-        foreach (ContentInfo info in SingletonBase<GameManager>.Instance.resourceManager.levelContentInfo.Values) {
+        foreach (ContentInfo info in GameManager.Instance.resourceManager.levelContentInfo.Values) {
             // Unreleased content is never listed.
             if (info.unlockedBy == Utils.UnlockedBy.Unreleased) {
                 continue;
@@ -466,7 +466,7 @@ public partial class ArenaScrollView : ScrollViewBehavior, ScrollViewBehavior.Li
             // A cached item may have been built while locked and unlocked later. This updates it
             // in place: the info button is hidden, the name is shown and the image tint is
             // cleared, without rebuilding the item.
-            if (item.isLocked && SingletonBase<GameManager>.Instance.PlayerData.openLevelIds.Contains(item.objectId)) {
+            if (item.isLocked && GameManager.Instance.PlayerData.openLevelIds.Contains(item.objectId)) {
                 item.infobuttonObj.SetActive(false);
                 item.nameObj.SetActive(true);
                 item.imageObj.GetComponent<Image>().color = Color.white;                
@@ -495,7 +495,7 @@ public partial class ArenaScrollView : ScrollViewBehavior, ScrollViewBehavior.Li
 
         // Id 0 is the random option and is never locked. Any other id is locked unless it is in
         // openLevelIds.
-        bool isLocked = (objectId != 0 && !SingletonBase<GameManager>.Instance.PlayerData.openLevelIds.Contains(objectId));
+        bool isLocked = (objectId != 0 && !GameManager.Instance.PlayerData.openLevelIds.Contains(objectId));
         // More than one sprite marks an item that shows several images. Only the random option
         // passes more than one here.
         selectButton.CreateScrollViewItem(name, sprites, hasButton, sprites.Length > 1, isLocked, Utils.ItemType.Level, false);
@@ -507,12 +507,12 @@ public partial class ArenaScrollView : ScrollViewBehavior, ScrollViewBehavior.Li
             // The trophy badge and the best score appear only in hill mode and only for arenas
             // with a recorded score. Every other item hides them, so a reused prefab never shows a
             // stale badge.
-            if(_selectedGameMode == Utils.GameMode.Koth && SingletonBase<GameManager>.Instance.PlayerData.kothHighScores.ContainsKey(objectId))
+            if(_selectedGameMode == Utils.GameMode.Koth && GameManager.Instance.PlayerData.kothHighScores.ContainsKey(objectId))
             {
                 selectButton.trophyImage.SetActive(true);
                 selectButton.trophyLabel.SetActive(true);
 
-                var trophyScore = SingletonBase<GameManager>.Instance.PlayerData.kothHighScores[objectId];
+                var trophyScore = GameManager.Instance.PlayerData.kothHighScores[objectId];
                 selectButton.trophyLabel.GetComponent<Text>().text = trophyScore.ToString();
             }
             else //Hide trophy
@@ -531,10 +531,10 @@ public partial class ArenaScrollView : ScrollViewBehavior, ScrollViewBehavior.Li
 
     public void ItemSelected(GameObject item, ScrollViewBehavior sender) {
         CarSelectionScrollViewItem csItem = item.GetComponent<CarSelectionScrollViewItem>();
-        SingletonBase<GameManager>.Instance.matchSettings.level = csItem.objectId;
+        GameManager.Instance.matchSettings.level = csItem.objectId;
         // The start button checks this flag. The random slot (0) or an unlocked id makes it true,
         // and a locked pick makes it false.
-        UnlockedItemSelected = (csItem.objectId == 0 || SingletonBase<GameManager>.Instance.PlayerData.openLevelIds.Contains(csItem.objectId));
+        UnlockedItemSelected = (csItem.objectId == 0 || GameManager.Instance.PlayerData.openLevelIds.Contains(csItem.objectId));
     }
 
     public void Refresh()
@@ -542,7 +542,7 @@ public partial class ArenaScrollView : ScrollViewBehavior, ScrollViewBehavior.Li
         base.Refresh();
 
         // the game mode may have changed, so the list has to be recreated.
-        if (SingletonBase<GameManager>.Instance.matchSettings.gameMode != _selectedGameMode)
+        if (GameManager.Instance.matchSettings.gameMode != _selectedGameMode)
         {
             _itemCache.Clear();
             CreateList();
@@ -604,7 +604,7 @@ public partial class CarScrollView : ScrollViewBehavior, ScrollViewBehavior.List
     }
 
     public override void CreateList() {
-        GameManager gman = SingletonBase<GameManager>.Instance;
+        GameManager gman = GameManager.Instance;
 
         // Loop through all the cars and add them to our list.
         foreach (ContentInfo info in gman.resourceManager.carContentArray) {
@@ -653,7 +653,7 @@ public partial class CarScrollView : ScrollViewBehavior, ScrollViewBehavior.List
 
             CarSelectionScrollViewItem item = retObj.GetComponent<CarSelectionScrollViewItem>();
             // Refreshes a cached item that was locked when built but is now in openCarIds.
-            if (item.isLocked && SingletonBase<GameManager>.Instance.PlayerData.openCarIds.Contains(item.objectId)) {
+            if (item.isLocked && GameManager.Instance.PlayerData.openCarIds.Contains(item.objectId)) {
                 item.infobuttonObj.SetActive(false);
                 item.nameObj.SetActive(true);
                 item.imageObj.GetComponent<Image>().color = Color.white;
@@ -681,7 +681,7 @@ public partial class CarScrollView : ScrollViewBehavior, ScrollViewBehavior.List
         CarSelectionScrollViewItem selectButton = newItem.GetComponent<CarSelectionScrollViewItem>();
 
         // Id 0, the random car, always counts as unlocked.
-        bool isLocked = (objectId != 0 && !SingletonBase<GameManager>.Instance.PlayerData.openCarIds.Contains(objectId));
+        bool isLocked = (objectId != 0 && !GameManager.Instance.PlayerData.openCarIds.Contains(objectId));
         selectButton.CreateScrollViewItem(name, sprites, hasButton, sprites.Length > 1, isLocked, Utils.ItemType.Car, isBlue);
         selectButton.objectId = objectId;
 
@@ -692,14 +692,14 @@ public partial class CarScrollView : ScrollViewBehavior, ScrollViewBehavior.List
         CarSelectionScrollViewItem csItem = item.GetComponent<CarSelectionScrollViewItem>();
         // playerIndex 1 writes the blue player's slot. Any other value writes player 2.
         if (playerIndex == 1) {
-            SingletonBase<GameManager>.Instance.matchSettings.p1Car = csItem.objectId;
+            GameManager.Instance.matchSettings.p1Car = csItem.objectId;
         } else {
-            SingletonBase<GameManager>.Instance.matchSettings.p2Car = csItem.objectId;
+            GameManager.Instance.matchSettings.p2Car = csItem.objectId;
         }
 
         // Sets the flag that enables the start button. Picking a locked car stores the id in
         // matchSettings anyway, but makes this false.
-        UnlockedItemSelected = (csItem.objectId == 0 || SingletonBase<GameManager>.Instance.PlayerData.openCarIds.Contains(csItem.objectId));
+        UnlockedItemSelected = (csItem.objectId == 0 || GameManager.Instance.PlayerData.openCarIds.Contains(csItem.objectId));
     }
 
     void OnEnable() {
@@ -772,7 +772,7 @@ public class HelmetScrollView : ScrollViewBehavior, ScrollViewBehavior.Listener 
     }
 
     public override void CreateList() {
-        GameManager gman = SingletonBase<GameManager>.Instance;
+        GameManager gman = GameManager.Instance;
 
         // Loop through all the helmets and add them to our list.
         foreach (StaticDataObjects.Helmet helmet in StaticDataObjects.Helmets) 
@@ -815,7 +815,7 @@ public class HelmetScrollView : ScrollViewBehavior, ScrollViewBehavior.Listener 
 
             CarSelectionScrollViewItem item = retObj.GetComponent<CarSelectionScrollViewItem>();
             // Refreshes a cached helmet item that has been unlocked since it was created.
-            if (item.isLocked && SingletonBase<GameManager>.Instance.PlayerData.openHelmetIds.Contains(item.objectId)) {
+            if (item.isLocked && GameManager.Instance.PlayerData.openHelmetIds.Contains(item.objectId)) {
                 item.infobuttonObj.SetActive(false);
                 item.nameObj.SetActive(true);
                 item.imageObj.GetComponent<Image>().color = Color.white;
@@ -854,10 +854,10 @@ public class HelmetScrollView : ScrollViewBehavior, ScrollViewBehavior.Listener 
             // Five sprites are loaded for the random option, helmet1 to helmet5, in the player's
             // colour.
             for (int count = 1; count < 6; count++) {
-                sprites.Add(SingletonBase<AssetManager>.Instance.GetSprite("helmet" + count + colour));
+                sprites.Add(AssetManager.Instance.GetSprite("helmet" + count + colour));
             }
 
-            name = SingletonBase<LocalizationManager>.Instance.GetString("random");
+            name = LocalizationManager.Instance.GetString("random");
         } else {
             // Sprite names are built as "helmet" plus id plus colour, for example id 3 for the red
             // player gives "helmet3Red".
@@ -867,11 +867,11 @@ public class HelmetScrollView : ScrollViewBehavior, ScrollViewBehavior.Listener 
             } else {
                 sb.Append("Red");
             }
-            sprites.Add(SingletonBase<AssetManager>.Instance.GetSprite(sb.ToString()));
-            name = SingletonBase<LocalizationManager>.Instance.GetString(helmet.name);
+            sprites.Add(AssetManager.Instance.GetSprite(sb.ToString()));
+            name = LocalizationManager.Instance.GetString(helmet.name);
             // Only locked helmets that are unlocked by an achievement or a purchase get the info
             // button.
-            if (!SingletonBase<GameManager>.Instance.PlayerData.openHelmetIds.Contains(helmet.id)) {
+            if (!GameManager.Instance.PlayerData.openHelmetIds.Contains(helmet.id)) {
                 if (helmet.unlockedBy == Utils.UnlockedBy.Achievement || helmet.unlockedBy == Utils.UnlockedBy.IAP) {
                     hasButton = true;
                 }
@@ -886,7 +886,7 @@ public class HelmetScrollView : ScrollViewBehavior, ScrollViewBehavior.Listener 
         CarSelectionScrollViewItem selectButton = newItem.GetComponent<CarSelectionScrollViewItem>();
         
         // Id 0, the random helmet, always counts as unlocked.
-        bool isLocked = (objectId != 0 && !SingletonBase<GameManager>.Instance.PlayerData.openHelmetIds.Contains(objectId));
+        bool isLocked = (objectId != 0 && !GameManager.Instance.PlayerData.openHelmetIds.Contains(objectId));
         selectButton.CreateScrollViewItem(name, sprites, hasButton, sprites.Length > 1, isLocked, Utils.ItemType.Helmet, isBlue);
         selectButton.objectId = objectId;
 
@@ -896,13 +896,13 @@ public class HelmetScrollView : ScrollViewBehavior, ScrollViewBehavior.Listener 
     public void ItemSelected(GameObject item, ScrollViewBehavior sender) {
         CarSelectionScrollViewItem csItem = item.GetComponent<CarSelectionScrollViewItem>();
         if (playerIndex == 1) {
-            SingletonBase<GameManager>.Instance.matchSettings.p1Helmet = csItem.objectId;
+            GameManager.Instance.matchSettings.p1Helmet = csItem.objectId;
         } else {
-            SingletonBase<GameManager>.Instance.matchSettings.p2Helmet = csItem.objectId;
+            GameManager.Instance.matchSettings.p2Helmet = csItem.objectId;
         }
 
         // A locked helmet pick sets this false, which keeps the start button disabled.
-        UnlockedItemSelected = (csItem.objectId == 0 || SingletonBase<GameManager>.Instance.PlayerData.openHelmetIds.Contains(csItem.objectId));
+        UnlockedItemSelected = (csItem.objectId == 0 || GameManager.Instance.PlayerData.openHelmetIds.Contains(csItem.objectId));
     }
 
     public override void ScrollUpdate() {

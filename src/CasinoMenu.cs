@@ -164,8 +164,8 @@ public class CasinoMenu : MenuScreenBase
 
                             AnalyticsController.GameAnalyticsDesignEvent(new string[] { "Slot machine", "Played", "Bet" }, _bet);
                             AnalyticsController.FlurryEvent("SLOT_MACHINE_PLAYED_WITH_BET", new Dictionary<string, string> { { "bet", _bet.ToString() } });
-                            SingletonBase<GameManager>.Instance.PlayerData.coins -= _bet;
-                            SingletonBase<GameManager>.Instance.PlayFlyingCoins(-_bet);
+                            GameManager.Instance.PlayerData.coins -= _bet;
+                            GameManager.Instance.PlayFlyingCoins(-_bet);
                             AudioManager.Instance.FXPlayOneShot("button_press");
                             ledRibbonAnimLeft.SetBool(_animateLedsParam, true);
                             ledRibbonAnimRight.SetBool(_animateLedsParam, true);
@@ -302,7 +302,7 @@ public class CasinoMenu : MenuScreenBase
 
     private bool CheckCost()
     {
-        return _bet <= SingletonBase<GameManager>.Instance.PlayerData.coins;
+        return _bet <= GameManager.Instance.PlayerData.coins;
 
 
     }
@@ -759,7 +759,7 @@ public class CasinoMenu : MenuScreenBase
         {
             AudioManager.Instance.FXPlayOneShot("slot_machine_victory", true);
             ShowWinPopUp(_cashAmount.ToString() + " " + _lman.GetString("coins"), chestSprite, new Vector2(2f, 2f));
-            SingletonBase<GameManager>.Instance.PlayFlyingCoins(_cashAmount, true);
+            GameManager.Instance.PlayFlyingCoins(_cashAmount, true);
             _isSlotAnimRunning = false;
             SetCasinoButtonsInteractable(true);
         }

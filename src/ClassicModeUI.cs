@@ -103,8 +103,8 @@ public class ClassicModeUI : MonoBehaviour
 
     void Start()
     {
-        _gman = SingletonBase<GameManager>.Instance;
-        _lman = SingletonBase<LocalizationManager>.Instance;
+        _gman = GameManager.Instance;
+        _lman = LocalizationManager.Instance;
         _sliderPanelScript = sliderPanel.GetComponent<SliderPanel>();
         _sceneScript = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BaseScene>();
     }
@@ -249,7 +249,7 @@ public class ClassicModeUI : MonoBehaviour
         //P2
         else if (player == 2)
         {
-            GameManager gman = SingletonBase<GameManager>.Instance;
+            GameManager gman = GameManager.Instance;
             if (gman.currentMission != null && gman.currentMission.active && gman.currentMission.Failed())
             {
                 //Mission Failed

@@ -43,7 +43,7 @@ public class CoinCounterAnimation : MonoBehaviour
     void Start()
     {
         _text = GetComponent<Text>();
-        if (SingletonBase<GameManager>.Instance.PlayerData == null || _text == null)
+        if (GameManager.Instance.PlayerData == null || _text == null)
         {
             return;
         }
@@ -51,8 +51,8 @@ public class CoinCounterAnimation : MonoBehaviour
         // Only seed the counter when idle, so a PlayCoins call made before Start keeps its lowered
         // start value.
         if (_state == CounterState.NotStarted)
-            _counterValue = SingletonBase<GameManager>.Instance.PlayerData.coins;
-        _playerDataValue = SingletonBase<GameManager>.Instance.PlayerData.coins;
+            _counterValue = GameManager.Instance.PlayerData.coins;
+        _playerDataValue = GameManager.Instance.PlayerData.coins;
 
         UpdateText();
     }
@@ -70,7 +70,7 @@ public class CoinCounterAnimation : MonoBehaviour
         // the final value.
         if (_state == CounterState.NotStarted)
             if (_text != null)
-                _text.text = SingletonBase<GameManager>.Instance.PlayerData.coins.ToString();
+                _text.text = GameManager.Instance.PlayerData.coins.ToString();
     }
     void UpdateText()
     {
@@ -85,19 +85,19 @@ public class CoinCounterAnimation : MonoBehaviour
     /// </summary>
     public void PlayCoins(int amount = 0, bool showCoins = true)
     {
-        if (SingletonBase<GameManager>.Instance.PlayerData == null)
+        if (GameManager.Instance.PlayerData == null)
         {
             return;
         }
         if (_counterValue == -1)
-            _counterValue = SingletonBase<GameManager>.Instance.PlayerData.coins;
+            _counterValue = GameManager.Instance.PlayerData.coins;
         if (amount != 0)
         {
-            _counterValue = SingletonBase<GameManager>.Instance.PlayerData.coins - amount;
+            _counterValue = GameManager.Instance.PlayerData.coins - amount;
         }
         else
         {
-            amount = SingletonBase<GameManager>.Instance.PlayerData.coins - _counterValue;
+            amount = GameManager.Instance.PlayerData.coins - _counterValue;
         }
         ReScaleCoinBar();
         UpdateText();
@@ -125,12 +125,12 @@ public class CoinCounterAnimation : MonoBehaviour
    
     void Update()
     {
-        if (SingletonBase<GameManager>.Instance.PlayerData == null  ||  _text == null)
+        if (GameManager.Instance.PlayerData == null  ||  _text == null)
         {
             return;
         }
       
-         _playerDataValue = SingletonBase<GameManager>.Instance.PlayerData.coins;
+         _playerDataValue = GameManager.Instance.PlayerData.coins;
         
          if (_state == CounterState.CounterStarted)
          {
@@ -159,7 +159,7 @@ public class CoinCounterAnimation : MonoBehaviour
         Vector3 targetPositionIAP = Vector3.zero;
 
         Vector2 sizeDelta = new Vector2(60 , 15);
-        int coins = SingletonBase<GameManager>.Instance.PlayerData.coins;
+        int coins = GameManager.Instance.PlayerData.coins;
         // Adds 10 units of width for each extra digit, from 4 digits up, capped at 7 or more.
         if (coins < 1000)
         {
@@ -220,8 +220,8 @@ public class CoinCounterAnimation : MonoBehaviour
     {
         if (_flyingCoins != null)
         {
-            if (SingletonBase<GameManager>.Instance.activeScene == Utils.Scenes.Menu)
-                SingletonBase<AudioManager>.Instance.FXPlayOneShot("Moneybang_ver2_bip", true);
+            if (GameManager.Instance.activeScene == Utils.Scenes.Menu)
+                AudioManager.Instance.FXPlayOneShot("Moneybang_ver2_bip", true);
 
             // Above 100 the count grows with the square root of the excess. Example with the
             // defaults 2.5 and 5: 200 coins give 500, which becomes 100 + sqrt(400)*5 = 200. The

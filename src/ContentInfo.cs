@@ -24,7 +24,7 @@ public class ContentInfo
     {
         get
         {
-            return SingletonBase<LocalizationManager>.Instance.GetString(localizationKey);
+            return LocalizationManager.Instance.GetString(localizationKey);
         }
     }
 }

@@ -56,12 +56,12 @@ public class CustomSpawner : MonoBehaviour
         {
             return;
         }
-        if (Debug.isDebugBuild && SingletonBase<GameManager>.Instance.randomItemsDisabledInDebug)
+        if (Debug.isDebugBuild && GameManager.Instance.randomItemsDisabledInDebug)
         {
             return;
         }
 
-        if (SingletonBase<GameManager>.Instance.matchSettings.gameMode == GameMode.Multiplayer) {
+        if (GameManager.Instance.matchSettings.gameMode == GameMode.Multiplayer) {
             StartCoroutine(HandleMultiplayerSpawning());
         } else {
             RunSpawner();
@@ -195,14 +195,14 @@ public class CustomSpawner : MonoBehaviour
             // Rocket ramps and firework cannons are spawned only outside multiplayer. In
             // multiplayer these picks yield nothing.
             case SpawnableItems.RocketRamp:
-                if (SingletonBase<GameManager>.Instance.matchSettings.gameMode != GameMode.Multiplayer)
+                if (GameManager.Instance.matchSettings.gameMode != GameMode.Multiplayer)
                 {
                     SpawnObject(Resources.Load<GameObject>("Level Items/RampRocket"));
                 }
                 break;
 
             case SpawnableItems.FireworkCannon:
-                if (SingletonBase<GameManager>.Instance.matchSettings.gameMode != GameMode.Multiplayer)
+                if (GameManager.Instance.matchSettings.gameMode != GameMode.Multiplayer)
                 {
                     SpawnObject(Resources.Load<GameObject>("Level Items/FireworkCannon"));
                 }
@@ -258,7 +258,7 @@ public class CustomSpawner : MonoBehaviour
         // The network components are added at runtime, and the prefab is registered under a hash
         // built from its name. Clients resolve the spawned object through that name, so prefab
         // names must be unique.
-        if (SingletonBase<GameManager>.Instance.matchSettings.gameMode == GameMode.Multiplayer) {
+        if (GameManager.Instance.matchSettings.gameMode == GameMode.Multiplayer) {
             spawnedObject.AddComponent<SyncTransform>();
             spawnedObject.AddComponent<NetworkIdentity>();
 

@@ -110,8 +110,8 @@ public class FootballModeUI : MonoBehaviour {
     // Use this for initialization
     void Start()
     {
-        _lman = SingletonBase<LocalizationManager>.Instance;
-        _gman = SingletonBase<GameManager>.Instance;
+        _lman = LocalizationManager.Instance;
+        _gman = GameManager.Instance;
         _sliderPanelScript = sliderPanel.GetComponent<SliderPanel>();
         _sceneScript = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BaseScene>();
 
@@ -184,17 +184,17 @@ public class FootballModeUI : MonoBehaviour {
                                 Slider.BtnDelegate sportsPromoDelegate = new Slider.BtnDelegate(() => {
                                     Debug.Log("Directing to da sports page...");
                                     // Do analytics
-                                    AnalyticsController.GameAnalyticsDesignEvent(new string[]{ "Crosspromo", "Selected", "SportsEndscreen", SingletonBase<GameManager>.Instance.PlayerData.countryCode });
-                                    AnalyticsController.FlurryEvent("CROSSPROMO_SELECTED", new Dictionary<string,string> { {"campaign","SportsEndscreen"}, {"country",SingletonBase<GameManager>.Instance.PlayerData.countryCode} });
-                                    if (SingletonBase<GameManager>.Instance.matchSettings.p2AIOn) {
+                                    AnalyticsController.GameAnalyticsDesignEvent(new string[]{ "Crosspromo", "Selected", "SportsEndscreen", GameManager.Instance.PlayerData.countryCode });
+                                    AnalyticsController.FlurryEvent("CROSSPROMO_SELECTED", new Dictionary<string,string> { {"campaign","SportsEndscreen"}, {"country",GameManager.Instance.PlayerData.countryCode} });
+                                    if (GameManager.Instance.matchSettings.p2AIOn) {
                                         Application.OpenURL("https://app.appsflyer.com/com.pribevik.driveaheadsports?pid=DA_cross&c=kickoff_scr1P");
                                     } else {
                                         Application.OpenURL("https://app.appsflyer.com/com.pribevik.driveaheadsports?pid=DA_cross&c=kickoff_scr2P");
                                     }
                                 });
                                 // Logged as shown when the bar is set up, before any click.
-                                AnalyticsController.GameAnalyticsDesignEvent(new string[]{ "Crosspromo", "Shown", "SportsEndscreen", SingletonBase<GameManager>.Instance.PlayerData.countryCode });
-                                AnalyticsController.FlurryEvent("CROSSPROMO_SHOWN", new Dictionary<string,string> { {"campaign","SportsEndscreen"}, {"country",SingletonBase<GameManager>.Instance.PlayerData.countryCode} });
+                                AnalyticsController.GameAnalyticsDesignEvent(new string[]{ "Crosspromo", "Shown", "SportsEndscreen", GameManager.Instance.PlayerData.countryCode });
+                                AnalyticsController.FlurryEvent("CROSSPROMO_SHOWN", new Dictionary<string,string> { {"campaign","SportsEndscreen"}, {"country",GameManager.Instance.PlayerData.countryCode} });
                                 _sliderPanelScript.winPrizesBar.Init(string.Empty, _lman.GetString("get_driveahead_sports"), sportsPromoDelegate);
                                 prizesImage.sprite = daSportsLogo;
                                 prizesImage.SetNativeSize();
@@ -246,7 +246,7 @@ public class FootballModeUI : MonoBehaviour {
         }
         else if (player == 2)
         {
-            GameManager gman = SingletonBase<GameManager>.Instance;
+            GameManager gman = GameManager.Instance;
             // A failed active mission replaces the red score message with a generic one.
             if (gman.currentMission != null && gman.currentMission.active && gman.currentMission.Failed()) {
                 scoreTextComponent.text = _lman.GetString("whoops");

@@ -5,7 +5,7 @@ public class FootballScene : BaseScene
 {
     public override void StartGame()
     {
-        GameManager gman = SingletonBase<GameManager>.Instance;
+        GameManager gman = GameManager.Instance;
         gman.footballScore1 = 0;
         gman.footballScore2 = 0;
         base.StartGame();
@@ -18,7 +18,7 @@ public class FootballScene : BaseScene
     /// </summary>
     public void GoalScored(int player)
     {
-        GameManager gman = SingletonBase<GameManager>.Instance;
+        GameManager gman = GameManager.Instance;
         int score = player == 1 ? gman.footballScore1 : gman.footballScore2;
         PointScored(player, score, score >= MatchLength);
     }
@@ -28,7 +28,7 @@ public class FootballScene : BaseScene
     /// </summary>
     public void IncreaseMissionEndCondition(Serializer.Mission.EndConditionType type, int value)
     {
-        Serializer.Mission mission = SingletonBase<GameManager>.Instance.currentMission;
+        Serializer.Mission mission = GameManager.Instance.currentMission;
         if (mission != null && mission.active)
         {
             mission.IncreaseConditionTypeBy(type, value);

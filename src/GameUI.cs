@@ -232,7 +232,7 @@ public class GameUI : MonoBehaviour
 		// Sound effects are unmuted again on leaving, but only if the saved preference enables
 		// them.
 		if(PlayerPrefs.GetInt("SoundFXEnabled")==1)
-			SingletonBase<AudioManager>.Instance.UnMuteFX();
+			AudioManager.Instance.UnMuteFX();
 	}
 
 	public void OnClickUnpause()

@@ -40,7 +40,7 @@ public class HelmetBehavior : MonoBehaviour
     {
         _isServer = NetworkServer.active;
 
-        GameManager gman = SingletonBase<GameManager>.Instance;
+        GameManager gman = GameManager.Instance;
 
         // The kill zone sits at the level bottom, taken as minus half the level height, raised by
         // the minimum water level.
@@ -255,7 +255,7 @@ public class HelmetBehavior : MonoBehaviour
     {
             if (!_car.AIControlled)
             {
-                GameManager gman = SingletonBase<GameManager>.Instance;
+                GameManager gman = GameManager.Instance;
 
                 if (gman != null)
                 {

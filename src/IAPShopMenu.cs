@@ -39,7 +39,7 @@ public class IAPShopMenu : MenuScreenBase
         // Reset before any MakeButton call, because the content width computed at the end is
         // derived from this count.
         buttonCount = 0;
-        var l_gameManager = SingletonBase<GameManager>.Instance;
+        var l_gameManager = GameManager.Instance;
 
 
         var hasInternet = l_gameManager.HasInternetConnection();
@@ -54,7 +54,7 @@ public class IAPShopMenu : MenuScreenBase
 
         // initialize the watch ad button
         MakeButton(l_adAvailable, 8, (RewardValues.AD_REWARD * l_gameManager.GetRewardMultiplier()).ToString(), 
-            SingletonBase<LocalizationManager>.Instance.GetString("watch_ad"), SingletonBase<AssetManager>.Instance.GetSprite("watch_ad"), IapCardPrefab, true);
+            LocalizationManager.Instance.GetString("watch_ad"), AssetManager.Instance.GetSprite("watch_ad"), IapCardPrefab, true);
 
         // add the fb like button if the reward has yet to be payed.
         if (l_gameManager.PlayerData.fbLikeRewardReclaimed == false)
@@ -62,7 +62,7 @@ public class IAPShopMenu : MenuScreenBase
             // Kept in a field so LikeOnFBClicked can hide this card once the reward is paid; it
             // stays unassigned when the reward was already claimed.
             FacebookButton = MakeButton(hasInternet, 7, Utils.GlobalConstants.FBLikeRewardAmount.ToString(), 
-                SingletonBase<LocalizationManager>.Instance.GetString("like"), SingletonBase<AssetManager>.Instance.GetSprite("like_us_fb"), IapCardPrefab, true);
+                LocalizationManager.Instance.GetString("like"), AssetManager.Instance.GetSprite("like_us_fb"), IapCardPrefab, true);
         }
 
 
@@ -76,8 +76,8 @@ public class IAPShopMenu : MenuScreenBase
         if (l_gameManager.PlayerData.openHelmetIds.Contains(999) == false)
         {
             // Scale 4x4 overrides MakeButton's default of 1.3x1.3 for this picture.
-            GoldenHelmetButton = MakeButton(IAPStoreIsInitialized, 10, SingletonBase<LocalizationManager>.Instance.GetString(StaticDataObjects.GetLocalizationKeyForItem(Utils.ItemType.Helmet, 999)),
-        DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_golden_helmet"), SingletonBase<AssetManager>.Instance.GetSprite("helmet999Blue"), IapCardPrefab, false, new Vector2(4f, 4f));
+            GoldenHelmetButton = MakeButton(IAPStoreIsInitialized, 10, LocalizationManager.Instance.GetString(StaticDataObjects.GetLocalizationKeyForItem(Utils.ItemType.Helmet, 999)),
+        DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_golden_helmet"), AssetManager.Instance.GetSprite("helmet999Blue"), IapCardPrefab, false, new Vector2(4f, 4f));
 
         }
 
@@ -89,26 +89,26 @@ public class IAPShopMenu : MenuScreenBase
         {
             // warm up pack
             MakeButton(IAPStoreIsInitialized, 1, DriveAheadStoreAssets.GetDefaultCoinAmoutForPack(DriveAheadStoreAssets.WARM_UP_PACK).ToString(),
-                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_warm_up_pack"), SingletonBase<AssetManager>.Instance.GetSprite("prize_1"), IapCardPrefab, true);
+                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_warm_up_pack"), AssetManager.Instance.GetSprite("prize_1"), IapCardPrefab, true);
 
             // jump start pack
             MakeButton(IAPStoreIsInitialized, 2, DriveAheadStoreAssets.GetDefaultCoinAmoutForPack(DriveAheadStoreAssets.JUMP_START_PACK).ToString(),
-                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_jump_start_pack"), SingletonBase<AssetManager>.Instance.GetSprite("prize_2"), IapCardPrefab, true);
+                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_jump_start_pack"), AssetManager.Instance.GetSprite("prize_2"), IapCardPrefab, true);
             // flying start pack
             MakeButton(IAPStoreIsInitialized, 3, DriveAheadStoreAssets.GetDefaultCoinAmoutForPack(DriveAheadStoreAssets.FLYING_START_PACK).ToString(),
-                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_flying_start_pack"), SingletonBase<AssetManager>.Instance.GetSprite("prize_3"), IapCardPrefab, true);
+                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_flying_start_pack"), AssetManager.Instance.GetSprite("prize_3"), IapCardPrefab, true);
 
             // super special pack
             MakeButton(IAPStoreIsInitialized, 4, DriveAheadStoreAssets.GetDefaultCoinAmoutForPack(DriveAheadStoreAssets.SUPER_SPECIAL_PACK).ToString(),
-                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_super_special_pack"), SingletonBase<AssetManager>.Instance.GetSprite("prize_4"), IapCardPrefab, true);
+                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_super_special_pack"), AssetManager.Instance.GetSprite("prize_4"), IapCardPrefab, true);
 
             // nitrous pack
             MakeButton(IAPStoreIsInitialized, 5, DriveAheadStoreAssets.GetDefaultCoinAmoutForPack(DriveAheadStoreAssets.NITROUS_PACK).ToString(),
-                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_nitrous_pack"), SingletonBase<AssetManager>.Instance.GetSprite("prize_iap_4"), IapCardPrefab, true);
+                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_nitrous_pack"), AssetManager.Instance.GetSprite("prize_iap_4"), IapCardPrefab, true);
 
             // turbocharger pack
             MakeButton(IAPStoreIsInitialized, 6, DriveAheadStoreAssets.GetDefaultCoinAmoutForPack(DriveAheadStoreAssets.TURBOCHARGER_PACK).ToString(),
-                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_turbocharger_pack"), SingletonBase<AssetManager>.Instance.GetSprite("prize_6"), IapCardPrefab, true);
+                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_turbocharger_pack"), AssetManager.Instance.GetSprite("prize_6"), IapCardPrefab, true);
         }
         else
         {
@@ -118,31 +118,31 @@ public class IAPShopMenu : MenuScreenBase
 
             // warm up pack
             MakeButton(IAPStoreIsInitialized, 1, DriveAheadStoreAssets.GetDefaultCoinAmoutForPack(DriveAheadStoreAssets.WARM_UP_PACK).ToString(),
-                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_warm_up_pack"), SingletonBase<AssetManager>.Instance.GetSprite("prize_1"), IapCardPrefabChristmas, true,
+                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_warm_up_pack"), AssetManager.Instance.GetSprite("prize_1"), IapCardPrefabChristmas, true,
                                                 default(Vector2), DriveAheadStoreAssets.GetCurrentCoinAmoutForPack(DriveAheadStoreAssets.WARM_UP_PACK));
 
             // jump start pack
             MakeButton(IAPStoreIsInitialized, 2, DriveAheadStoreAssets.GetDefaultCoinAmoutForPack(DriveAheadStoreAssets.JUMP_START_PACK).ToString(),
-                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_jump_start_pack"), SingletonBase<AssetManager>.Instance.GetSprite("prize_2"), IapCardPrefabChristmas, true,
+                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_jump_start_pack"), AssetManager.Instance.GetSprite("prize_2"), IapCardPrefabChristmas, true,
                                                 default(Vector2), DriveAheadStoreAssets.GetCurrentCoinAmoutForPack(DriveAheadStoreAssets.JUMP_START_PACK));
             // flying start pack
             MakeButton(IAPStoreIsInitialized, 3, DriveAheadStoreAssets.GetDefaultCoinAmoutForPack(DriveAheadStoreAssets.FLYING_START_PACK).ToString(),
-                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_flying_start_pack"), SingletonBase<AssetManager>.Instance.GetSprite("prize_3"), IapCardPrefabChristmas, true,
+                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_flying_start_pack"), AssetManager.Instance.GetSprite("prize_3"), IapCardPrefabChristmas, true,
                                                 default(Vector2), DriveAheadStoreAssets.GetCurrentCoinAmoutForPack(DriveAheadStoreAssets.FLYING_START_PACK));
 
             // super special pack
             MakeButton(IAPStoreIsInitialized, 4, DriveAheadStoreAssets.GetDefaultCoinAmoutForPack(DriveAheadStoreAssets.SUPER_SPECIAL_PACK).ToString(),
-                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_super_special_pack"), SingletonBase<AssetManager>.Instance.GetSprite("prize_4"), IapCardPrefabChristmas, true,
+                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_super_special_pack"), AssetManager.Instance.GetSprite("prize_4"), IapCardPrefabChristmas, true,
                                                 default(Vector2), DriveAheadStoreAssets.GetCurrentCoinAmoutForPack(DriveAheadStoreAssets.SUPER_SPECIAL_PACK));
 
             // nitrous pack
             MakeButton(IAPStoreIsInitialized, 5, DriveAheadStoreAssets.GetDefaultCoinAmoutForPack(DriveAheadStoreAssets.NITROUS_PACK).ToString(),
-                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_nitrous_pack"), SingletonBase<AssetManager>.Instance.GetSprite("prize_iap_4"), IapCardPrefabChristmas, true,
+                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_nitrous_pack"), AssetManager.Instance.GetSprite("prize_iap_4"), IapCardPrefabChristmas, true,
                                                 default(Vector2), DriveAheadStoreAssets.GetCurrentCoinAmoutForPack(DriveAheadStoreAssets.NITROUS_PACK));
 
             // turbocharger pack
             MakeButton(IAPStoreIsInitialized, 6, DriveAheadStoreAssets.GetDefaultCoinAmoutForPack(DriveAheadStoreAssets.TURBOCHARGER_PACK).ToString(),
-                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_turbocharger_pack"), SingletonBase<AssetManager>.Instance.GetSprite("prize_6"), IapCardPrefabChristmas, true,
+                                                DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_turbocharger_pack"), AssetManager.Instance.GetSprite("prize_6"), IapCardPrefabChristmas, true,
                                                 default(Vector2), DriveAheadStoreAssets.GetCurrentCoinAmoutForPack(DriveAheadStoreAssets.TURBOCHARGER_PACK));
         }
         // Adjust ScrollView content to the correct size.
@@ -206,7 +206,7 @@ public class IAPShopMenu : MenuScreenBase
             Application.OpenURL("http://www.facebook.com/ExampleGamePage");
         }
 
-        var l_GameManager = SingletonBase<GameManager>.Instance;
+        var l_GameManager = GameManager.Instance;
 
         // Guards against paying the reward twice; the page still opens on every click.
         if (l_GameManager.PlayerData.fbLikeRewardReclaimed == true) return;
@@ -262,37 +262,37 @@ public class IAPShopMenu : MenuScreenBase
             {
                 case 1:
                     AnalyticsController.GameAnalyticsDesignEvent(new string[] { "Purchase", "Buy Button Clicked", DriveAheadStoreAssets.WARM_UP_PACK.Name }, DriveAheadStoreAssets.GetCurrentCoinAmoutForPack(DriveAheadStoreAssets.WARM_UP_PACK));
-                    SingletonBase<GameManager>.Instance.IAPManager.BuyItem(DriveAheadStoreAssets.WARM_UP_PACK.ItemId);
+                    GameManager.Instance.IAPManager.BuyItem(DriveAheadStoreAssets.WARM_UP_PACK.ItemId);
                     break;
 
                 case 2:
                     AnalyticsController.GameAnalyticsDesignEvent(new string[] { "Purchase", "Buy Button Clicked", DriveAheadStoreAssets.JUMP_START_PACK.Name }, DriveAheadStoreAssets.GetCurrentCoinAmoutForPack(DriveAheadStoreAssets.JUMP_START_PACK));
-                    SingletonBase<GameManager>.Instance.IAPManager.BuyItem(DriveAheadStoreAssets.JUMP_START_PACK.ItemId);
+                    GameManager.Instance.IAPManager.BuyItem(DriveAheadStoreAssets.JUMP_START_PACK.ItemId);
                     break;
 
                 case 3:
                     AnalyticsController.GameAnalyticsDesignEvent(new string[] { "Purchase", "Buy Button Clicked", DriveAheadStoreAssets.FLYING_START_PACK.Name }, DriveAheadStoreAssets.GetCurrentCoinAmoutForPack(DriveAheadStoreAssets.FLYING_START_PACK));
-                    SingletonBase<GameManager>.Instance.IAPManager.BuyItem(DriveAheadStoreAssets.FLYING_START_PACK.ItemId);
+                    GameManager.Instance.IAPManager.BuyItem(DriveAheadStoreAssets.FLYING_START_PACK.ItemId);
                     break;
 
                 case 4:
                     AnalyticsController.GameAnalyticsDesignEvent(new string[] { "Purchase", "Buy Button Clicked", DriveAheadStoreAssets.SUPER_SPECIAL_PACK.Name }, DriveAheadStoreAssets.GetCurrentCoinAmoutForPack(DriveAheadStoreAssets.SUPER_SPECIAL_PACK));
-                    SingletonBase<GameManager>.Instance.IAPManager.BuyItem(DriveAheadStoreAssets.SUPER_SPECIAL_PACK.ItemId);
+                    GameManager.Instance.IAPManager.BuyItem(DriveAheadStoreAssets.SUPER_SPECIAL_PACK.ItemId);
                     break;
 
                 case 5:
                     AnalyticsController.GameAnalyticsDesignEvent(new string[] { "Purchase", "Buy Button Clicked", DriveAheadStoreAssets.NITROUS_PACK.Name }, DriveAheadStoreAssets.GetCurrentCoinAmoutForPack(DriveAheadStoreAssets.NITROUS_PACK));
-                    SingletonBase<GameManager>.Instance.IAPManager.BuyItem(DriveAheadStoreAssets.NITROUS_PACK.ItemId);
+                    GameManager.Instance.IAPManager.BuyItem(DriveAheadStoreAssets.NITROUS_PACK.ItemId);
                     break;
 
                 case 6:
                     AnalyticsController.GameAnalyticsDesignEvent(new string[] { "Purchase", "Buy Button Clicked", DriveAheadStoreAssets.TURBOCHARGER_PACK.Name }, DriveAheadStoreAssets.GetCurrentCoinAmoutForPack(DriveAheadStoreAssets.TURBOCHARGER_PACK));
-                    SingletonBase<GameManager>.Instance.IAPManager.BuyItem(DriveAheadStoreAssets.TURBOCHARGER_PACK.ItemId);
+                    GameManager.Instance.IAPManager.BuyItem(DriveAheadStoreAssets.TURBOCHARGER_PACK.ItemId);
                     break;
 
                 case 9:
                     AnalyticsController.GameAnalyticsDesignEvent(new string[] { "Purchase", "Buy Button Clicked", DriveAheadStoreAssets.SUPER_SPECIAL_SALE_PACK.Name }, DriveAheadStoreAssets.SUPER_SPECIAL_SALE_PACK.CurrencyAmount);
-                    SingletonBase<GameManager>.Instance.IAPManager.BuyItem(DriveAheadStoreAssets.SUPER_SPECIAL_SALE_PACK.ItemId);
+                    GameManager.Instance.IAPManager.BuyItem(DriveAheadStoreAssets.SUPER_SPECIAL_SALE_PACK.ItemId);
                     break;
                 case 10:
 
@@ -305,7 +305,7 @@ public class IAPShopMenu : MenuScreenBase
 
                         // Hides the card only once the helmet is owned, checked when the popup is
                         // dismissed rather than right after buying.
-                        if (SingletonBase<GameManager>.Instance.PlayerData.openHelmetIds.Contains(999))
+                        if (GameManager.Instance.PlayerData.openHelmetIds.Contains(999))
                         {
                             GoldenHelmetButton.SetActive(false);
                         }
@@ -319,15 +319,15 @@ public class IAPShopMenu : MenuScreenBase
                         // buy clicked
                         AnalyticsController.GameAnalyticsDesignEvent(new string[] { "Golden Helmet Popup", "Buy Button Clicked", DriveAheadStoreAssets.GOLDEN_HELMET.Name });
 
-                        SingletonBase<GameManager>.Instance.IAPManager.BuyItem(DriveAheadStoreAssets.GOLDEN_HELMET.ItemId);
+                        GameManager.Instance.IAPManager.BuyItem(DriveAheadStoreAssets.GOLDEN_HELMET.ItemId);
                     };
 
                     var l_iapScale = new Vector2(4f, 4f);
                     var l_buyText = DriveAheadStoreAssets.GetMarketPriceAndCurrencyForItem("sku_golden_helmet");
 
-                    popup.Init(SingletonBase<LocalizationManager>.Instance.GetString(StaticDataObjects.GetLocalizationKeyForItem(Utils.ItemType.Helmet, 999)),
-                                SingletonBase<LocalizationManager>.Instance.GetString("golden_helmet_description"), l_buyText, string.Empty, string.Empty,
-                                SingletonBase<AssetManager>.Instance.GetSprite("helmet999Blue"), l_iapScale, buyAction : l_buyAction, dismissAction : l_dismissAction);
+                    popup.Init(LocalizationManager.Instance.GetString(StaticDataObjects.GetLocalizationKeyForItem(Utils.ItemType.Helmet, 999)),
+                                LocalizationManager.Instance.GetString("golden_helmet_description"), l_buyText, string.Empty, string.Empty,
+                                AssetManager.Instance.GetSprite("helmet999Blue"), l_iapScale, buyAction : l_buyAction, dismissAction : l_dismissAction);
 
                     AnalyticsController.GameAnalyticsDesignEvent(new string[] { "Golden Helmet Popup", "Shown" });
                     MenuHandlerScript.ShowPopup(popup, false);

@@ -134,7 +134,7 @@ public class InventoryPageSlot : MonoBehaviour {
     /// </summary>
     private void OnInfoButtonClick()
     {
-        SingletonBase<PopupManager>.Instance.ShowPopup(true, Utils.Popups.ContentItemInfo);
+        PopupManager.Instance.ShowPopup(true, Utils.Popups.ContentItemInfo);
     }
 
     /// <summary>
@@ -142,7 +142,7 @@ public class InventoryPageSlot : MonoBehaviour {
     /// </summary>
     private void OnPriceButtonClick()
     {
-        SingletonBase<PopupManager>.Instance.ShowPopup(true, Utils.Popups.ContentItemInfo);
+        PopupManager.Instance.ShowPopup(true, Utils.Popups.ContentItemInfo);
     }
 
     #endregion

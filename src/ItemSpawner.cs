@@ -90,12 +90,12 @@ public class ItemSpawner : MonoBehaviour
         {
             return;
         }
-        if(Debug.isDebugBuild && SingletonBase<GameManager>.Instance.randomItemsDisabledInDebug)
+        if(Debug.isDebugBuild && GameManager.Instance.randomItemsDisabledInDebug)
         {
             return;
         }
 
-        if (SingletonBase<GameManager>.Instance.matchSettings.gameMode == GameMode.Multiplayer) {
+        if (GameManager.Instance.matchSettings.gameMode == GameMode.Multiplayer) {
             StartCoroutine(HandleMultiplayerSpawning());
         } else {
             InitValues();
@@ -240,14 +240,14 @@ public class ItemSpawner : MonoBehaviour
             // Rocket ramps and firework cannons are spawned only outside multiplayer. In
             // multiplayer a pick of either spawns nothing.
             case SpawnableItems.RocketRamp:
-                if (SingletonBase<GameManager>.Instance.matchSettings.gameMode != GameMode.Multiplayer)
+                if (GameManager.Instance.matchSettings.gameMode != GameMode.Multiplayer)
                 {
                     SpawnObject(Resources.Load<GameObject>("Level Items/RampRocket"));
                 }
                 break;
 
             case SpawnableItems.FireworkCannon:
-                if (SingletonBase<GameManager>.Instance.matchSettings.gameMode != GameMode.Multiplayer)
+                if (GameManager.Instance.matchSettings.gameMode != GameMode.Multiplayer)
                 {
                     SpawnObject(Resources.Load<GameObject>("Level Items/FireworkCannon"));
                 }
@@ -307,7 +307,7 @@ public class ItemSpawner : MonoBehaviour
         spawnedObject.transform.parent = transform;
         // Clients find the object by a hash of "LevelObject/" plus the prefab name, so prefab
         // names must be distinct.
-        if (SingletonBase<GameManager>.Instance.matchSettings.gameMode == GameMode.Multiplayer) {
+        if (GameManager.Instance.matchSettings.gameMode == GameMode.Multiplayer) {
             spawnedObject.AddComponent<SyncTransform>();
             spawnedObject.AddComponent<NetworkIdentity>();
 

@@ -277,7 +277,7 @@ public class KothModeUI : MonoBehaviour {
                         GameObject.FindGameObjectWithTag("Supersonic").GetComponent<SuperSonicHelper>().ShowRewardedVideo(Utils.AdRewardType.Coins, "Endscreen", 30, 0);
 					};
 					
-					_sliderPanelScript.watchAdBar.Init(string.Empty, SingletonBase<LocalizationManager>.Instance.GetString("earn_coins"), watchAdDelegate);
+					_sliderPanelScript.watchAdBar.Init(string.Empty, LocalizationManager.Instance.GetString("earn_coins"), watchAdDelegate);
 					// The ad button is only clickable if a rewarded video was ready when the bar
 					// was built. It is not checked again later.
 					_sliderPanelScript.watchAdBar.buttonObj.GetComponent<Button>().interactable = Supersonic.Agent.isRewardedVideoAvailable();

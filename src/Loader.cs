@@ -14,7 +14,7 @@ public class Loader : MonoBehaviour
 
     private void Awake()
     {
-        GameManager gman = SingletonBase<GameManager>.Instance;
+        GameManager gman = GameManager.Instance;
         MatchSettings settings = gman.matchSettings;
         Serializer.PlayerDataObject data = gman.PlayerData;
         Serializer.Mission mission = gman.currentMission;

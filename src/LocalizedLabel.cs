@@ -14,7 +14,7 @@ public class LocalizedLabel : MonoBehaviour
 
     private void Start()
     {
-        _lman = SingletonBase<LocalizationManager>.Instance;
+        _lman = LocalizationManager.Instance;
         _text = GetComponent<Text>();
         SetText();
     }

@@ -9,6 +9,6 @@ public class LocalizedText : Text
         base.Start();
 
         // Set in Start, so text shown before Start uses the font assigned in the inspector.
-        font = SingletonBase<LocalizationManager>.Instance.GetCurrentFontFamily();
+        font = LocalizationManager.Instance.GetCurrentFontFamily();
     }
 }

@@ -21,7 +21,7 @@ public class MenuHandler : MonoBehaviour {
 
 	void Start() {
 		// Back from a match, the menus play their own music again.
-		SingletonBase<AudioManager>.Instance.ChangeMusic(SingletonBase<AudioManager>.Instance.menuMusicFile);
+		AudioManager.Instance.ChangeMusic(AudioManager.Instance.menuMusicFile);
 		ChangeScreen(firstScreen);
 		GameManager gman = GameManager.Instance;
 		if (gman.menuToOpen.HasValue) {

@@ -29,6 +29,6 @@ public class MenuSlider : MonoBehaviour
             visible = true;
         }
 
-        SingletonBase<AudioManager>.Instance.FXPlayOneShot("CogWheel", true);
+        AudioManager.Instance.FXPlayOneShot("CogWheel", true);
     }
 } 

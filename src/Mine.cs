@@ -42,7 +42,7 @@ public class Mine : MonoBehaviour
 
 			if (_beepTimer <= 0)
 			{
-				SingletonBase<AudioManager>.Instance.FXPlayOneShot("mine_beep", 0.7f, 1f, 0f);
+				AudioManager.Instance.FXPlayOneShot("mine_beep", 0.7f, 1f, 0f);
 				_beepTimer = beepInterval;
 			}
 			if (_fuseTimer <= 0)
@@ -87,7 +87,7 @@ public class Mine : MonoBehaviour
 	{
 		GameObject explosion = Instantiate(explosionPrefab, _transform.position, Quaternion.identity);
 		explosion.transform.parent = _transform.parent;
-		SingletonBase<AudioManager>.Instance.FXPlayOneShot("mine_explosion3", 1, UnityEngine.Random.Range(0.7f,1f), 0f);
+		AudioManager.Instance.FXPlayOneShot("mine_explosion3", 1, UnityEngine.Random.Range(0.7f,1f), 0f);
 		// Destroy takes effect at the end of the frame, so the blast below still runs, and
 		// _exploded stops a second explosion within the same frame.
 		Destroy(gameObject);

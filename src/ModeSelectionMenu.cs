@@ -47,13 +47,13 @@ public class ModeSelectionMenu : MenuScreenBase
 		_gman.selectedGameMode = Utils.GameMode.Football;
 
 		// Change music
-		SingletonBase<AudioManager>.Instance.ChangeMusic(SingletonBase<AudioManager>.Instance.basicMusicFile);
+		AudioManager.Instance.ChangeMusic(AudioManager.Instance.basicMusicFile);
 		
 		// Scores and the current mission are reset here because the Game scene is loaded straight
 		// away and skips car selection.
 		_gman.footballScore1 = 0;
 		_gman.footballScore2 = 0;
-		SingletonBase<GameManager>.Instance.currentMission = null; 
+		GameManager.Instance.currentMission = null; 
 		
 		// Pick the cars randomly
 		int[] cars = new int [] {127, 118};
@@ -83,12 +83,12 @@ public class ModeSelectionMenu : MenuScreenBase
 		// The active scene is set after LoadScene is called; the load itself is not done until a
 		// later frame.
 		SceneManager.LoadScene("Game");
-		SingletonBase<GameManager>.Instance.activeScene = Utils.Scenes.Main;
+		GameManager.Instance.activeScene = Utils.Scenes.Main;
 	}
 
 	public void OnClickMission () {
         // Entering the mission menu marks this guide item as seen.
-        SingletonBase<GameManager>.Instance.PlayerData.seenGuideItems.Add("DinosaurPoolGuide01");
+        GameManager.Instance.PlayerData.seenGuideItems.Add("DinosaurPoolGuide01");
 	    TransitionToNextScreen(Utils.Menus.MissionMenu);
 	}
 
@@ -100,8 +100,8 @@ public class ModeSelectionMenu : MenuScreenBase
 
     public void OnClickSports()
     {
-        AnalyticsController.GameAnalyticsDesignEvent(new[] { "Crosspromo", "Selected", "SportsButton1p", SingletonBase<GameManager>.Instance.PlayerData.countryCode });
-        AnalyticsController.FlurryEvent("CROSSPROMO_SELECTED", new Dictionary<string, string> { { "campaign", "SportsButton1p" }, { "country", SingletonBase<GameManager>.Instance.PlayerData.countryCode } });
+        AnalyticsController.GameAnalyticsDesignEvent(new[] { "Crosspromo", "Selected", "SportsButton1p", GameManager.Instance.PlayerData.countryCode });
+        AnalyticsController.FlurryEvent("CROSSPROMO_SELECTED", new Dictionary<string, string> { { "campaign", "SportsButton1p" }, { "country", GameManager.Instance.PlayerData.countryCode } });
 
         Application.OpenURL("https://play.google.com/store/apps/details?id=com.pribevik.driveaheadsports");
     }

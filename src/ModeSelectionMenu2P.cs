@@ -84,7 +84,7 @@ public class ModeSelectionMenu2P : MenuScreenBase
         AnalyticsController.FlurryEvent("2P_FOOTBALL_STARTED", new Dictionary<string, string> { { "from", "menu" } });
 
         SceneManager.LoadScene("Game");
-        SingletonBase<GameManager>.Instance.activeScene = Utils.Scenes.Main;
+        GameManager.Instance.activeScene = Utils.Scenes.Main;
 
     }
 
@@ -93,11 +93,11 @@ public class ModeSelectionMenu2P : MenuScreenBase
         _gman.selectedGameMode = Utils.GameMode.Football;
 
         // Change music
-        SingletonBase<AudioManager>.Instance.ChangeMusic(SingletonBase<AudioManager>.Instance.basicMusicFile);
+        AudioManager.Instance.ChangeMusic(AudioManager.Instance.basicMusicFile);
 
         _gman.footballScore1 = 0;
         _gman.footballScore2 = 0;
-        SingletonBase<GameManager>.Instance.currentMission = null;
+        GameManager.Instance.currentMission = null;
 
         // Pick the cars randomly
         int[] cars = new[] { 118, 127 };
@@ -138,7 +138,7 @@ public class ModeSelectionMenu2P : MenuScreenBase
         screen.SetActive(true);
 
         //Call function to search for games
-        SingletonBase<GameManager>.Instance.GetComponent<NetworkConnector>().FindGame(screen);
+        GameManager.Instance.GetComponent<NetworkConnector>().FindGame(screen);
         // The coin counter is hidden while the multiplayer info screen shows the search.
         MenuHandlerScript.ToggleCoinCounter(false);
 
@@ -173,7 +173,7 @@ public class ModeSelectionMenu2P : MenuScreenBase
             screen.SetActive(true);
 
             //Call function to search for games
-            SingletonBase<GameManager>.Instance.GetComponent<NetworkConnector>().FindGame(screen);
+            GameManager.Instance.GetComponent<NetworkConnector>().FindGame(screen);
             MenuHandlerScript.ToggleCoinCounter(false);
 
             AnalyticsController.GameAnalyticsDesignEvent(new[] { "Game", "Started", "Football Wifi 2P" });
@@ -183,8 +183,8 @@ public class ModeSelectionMenu2P : MenuScreenBase
 
     public void OnClickSports()
     {
-        AnalyticsController.GameAnalyticsDesignEvent(new[] { "Crosspromo", "Selected", "SportsButton2p", SingletonBase<GameManager>.Instance.PlayerData.countryCode });
-        AnalyticsController.FlurryEvent("CROSSPROMO_SELECTED", new Dictionary<string, string> { { "campaign", "SportsButton2p" }, { "country", SingletonBase<GameManager>.Instance.PlayerData.countryCode } });
+        AnalyticsController.GameAnalyticsDesignEvent(new[] { "Crosspromo", "Selected", "SportsButton2p", GameManager.Instance.PlayerData.countryCode });
+        AnalyticsController.FlurryEvent("CROSSPROMO_SELECTED", new Dictionary<string, string> { { "campaign", "SportsButton2p" }, { "country", GameManager.Instance.PlayerData.countryCode } });
 
         Application.OpenURL("https://play.google.com/store/apps/details?id=com.pribevik.driveaheadsports");
     }

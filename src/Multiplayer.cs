@@ -27,7 +27,7 @@ public class Multiplayer : NetworkBehaviour
 	{
 		if (isLocalPlayer)
 		{
-			SingletonBase<GameManager>.Instance.multiplayerSettings.player = this;
+			GameManager.Instance.multiplayerSettings.player = this;
 		}
 	}
 
@@ -151,7 +151,7 @@ public class Multiplayer : NetworkBehaviour
 	{
 		if (NetworkServer.active)
 		{
-			SingletonBase<GameManager>.Instance.multiplayerSettings.player.CallRpcPlayerScored(player, score);
+			GameManager.Instance.multiplayerSettings.player.CallRpcPlayerScored(player, score);
 		}
 	}
 
@@ -167,7 +167,7 @@ public class Multiplayer : NetworkBehaviour
 		}
 		if (!started)
 		{
-			SingletonBase<GameManager>.Instance.multiplayerSettings.player.CallCmdSetReadyForLevelItems();
+			GameManager.Instance.multiplayerSettings.player.CallCmdSetReadyForLevelItems();
 		}
 		started = true;
 		return true;

@@ -35,7 +35,7 @@ public class MultiplayerFootballScene : FootballScene
     /// </summary>
     public void HostScored(int player, int score)
     {
-        GameManager gman = SingletonBase<GameManager>.Instance;
+        GameManager gman = GameManager.Instance;
         if (player == 1)
         {
             gman.footballScore1 = score;

@@ -31,6 +31,6 @@ public class MultiplayerInfoScreen : MonoBehaviour
 
 	private void Show(string key)
 	{
-		infoText.text = SingletonBase<LocalizationManager>.Instance.GetString(key);
+		infoText.text = LocalizationManager.Instance.GetString(key);
 	}
 }

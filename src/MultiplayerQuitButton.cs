@@ -68,14 +68,14 @@ public class MultiplayerQuitButton : MonoBehaviour
 			// The host tells clients through an RPC; a client tells the server through a command.
 			if (NetworkServer.active)
 			{
-				SingletonBase<GameManager>.Instance.multiplayerSettings.player.CallRpcOpponentLeft(false);
+				GameManager.Instance.multiplayerSettings.player.CallRpcOpponentLeft(false);
 				// Stopping is delayed half a second so the RPC or command just sent still has time
 				// to go out.
 				NetworkManager.singleton.Invoke("StopHost", 0.5f);
 			}
 			else if (NetworkClient.active)
 			{
-				SingletonBase<GameManager>.Instance.multiplayerSettings.player.CallCmdOpponentLeft(false);
+				GameManager.Instance.multiplayerSettings.player.CallCmdOpponentLeft(false);
 				NetworkManager.singleton.Invoke("StopClient", 0.5f);
 			}
 
@@ -85,7 +85,7 @@ public class MultiplayerQuitButton : MonoBehaviour
 		{
             SetActiveSprites();
 			_timer = activeDuration;
-            quitText.text = SingletonBase<LocalizationManager>.Instance.GetString("quit");
+            quitText.text = LocalizationManager.Instance.GetString("quit");
 			_isActivated = true;
 		}
 	}

@@ -64,7 +64,7 @@ public class MyNetworkManager : NetworkManager
 
 	private void StartMatch()
 	{
-		GameManager gman = SingletonBase<GameManager>.Instance;
+		GameManager gman = GameManager.Instance;
 		gman.matchSettings.gameMode = Utils.GameMode.Multiplayer;
 		gman.matchSettings.p1AIOn = false;
 		gman.matchSettings.p2AIOn = false;

@@ -140,7 +140,7 @@ public class PrizeMachineMenu : MenuScreenBase
 
     private void HandlePrize()
     {
-        GameManager gameManager = SingletonBase<GameManager>.Instance;
+        GameManager gameManager = GameManager.Instance;
         // A fresh weighting per roll, so totals and entry lists never carry over between rolls.
         weights = new weighting();
 
@@ -158,9 +158,9 @@ public class PrizeMachineMenu : MenuScreenBase
             onlyDuplicateItems = true;
             print("!! Only randomizing from duplicates !!");
         }
-        ContentInfo[] carContentArray = SingletonBase<GameManager>.Instance.resourceManager.carContentArray;
-        ContentInfo[] helmetContentArray = SingletonBase<GameManager>.Instance.resourceManager.helmetContentArray;
-        ContentInfo[] levelContentArray = SingletonBase<GameManager>.Instance.resourceManager.levelContentArray;
+        ContentInfo[] carContentArray = GameManager.Instance.resourceManager.carContentArray;
+        ContentInfo[] helmetContentArray = GameManager.Instance.resourceManager.helmetContentArray;
+        ContentInfo[] levelContentArray = GameManager.Instance.resourceManager.levelContentArray;
 
         // Only items unlocked by the slot machine enter the pool; in duplicates-only mode an item
         // also has to be in the player's matching open-id list. The same filter is repeated for
@@ -251,7 +251,7 @@ public class PrizeMachineMenu : MenuScreenBase
 
         _popup = MenuHandlerScript.GetPopup(Utils.Popups.WinPopup);
 
-        string itemName = SingletonBase<LocalizationManager>.Instance.GetString(_prize.localizationKey);
+        string itemName = LocalizationManager.Instance.GetString(_prize.localizationKey);
         string title = "you won " + _prize.rarity + " " + _prize.itemType;
         if (isDuplicate) {
             itemName = itemName + " (duplicate)";
@@ -288,7 +288,7 @@ public class PrizeMachineMenu : MenuScreenBase
     /// </summary>
     private bool CheckDuplicate(ContentInfo prize)
     {
-        GameManager gameManager = SingletonBase<GameManager>.Instance;
+        GameManager gameManager = GameManager.Instance;
         if (_prize.itemType == Utils.ItemType.Car)
         {
             if (gameManager.PlayerData.openCarIds.Contains(prize.id))
@@ -447,7 +447,7 @@ public class PrizeMachineMenu : MenuScreenBase
             return;
         }
         _isRunning = true;
-        GameManager gameManager = SingletonBase<GameManager>.Instance;
+        GameManager gameManager = GameManager.Instance;
         if (gameManager.PlayerData.coins < Utils.GlobalConstants.PRIZE_MACHINE_COST)
         {
             var popup = MenuHandlerScript.GetPopup(Utils.Popups.NoCoins);
@@ -463,7 +463,7 @@ public class PrizeMachineMenu : MenuScreenBase
                 }
             });
 
-            var message = SingletonBase<LocalizationManager>.Instance.GetString("not_enough_coins");
+            var message = LocalizationManager.Instance.GetString("not_enough_coins");
             popup.Init(message,message,string.Empty,string.Empty, string.Empty, null, Vector2.zero, buttonDelegate, iapButtonDelegate);
             MenuHandlerScript.ShowPopup(popup);
             // Releases the lock right away because no roll took place.

@@ -66,7 +66,7 @@ public class ResourceManager
     {
         get
         {
-            StadiumManager stadiums = SingletonBase<GameManager>.Instance.stadiumManager;
+            StadiumManager stadiums = GameManager.Instance.stadiumManager;
             int count = 0;
             foreach (Serializer.MissionPoolType type in stadiums.availableStadiums)
             {
@@ -86,17 +86,17 @@ public class ResourceManager
     /// </summary>
     public Sprite GetCarThumb(int id)
     {
-        return SingletonBase<AssetManager>.Instance.GetSprite(carContentInfo[id].nameKey + "_blue_built");
+        return AssetManager.Instance.GetSprite(carContentInfo[id].nameKey + "_blue_built");
     }
 
     public Sprite GetHelmetThumb(int id)
     {
-        return SingletonBase<AssetManager>.Instance.GetSprite("helmet" + id + "Blue");
+        return AssetManager.Instance.GetSprite("helmet" + id + "Blue");
     }
 
     public Sprite GetLevelThumb(int id)
     {
-        return SingletonBase<AssetManager>.Instance.GetSprite("level" + id);
+        return AssetManager.Instance.GetSprite("level" + id);
     }
 
     public Sprite GetItemThumb(Utils.ItemType itemType, int id)
@@ -117,7 +117,7 @@ public class ResourceManager
     /// </summary>
     public Serializer.Mission GetMission(int id)
     {
-        StadiumManager stadiums = SingletonBase<GameManager>.Instance.stadiumManager;
+        StadiumManager stadiums = GameManager.Instance.stadiumManager;
         foreach (Serializer.MissionPoolType type in stadiums.availableStadiums)
         {
             Serializer.Mission mission;

@@ -21,7 +21,7 @@ public class SetDropDown : MonoBehaviour {
 		// The first persistent listener is muted while the current language is selected, so the
 		// initial sync does not fire a language change.
 		_drop.onValueChanged.SetPersistentListenerState(0,UnityEngine.Events.UnityEventCallState.Off);
-		_drop.value = (int)SingletonBase<LocalizationManager>.Instance.GetCurrentLanguage();
+		_drop.value = (int)LocalizationManager.Instance.GetCurrentLanguage();
 		_drop.onValueChanged.SetPersistentListenerState(0,UnityEngine.Events.UnityEventCallState.RuntimeOnly);
 
 

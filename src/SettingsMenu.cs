@@ -151,7 +151,7 @@ public class SettingsMenu : MenuScreenBase
                     replayPopUp.Hide ();
                 };
 
-                replayPopUp.Init (SingletonBase<LocalizationManager>.Instance.GetString ("sorry"), SingletonBase<LocalizationManager>.Instance.GetString ("replays_are_not_supported"), string.Empty, string.Empty, string.Empty, null, Vector2.zero, okDelegate, null);
+                replayPopUp.Init (LocalizationManager.Instance.GetString ("sorry"), LocalizationManager.Instance.GetString ("replays_are_not_supported"), string.Empty, string.Empty, string.Empty, null, Vector2.zero, okDelegate, null);
                 MenuHandlerScript.ShowPopup (replayPopUp, false);
 			}
 			break;

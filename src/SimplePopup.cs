@@ -68,11 +68,11 @@ public class SimplePopup : MonoBehaviour {
 
     public void SportsCrossPromoSelected() {
         string seenGuideItem = "SportsSoccerPopupClick";
-        AnalyticsController.GameAnalyticsDesignEvent(new string[]{ "Crosspromo", "Selected", "SportsSoccerPopup", SingletonBase<GameManager>.Instance.PlayerData.countryCode });
-        AnalyticsController.FlurryEvent("CROSSPROMO_SELECTED", new Dictionary<string,string> { {"campaign","SportsSoccerPopup"}, {"country",SingletonBase<GameManager>.Instance.PlayerData.countryCode} });
+        AnalyticsController.GameAnalyticsDesignEvent(new string[]{ "Crosspromo", "Selected", "SportsSoccerPopup", GameManager.Instance.PlayerData.countryCode });
+        AnalyticsController.FlurryEvent("CROSSPROMO_SELECTED", new Dictionary<string,string> { {"campaign","SportsSoccerPopup"}, {"country",GameManager.Instance.PlayerData.countryCode} });
         // Records the click so DailyChallengeUI no longer shows this popup.
-        SingletonBase<GameManager>.Instance.PlayerData.seenGuideItems.Add(seenGuideItem);
-        if (SingletonBase<GameManager>.Instance.matchSettings.p2AIOn) {
+        GameManager.Instance.PlayerData.seenGuideItems.Add(seenGuideItem);
+        if (GameManager.Instance.matchSettings.p2AIOn) {
             Application.OpenURL("https://app.appsflyer.com/com.pribevik.driveaheadsports?pid=DA_cross&c=kickoff_scr1P");
         } else {
             Application.OpenURL("https://app.appsflyer.com/com.pribevik.driveaheadsports?pid=DA_cross&c=kickoff_scr2P");

@@ -65,10 +65,10 @@ public class SliderPanel : MonoBehaviour {
 	
 	void Start ()
     {
-        Debug.Log("Everyplay banner: gotVideo = " + SingletonBase<GameManager>.Instance.EveryplayManager.GotVideo + " IsEnabled = "
-            + SingletonBase<GameManager>.Instance.EveryplayManager.IsEnabled);
+        Debug.Log("Everyplay banner: gotVideo = " + GameManager.Instance.EveryplayManager.GotVideo + " IsEnabled = "
+            + GameManager.Instance.EveryplayManager.IsEnabled);
         
-        if(SingletonBase<GameManager>.Instance.EveryplayManager.IsEnabled)
+        if(GameManager.Instance.EveryplayManager.IsEnabled)
         {
             viewReplayButton.interactable = true;
         }

@@ -10,7 +10,7 @@ public class SoundButton : Button
 	{
 		if (IsInteractable())
 		{
-			SingletonBase<AudioManager>.Instance.FXPlayOneShot("ButtonDown", true);
+			AudioManager.Instance.FXPlayOneShot("ButtonDown", true);
 		}
 		base.OnPointerDown(eventData);
 	}
@@ -19,7 +19,7 @@ public class SoundButton : Button
 	{
 		if (IsInteractable())
 		{
-			SingletonBase<AudioManager>.Instance.FXPlayOneShot("ButtonUp", true);
+			AudioManager.Instance.FXPlayOneShot("ButtonUp", true);
 		}
 		base.OnPointerUp(eventData);
 	}

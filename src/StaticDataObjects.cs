@@ -38,7 +38,7 @@ public static class StaticDataObjects
 
         public string GetLocalizedDescription()
         {
-            return SingletonBase<LocalizationManager>.Instance.GetString(descriptionKey);
+            return LocalizationManager.Instance.GetString(descriptionKey);
         }
     }
 
@@ -64,7 +64,7 @@ public static class StaticDataObjects
 
     public static string GetLocalizationKeyForItem(Utils.ItemType type, int id)
     {
-        ResourceManager resourceManager = SingletonBase<GameManager>.Instance.resourceManager;
+        ResourceManager resourceManager = GameManager.Instance.resourceManager;
         switch (type)
         {
             case Utils.ItemType.Car:

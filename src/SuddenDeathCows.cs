@@ -46,7 +46,7 @@ public class SuddenDeathCows : MonoBehaviour, ISuddenDeath
 		cows = new List<GameObject>(maxCowsOnScreen / 2);
 		Debug.Log("capacity: " + cows.Capacity);
 
-		isMultiplayer = SingletonBase<GameManager>.Instance.matchSettings.gameMode == Utils.GameMode.Multiplayer;
+		isMultiplayer = GameManager.Instance.matchSettings.gameMode == Utils.GameMode.Multiplayer;
 	}
 
 	void Start () 
@@ -87,7 +87,7 @@ public class SuddenDeathCows : MonoBehaviour, ISuddenDeath
 				cowsSpawned = 0;
 			}
 			
-			SingletonBase<GameManager>.Instance.EveryplayManager.metadata.asteroidsFallen++;
+			GameManager.Instance.EveryplayManager.metadata.asteroidsFallen++;
 			
 			// At 30 cows the five oldest are removed; removal happens after adding, so the count
 			// never passes 30.
@@ -117,7 +117,7 @@ public class SuddenDeathCows : MonoBehaviour, ISuddenDeath
 		spawnTimer = spawnIntervalCows;
 		cowsSpawned = 0;
 		
-		SingletonBase<GameManager>.Instance.EveryplayManager.metadata.cowMeteors = true;
+		GameManager.Instance.EveryplayManager.metadata.cowMeteors = true;
 
 		active = true;
 	}

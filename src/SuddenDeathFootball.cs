@@ -48,7 +48,7 @@ public class SuddenDeathFootball : MonoBehaviour, ISuddenDeath
 		footballs = new List<GameObject>(maxAsteroidsOnScreen / 2);
 		Debug.Log("capacity: " + footballs.Capacity);
 
-		isMultiplayer = SingletonBase<GameManager>.Instance.matchSettings.gameMode == Utils.GameMode.Multiplayer;
+		isMultiplayer = GameManager.Instance.matchSettings.gameMode == Utils.GameMode.Multiplayer;
 	}
 
 	void Start () 
@@ -83,7 +83,7 @@ public class SuddenDeathFootball : MonoBehaviour, ISuddenDeath
 
 			spawnTimer = spawnIntervalAsteroids;
 			
-			SingletonBase<GameManager>.Instance.EveryplayManager.metadata.asteroidsFallen++;
+			GameManager.Instance.EveryplayManager.metadata.asteroidsFallen++;
 			
 			// Network components are added at runtime and registered under a hash built from the
 			// shower type, so clients need the same registration to spawn it.
@@ -124,7 +124,7 @@ public class SuddenDeathFootball : MonoBehaviour, ISuddenDeath
 			spawnTimer = spawnIntervalCows;
 			cowsSpawned = 0;
 			
-			SingletonBase<GameManager>.Instance.EveryplayManager.metadata.cowMeteors = true;
+			GameManager.Instance.EveryplayManager.metadata.cowMeteors = true;
 		}
 		else
 		{

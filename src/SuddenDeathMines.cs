@@ -49,7 +49,7 @@ public class SuddenDeathMines : MonoBehaviour, ISuddenDeath
 		mines = new List<GameObject>(maxMinesOnScreen / 2);
 		Debug.Log("capacity: " + mines.Capacity);
 
-		isMultiplayer = SingletonBase<GameManager>.Instance.matchSettings.gameMode == Utils.GameMode.Multiplayer;
+		isMultiplayer = GameManager.Instance.matchSettings.gameMode == Utils.GameMode.Multiplayer;
 	}
 
 	void Start () 
@@ -86,7 +86,7 @@ public class SuddenDeathMines : MonoBehaviour, ISuddenDeath
 
 			spawnTimer = spawnIntervalAsteroids;
 			
-			SingletonBase<GameManager>.Instance.EveryplayManager.metadata.asteroidsFallen++;
+			GameManager.Instance.EveryplayManager.metadata.asteroidsFallen++;
 			
 			// Mines are registered under the same hash pattern as footballs, built from "Asteroid"
 			// plus the shower type.
@@ -127,7 +127,7 @@ public class SuddenDeathMines : MonoBehaviour, ISuddenDeath
 			spawnTimer = spawnIntervalCows;
 			cowsSpawned = 0;
 			
-			SingletonBase<GameManager>.Instance.EveryplayManager.metadata.cowMeteors = true;
+			GameManager.Instance.EveryplayManager.metadata.cowMeteors = true;
 		}
 		else
 		{

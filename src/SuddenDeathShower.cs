@@ -44,7 +44,7 @@ public abstract class SuddenDeathShower : MonoBehaviour, ISuddenDeath
 
 		drops = new List<GameObject>(maxDropsOnScreen / 2);
 
-		isMultiplayer = SingletonBase<GameManager>.Instance.matchSettings.gameMode == Utils.GameMode.Multiplayer;
+		isMultiplayer = GameManager.Instance.matchSettings.gameMode == Utils.GameMode.Multiplayer;
 	}
 
 	void Update () 
@@ -69,7 +69,7 @@ public abstract class SuddenDeathShower : MonoBehaviour, ISuddenDeath
 
 			spawnTimer = spawnInterval;
 
-			SingletonBase<GameManager>.Instance.EveryplayManager.metadata.asteroidsFallen++;
+			GameManager.Instance.EveryplayManager.metadata.asteroidsFallen++;
 
 			if(isMultiplayer)
 			{

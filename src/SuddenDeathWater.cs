@@ -69,13 +69,13 @@ public class SuddenDeathWater : MonoBehaviour, ISuddenDeath
 		if(waterType != WaterType.Lava && waterType != WaterType.Oil)
 		{
 		
-			_frontBottomSprite = SingletonBase<AssetManager>.Instance.GetSprite(textureName + "_front_bottom");
-			_frontSprite1 = SingletonBase<AssetManager>.Instance.GetSprite(textureName + "1_front_top");
-			_frontSprite2 = SingletonBase<AssetManager>.Instance.GetSprite(textureName + "2_front_top");
-			_frontSprite3 = SingletonBase<AssetManager>.Instance.GetSprite(textureName + "3_front_top");
-			_backSprite2 = SingletonBase<AssetManager>.Instance.GetSprite(textureName + "_back2");
-			_backSprite1 = SingletonBase<AssetManager>.Instance.GetSprite(textureName + "_back1");
-			_backSprite3 = SingletonBase<AssetManager>.Instance.GetSprite(textureName + "_back3");
+			_frontBottomSprite = AssetManager.Instance.GetSprite(textureName + "_front_bottom");
+			_frontSprite1 = AssetManager.Instance.GetSprite(textureName + "1_front_top");
+			_frontSprite2 = AssetManager.Instance.GetSprite(textureName + "2_front_top");
+			_frontSprite3 = AssetManager.Instance.GetSprite(textureName + "3_front_top");
+			_backSprite2 = AssetManager.Instance.GetSprite(textureName + "_back2");
+			_backSprite1 = AssetManager.Instance.GetSprite(textureName + "_back1");
+			_backSprite3 = AssetManager.Instance.GetSprite(textureName + "_back3");
 
 
 		}

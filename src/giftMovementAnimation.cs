@@ -159,7 +159,7 @@ public class giftMovementAnimation : MonoBehaviour {
         particleSystem.randomSeed = (uint)Random.Range(0, int.MaxValue);
 		particleSystem.Play();
 
-        SingletonBase<AudioManager>.Instance.PlayRandomFXOneShot(new string[] 
+        AudioManager.Instance.PlayRandomFXOneShot(new string[] 
                 {
                     "robotboss_FinalExplo"
                 }, 2f, 1f, 0f, false);
@@ -177,7 +177,7 @@ public class giftMovementAnimation : MonoBehaviour {
 
         yield return new WaitForSeconds(1.5f);
 
-        SingletonBase<AudioManager>.Instance.PlayRandomFXOneShot(new string[] 
+        AudioManager.Instance.PlayRandomFXOneShot(new string[] 
                 {
                     "robotboss_RoBossShutDown",
                 }, 1f, 1f, 0f, false);
@@ -207,7 +207,7 @@ public class giftMovementAnimation : MonoBehaviour {
         metalParticles.randomSeed = (uint)Random.Range(0, int.MaxValue);
 		metalParticles.Play();
 
-		SingletonBase<AudioManager>.Instance.PlayRandomFXOneShot(new string[] 
+		AudioManager.Instance.PlayRandomFXOneShot(new string[] 
                 {
                     "robotboss_FinalExplo",
                 }, 2f, 1f, 0f, false);

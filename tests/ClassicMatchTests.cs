@@ -509,7 +509,7 @@ public class ClassicMatchTests : TestBase
 		LoadMatch();
 		Click("Tutorial/Play");
 		EngineHost.StepSeconds(1.3f);
-		AudioManager audio = SingletonBase<AudioManager>.Instance;
+		AudioManager audio = AudioManager.Instance;
 		Func<int> crashes = () => Object.FindObjectsOfType<AudioSource>().Count(s => s.isPlaying && s.clip != null && s.clip.name.StartsWith("AutoCrash"));
 		int before = crashes();
 		Physics2D.ReportContact(Part(1, "Body"), Ground, new Vector2(0f, 90f));

@@ -45,13 +45,13 @@ namespace SharedStructures
         /// </summary>
         public static string GetMarketPriceAndCurrencyForItem(string sku)
         {
-            IAPManager.MarketItemInfo info = SingletonBase<GameManager>.Instance.IAPManager.GetMarketItemInfo(sku);
+            IAPManager.MarketItemInfo info = GameManager.Instance.IAPManager.GetMarketItemInfo(sku);
             return info == null ? string.Empty : info.localizedPrice.ToString("0.00") + " " + info.currencyCode;
         }
 
         public static bool IsChristmasHolidaySaleActive()
         {
-            DateTime today = SingletonBase<GameManager>.Instance.today;
+            DateTime today = GameManager.Instance.today;
             return today.Month == 12 && today.Day >= ChristmasSaleFirstDay;
         }
     }
